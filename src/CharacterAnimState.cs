@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Coarse animation category for a character.
+/// </summary>
+public enum CharacterAnimState { None, Idle, Walk, Run, Other }

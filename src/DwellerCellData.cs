@@ -1,0 +1,32 @@
+using Core;
+using QuavaRix;
+using QuavaRix.Blueprint;
+using UnityEngine;
+
+/// <summary>
+/// Row data for the resident list. DwellerData is null for groups the town does not own yet.
+/// </summary>
+public class DwellerCellData : IReuseCellData
+{
+	public DwellerCellData (int index, Dweller dwellerRef, DwellerData dwellerData)
+	{
+		this.Index = index;
+		this.DwellerRef = dwellerRef;
+		this.DwellerData = dwellerData;
+	}
+
+	public int Index {
+		get;
+		set;
+	}
+
+	public Dweller DwellerRef {
+		get;
+		set;
+	}
+
+	public DwellerData DwellerData {
+		get;
+		set;
+	}
+}

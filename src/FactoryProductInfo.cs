@@ -1,0 +1,15 @@
+using UnityEngine;
+using QuavaRix;
+using QuavaRix.Blueprint;
+using BlueprintFlow.BlueprintControlFlow;
+using CrossCutting.Adapter;
+using QuavaRix.Track;
+
+/// <summary>
+/// Pairs a factory product with its display state in the factory widget.
+/// </summary>
+public class FactoryProductInfo
+{
+    public FactoryProduct product;
+    public FactoryWidget.E_PRODUCT_STATE state;
+}

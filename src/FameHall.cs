@@ -1,0 +1,9 @@
+using UnityEngine;
+using QuavaRix.Structure;
+using QuavaRix;
+/// <summary>
+/// Holds no members; only the component type exists.
+/// </summary>
+public class FameHall : MonoBehaviour
+{
+}

@@ -1,0 +1,124 @@
+namespace QuavaRix.Blueprint
+{
+  using System;
+  using System.Collections.Generic;
+  /// <summary>
+  /// Table of DwellerActionSlot entries keyed by int id. It serializes as a struct whose only
+  /// field, id 1, is a map from i32 to entry structs.
+  /// </summary>
+  public class DwellerActionSlotTable : Thrift.Protocol.TBase, Thrift.Protocol.TAbstractBase
+  {
+    private Dictionary<int, DwellerActionSlot> _Records;
+
+    public Dictionary<int, DwellerActionSlot> Records
+    {
+      get
+      {
+        return _Records;
+      }
+      // Any assignment marks the field as set, even null or an empty dictionary. Write checks this
+      // flag.
+      set
+      {
+        __isset.Records = true;
+        this._Records = value;
+      }
+    }
+
+    public DwellerActionSlot this[int key]
+    {
+      get
+      {
+        // Returns null for a missing id. Records must have been read or assigned first.
+        return Records.TryGetValue(key, out var ret) ? ret : null;
+      }
+    }
+
+    public void Read (Thrift.Protocol.TProtocol iprot)
+    {
+      // The depth increment is undone in the finally block, so the protocol's nesting count stays
+      // balanced even if a read throws.
+      iprot.IncrementRecursionDepth();
+      try
+      {
+        iprot.ReadStructBegin();
+        while (true)
+        {
+          Thrift.Protocol.TField field = iprot.ReadFieldBegin();
+          if (field.Type == Thrift.Protocol.TType.Stop) { 
+            break;
+          }
+          switch (field.ID)
+          {
+            case 1:
+              if (field.Type == Thrift.Protocol.TType.Map) {
+                // Each map field read replaces the previous dictionary.
+                Records = new Dictionary<int, DwellerActionSlot>();
+                Thrift.Protocol.TMap _map35 = iprot.ReadMapBegin();
+                for( int _i36 = 0; _i36 < _map35.Count; ++_i36)
+                {
+                  int _key37;
+                  DwellerActionSlot _val38;
+                  _key37 = iprot.ReadI32();
+                  _val38 = new DwellerActionSlot();
+                  _val38.Read(iprot);
+                  // Add throws on a duplicate id, so the whole read fails.
+                  Records.Add(_key37, _val38);
+                }
+                iprot.ReadSetEnd();
+              } else { 
+                Thrift.Protocol.TProtocolUtil.Skip(iprot, field.Type);
+              }
+              break;
+            default: 
+              Thrift.Protocol.TProtocolUtil.Skip(iprot, field.Type);
+              break;
+          }
+          iprot.ReadFieldEnd();
+        }
+        iprot.ReadStructEnd();
+      }
+      finally
+      {
+        iprot.DecrementRecursionDepth();
+      }
+    }
+
+    public void Write(Thrift.Protocol.TProtocol oprot) {
+      oprot.IncrementRecursionDepth();
+      try
+      {
+        Thrift.Protocol.TStruct struc = new Thrift.Protocol.TStruct("DwellerActionSlotTable");
+        oprot.WriteStructBegin(struc);
+        Thrift.Protocol.TField field = new Thrift.Protocol.TField();
+        // A null, unset or empty table writes no field, so reading it back leaves Records null,
+        // not empty.
+        if (Records != null && __isset.Records && Records.Count != 0) {
+          field.Name = "Records";
+          field.Type = Thrift.Protocol.TType.Map;
+          field.ID = 1;
+          oprot.WriteFieldBegin(field);
+          oprot.WriteMapBegin(new Thrift.Protocol.TMap(Thrift.Protocol.TType.I32, Thrift.Protocol.TType.Struct, Records.Count));
+          foreach (int _iter39 in Records.Keys)
+          {
+            oprot.WriteI32(_iter39);
+            Records[_iter39].Write(oprot);
+          }
+          oprot.WriteMapEnd();
+          oprot.WriteFieldEnd();
+        }
+        oprot.WriteFieldStop();
+        oprot.WriteStructEnd();
+      }
+      finally
+      {
+        oprot.DecrementRecursionDepth();
+      }
+    }
+
+    private Isset __isset;
+    private struct Isset {
+        public bool Records;
+    }
+  }
+}
