@@ -1,5 +1,4 @@
 using QuavaRix.Blueprint;
-using QuavaRix.Blueprint.RegionOutdoor;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using QuavaRix.Blueprint;
-using QuavaRix.Blueprint.RegionOutdoor;
 
 /// <summary>
 /// Keeps a controller for each animal, keyed by instance id, and forwards frame updates and

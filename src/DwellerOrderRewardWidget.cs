@@ -1,4 +1,3 @@
-using QuavaRix.Core;
 using QuavaRix;
 using UnityEngine;
 using System.Collections.Generic;
@@ -41,7 +40,7 @@ public class DwellerOrderRewardWidget : PopupBaseType1
         List<DwellerOrderReward> rewards_S = new List<DwellerOrderReward>();
         
         // Records whose RewardGroup is none of the three grades are left out of the popup.
-        foreach (var item in QuavaRix.BlueprintStorage.Instance.Tables.DwellerOrderReward.Records)
+        foreach (var item in BlueprintStorage.Instance.Tables.DwellerOrderReward.Records)
         {
             if(item.Value.RewardGroup == GradeB)
             {

@@ -1,4 +1,3 @@
-using QuavaRix.Core;
 using QuavaRix;
 using UnityEngine;
 using System.Collections;

@@ -1,4 +1,3 @@
-using QuavaRix.Core;
 using UnityEngine;
 using System.Collections;
 

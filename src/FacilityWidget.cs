@@ -25,7 +25,7 @@ public class FacilityWidget : PopupBaseType1
 
 	override protected void OnUpdateView()
 	{
-        QuavaRix.WidgetTitle title = viewTransform.Find("Title/WidgetTitle").GetComponent<QuavaRix.WidgetTitle>();
+        WidgetTitle title = viewTransform.Find("Title/WidgetTitle").GetComponent<WidgetTitle>();
         title.SetString(facilityData.FacilityRef.L10N().ExtName);
 
 		viewTransform.Find ("Needs").gameObject.SetActive (true);

@@ -3,7 +3,6 @@ using QuavaRix;
 using QuavaRix.Blueprint;
 using BlueprintFlow.BlueprintControlFlow;
 using CrossCutting.Adapter;
-using QuavaRix.Track;
 
 /// <summary>
 /// Pairs a factory product with its display state in the factory widget.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using QuavaRix;
 using QuavaRix.Blueprint;
-using QuavaRix.Structure;
 
 public class FameEffectWidget : PopupBaseType1 {
 

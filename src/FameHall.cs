@@ -1,5 +1,4 @@
 using UnityEngine;
-using QuavaRix.Structure;
 using QuavaRix;
 /// <summary>
 /// Holds no members; only the component type exists.

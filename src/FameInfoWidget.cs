@@ -1,5 +1,4 @@
 using QuavaRix;
-using QuavaRix.Structure;
 
 public class FameInfoWidget : PopupBaseType1
 {

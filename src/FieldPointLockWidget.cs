@@ -1,6 +1,5 @@
 using UnityEngine;
 using QuavaRix;
-using QuavaRix.Structure;
 
 /// <summary>
 /// Notice shown when an area is locked below a field-point limit.

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using QuavaRix;
-using QuavaRix.Logic;
 
 public class FurnitureCategoryItemCellData : IReuseCellData
 {

@@ -12,7 +12,6 @@ using Pathfinding.ClipperLib;
 
 using Action = Core.Action;
 using Blueprint = QuavaRix.Blueprint;
-using MainQuestEvent = QuavaRix.Blueprint.MainQuestEvent;
 
 public static partial class NetworkHelper
 {

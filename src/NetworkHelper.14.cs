@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Core;
 using QuavaRix;
-using StringLiteral = QuavaRix.StringLiteral;
 using Thrift;
 using ProudNet;
 using ValueType = QuavaRix.ValueType; // for disambiguate in KH

@@ -7,11 +7,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using QuavaRix;
-using QuavaRix.Protocol;
-using QuavaRix.Data;
-using QuavaRix.Trade;
-using QuavaRix.Trade.Data;
-using QuavaRix.Utility;
 using Transition;
 using Follower.Model;
 using MyJson;
@@ -20,7 +15,6 @@ using TNetworkManager = NetworkManager;
 
 using NetworkMessage = System.Collections.Generic.Dictionary<string, System.Object>;
 using Type = System.Type;
-using BTInfo = QuavaRix.Protocol.BehaviorTreeInfo;
 using Network;
 
 using Core;

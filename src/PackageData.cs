@@ -1,8 +1,6 @@
 using System;
 using QuavaRix;
 using QuavaRix.Blueprint;
-using QuavaRix.Game;
-using QuavaRix.Model;
 
 public class PackageData
 {

@@ -8,8 +8,6 @@ using OnNotifyMessageDialogDelegate = NotifyDialog.OnNotifyMessageDialogDelegate
 using MessageResult = NotifyDialog.MessageResult;
 using TownDayNightState = QuavaRix.TownDayNightState;
 using QuavaRix.Blueprint;
-using QuavaRix.General;
-using QuavaRix.Trade;
 
 /// <summary>
 /// Settings popup with tabbed views for sound, display, language, push notifications, linked

@@ -14,7 +14,7 @@ using Reactive;
 /// Tutorial scene that guides the player to place farm plots until the number of farms reaches the
 /// count allowed by the prop data, then reports the tutorial as closed.
 /// </summary>
-public class T_BuyFarm : TutorialBase, QuavaRix.ICutscene
+public class T_BuyFarm : TutorialBase, ICutscene
 {
     /// <summary>
     /// Placement-grid effect spawned by PlayAnimation as the drag target; Play destroys it if it is

@@ -15,7 +15,7 @@ using Reactive;
 /// Tutorial scene that has the player fill the tutorial ranch up to three livestock, then reports
 /// completion.
 /// </summary>
-public class T_BuyLivestock : TutorialBase, QuavaRix.ICutscene
+public class T_BuyLivestock : TutorialBase, ICutscene
 {
     /// <summary>
     /// Static target positions for the lemur and player after the purchase; nothing in this file

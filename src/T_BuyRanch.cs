@@ -13,7 +13,7 @@ using Reactive;
 /// Tutorial scene that has the player place the tutorial ranch if it does not exist yet, then
 /// reports completion.
 /// </summary>
-public class T_BuyRanch : TutorialBase, QuavaRix.ICutscene
+public class T_BuyRanch : TutorialBase, ICutscene
 {
     public IEnumerator Prepare()
     {

@@ -12,7 +12,7 @@ using Reactive;
 /// Final tutorial scene: Wiz repeats his dialogue until the player has changed their nickname, then
 /// returns to a waypoint and the completion is saved.
 /// </summary>
-public class T_ChangeName : TutorialBase, QuavaRix.ICutscene
+public class T_ChangeName : TutorialBase, ICutscene
 {
     public IEnumerator Prepare()
     {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using QuavaRix.Transfer;
 using QuavaRix;
 
 /// <summary>

@@ -149,7 +149,7 @@ public abstract class TutorialBase : NTAgentHelper
 	public IEnumerator StartMovie( string name )
 	{
 		// 씬이 정해지지 않았으면 플레이 시키지 않음
-		if( GameManager.CurrentScene == QuavaRix.Scene.None )
+		if( GameManager.CurrentScene == SceneType.None )
 		{
 			yield break;
 		}
@@ -182,7 +182,7 @@ public abstract class TutorialBase : NTAgentHelper
 	public static void PlayMovie( string name, bool multiPlay = false )
 	{
 		// 씬이 정해지지 않았으면 플레이 시키지 않음
-		if( GameManager.CurrentScene == QuavaRix.Scene.None )
+		if( GameManager.CurrentScene == SceneType.None )
 		{
 			return;
 		}

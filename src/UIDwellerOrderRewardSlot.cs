@@ -1,5 +1,4 @@
 using UnityEngine;
-using QuavaRix.Core;
 using QuavaRix.Blueprint;
 
 /// <summary>
@@ -22,7 +21,7 @@ public class DwellerOrderRewardSlot : UIReuseScrollViewCell
 
     void UpdateRewardView()
     {
-        DwellerOrderReward Reward = QuavaRix.BlueprintStorage.Instance.Tables.DwellerOrderReward[itemData.RewarRefId];
+        DwellerOrderReward Reward = BlueprintStorage.Instance.Tables.DwellerOrderReward[itemData.RewarRefId];
         transform.Find("Child/Storage").GetComponent<UILabel>().text = Reward.Qty.ToString();
         // The grade badge starts hidden because cells are reused; only the Equipment branch shows
         // it again, so a stale badge never carries over from an earlier reward.
@@ -35,23 +34,23 @@ public class DwellerOrderRewardSlot : UIReuseScrollViewCell
         }
         else if(Reward.RewardItemType == DwellerOrderRewardType.Stuff)
         {
-            var stuffRef = QuavaRix.BlueprintStorage.Instance.Tables.Stuff[Reward.RewardItemId];
+            var stuffRef = BlueprintStorage.Instance.Tables.Stuff[Reward.RewardItemId];
             iconTexture.GetComponent<UITexture>().mainTexture = ResourceHelper.GetItemIconTextureByName(stuffRef.Name);
         }
         else if(Reward.RewardItemType == DwellerOrderRewardType.Artifact)
         {
-            var artifactRef = QuavaRix.BlueprintStorage.Instance.Tables.Artifact[Reward.RewardItemId];
+            var artifactRef = BlueprintStorage.Instance.Tables.Artifact[Reward.RewardItemId];
             iconTexture.GetComponent<UITexture>().mainTexture = ResourceHelper.GetFieldDecoIconTextureByName(artifactRef.BundleNumber,artifactRef.Exterior);
         }
         else if(Reward.RewardItemType == DwellerOrderRewardType.Equipment)
         {
-            var equipRef = QuavaRix.BlueprintStorage.Instance.Tables.Equipment[Reward.RewardItemId];
+            var equipRef = BlueprintStorage.Instance.Tables.Equipment[Reward.RewardItemId];
             iconTexture.GetComponent<UITexture>().mainTexture = ResourceHelper.GetEquipmentIconTextureByName(equipRef.BundleNumber,equipRef.Name);;                 
             GUIUtil.SetEquipmentGrade(transform.Find("Child/Grade").GetComponent<UISprite>(), equipRef.Grade);
         }
         else if(Reward.RewardItemType == DwellerOrderRewardType.Furniture)
         {
-            var furniRef = QuavaRix.BlueprintStorage.Instance.Tables.Furniture[Reward.RewardItemId];
+            var furniRef = BlueprintStorage.Instance.Tables.Furniture[Reward.RewardItemId];
             iconTexture.GetComponent<UITexture>().mainTexture = ResourceHelper.GetFurnitureIconTextureByName(furniRef.BundleNumber,furniRef.Name);
         }
     }
@@ -63,7 +62,7 @@ public class DwellerOrderRewardSlot : UIReuseScrollViewCell
         ManagerBase<WidgetManager>.Instance.HideWidget("Tooltip Storage Item");
         ManagerBase<WidgetManager>.Instance.HideWidget("Tooltip Equipment");
 
-        DwellerOrderReward Reward = QuavaRix.BlueprintStorage.Instance.Tables.DwellerOrderReward[itemData.RewarRefId];
+        DwellerOrderReward Reward = BlueprintStorage.Instance.Tables.DwellerOrderReward[itemData.RewarRefId];
 
         // Artifact rewards open the prop action tooltip as FieldDeco, matching the field deco icon
         // loader used for them in UpdateRewardView.

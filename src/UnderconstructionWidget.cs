@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using Core;
 using QuavaRix;
-using QuavaRix.Fellow;
 using QuavaRix.Blueprint;
 
 /// <summary>

@@ -1,19 +1,14 @@
 using UnityEngine; 
 
-using QuavaRix.ChatData;
-using QuavaRix.SimpleJSON;
 
 using Thrift.Collections;
 using Thrift.Protocol;
 using System.ComponentModel.Design.Serialization;
 
 using QuavaRix;
-using QuavaRix.UIFrame;
-using QuavaRix.Fellow;
 
 using QuavaRix.Blueprint;
 
-using Account = QuavaRix.Account;
 using ProudNetClient;
 
 

@@ -1,6 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
+using Core.Utility;
 using QuavaRix;
 using Thrift.Protocol;
 using Thrift.Transport;
@@ -8,32 +8,57 @@ using Xunit;
 
 public class ProtocolTests
 {
-    static T RoundTrip<T>(TBase message) where T : TBase, new()
+    static T RoundTrip<T>(object message)
     {
+        ISerializer serializer = ProtocolSerializerFactory.Create();
         var stream = new MemoryStream();
-        message.Write(new TBinaryProtocol(new TStreamTransport(null, stream)));
-        stream.Position = 0;
-        var read = new T();
-        read.Read(new TBinaryProtocol(new TStreamTransport(stream, null)));
-        return read;
+        serializer.Serialize(stream, message);
+        return serializer.Deserialize<T>(new MemoryStream(stream.ToArray()));
     }
 
     [Fact]
-    public void ANestedChangeComesBackWithItsFields()
+    public void ARequestComesBackWithItsFields()
     {
-        var notice = new RealTimeNotice
+        var req = new ESEntryPointReq
         {
-            StartAt = new DateTime(2026, 1, 2),
-            Title = new Dictionary<string, string> { { "en", "Hello" } },
-            ClientRevisionMax = 0,
+            Version = new ClientVersion { Protocol = 3, Revision = 0 },
+            ConnectionMode = ConnectionMode.ForTownVisit,
+            AvatarId = 1L << 40,
+            DeviceLangCode = "ko",
+            TownId = 7,
         };
-        var change = new RealTimeNoticeChangeBase { RealTimeNoticeChangeAdd = new RealTimeNoticeChangeAdd { NewRealTimeNotice = notice } };
 
-        var read = RoundTrip<RealTimeNoticeChangeBase>(change).RealTimeNoticeChangeAdd.NewRealTimeNotice;
+        var read = RoundTrip<ESEntryPointReq>(req);
 
-        Assert.Equal(new DateTime(2026, 1, 2), read.StartAt);
-        Assert.Equal("Hello", read.Title["en"]);
-        Assert.Null(read.Content);
+        Assert.Equal(3, read.Version.Protocol);
+        Assert.Equal(0, read.Version.Revision);
+        Assert.Equal(ConnectionMode.ForTownVisit, read.ConnectionMode);
+        Assert.Equal(1L << 40, read.AvatarId);
+        Assert.Equal("ko", read.DeviceLangCode);
+        Assert.Equal(7, read.TownId);
+        Assert.Null(read.MccCountryCode);
+    }
+
+    [Fact]
+    public void AnAckHoldsItsListOfChanges()
+    {
+        var ack = new RoadShopCapacityIncreaseAck
+        {
+            Result = RoadShopResult.Ok,
+            RoadShopChangeList = new List<RoadShopChangeBase>
+            {
+                new RoadShopChangeBase { RoadShopChangeCapacity = new RoadShopChangeCapacity { Capacity = 12 } },
+                new RoadShopChangeBase { RoadShopChangeItemRemove = new RoadShopChangeItemRemove { SlotNo = 2 } },
+            },
+        };
+
+        var read = RoundTrip<RoadShopCapacityIncreaseAck>(ack);
+
+        Assert.Equal(2, read.RoadShopChangeList.Count);
+        Assert.Equal(12, read.RoadShopChangeList[0].RoadShopChangeCapacity.Capacity);
+        Assert.Null(read.RoadShopChangeList[0].RoadShopChangeItemRemove);
+        Assert.Equal(2, read.RoadShopChangeList[1].RoadShopChangeItemRemove.SlotNo);
+        Assert.Null(read.MoneyChangeList);
     }
 
     [Fact]

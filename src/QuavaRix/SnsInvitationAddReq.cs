@@ -3,20 +3,6 @@ using System.Linq;
 using Thrift;
 using Thrift.Protocol;
 using Thrift.Transport;
-using GFUnity;
-using Ns;
-using StatSystem;
-using PdCommon;
-using FieldManager;
-using HouseSystem;
-using PortraitSystem;
-using StampSystem;
-using TimeSystem;
-using SkillSystem;
-using MailSystem;
-using FriendSystem;
-using GuildSystem;
-using PvpSystem;
 
 namespace QuavaRix
 {

@@ -4,20 +4,6 @@ using System.Collections.Generic;
 using Thrift;
 using Thrift.Protocol;
 using Thrift.Transport;
-using GFUnity;
-using Ns;
-using StatSystem;
-using PdCommon;
-using FieldManager;
-using HouseSystem;
-using PortraitSystem;
-using StampSystem;
-using TimeSystem;
-using SkillSystem;
-using MailSystem;
-using FriendSystem;
-using GuildSystem;
-using PvpSystem;
 
 namespace QuavaRix
 {

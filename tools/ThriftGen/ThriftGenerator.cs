@@ -6,8 +6,9 @@
 // The IDL subset it reads:
 //   namespace csharp QuavaRix.Blueprint       the C# namespace of what the file declares
 //   include "other.thrift"                    accepted; names resolve across all files anyway
-//   typedef i64 DateTime                      DateTime is built in: System.DateTime in C#, i64
-//                                             ticks on the wire (new DateTime(ReadI64()) / .Ticks)
+//   typedef i64 DateTime                      DateTime and TimeSpan are built in: System.DateTime and
+//                                             System.TimeSpan in C#, i64 ticks on the wire
+//                                             (new DateTime(ReadI64()) / .Ticks)
 //   typedef i32 Ref                           any other typedef is a plain alias
 //   enum Gender { Undefined = 0, Male = 1 }   a C# enum with explicit values (missing ones count on)
 //   struct X { 1: optional i32 Count = 5 }    a class; optional/required are read and ignored; a
@@ -18,7 +19,8 @@
 //   (cs.attribute = "Flags")                  after a struct, enum or field: a C# attribute on it
 //   (cs.indexer)                              after a map field: a get-only this[key] indexer
 //   /// text  or  /** text */                 a doc comment: /// <summary> on the class/property
-// Types: bool, byte and i8 (sbyte), i16 (short), i32 (int), i64 (long), double, string,
+// Types: bool, byte and i8 (sbyte), i16 (short), i32 (int), i64 (long), double, float (a double
+// on the wire, since Thrift has no float, for fields the callers use as float), string,
 // binary (byte[]), list<T> (List<T>), set<T> (Thrift.Collections.THashSet<T>), map<K,V>
 // (Dictionary<K,V>), and named types, plain or qualified (Direction, Blueprint.Direction,
 // QuavaRix.Blueprint.Direction). A name is looked up in the file's namespace and its parents, then
@@ -118,7 +120,7 @@ namespace ThriftGen
 
     sealed class RType
     {
-        public string Kind; // Bool Byte I16 I32 I64 Double String Binary DateTime Enum Struct List Set Map
+        public string Kind; // Bool Byte I16 I32 I64 Double String Binary Ticks Enum Struct List Set Map
         public string Cs, Wire; // the C# type, and the TType member it travels as
         public RType A, B;      // a container's element, or its key and value
     }
@@ -456,6 +458,7 @@ namespace ThriftGen
             { "i32", new[] { "I32", "int", "I32" } },
             { "i64", new[] { "I64", "long", "I64" } },
             { "double", new[] { "Double", "double", "Double" } },
+            { "float", new[] { "Float", "float", "Double" } },
             { "string", new[] { "String", "string", "String" } },
             { "binary", new[] { "Binary", "byte[]", "String" } },
         };
@@ -479,9 +482,9 @@ namespace ThriftGen
                 string kind = char.ToUpperInvariant(t.Name[0]) + t.Name.Substring(1);
                 return new RType { Kind = kind, Cs = cs, Wire = kind, A = a, B = v };
             }
-            if (t.Name == "DateTime" || t.Name == "System.DateTime")
+            if (t.Name == "DateTime" || t.Name == "System.DateTime" || t.Name == "TimeSpan" || t.Name == "System.TimeSpan")
             {
-                return new RType { Kind = "DateTime", Cs = "DateTime", Wire = "I64" };
+                return new RType { Kind = "Ticks", Cs = t.Name.Replace("System.", ""), Wire = "I64" };
             }
             var hits = Scope(ns).Select(s => Join(s, t.Name)).Where(Exists).Take(1).ToList();
             if (hits.Count == 0)
@@ -640,8 +643,8 @@ namespace ThriftGen
             string k = f.R.Kind;
             string v = k == "Bool" && (c.Text == "true" || c.Text == "false") ? c.Text
                 : k == "Bool" && c.Kind == 'n' ? (c.Text == "0" ? "false" : "true")
-                : c.Kind == 'n' && "Byte I16 I32 I64 Double Enum".Split(' ').Contains(k) ? "(" + f.R.Cs + ")(" + c.Text + ")"
-                : c.Kind == 'n' && k == "DateTime" ? "new DateTime(" + c.Text + "L)"
+                : c.Kind == 'n' && "Byte I16 I32 I64 Double Float Enum".Split(' ').Contains(k) ? "(" + f.R.Cs + ")(" + c.Text + ")"
+                : c.Kind == 'n' && k == "Ticks" ? "new " + f.R.Cs + "(" + c.Text + "L)"
                 : c.Kind == 's' && k == "String" ? "\"" + c.Text + "\""
                 : c.Kind == 'i' && k == "Enum" ? f.R.Cs + "." + c.Text.Substring(c.Text.LastIndexOf('.') + 1)
                 : null;
@@ -675,8 +678,11 @@ namespace ThriftGen
                 case "Enum":
                     W($"{set}({t.Cs})ip.ReadI32();");
                     break;
-                case "DateTime":
-                    W($"{set}new DateTime(ip.ReadI64());");
+                case "Ticks":
+                    W($"{set}new {t.Cs}(ip.ReadI64());");
+                    break;
+                case "Float":
+                    W($"{set}(float)ip.ReadDouble();");
                     break;
                 case "List":
                 case "Set":
@@ -733,8 +739,11 @@ namespace ThriftGen
                 case "Enum":
                     W($"op.WriteI32((int){value});");
                     break;
-                case "DateTime":
+                case "Ticks":
                     W($"op.WriteI64({value}.Ticks);");
+                    break;
+                case "Float":
+                    W($"op.WriteDouble({value});");
                     break;
                 case "Map":
                     W($"op.WriteMapBegin(new TMap(TType.{t.A.Wire}, TType.{t.B.Wire}, {value}.Count));");
