@@ -1,5 +1,4 @@
 using Core;
-using Service;
 using UnityEngine;
 
 /// <summary>

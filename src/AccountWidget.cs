@@ -1,7 +1,4 @@
 using Core;
-using Database;
-using OdinSerializer;
-using Service;
 using QuavaRix;
 using QuavaRix.Blueprint;
 using UnityEngine;

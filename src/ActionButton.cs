@@ -1,4 +1,3 @@
-using SimpleJSON;
 
 /// <summary>
 /// Values are explicit and dense from 0 to 87; the numbers may be stored or sent elsewhere, so

@@ -11,6 +11,8 @@ using STRING = BehaviorTree.StringValue;
 /// </summary>
 public class ActionButtonVariable : BlackboardVariableBase
 {
+	private ActionButtonID buttonID;
+
 	private ActionButtonVariable()
 	{
 	}

@@ -11,6 +11,8 @@ using STRING = BehaviorTree.StringValue;
 /// </summary>
 public class AgentStateVariable : BlackboardVariableBase
 {
+	private AgentData agentData;
+
 	private AgentStateVariable()
 	{
 	}

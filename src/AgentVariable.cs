@@ -15,6 +15,11 @@ using FLOAT = BehaviorTree.FloatValue;
 /// </summary>
 public class AgentVariable : BlackboardVariableBase
 {
+	private AgentData agentData;
+	private NpcData npcData;
+	private NpcRefVariable npcRefVar;
+	private NpcDataVariable npcDataVar;
+
 	private AgentVariable()
 	{
 	}

@@ -141,8 +141,8 @@ public class AnimalGroupController : ObjectController
 
         foreach (var data in this.delayedAnimals.Values)
         {
-            // Loitering animals stay queued and are checked again at each interval.
-            if (data.State == AnimalState.Loitering)
+            // Animals not yet due stay queued and are checked again at each interval.
+            if (data.State == AnimalData.AnimalState.NotYet)
             {
                 continue;
             }      

@@ -215,7 +215,7 @@ public class AuthCtxStart : IAuthContext
 					{
 						// The shop may have expired since it was bought, so it must still be in
 						// the list and not a dummy.
-						Shop foundShop = townBag.ShopList != null ? townBag.ShopList.Find(obj => obj.ShopNo == buildingID) : null;
+						QuavaRix.Shop foundShop = townBag.ShopList != null ? townBag.ShopList.Find(obj => obj.ShopNo == buildingID) : null;
 						
 						// 점포 구매 후 시간이 지나 만료되었을 수 있음
 						if (foundShop != null && BlueprintStorage.Instance.Tables.Shop[foundShop.ShopRef].Dummy == false)

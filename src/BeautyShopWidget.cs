@@ -607,7 +607,7 @@ public class BeautyShopWidget : PopupBaseSlideH
     private void SendPacket()
     {
         if(this.removeHeadAcc) // Auto strip
-            NetworkHelper.SendOutfitRemove(Socket.HeadAcc);
+            NetworkHelper.SendOutfitRemove(Socket.HeadAcc, GOAction.New());
         
         // Both colour IDs come from the current selections, not from indices.
         int currentHairColorId = this.hairColorPresets[this.hues[this.currentHueIndex].HueGroup][this.currentBrightnessIndex].ID;

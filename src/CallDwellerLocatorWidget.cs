@@ -1,5 +1,4 @@
 using UnityEngine;
-using Build;
 
 // 드루에게 부르기 콜.
 public class CallDwellerLocatorWidget : WidgetBase

@@ -22,7 +22,7 @@ public enum CommandCategory
 
 public enum ConnectionState
 {
-    Disconnected,
+    Offline,
     Connected,
     Connecting,
 }

@@ -17,7 +17,7 @@ public class ConfigureTownJob : IJob
 	private bool                visitIndoor        = false;
 	private WarpContext         warpCtx            = null;
 
-	public ConfigureTownJob(Int64 townID, QuavaRix.TownBag townBag, bool visitIndoor, WarpContext warpCtx)
+	public ConfigureTownJob(Int64 townID, QuavaRix.TownBag townBag, bool visitIndoor, WarpContext warpCtx = null)
 	{
 		this.townID     = townID;
 		this.townBag    = townBag;

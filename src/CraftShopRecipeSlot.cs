@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Core;
-using Core.EventSystem;
-using Core.Utilities;
 using QuavaRix;
 using QuavaRix.Blueprint;
 

@@ -5,7 +5,6 @@ using UnityEngine;
 
 using QuavaRix;
 using QuavaRix.Blueprint;
-using NetworkServiceSupport;
 
 public class CraftShopWidget : PopupBaseType1
 {

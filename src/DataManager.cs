@@ -3,6 +3,7 @@ using QuavaRix.Blueprint;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Pathfinding;
 using UnityEngine;
 using Blueprint = QuavaRix.Blueprint;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using QuavaRix;
 using QuavaRix.Blueprint;
-using BlueprintFlow.BlueprintControlFlow;
-using CrossCutting.Adapter;
 
 /// <summary>
 /// Pairs a factory product with its display state in the factory widget.

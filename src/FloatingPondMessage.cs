@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Core;
 using Talkative;
-using Bundle;
 using LitJson;
 using QuavaRix;
 using QuavaRix.Blueprint;

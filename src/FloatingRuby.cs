@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Core;
 using Talkative;
-using Bundle;
 using LitJson;
 using System.Collections.Generic;
 using QuavaRix;

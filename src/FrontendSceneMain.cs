@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using TS;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -195,7 +194,7 @@ public class FrontendSceneMain : MonoBehaviour
             .Subscribe(GameObserver.GetGameObserver());
     }
 
-    IObservable<SystemResult> GetFrontendFlowPhase1()
+    UniRx.IObservable<SystemResult> GetFrontendFlowPhase1()
     {
         // Order matters. Entry meta supplies the hub URLs used by InitializeCylarixHub. The hub
         // must be initialized before login, and login comes before the country list and the
@@ -211,7 +210,7 @@ public class FrontendSceneMain : MonoBehaviour
             );
     }
 
-    public IObservable<SystemResult> GetFrontendFlowPhase2()
+    public UniRx.IObservable<SystemResult> GetFrontendFlowPhase2()
     {
         // The start user ID is saved right after the first entry server connect. The account
         // checks after it may change the user, and ConnectEntryServerIfAccountSwitched compares
@@ -301,13 +300,13 @@ public class FrontendSceneMain : MonoBehaviour
 
 
     #region main flow observable
-    IObservable<SystemResult> GetObservable_DownloadEntryMeta()
+    UniRx.IObservable<SystemResult> GetObservable_DownloadEntryMeta()
     {
         return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
             DownloadEntryMeta(observer, cancellationToken));
     }
 
-    IEnumerator DownloadEntryMeta(IObserver<SystemResult> observer, CancellationToken cancellationToken)
+    IEnumerator DownloadEntryMeta(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken)
     {
         // Entry meta is reused for 30 minutes after the last successful fetch. Later runs of this
         // flow within that window skip the request and go straight to success.
@@ -367,7 +366,7 @@ public class FrontendSceneMain : MonoBehaviour
         observer.OnCompleted();
     }
 
-    IObservable<SystemResult> GetObservable_ShowGameTitle()
+    UniRx.IObservable<SystemResult> GetObservable_ShowGameTitle()
         => Observable.Create<SystemResult>((observer) =>
         {
             if (!GameConfig.Build.UseCylarixHub)
@@ -391,13 +390,13 @@ public class FrontendSceneMain : MonoBehaviour
             return Disposable.Empty;
         });
 
-    IObservable<SystemResult> GetObservable_InitializeCylarixHub()
+    UniRx.IObservable<SystemResult> GetObservable_InitializeCylarixHub()
     {
         return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
             InitializeCylarixHub(observer, cancellationToken));
     }
 
-    IEnumerator InitializeCylarixHub(IObserver<SystemResult> observer, CancellationToken cancellationToken)
+    IEnumerator InitializeCylarixHub(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken)
     {
         if (GameConfig.Build.UseCylarixHub && !CylarixHubMain.Instance.IsInitialized())
         {
@@ -413,13 +412,13 @@ public class FrontendSceneMain : MonoBehaviour
         observer.OnCompleted();
     }
 
-    IObservable<SystemResult> GetObservable_LoginCylarixHub()
+    UniRx.IObservable<SystemResult> GetObservable_LoginCylarixHub()
     {
         return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
             LoginCylarixHub(observer, cancellationToken));
     }
 
-    IEnumerator LoginCylarixHub(IObserver<SystemResult> observer, CancellationToken cancellationToken)
+    IEnumerator LoginCylarixHub(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken)
     {
         if (GameConfig.Build.UseCylarixHub)
         {
@@ -477,13 +476,13 @@ public class FrontendSceneMain : MonoBehaviour
         observer.OnCompleted();
     }
 
-    IObservable<SystemResult> GetObservable_GetCountryList()
+    UniRx.IObservable<SystemResult> GetObservable_GetCountryList()
     {
         return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
             GetCountryList(observer, cancellationToken));
     }
 
-    IEnumerator GetCountryList(IObserver<SystemResult> observer, CancellationToken cancellationToken)
+    IEnumerator GetCountryList(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken)
     {
         if (GameConfig.Build.UseCylarixHub)
         {
@@ -504,13 +503,13 @@ public class FrontendSceneMain : MonoBehaviour
         observer.OnCompleted();
     }
 
-    IObservable<SystemResult> GetObservable_CheckClientVersion()
+    UniRx.IObservable<SystemResult> GetObservable_CheckClientVersion()
     {
         return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
             CheckClientVersion(observer, cancellationToken));
     }
 
-    IEnumerator CheckClientVersion(IObserver<SystemResult> observer, CancellationToken cancellationToken)
+    IEnumerator CheckClientVersion(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken)
     {
         if (GameConfig.Build.UseCylarixHub)
         {
@@ -526,13 +525,13 @@ public class FrontendSceneMain : MonoBehaviour
         observer.OnCompleted();
     }
 
-    IObservable<SystemResult> GetObservable_SaveToHubIfNewShardID()
+    UniRx.IObservable<SystemResult> GetObservable_SaveToHubIfNewShardID()
     {
         return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
             SaveToHubIfNewShardID(observer, cancellationToken));
     }
 
-    IEnumerator SaveToHubIfNewShardID(IObserver<SystemResult> observer, CancellationToken cancellationToken)
+    IEnumerator SaveToHubIfNewShardID(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken)
     {
         if (GameConfig.Build.UseCylarixHub && GameManager.Account.NewShardID)
         {
@@ -551,7 +550,7 @@ public class FrontendSceneMain : MonoBehaviour
         observer.OnCompleted();
     }
 
-    IObservable<SystemResult> GetObservable_SaveStartUserID()
+    UniRx.IObservable<SystemResult> GetObservable_SaveStartUserID()
     {
         return Observable.Create<SystemResult>((observer) =>
         {
@@ -565,13 +564,13 @@ public class FrontendSceneMain : MonoBehaviour
         });
     }
 
-    IObservable<SystemResult> GetObservable_CheckNativePlatformAccount()
+    UniRx.IObservable<SystemResult> GetObservable_CheckNativePlatformAccount()
     {
         return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
             CheckNativePlatformAccount(observer, cancellationToken));
     }
 
-    IEnumerator CheckNativePlatformAccount(IObserver<SystemResult> observer, CancellationToken cancellationToken)
+    IEnumerator CheckNativePlatformAccount(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken)
     {
         if (GameConfig.Build.UseCylarixHub)
         {
@@ -600,13 +599,13 @@ public class FrontendSceneMain : MonoBehaviour
         observer.OnCompleted();
     }
 
-    IObservable<SystemResult> GetObservable_CheckFacebookExternalAccount()
+    UniRx.IObservable<SystemResult> GetObservable_CheckFacebookExternalAccount()
     {
         return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
             CheckFacebookExternalAccount(observer, cancellationToken));
     }
 
-    IEnumerator CheckFacebookExternalAccount(IObserver<SystemResult> observer, CancellationToken cancellationToken)
+    IEnumerator CheckFacebookExternalAccount(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken)
     {
         if (GameConfig.Build.UseCylarixHub)
         {
@@ -632,13 +631,13 @@ public class FrontendSceneMain : MonoBehaviour
         observer.OnCompleted();
     }
 
-    IObservable<SystemResult> GetObservable_CheckLoginPopup()
+    UniRx.IObservable<SystemResult> GetObservable_CheckLoginPopup()
     {
         return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
             CheckLoginPopup(observer, cancellationToken));
     }
 
-    IEnumerator CheckLoginPopup(IObserver<SystemResult> observer, CancellationToken cancellationToken)
+    IEnumerator CheckLoginPopup(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken)
     {
         if (GameConfig.Build.UseCylarixHub)
         {
@@ -654,7 +653,7 @@ public class FrontendSceneMain : MonoBehaviour
         observer.OnCompleted();
     }
 
-    IObservable<SystemResult> GetObservable_ConnectEntryServerIfAccountSwitched()
+    UniRx.IObservable<SystemResult> GetObservable_ConnectEntryServerIfAccountSwitched()
     {
         // The comparison happens when Phase 2 is built, which is before Concat runs any step. It
         // therefore sees the user ID as it was at that moment, not after the account checks.
@@ -666,13 +665,13 @@ public class FrontendSceneMain : MonoBehaviour
         return Observable.Empty<SystemResult>();
     }
 
-    IObservable<SystemResult> GetObservable_WaitForPauseFlag()
+    UniRx.IObservable<SystemResult> GetObservable_WaitForPauseFlag()
     {
         return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
             WaitForPauseFlag(observer, cancellationToken));
     }
 
-    IEnumerator WaitForPauseFlag(IObserver<SystemResult> observer, CancellationToken cancellationToken)
+    IEnumerator WaitForPauseFlag(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken)
     {
         // The wait also ends on cancellation, and then no value is emitted, so later steps do not
         // run.
@@ -689,7 +688,7 @@ public class FrontendSceneMain : MonoBehaviour
     }
 
 
-    IObservable<SystemResult> GetObservable_SetLanguage()
+    UniRx.IObservable<SystemResult> GetObservable_SetLanguage()
     {
         return Observable.Create<SystemResult>((observer) =>
         {
@@ -701,7 +700,7 @@ public class FrontendSceneMain : MonoBehaviour
         });
     }
 
-    IObservable<SystemResult> GetObservable_LoginGame()
+    UniRx.IObservable<SystemResult> GetObservable_LoginGame()
         => Observable.Create<SystemResult>((observer) =>
         {
             LoginGame();
@@ -735,13 +734,13 @@ public class FrontendSceneMain : MonoBehaviour
         ManagerBase<NetworkManager>.Instance.BeginDSAuthSession(new AuthCtxStart(connectionMode));
     }
 
-    IObservable<SystemResult> GetObservable_LoadAndDownloadAssets()
+    UniRx.IObservable<SystemResult> GetObservable_LoadAndDownloadAssets()
     {
         return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
             LoadAndDownloadAssets(observer, cancellationToken));
     }
 
-    IEnumerator LoadAndDownloadAssets(IObserver<SystemResult> observer, CancellationToken cancellationToken)
+    IEnumerator LoadAndDownloadAssets(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken)
     {
         StartLoadingProgress();
 

@@ -135,6 +135,45 @@ public static class GameConfig {
 
 	public const string blockPosPrefix = "BlockPos_";
 
+	private const string EntryMetaUrlVariable = "ENTRY_META_URL";
+	private const string ConfigFilename = "GameConfig.txt";
+	private static string entryMetaUrl;
+
+	/// <summary>
+	/// Where the entry meta is fetched from; the meta names the entry server and the other
+	/// addresses. Read once from the ENTRY_META_URL environment variable, else from an
+	/// "EntryMetaUrl=..." line of GameConfig.txt in the persistent data folder, else the local
+	/// server on this machine.
+	/// </summary>
+	public static string EntryMetaUrl {
+		get {
+			if (entryMetaUrl == null) {
+				entryMetaUrl = Environment.GetEnvironmentVariable(EntryMetaUrlVariable);
+			}
+			if (string.IsNullOrEmpty(entryMetaUrl)) {
+				entryMetaUrl = ReadConfigValue("EntryMetaUrl") ?? "http://127.0.0.1:8080";
+			}
+			return entryMetaUrl;
+		}
+		set {
+			entryMetaUrl = value;
+		}
+	}
+
+	private static string ReadConfigValue(string key) {
+		string path = System.IO.Path.Combine(Application.persistentDataPath, ConfigFilename);
+		if (!System.IO.File.Exists(path)) {
+			return null;
+		}
+		foreach (string line in System.IO.File.ReadAllLines(path)) {
+			int split = line.IndexOf('=');
+			if (split > 0 && line.Substring(0, split).Trim() == key) {
+				return line.Substring(split + 1).Trim();
+			}
+		}
+		return null;
+	}
+
 	public static string GetEntryMetaUrl() {
 		string stage = "Default";
 #if UNITY_ANDROID
@@ -143,7 +182,7 @@ public static class GameConfig {
 #if UNITY_IPHONE
 		stage = "iOS";
 #endif
-		string url = ManagerBase<DataManager>.Instance.GetLocal().GetData(PlayerLocalData.Key.Dev_EntryMetaUrl, string.Format("{0}/{1}/EntryP{2}.json", GameConfig.Build.EntryMetaUrl.TrimEnd('/'), stage, Version.Protocol));
+		string url = ManagerBase<DataManager>.Instance.GetLocal().GetData(PlayerLocalData.Key.Dev_EntryMetaUrl, string.Format("{0}/{1}/EntryP{2}.json", GameConfig.EntryMetaUrl.TrimEnd('/'), stage, Version.Protocol));
 		return url;
 	}
 
@@ -342,7 +381,6 @@ public static class GameConfig {
 		public static bool UseCylarixHub = true;
 		public static bool UseTutorial = true;
 		public static AssetBundleSource AssetBundleSrcInPlayer = AssetBundleSource.WWW;
-		public static string EntryMetaUrl = "https://entry.example/pt-production-entry";
 	}
 	
 	public static class CurrentSetting {

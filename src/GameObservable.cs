@@ -6,14 +6,14 @@ using System.Collections.Generic;
 
 public static class GameObservable
 {
-	public static IObservable<SystemResult> GetObservable_ConnectEntryServer(long townID)
+	public static UniRx.IObservable<SystemResult> GetObservable_ConnectEntryServer(long townID)
 	{
 		// The coroutine is not started until the observable is subscribed, so nothing contacts the
 		// entry server before then.
 		return Observable.FromCoroutine<SystemResult> ((observer, cancellationToken) => ConnectEntryServer (observer, cancellationToken, townID));
 	}
 
-	public static IEnumerator ConnectEntryServer(IObserver<SystemResult> observer, CancellationToken cancellationToken, long townID)
+	public static IEnumerator ConnectEntryServer(UniRx.IObserver<SystemResult> observer, CancellationToken cancellationToken, long townID)
 	{
 		ManagerBase<EventLogManager>.Instance.FirstTimeExperience ("entry_point_start");
 
@@ -39,7 +39,7 @@ public static class GameObservable
 	}
 
 	// 각종 게임 정보 받아옴
-	public static IObservable<SystemResult> GetObservable_PreloadGameData()
+	public static UniRx.IObservable<SystemResult> GetObservable_PreloadGameData()
 	{
 		// PreloadData runs synchronously during Subscribe, so the subscriber blocks until loading
 		// ends or throws.
@@ -64,7 +64,7 @@ public static class GameObservable
 	}
 
 	// 마을 입장
-	public static IObservable<SystemResult> GetObservable_VisitTownOnStart(AuthCtxStart authCtx)
+	public static UniRx.IObservable<SystemResult> GetObservable_VisitTownOnStart(AuthCtxStart authCtx)
 	{
 		return Observable.Create<SystemResult> (observer => {
 			// Emits success right after sending the booking; the booking's own outcome is not
@@ -79,7 +79,7 @@ public static class GameObservable
 	}
 
 	// 마을간 마을 입장/워프 -> DS Auth 하고, UI 준비하고 Scene Move 후 async load
-	public static IObservable<SystemResult> GetObservable_VisitTownInTown(IAuthContext authCtx)
+	public static UniRx.IObservable<SystemResult> GetObservable_VisitTownInTown(IAuthContext authCtx)
 	{
 		// Success only means the DS auth session was begun, not that it finished.
 		return Observable.Create<SystemResult> (observer => {

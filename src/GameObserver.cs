@@ -1,11 +1,10 @@
 using System;
 using UniRx;
 using Core;
-using Core.UI;
 
 public static class GameObserver
 {
-	public static IObserver<SystemResult> GetGameObserver()
+	public static UniRx.IObserver<SystemResult> GetGameObserver()
 	{
 		// Errors other than SystemResultException are ignored here, so the player is shown nothing
 		// for them.

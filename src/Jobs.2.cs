@@ -659,7 +659,7 @@ public static partial class Jobs
     //---------------------------------------------------------------------
     // - Job - ErrorMessage
     //---------------------------------------------------------------------
-    public static System.Collections.IEnumerator ErrorMessage(string message, Core.Action<UnityEngine.GameObject> closeHandler)
+    public static System.Collections.IEnumerator ErrorMessage(string message, Core.Action<UnityEngine.GameObject> closeHandler = null)
     {
         // Logs the error text before any UI change, so it is recorded even if the popup fails. The
         // UI reset and popup then follow InfoMessage.

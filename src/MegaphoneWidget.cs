@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.ootii.Messages;
 using QuavaRix.Blueprint;
 
 // Note) 메가폰 위젯

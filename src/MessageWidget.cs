@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.ootii.Messages;
 using Core;
 
 public class MessageWidget : PopupBaseType1

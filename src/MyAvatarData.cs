@@ -55,6 +55,7 @@ public class MyAvatarData : AvatarData {
 	public AvatarSpecialBoardOrder	AvatarSpecialBoardOrder	{get;	set;}
 	public BoardOrderItemData	DeliveringOrder				{get;	set;}
 	public bool					OrderBoardChanged			{get;	set;}
+	public int					FXLevel						{get;	set;} // level the HUD shows; ResetFX sets it to Level
 	public List<SpecialtyBonusEvent> SpecialtyBonusEvent	{get;	set;}
 	public List<ThemeShopEvent> 	ThemeShopEventList		{get;	set;}
 

@@ -4,7 +4,7 @@ using QuavaRix;
 using QuavaRix.Blueprint;
 using UnityEngine;
 
-public static class NetworkHelper
+public static partial class NetworkHelper
 {
 	/// <summary>
 	/// Replaces the base look (face, skin, hair) for a cost. A Success reply applies outfit, money
@@ -233,7 +233,7 @@ public static class NetworkHelper
 					// only when it does.
 					if (widget != null)
 					{
-						MapGrid currentGrid = ManagerBase<AvatarManager>.Instance.GetPlayerCharacter().currentGrid;
+						Grid currentGrid = ManagerBase<AvatarManager>.Instance.GetPlayerCharacter().currentGrid;
 						widget.GetLSideMenu().UpdateDroppableButtons(currentGrid);
 					}
 				});

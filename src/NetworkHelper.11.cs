@@ -1,5 +1,3 @@
-using Actor;
-using GameActor;
 using QuavaRix;
 using UnityEngine;
 

@@ -1,14 +1,10 @@
 using Core;
-using Dar;
-using Skynet;
 using MiniJSON;
-using TssJirae;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using Pathfinding.ClipperLib;
 
 using Action = Core.Action;
 using Blueprint = QuavaRix.Blueprint;

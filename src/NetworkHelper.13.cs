@@ -1,7 +1,6 @@
 using UnityEngine;
 using Core;
 using QuavaRix;
-using Pathfinding.Serialization.JsonFx;
 
 public static partial class NetworkHelper
 {

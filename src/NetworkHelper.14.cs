@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Core;
 using QuavaRix;
 using Thrift;
-using ProudNet;
 using ValueType = QuavaRix.ValueType; // for disambiguate in KH
 
 public static partial class NetworkHelper {

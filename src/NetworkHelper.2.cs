@@ -93,7 +93,7 @@ public static partial class NetworkHelper
 	/// Buys a theme shop event pick. themeShopRef is used only for the analytics event and is not
 	/// sent to the server.
 	/// </summary>
-	public static void SendThemeShopEventBuy(int themeShopPickRef, int themeShopEventRef, int themeShopRef, GOAction nextFun, GOAction failFun)
+	public static void SendThemeShopEventBuy(int themeShopPickRef, int themeShopEventRef, int themeShopRef, GOAction nextFun = null, GOAction failFun = null)
 	{
 		ManagerBase<NetworkManager>.Instance.SendToTS(new ThemeShopEventBuyReq
 		{

@@ -10,7 +10,7 @@ using UnityEngine;
 /// jobs. Jobs pushed inside one ack handler run in push order, so state is applied before analytics
 /// and callbacks see it.
 /// </summary>
-public static class NetworkHelper
+public static partial class NetworkHelper
 {
 	public static void SendBarnCapacityIncrease(int wareHouseRef, GOAction ackHandler, GOAction successHandler)
 	{

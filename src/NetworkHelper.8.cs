@@ -7,15 +7,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using QuavaRix;
-using Transition;
-using Follower.Model;
-using MyJson;
-using NetworkUtils;
 using TNetworkManager = NetworkManager;
 
 using NetworkMessage = System.Collections.Generic.Dictionary<string, System.Object>;
 using Type = System.Type;
-using Network;
 
 using Core;
 

@@ -1,9 +1,7 @@
 using Core;
 using QuavaRix;
 
-using Action = Core.Action;
-
-public static class NetworkHelper
+public static partial class NetworkHelper
 {
 	static NetJobHandler jobProcAuth;
 	static Action<ShopItemUpdateAck, NetJobContext> ahShopItemUpdateAck;

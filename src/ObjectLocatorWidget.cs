@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataTypes;
 using Core;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Core;
-using DataTypes;
 using QuavaRix;
 using QuavaRix.Blueprint;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using QuavaRix.Blueprint;
-using Global.Data;
 
 /// <summary>
 /// Owns the flower controllers and their advert controllers for the loaded town, keyed by instance

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using QuavaRix;
 using QuavaRix.Blueprint;
 using Core;
 
@@ -633,7 +634,7 @@ public class PropStoreWidget : PopupBaseType1
         GameObject docks = buildingController.GetGameObject();
         ManagerBase<UIManager>.Instance.ChangeToBasicState();
         ManagerBase<UIManager>.Instance.SelectTarget(docks);
-        GameSceneNs.GameManager.Scene.CameraController.SetLookAtTarget(docks.transform);                
+        GameManager.Scene.CameraController.SetLookAtTarget(docks.transform);                
     }
     
     public void OnClickGoTicketShop()

@@ -1,5 +1,4 @@
 using Core;
-using NGUI.Sample;
 using QuavaRix;
 using UnityEngine;
 

@@ -1,10 +1,6 @@
 using System;
 using UnityEngine;
-using Json;
 using Core;
-using Core.Bridge;
-using SocketIOClient.Messages;
-using Core.Http;
 using QuavaRix;
 
 /// <summary>

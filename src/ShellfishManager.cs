@@ -2,7 +2,6 @@ using UnityEngine;
 using QuavaRix.Blueprint;
 using System.Collections.Generic;
 using System;
-using Global.Data;
 
 /// <summary>
 /// Owns the live shellfish controllers, the pool of free beach slots, and the queue of shellfish

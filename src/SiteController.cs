@@ -1,4 +1,3 @@
-using Global.Data;
 using QuavaRix.Blueprint;
 using UnityEngine;
 

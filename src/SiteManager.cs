@@ -1,7 +1,6 @@
 using UnityEngine;
 using QuavaRix.Blueprint;
 using System.Collections.Generic;
-using Global.Data;
 
 public class SiteManager : ManagerBase<SiteManager>, EventListener
 {

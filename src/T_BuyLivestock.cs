@@ -151,7 +151,7 @@ public class T_BuyLivestock : TutorialBase, ICutscene
             yield return NTAgentHelper.WaitUntil(() => propWidget.GetComponent<WidgetBaseEx>().IsExpanded());
             yield return NTAgentHelper.WaitUntil(() => propWidget.transform.Find("Child/Tabs/2/On").gameObject.activeSelf);
 
-            var ranch = propWidget.FindSlot(PropRefID_Ranch);
+            var ranch = propWidget.FindSlot(RanchRefID);
             if (ranch == null)
                 break;            
 

@@ -154,7 +154,7 @@ public class T_BuyRanch : TutorialBase, ICutscene
                 yield return NTAgentHelper.WaitUntil(() => propWidget.GetComponent<WidgetBaseEx>().IsExpanded());
                 yield return NTAgentHelper.WaitUntil(() => propWidget.transform.Find("Child/Tabs/2/On").gameObject.activeSelf);
 
-                var ranch = propWidget.FindSlot(PropRefID_Ranch);
+                var ranch = propWidget.FindSlot(RanchRefID);
 
                 if (ranch == null)
                     break;

@@ -1,6 +1,5 @@
 using Core;
 
-using Scene.GameMode;
 
 using QuavaRix;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using BT = BehaviorTree;
 using UnityEngine;
-using Data;
 using Core;
 using QuavaRix.Blueprint;
 
@@ -167,7 +166,7 @@ public class TraitPropFXActorCoPlay : TraitPropFX
             if (string.IsNullOrEmpty(clip.selectIf))
                 return clip;
 
-            BT.BoolValue result = blackboard.GetBoolFromExpr(clip.selectIf);
+            BT.BooleanValue result = blackboard.GetBoolFromExpr(clip.selectIf);
 
             if (result == BT.Const.True)
                 return clip;

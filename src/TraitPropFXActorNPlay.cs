@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using BT = BehaviorTree;
 using UnityEngine;
-using Data;
 using QuavaRix.Blueprint;
 
 // 한 개의 Prop에 n 개의 Actor가 동기화된 순서로 각각 다른 애니매이션 play. 예: 조리대에서 한 사람은 요리 그림을 보며 대기, 다른 사람은 요리 만들기
@@ -73,7 +72,7 @@ public class TraitPropFXActorNPlay : TraitPropFX
             if (string.IsNullOrEmpty(clip.selectIf))
                 return clip;
 
-            BT.BoolValue result = blackboard.GetBoolFromExpr(clip.selectIf);
+            BT.BooleanValue result = blackboard.GetBoolFromExpr(clip.selectIf);
 
             if (result == BT.Const.True)
                 return clip;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using BT = BehaviorTree;
 using UnityEngine;
-using Data;
 using QuavaRix.Blueprint;
 
 
@@ -58,7 +57,7 @@ public class TraitPropFXActorPlay : TraitPropFX
             if (string.IsNullOrEmpty(clip.selectIf))
                 return clip;
 
-            BT.BoolValue result = blackboard.GetBoolFromExpr(clip.selectIf);
+            BT.BooleanValue result = blackboard.GetBoolFromExpr(clip.selectIf);
 
             if (result == BT.Const.True)
                 return clip;

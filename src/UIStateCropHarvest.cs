@@ -90,7 +90,7 @@ public class UIStateCropHarvest : WorkStateBase
 	public override void Leave()
 	{
 		// During initial loading nothing is unlocked and base.Leave is not called.
-		if (GameManager.CurrentScene == GameScene.InitialLoading)
+		if (GameManager.CurrentScene == SceneType.TownIdle)
 		{
 			return;
 		}

@@ -1,4 +1,3 @@
-using PROJECT.Common;
 using QuavaRix;
 using UnityEngine;
 

@@ -14,7 +14,7 @@ public class VisitBuildingJob : IJob
 	private WarpContext         warpCtx        = null;
 	private BuildingData        buildingData   = null;
 
-	public VisitBuildingJob(InstanceID buildingID, bool visitTown, WarpContext warpCtx)
+	public VisitBuildingJob(InstanceID buildingID, bool visitTown, WarpContext warpCtx = null)
 	{
 		this.buildingID = buildingID;
 		this.visitTown  = visitTown;

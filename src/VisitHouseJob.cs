@@ -14,7 +14,7 @@ public class VisitHouseJob : IJob
 	private HouseData           houseData          = null;
 	bool                        visitTown          = false;
 
-	public VisitHouseJob(bool visitTown, WarpContext warpCtx)
+	public VisitHouseJob(bool visitTown, WarpContext warpCtx = null)
 	{
 		this.warpCtx       = warpCtx;
 		this.visitTown     = visitTown;

@@ -9,7 +9,6 @@ using QuavaRix;
 
 using QuavaRix.Blueprint;
 
-using ProudNetClient;
 
 
 /// <summary>

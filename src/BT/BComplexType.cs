@@ -1,4 +1,4 @@
-namespace BT
+namespace BehaviorTree
 {
     /// <summary>
     /// Runtime type corresponding to BComplexType enum defined by BTEditor.

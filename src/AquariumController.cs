@@ -1,0 +1,18 @@
+/// <summary>
+/// The town's aquarium building.
+/// </summary>
+public class AquariumController : BuildingController
+{
+	AquariumData data;
+
+	public AquariumController(AquariumData data)
+		: base(data, data.AquariumRef.ID, data.AquariumRef.BundleNumber, data.AquariumRef.Exterior, data.AquariumRef.Area, data.AquariumRef.PivotOffset)
+	{
+		this.data = data;
+	}
+
+	public AquariumData GetData()
+	{
+		return data;
+	}
+}

@@ -1,0 +1,9 @@
+namespace BehaviorTree
+{
+    public enum MethodResult
+    {
+        Success,
+        InvalidParameter,
+        UnknownMethod,
+    }
+}

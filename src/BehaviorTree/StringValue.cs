@@ -1,0 +1,28 @@
+namespace BehaviorTree
+{
+    public class StringValue : IBValue
+    {
+        public readonly string Value;
+
+        public StringValue(string value)
+        {
+            Value = value;
+        }
+
+        public IBValue GetProperty(string property)
+        {
+            return Const.Null;
+        }
+
+        public MethodResult CallMethod(Blackboard blackboard, string method, ref IBValue returnVal, params IBValue[] parameters)
+        {
+            returnVal = Const.Null;
+            return MethodResult.UnknownMethod;
+        }
+
+        public override string ToString()
+        {
+            return Value;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// The player's house on the field. Items sent home fly to its holder point over the roof, and
+/// the house locator points at it while it is off screen.
+/// </summary>
+public class HouseController : BuildingController
+{
+	const float HolderHeight = 3f;
+
+	HouseData data;
+
+	public HouseController(HouseData data)
+		: base(data, data.HouseRef.ID, data.HouseRef.BundleNumber, data.HouseRef.Name, data.HouseRef.Area, data.HouseRef.PivotOffset)
+	{
+		this.data = data;
+	}
+
+	public HouseData GetData()
+	{
+		return data;
+	}
+
+	public Vector3 GetHolderPos()
+	{
+		return GetGameObject().transform.position + Vector3.up * HolderHeight;
+	}
+
+	public void ShowHouseLocator()
+	{
+		HouseLocatorWidget widget = ManagerBase<WidgetManager>.Instance.GetWidget<HouseLocatorWidget>("House Locator Widget");
+		widget.attachTr = GetGameObject().transform;
+		widget.Show();
+	}
+}

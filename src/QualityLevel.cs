@@ -1,0 +1,9 @@
+/// <summary>
+/// Graphics presets, lowest first; QualityController holds one setting for each.
+/// </summary>
+public enum QualityLevel
+{
+	Low,
+	Medium,
+	High,
+}

@@ -1,0 +1,7 @@
+public enum QuestionResult
+{
+	None,
+	Yes,
+	No,
+	Cancel,
+}

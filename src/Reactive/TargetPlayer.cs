@@ -1,0 +1,9 @@
+namespace Reactive
+{
+    public class TargetPlayer : TargetBase
+    {
+        public TargetPlayer() : base(Targets.Player)
+        {
+        }
+    }
+}

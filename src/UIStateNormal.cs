@@ -1,0 +1,67 @@
+using UnityEngine;
+
+/// <summary>
+/// The plain town mode (the tutorial's mode while a tutorial plays): the HUD shows, a tap on a
+/// world object selects it, a tap on nothing deselects, and a drag moves the camera.
+/// </summary>
+public class UIStateNormal : UIStateBase
+{
+	/// <summary>
+	/// Squared screen distance under which a touch is a tap.
+	/// </summary>
+	private const float TapDistanceSq = 25f;
+
+	private GameObject touchedObject;
+
+	public UIStateNormal()
+		: base(ManagerBase<UIManager>.Instance.IsTutorialMode() ? UIState.Tutorial : UIState.Normal)
+	{
+	}
+
+	public override void Enter()
+	{
+		base.Enter();
+		MainHUDWidget hud = ManagerBase<WidgetManager>.Instance.GetWidget<MainHUDWidget>("Main HUD Widget");
+		if (hud != null)
+		{
+			hud.ExpandAll();
+		}
+		ManagerBase<InputManager>.Instance.SetParams(this.GetTouchTarget(), this.GetMaxTouchDistance(), this.GetTouchLayerMask());
+	}
+
+	public override InputResult OnTouchBegin(GameObject hitObject, Ray ray, Vector3 screenPos)
+	{
+		this.touchedObject = hitObject;
+		return InputResult.Override;
+	}
+
+	public override InputResult OnTouchMove(Ray ray, Vector3 screenPos)
+	{
+		InputManager input = ManagerBase<InputManager>.Instance;
+		if (input.TouchDragDistance < TapDistanceSq || !ManagerBase<UIManager>.Instance.IsAllowCameraMove())
+		{
+			return InputResult.Override;
+		}
+		this.touchedObject = null;
+		PlayerCamera playerCamera = Camera.main != null ? Camera.main.GetComponent<PlayerCamera>() : null;
+		if (playerCamera != null)
+		{
+			playerCamera.TouchMoveDelta(input.LastTouchDragPos, screenPos);
+		}
+		return InputResult.Override;
+	}
+
+	public override InputResult OnTouchEnd(Ray ray, Vector3 screenPos)
+	{
+		if (this.touchedObject != null)
+		{
+			ManagerBase<UIManager>.Instance.TryToUpdateSingleTargetSelection(this.touchedObject);
+		}
+		else if (ManagerBase<InputManager>.Instance.TouchDragDistance < TapDistanceSq)
+		{
+			ManagerBase<UIManager>.Instance.DeselectObject();
+		}
+		this.touchedObject = null;
+		return InputResult.Override;
+	}
+}

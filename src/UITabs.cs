@@ -1,0 +1,11 @@
+/// <summary>
+/// The tabbed screens whose last open tab UIManager remembers (SetTabIndex, GetTabIndex).
+/// </summary>
+public enum UITabs
+{
+	Props,
+	FieldProps,
+	Social,
+	Storage,
+	Chat,
+}
