@@ -15,6 +15,11 @@ public class AgentLocation
 
 	#region Public Methods
 
+	public bool IsOutdoor()
+	{
+		return !indoor;
+	}
+
 	/// <summary>
 	/// Indoors the text is prefixed with the interior ID; outdoors with "Outdoor".
 	/// </summary>

@@ -11,7 +11,7 @@ public class AquariumController : BuildingController
 		this.data = data;
 	}
 
-	public AquariumData GetData()
+	public new AquariumData GetData()
 	{
 		return data;
 	}

@@ -16,7 +16,7 @@ public class AquariumData : BuildingData
 	/// <summary>
 	/// 수족관 테이블
 	/// </summary>
-	public Aquarium AquariumRef
+	public QuavaRix.Blueprint.Aquarium AquariumRef
 	{
 		get;
 		private set;

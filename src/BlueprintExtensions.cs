@@ -27,6 +27,20 @@ public static class BlueprintExtensions
         return BlueprintStorage.Instance.Tables.L10N.BeautyShop[record.ID];
     }
 
+    /// <summary>
+    /// A bingo mission record holds no ID of its own; its strings share the key it has in the
+    /// BingoMissionReward table.
+    /// </summary>
+    public static Blueprint.L10N.BingoMission L10N(this Blueprint.BingoMission record)
+    {
+        foreach (var item in BlueprintStorage.Instance.Tables.BingoMissionReward.Records)
+        {
+            if (item.Value == record)
+                return BlueprintStorage.Instance.Tables.L10N.BingoMission[item.Key];
+        }
+        return null;
+    }
+
     public static Blueprint.L10N.ChanceShop L10N(this Blueprint.ChanceShop record)
     {
         return BlueprintStorage.Instance.Tables.L10N.ChanceShop[record.ChanceShopID];

@@ -5,7 +5,7 @@ using QuavaRix.Blueprint;
 /// <summary>
 /// The downloaded design tables (Resources "Blueprint/Tables") and the lookups the game makes on
 /// them. Action permit levels, ranch and factory open levels and UI strings come from text tables
-/// beside it: "Blueprint/ActionPermit" (action, level), "Blueprint/OpenLevel" (Ranch or Factory,
+/// beside it: "Blueprint/ActionPermit" (action, level), "Blueprint/OpenLevel" (Ranch, Factory or Livestock,
 /// ref, level, cost, Crystal or Coin) and "Blueprint/UIString" (key, text).
 /// </summary>
 public class BlueprintStorage : MetaDataManager
@@ -18,6 +18,36 @@ public class BlueprintStorage : MetaDataManager
         public int level;
         public int cost;
         public bool isCrystal;
+    }
+
+    /// <summary>
+    /// The limits and refill times of the avatar's timed resources (letter paper, water bucket,
+    /// fish feed, specialty hands, pond fishing tokens), from the text table "Blueprint/Const"
+    /// (name, value; times in minutes).
+    /// </summary>
+    public static class Const
+    {
+        public static int MaxLetterCount { get { return GetInt("MaxLetterCount"); } }
+        public static int MaxWaterCount { get { return GetInt("MaxWaterCount"); } }
+        public static int MaxFeedCount { get { return GetInt("MaxFeedCount"); } }
+        public static int MaxHandCount { get { return GetInt("MaxHandCount"); } }
+        public static int MaxPondFishingTokenCount { get { return GetInt("MaxPondFishingTokenCount"); } }
+
+        public static TimeSpan LetterCoolTime { get { return GetMinutes("LetterCoolTime"); } }
+        public static TimeSpan WaterCoolTimeMin { get { return GetMinutes("WaterCoolTimeMin"); } }
+        public static TimeSpan FeedCoolTime { get { return GetMinutes("FeedCoolTime"); } }
+        public static TimeSpan HandCoolTime { get { return GetMinutes("HandCoolTime"); } }
+        public static TimeSpan PondFishingTokenCoolTime { get { return GetMinutes("PondFishingTokenCoolTime"); } }
+
+        static int GetInt(string name)
+        {
+            return int.Parse(Instance.GetTextValue("Blueprint/Const", name));
+        }
+
+        static TimeSpan GetMinutes(string name)
+        {
+            return TimeSpan.FromMinutes(GetInt(name));
+        }
     }
 
     static BlueprintStorage instance;
@@ -68,6 +98,11 @@ public class BlueprintStorage : MetaDataManager
     public List<OpenLevelLimit> GetFactoryOpenValue(int factoryRef)
     {
         return GetOpenValue("Factory", factoryRef);
+    }
+
+    public List<OpenLevelLimit> GetLivestockOpenValue(int livestockRef)
+    {
+        return GetOpenValue("Livestock", livestockRef);
     }
 
     List<OpenLevelLimit> GetOpenValue(string kind, int refID)

@@ -30,7 +30,7 @@ public class BuildingController : OutdoorGridObjectController
 		get { return GridOccupants.Building; }
 	}
 
-	public BuildingData GetBuildingData()
+	public BuildingData GetData()
 	{
 		return buildingData;
 	}

@@ -207,8 +207,8 @@ public class CharacterAppearenceData
         foreach( var value in values )
         {
             var socketPart = (Socket)value;
-            // None is skipped because, if it is zero, the mask test would match every mask.
-            if( socketPart == Socket.None ) continue;
+            // Undefined is skipped because, being zero, the mask test would match every mask.
+            if( socketPart == Socket.Undefined ) continue;
 
             if( (clearParts & socketPart) == socketPart && this.Invisibles[socketPart] ) return false;
         }

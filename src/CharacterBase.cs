@@ -54,9 +54,10 @@ public class CharacterBase : PhysicalObject
 	private readonly List<Vector2> path = new List<Vector2>();
 	private bool running;
 	private Core.Action onArrive;
+	private Core.Action onCancel;
 	private Transform followTarget;
 	private float followRange;
-	private readonly List<string> animSets = new List<string>();
+	private readonly Dictionary<string, Animation> animSets = new Dictionary<string, Animation>();
 	private readonly Dictionary<Socket, EquipmentResource> equipments = new Dictionary<Socket, EquipmentResource>();
 	private Transform skeleton;
 	private FacialExpressions facialExpression;
@@ -157,6 +158,20 @@ public class CharacterBase : PhysicalObject
 		MoveAlong(new List<Vector2> { logicPos }, run, onArrive);
 	}
 
+	/// <summary>
+	/// Walks to the physic position, stopping distance short of it; onArrive runs there, and
+	/// onCanceled when another move or a stop comes first.
+	/// </summary>
+	public void MoveTo(Vector3 physicPos, float distance, Core.Action onArrive, Core.Action onCanceled)
+	{
+		Vector2 dest = MathFunctions.GetLogicPosByPhysicPos(isOutdoor, physicPos);
+		Vector2 d = dest - logicPos;
+		if (distance > 0f)
+			dest = d.magnitude > distance ? dest - d.normalized * distance : logicPos;
+		MoveAlong(new List<Vector2> { dest }, false, onArrive);
+		onCancel = onCanceled;
+	}
+
 	public void MoveAlong(List<Vector2> points, bool run, Core.Action onArrive)
 	{
 		ResetMove();
@@ -210,9 +225,13 @@ public class CharacterBase : PhysicalObject
 
 	public void ResetMove()
 	{
+		var canceled = onCancel;
 		path.Clear();
 		followTarget = null;
 		onArrive = null;
+		onCancel = null;
+		if (canceled != null)
+			canceled();
 	}
 
 	/// <summary>
@@ -298,6 +317,7 @@ public class CharacterBase : PhysicalObject
 			{
 				var arrived = onArrive;
 				onArrive = null;
+				onCancel = null;
 				if (stateManager.GetCurrentState() == null)
 					ChangeCharacterAnimation("idle01", true, true);
 				if (arrived != null)
@@ -340,39 +360,56 @@ public class CharacterBase : PhysicalObject
 	public void InitAnimation(params string[] sets)
 	{
 		animSets.Clear();
-		animSets.AddRange(sets);
 		foreach (var set in sets)
 			LoadAnimSet(E_BUNDLE_TYPE.CharacterAnimation, 0, set);
 	}
 
 	public void AddAnimSet(E_BUNDLE_TYPE bundleType, int bundleNumber, string animSet)
 	{
-		if (animSets.Contains(animSet))
+		if (animSets.ContainsKey(animSet))
 			return;
-		animSets.Add(animSet);
 		LoadAnimSet(bundleType, bundleNumber, animSet);
 	}
 
 	public bool HasAnimation(string animSet, string clipName)
 	{
-		var anim = GetComponent<Animation>();
-		return animSets.Contains(animSet) && anim != null && anim[clipName] != null;
+		Animation source;
+		return animSets.TryGetValue(animSet, out source) && source != null && source[clipName] != null;
 	}
 
 	/// <summary>
-	/// Adds the clips of the set's prefab ("Anim/&lt;set&gt;.prefab") to the character's Animation.
+	/// Takes in the set: the Animation of its prefab ("Anim/&lt;set&gt;.prefab"), whose clips the
+	/// character picks up when it first plays them.
 	/// </summary>
 	private void LoadAnimSet(E_BUNDLE_TYPE bundleType, int bundleNumber, string animSet)
 	{
 		var prefab = ResourceHelper.LoadPrefab(bundleType, bundleNumber, "Anim/" + animSet + ".prefab");
-		if (prefab == null)
-			return;
-		var source = prefab.GetComponent<Animation>();
-		if (source == null)
-			return;
-		var anim = GOHelper.GetComponent<Animation>(gameObject);
-		foreach (AnimationState state in source)
-			anim.AddClip(state.clip, state.name);
+		animSets[animSet] = prefab != null ? prefab.GetComponent<Animation>() : null;
+		GOHelper.GetComponent<Animation>(gameObject);
+	}
+
+	/// <summary>
+	/// The character's state of the clip, the clip taken from the first set that has it when the
+	/// character has not played it yet; null when no set has it.
+	/// </summary>
+	private AnimationState FindClip(string clipName)
+	{
+		var anim = GetComponent<Animation>();
+		if (anim == null)
+			return null;
+		var state = anim[clipName];
+		if (state != null)
+			return state;
+		foreach (var source in animSets.Values)
+		{
+			var sourceState = source != null ? source[clipName] : null;
+			if (sourceState != null)
+			{
+				anim.AddClip(sourceState.clip, clipName);
+				return anim[clipName];
+			}
+		}
+		return null;
 	}
 
 	/// <summary>
@@ -380,12 +417,10 @@ public class CharacterBase : PhysicalObject
 	/// </summary>
 	public float ChangeCharacterAnimation(string clipName, bool loop, bool crossFade)
 	{
-		var anim = GetComponent<Animation>();
-		if (anim == null)
-			return 0f;
-		var state = anim[clipName];
+		var state = FindClip(clipName);
 		if (state == null)
 			return 0f;
+		var anim = GetComponent<Animation>();
 		state.clip.wrapMode = loop ? WrapMode.Loop : WrapMode.Once;
 		if (crossFade)
 			anim.CrossFade(clipName, 0.2f);

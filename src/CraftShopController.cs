@@ -11,7 +11,7 @@ public class CraftShopController : BuildingController
 		this.data = data;
 	}
 
-	public CraftShopData GetData()
+	public new CraftShopData GetData()
 	{
 		return data;
 	}

@@ -13,7 +13,7 @@ public class CraftShopData : BuildingData
     {
     }
 
-    public CraftShop                CraftShopRef  { get; private set; }
+    public QuavaRix.Blueprint.CraftShop                CraftShopRef  { get; private set; }
     public DateTime                 BuildAt       { get; private set; }
     public CraftShopState           BuildingState { get; private set; }
     public CraftShopInteriorData    InteriorData  { get; private set; }

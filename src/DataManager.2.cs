@@ -231,6 +231,14 @@ public class DataManager : ManagerBase<DataManager>
         return building;
     }
 
+    /// <summary>
+    /// The town's one building of a kind (its aquarium, its beauty shop ...), or null.
+    /// </summary>
+    public T GetBuilding<T>() where T : BuildingData
+    {
+        return buildings.Values.OfType<T>().FirstOrDefault();
+    }
+
     public void DelBuilding(InstanceID buildingID)
     {
         buildings.Remove(buildingID);
@@ -302,6 +310,11 @@ public class DataManager : ManagerBase<DataManager>
     public int GetFarmCount()
     {
         return farms.Count;
+    }
+
+    public Dictionary<long, FarmData> GetFarms()
+    {
+        return farms;
     }
 
     public RanchData AddRanch(long ranchID)
@@ -449,6 +462,11 @@ public class DataManager : ManagerBase<DataManager>
         {
             fieldDecos.Remove(id);
         }
+    }
+
+    public Dictionary<long, ArtifactData> GetFieldDecos()
+    {
+        return fieldDecos;
     }
 
     public void ClearFieldDecoList()

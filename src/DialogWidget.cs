@@ -949,7 +949,7 @@ public class DialogWidget : WidgetBase
 					NetworkHelper.SendAvatarNicknameChange( name,
 					                                       GOAction<NicknameResult>.New(gameObject)
 					                                       .OnLive(__ => {
-						if(__ == NicknameResult.NicknameResult_Success) {
+						if(__ == NicknameResult.Success) {
 							parent.Find("Anchor/InputName").gameObject.SetActive(false);
 							isInputMode = false;
 							WidgetManager.Instance.HideWidget("Touch Arrow Surface Widget");
@@ -960,7 +960,7 @@ public class DialogWidget : WidgetBase
 						}
 					})
 						.OnAlways( __ => {
-							if(__ == NicknameResult.NicknameResult_Success) {
+							if(__ == NicknameResult.Success) {
 								EventLogManager.Instance.FirstTimeExperience("nickname_created");
 							}
 						})

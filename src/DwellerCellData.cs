@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class DwellerCellData : IReuseCellData
 {
-	public DwellerCellData (int index, Dweller dwellerRef, DwellerData dwellerData)
+	public DwellerCellData (int index, QuavaRix.Blueprint.Dweller dwellerRef, DwellerData dwellerData)
 	{
 		this.Index = index;
 		this.DwellerRef = dwellerRef;
@@ -20,7 +20,7 @@ public class DwellerCellData : IReuseCellData
 		set;
 	}
 
-	public Dweller DwellerRef {
+	public QuavaRix.Blueprint.Dweller DwellerRef {
 		get;
 		set;
 	}

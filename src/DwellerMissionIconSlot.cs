@@ -16,9 +16,9 @@ public class DwellerMissionIconSlot : MonoBehaviour
     private const string bgNone = "ActionIcon_NBg2Off";
 
     private DwellerData myDweller;
-    private Dweller dwellerRef;
+    private QuavaRix.Blueprint.Dweller dwellerRef;
 
-    public void UpdateView(UIScrollView scrollView, Dweller dwellerRef)
+    public void UpdateView(UIScrollView scrollView, QuavaRix.Blueprint.Dweller dwellerRef)
     {
         this.dwellerRef = dwellerRef;
         TownData town = DataManager.Instance.GetTown();

@@ -8,7 +8,7 @@ using QuavaRix;
 /// </summary>
 public class DwellerMissionWidget : PopupBaseType1
 {
-    public Dweller dwellerRef;
+    public QuavaRix.Blueprint.Dweller dwellerRef;
     public DwellerData myDweller;
     public GameObject missionSlotPrefab;
     public Transform missionGrid;

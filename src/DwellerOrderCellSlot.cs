@@ -13,7 +13,7 @@ public class DwellerOrderCellSlot : MonoBehaviour
     private bool waitForTooltip = false;
     private bool isRewardMode;
 
-    public void SetCellSlot(int index, int orderdRefId, Dweller dwellerRef, bool isRewardMode)
+    public void SetCellSlot(int index, int orderdRefId, QuavaRix.Blueprint.Dweller dwellerRef, bool isRewardMode)
     {
         this.orderdRefId = orderdRefId;
         // Cells at or beyond the resident's order slot count are locked.

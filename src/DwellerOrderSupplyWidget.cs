@@ -76,11 +76,11 @@ public class DwellerOrderSupplyWidget : PopupBaseType1
 			list [i] = null;
 		}
 
-		Dweller dwellerRef = BlueprintStorage.Instance.Tables.Dweller [dwellerRefId];
+		QuavaRix.Blueprint.Dweller dwellerRef = BlueprintStorage.Instance.Tables.Dweller [dwellerRefId];
 		List<Stuff> specialtyItems = new List<Stuff> ();
 		// Walks the whole order table and keeps only the IDs this resident accepts. Each kept
 		// order ID is used directly as a Stuff key, so the two tables must share IDs.
-		foreach (KeyValuePair<int, DwellerOrder> kv in BlueprintStorage.Instance.Tables.DwellerOrder.Records) {
+		foreach (KeyValuePair<int, QuavaRix.Blueprint.DwellerOrder> kv in BlueprintStorage.Instance.Tables.DwellerOrder.Records) {
 			if (dwellerRef.DwellerOrderStuff.Contains (kv.Value.ID)) {
 				specialtyItems.Add (BlueprintStorage.Instance.Tables.Stuff [kv.Value.ID]);
 			}
@@ -166,7 +166,7 @@ public class DwellerOrderSupplyWidget : PopupBaseType1
 	/// </summary>
 	private bool IsEnableReceiveReward ()
 	{
-		DwellerOrder order = DataManager.Instance.GetTown ().DwellerOrders.Find (obj => obj.DwellerGroupRef == dwellerData.DwellerRef.GroupID);
+		QuavaRix.DwellerOrder order = DataManager.Instance.GetTown ().DwellerOrders.Find (obj => obj.DwellerGroupRef == dwellerData.DwellerRef.GroupID);
 
 		int siloCount = 0;
 		int barnCount = 0;

@@ -64,7 +64,7 @@ public class DwellerOrderWidget : PopupBaseType1
 
 		// Only one entry per group is added. Groups the town already owns and repeated records of
 		// the same group are skipped.
-		foreach (KeyValuePair<int, Dweller> kv in BlueprintStorage.Instance.Tables.Dweller.Records) {
+		foreach (KeyValuePair<int, QuavaRix.Blueprint.Dweller> kv in BlueprintStorage.Instance.Tables.Dweller.Records) {
 			if (orderedDweller.Contains (kv.Value.GroupID)) {
 				continue;
 			}

@@ -50,7 +50,7 @@ public class DwellerSupplyWidget : PopupBaseType1
 	{
 		isRequestLock = false;
 
-		DwellerMission mission = DataManager.Instance.GetTown ().DwellerMissions.Find (
+		QuavaRix.DwellerMission mission = DataManager.Instance.GetTown ().DwellerMissions.Find (
 			obj => obj.MissionNo == missionNo
 		);
 		for (int i = 0; i < mission.MissionBoxList.Count; ++i) {

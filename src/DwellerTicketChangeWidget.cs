@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 public class DwellerTicketChangeCellData : IReuseCellData
 {
-	public DwellerTicketChangeCellData (int index, Dweller dwellerRef, DwellerData dwellerData, bool isBaseTicket, bool isSelected)
+	public DwellerTicketChangeCellData (int index, QuavaRix.Blueprint.Dweller dwellerRef, DwellerData dwellerData, bool isBaseTicket, bool isSelected)
 	{
 		this.Index = index;
 		this.DwellerRef = dwellerRef;
@@ -28,7 +28,7 @@ public class DwellerTicketChangeCellData : IReuseCellData
 		get;
 		set;
 	}
-	public Dweller DwellerRef {
+	public QuavaRix.Blueprint.Dweller DwellerRef {
 		get;
 		set;
 	}
@@ -46,9 +46,9 @@ public class DwellerTicketChangeWidget : PopupBaseTooltip
 {
 	public DwellerData myDwellerData;
 
-	public Dweller dwellerRef;
+	public QuavaRix.Blueprint.Dweller dwellerRef;
 
-	Dweller targetDwellerRef;
+	QuavaRix.Blueprint.Dweller targetDwellerRef;
 
 	public UIReuseGrid dwellerGrid;
 
@@ -199,7 +199,7 @@ public class DwellerTicketChangeWidget : PopupBaseTooltip
 		isRequestLock = false;
 	}
 
-	public void ChangeTargetDweller (Dweller dw)
+	public void ChangeTargetDweller (QuavaRix.Blueprint.Dweller dw)
 	{
 		if (dw != null) {
 			targetDwellerRef = dw;
@@ -284,7 +284,7 @@ public class DwellerTicketChangeWidget : PopupBaseTooltip
 			}
 		}
 
-		foreach (KeyValuePair<int, Dweller> kv in BlueprintStorage.Instance.Tables.Dweller.Records) {
+		foreach (KeyValuePair<int, QuavaRix.Blueprint.Dweller> kv in BlueprintStorage.Instance.Tables.Dweller.Records) {
 			if (orderedDweller.Contains (kv.Value.GroupID)) {
 				continue;
 			}

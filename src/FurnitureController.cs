@@ -82,6 +82,15 @@ public class FurnitureController : GridObjectController
 		}
 	}
 
+	/// <summary>
+	/// Frees the cells the piece marks on the room's grid (a move the server refused leaves them
+	/// marked).
+	/// </summary>
+	public void RemoveIndoorPlaceGrid()
+	{
+		UnsetGridOccupant();
+	}
+
 	void UnsetGridOccupant()
 	{
 		if (placed)

@@ -336,6 +336,12 @@ public static class GameConfig {
 			}
 		}
 
+		public static string UnityAdsID {
+			get {
+				return Application.platform == RuntimePlatform.IPhonePlayer ? UnityAdsGameIDForiOS : UnityAdsGameIDForAndroid;
+			}
+		}
+
 		public static AssetBundleSource AssetBundleSrc {
 			get {
 				return AssetBundleSrcInPlayer;
@@ -404,6 +410,8 @@ public static class GameConfig {
 		public const int BuiltInAssetUntilLevel = 5;
 		
 		public const string MetaFilename = "Meta.json";
+		// The file name ending of every bundle named in the meta file.
+		public const string AssetBundleExtension = ".unity3d";
 		public const string MetaSizeFilename = "MetaSize.csv";
 		
 		public const float DownloadRetryDelay = 1.0f;

@@ -16,7 +16,7 @@ public class HouseController : BuildingController
 		this.data = data;
 	}
 
-	public HouseData GetData()
+	public new HouseData GetData()
 	{
 		return data;
 	}

@@ -48,4 +48,5 @@ public enum IdentifierType
 	BeautyShopInterior,
 	Furniture,
 	Mannequin,
+	Creature,
 }

@@ -18,7 +18,7 @@ public static partial class Jobs
     static Core.Action<ITimer> ResumeCallback;
     static Core.Action<ITimer> WaitCoroutineCallback;
 
-    public static IEnumerator ApplyAnimalList(List<Animal> animalList)
+    public static IEnumerator ApplyAnimalList(List<QuavaRix.Animal> animalList)
     {
         // Replaces the whole list. Existing controllers are not disposed here, and only the data
         // map is cleared.

@@ -12,7 +12,7 @@ public class LaboratoryController : BuildingController
 		this.data = data;
 	}
 
-	public LaboratoryData GetData()
+	public new LaboratoryData GetData()
 	{
 		return data;
 	}

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 using ConstantType = QuavaRix.Blueprint.ConstantType;
 using SaleItemCategory = QuavaRix.Blueprint.SaleItemCategory;
 

@@ -68,9 +68,9 @@ public class MagnetItem : MonoBehaviour
         this.stuffRare = stuffRare;
         this.stuffType = stuffType;
 
-        // Any rarity other than NORMAL uses the rare sprite, and later the hold with the particle
+        // Any rarity other than Undefined uses the rare sprite, and later the hold with the particle
         // effect.
-        if (stuffRare != QuavaRix.Blueprint.StuffRare.NORMAL)
+        if (stuffRare != QuavaRix.Blueprint.StuffRare.Undefined)
         {
             transform.Find("Sprite").gameObject.SetActive(false);
             transform.Find("SpriteRare").gameObject.SetActive(true);
@@ -145,7 +145,7 @@ public class MagnetItem : MonoBehaviour
         transform.Find("Label").gameObject.SetActive(true);
 
         UISpriteAnimation spriteAnim = null;
-        if (stuffRare != QuavaRix.Blueprint.StuffRare.NORMAL)
+        if (stuffRare != QuavaRix.Blueprint.StuffRare.Undefined)
         {
             spriteAnim = transform.Find("SpriteRare").GetComponent<UISpriteAnimation>();
         }
@@ -175,7 +175,7 @@ public class MagnetItem : MonoBehaviour
             }
         }
 
-        if (stuffRare != QuavaRix.Blueprint.StuffRare.NORMAL)
+        if (stuffRare != QuavaRix.Blueprint.StuffRare.Undefined)
         {
             TweenScale tween = GetComponent<TweenScale>();
             tween.enabled = true;

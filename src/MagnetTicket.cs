@@ -1,5 +1,6 @@
 using UnityEngine;
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 
 /// <summary>
 /// Flies a ticket icon to the HUD sub-menu target chosen by ticket type: RandomBox, Rose, or

@@ -266,7 +266,7 @@ public class MovieController : MonoBehaviour
 							if (oldRef.Dummy && shopData.BuildingState == QuavaRix.BeautyShopState.Normal)
 							{
 								NetworkHelper.SendBeautyShopUpgrade (null, (result) => {
-									if(result == QuavaRix.BeautyShopResult.SUCCESS)
+									if(result == QuavaRix.BeautyShopResult.Ok)
 									{
 										shopData.BuildState = BuildingBuildState.COMPLETECLICKED;
 										NetworkHelper.SendBeautyShopComplete(null);

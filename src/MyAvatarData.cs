@@ -29,7 +29,7 @@ public class MyAvatarData : AvatarData {
 	public StorageEquipmentData	EquipmentStorage			{get;	private set;}
 	public StorageFurnitureData	FurnitureStorage			{get;	private set;}
 	public TicketData			Ticket						{get;	private set;}
-	public RandomBox			RandomBox					{get;	set;}
+	public QuavaRix.RandomBox			RandomBox					{get;	set;}
 	public ArtifactInfo			ArtifactInfo				{get;	set;} 
 	public LetterPaperInfo		LetterPaper					{get;	set;} 
 	public Bingo				Bingo						{get;	set;}
@@ -49,7 +49,7 @@ public class MyAvatarData : AvatarData {
 	public bool					TalkTreeUpdated				{get;	set;}
 	public Gacha				Gacha						{get;	set;}
 	public List<GachaChangePick>	GachaNoti					{get;	set;}
-	public Tutorial				Tutorial					{get;	set;}
+	public QuavaRix.Tutorial				Tutorial					{get;	set;}
 	public short				NicknameChangeCount			{get;	set;}
 	public bool					OutfitOriginReplaced		{get;	set;}
 	public AvatarSpecialBoardOrder	AvatarSpecialBoardOrder	{get;	set;}
@@ -63,13 +63,13 @@ public class MyAvatarData : AvatarData {
 	public AquariumFishFeedInfo	AquariumFeed				{get;	set;}
 	public LoginFreq			LoginFreq					{get;	set;} // 접속 체크용
 
-	public List<Advert>				LastAdverts					{get;	set;} // 광고 체크용
+	public List<QuavaRix.Advert>				LastAdverts					{get;	set;} // 광고 체크용
 
 	// marketOption
 	public List<MarketOption>	MarketOptions				{get;	set;} // 유료 체크용
 
 	// achieve
-	public List<Achievement>	Achievements				{get;	set;} // 업적 체크용
+	public List<QuavaRix.Achievement>	Achievements				{get;	set;} // 업적 체크용
 
 	// event
 	public List<SaleItem>				PaymentEventList			{get;	set;} // 유료 이벤트 상품
@@ -124,9 +124,9 @@ public class MyAvatarData : AvatarData {
 	public SnsInvitation						SnsInvitation				{get;	set;} // 초대이벤트
 	public BillingBox 							BillingBox					{get;	set;} // 결제보상
 
-	public void SetMyData(Bingo bingo, Tutorial tutorial, short gameFriendCount,
-		string greeting, LoginFreq loginFreq, AvatarMail avatarMail, List<Advert> adverts, List<Achievement> achieves, List<MarketOption> marketOptionList
-		, List<AvatarPreference> avatarPreferenceList, short nicknameChangeCount, int chatChannelRef, bool outfitOriginReplaced
+	public void SetMyData(Bingo bingo, QuavaRix.Tutorial tutorial, short gameFriendCount,
+		string greeting, LoginFreq loginFreq, AvatarMail avatarMail, List<QuavaRix.Advert> adverts, List<QuavaRix.Achievement> achieves, List<MarketOption> marketOptionList
+		, List<QuavaRix.AvatarPreference> avatarPreferenceList, short nicknameChangeCount, int chatChannelRef, bool outfitOriginReplaced
 		, AvatarSpecialBoardOrder avatarSpecialBoardOrder
 		, AvatarSpecialtyMakerHandInfo handInfo, long facebookFriendListChecksum, int facebookFriendRewardRef
 		, AvatarFishingGrade avatarFishingGrade, List<int> outfitBeautyBoughtList, List<QuavaRix.ClothBag> clothBagList
@@ -141,15 +141,15 @@ public class MyAvatarData : AvatarData {
 
 		LastAdverts					= adverts;
 		if(LastAdverts == null) {
-			LastAdverts = new List<Advert>();
+			LastAdverts = new List<QuavaRix.Advert>();
 		}
 
 		MarketOptions				= marketOptionList;
 
 		if(achieves == null) {
-			Achievements				= new List<Achievement>();
+			Achievements				= new List<QuavaRix.Achievement>();
 		} else {
-			Achievements = new List<Achievement>();
+			Achievements = new List<QuavaRix.Achievement>();
 			foreach(var item in achieves) {
 				// Entries with group 24 are dropped. The inline note says the server sends no
 				// content for them.
@@ -281,7 +281,7 @@ public class MyAvatarData : AvatarData {
 	}
 
 	public void SetMyAssetData(AvatarMoney money, SiloInfo seedInfo, BarnInfo stuffInfo, FurnitureInfo furnitureInfo, ArtifactInfo artifactInfo, List<SpecialtyItem> specialtyItems
-		, List<TicketItem> ticketList, RandomBox randomBox, LetterPaperInfo letterPaperInfo, FarmWaterBucketInfo farmWaterBucketInfo, AquariumFishFeedInfo aquariumFishFeedInfo, FishKeepnet keepnet) {
+		, List<TicketItem> ticketList, QuavaRix.RandomBox randomBox, LetterPaperInfo letterPaperInfo, FarmWaterBucketInfo farmWaterBucketInfo, AquariumFishFeedInfo aquariumFishFeedInfo, FishKeepnet keepnet) {
 		if(money != null) {
 			Money.Coin				= money.Coin;
 			Money.Heart				= money.Heart;
@@ -907,17 +907,17 @@ public class MyAvatarData : AvatarData {
 
 	public bool IsEnableAddClothBag(int itemRef, int itemCount) {
 		var equipment	= BlueprintStorage.Instance.Tables.Equipment[itemRef];
-		ClothBagType bagType = ClothBagType.Body;
+		QuavaRix.ClothBagType bagType = QuavaRix.ClothBagType.Body;
 		// Sockets outside these three fall back to the body bag.
 		switch(equipment.Socket) {
 		case Socket.Body:
-			bagType = ClothBagType.Body;
+			bagType = QuavaRix.ClothBagType.Body;
 			break;
 		case Socket.HeadAcc:
-			bagType = ClothBagType.HeadAcc;
+			bagType = QuavaRix.ClothBagType.HeadAcc;
 			break;
 		case Socket.BodyAcc:
-			bagType = ClothBagType.BodyAcc;
+			bagType = QuavaRix.ClothBagType.BodyAcc;
 			break;
 		}
 

@@ -55,7 +55,7 @@ public static partial class NetworkHelper
 			// The reply is cast with 'as', so the payload must be an OutfitAddAck or the Result
 			// read fails.
 			OutfitAddAck outfitAddAck = payload as OutfitAddAck;
-			if (outfitAddAck.Result == OutfitAddResult.Success)
+			if (outfitAddAck.Result == OutfitResult.Success)
 			{
 				JobHelper.PushIf(outfitAddAck.OutfitChangeList, Jobs.ApplyAvatarOutfit(outfitAddAck.OutfitChangeList));
 				JobHelper.Push(equipHandler);
@@ -343,7 +343,7 @@ public static partial class NetworkHelper
 	/// Handles the reply to an in-app purchase. The ack handler is always queued last and gets the
 	/// result, with null args unless the result was Success or DuplicatedOrderId.
 	/// </summary>
-	public static void SendSaleItemPaymentCollect(int SaleItemRef, string productID, PaymentInfo paymentInfo, Core.Action<SaleItemPaymentResult, EventLogArgs> ackHandler, bool retry)
+	public static void SendSaleItemPaymentCollect(int SaleItemRef, string productID, PaymentInfo paymentInfo, Core.Action<SaleItemPaymentResult, EventLogArgs> ackHandler, bool retry = false)
 	{
 		ManagerBase<NetworkManager>.Instance.SendToTS(new SaleItemPaymentCollectReq
 		{

@@ -18,7 +18,7 @@ public static partial class NetworkHelper
 		ManagerBase<NetworkManager>.Instance.SendToTS(new QuavaRix.EventQuestNpcOrderSupplyReq { CloseNpcRef = npcRef, EventQuestRef = questId })
 		.Ack<QuavaRix.EventQuestNpcOrderSupplyAck>((a, context) =>
 		{
-			if (a.Result == QuavaRix.EventQuestResult.Success)
+			if (a.Result == QuavaRix.EventQuestResult.Ok)
 			{
 				var assetArgs = AssetArgs.New()
 						.Set(a.SiloChangeList)
@@ -51,7 +51,7 @@ public static partial class NetworkHelper
 		ManagerBase<NetworkManager>.Instance.SendToTS(new QuavaRix.MainQuestNpcTalkReq { MainQuestRef = questRef, NpcRef = npcRef })
 		.Ack<QuavaRix.MainQuestNpcTalkAck>((a, context) =>
 		{
-			if (a.Result == QuavaRix.MainQuestResult.Success)
+			if (a.Result == QuavaRix.MainQuestResult.Ok)
 			{
 				var nassetArgs = NonAssetArgs.New()
 						.Set(a.MainQuestChangeList)
@@ -82,7 +82,7 @@ public static partial class NetworkHelper
 		})
 			.Ack<QuavaRix.EventQuestRemoveAck>((a, context) =>
 			{
-				if (a.Result == QuavaRix.EventQuestResult.Success)
+				if (a.Result == QuavaRix.EventQuestResult.Ok)
 				{
 					var c = NonAssetArgs.New()
 						.Set(a.EventQuestChangeList);
@@ -229,7 +229,7 @@ public static partial class NetworkHelper
 		ManagerBase<NetworkManager>.Instance.SendToTS(new QuavaRix.MainQuestFacilityActionReq { FacilityNo = facilityNo, MainQuestRef = mainQuestRef })
 		.Ack<QuavaRix.MainQuestFacilityActionAck>((a, context) =>
 		{
-			if (a.Result == QuavaRix.MainQuestResult.Success)
+			if (a.Result == QuavaRix.MainQuestResult.Ok)
 			{
 				var nassetArgs = NonAssetArgs.New()
 						.Set(a.MainQuestChangeList);

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Core;
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 using Thrift;
 using ValueType = QuavaRix.ValueType; // for disambiguate in KH
 

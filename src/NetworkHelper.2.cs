@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 using UnityEngine;
 
 public static partial class NetworkHelper

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Core;
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 using QuavaRix.Blueprint;
 using UnityEngine;
 

@@ -259,21 +259,21 @@ public static partial class NetworkHelper
 			});
 	}
 
-	public static void SendAvatarPreferenceUpdate(List<AvatarPreference> avatarPreferenceList)
+	public static void SendAvatarPreferenceUpdate(List<QuavaRix.AvatarPreference> avatarPreferenceList)
 	{
 		ManagerBase<NetworkManager>.Instance.SendToTS(new AvatarPreferenceUpdateReq
 			{
 				AvatarPreferenceList = avatarPreferenceList
 			}).Ack<AvatarPreferenceUpdateAck>((a, context) =>
 			{
-				if (a.Result == AvatarPreferenceUpdateResult.Success)
+				if (a.Result == AvatarPreferenceResult.Success)
 				{
 					// On success the client writes back the list it sent, because the
 					// acknowledgement carries no preferences. Each entry overwrites the stored
 					// flag for its type, so with duplicate types the last entry in the list wins.
 					JobHelper.PushIf(avatarPreferenceList, () =>
 						{
-							foreach (AvatarPreference pref in avatarPreferenceList)
+							foreach (QuavaRix.AvatarPreference pref in avatarPreferenceList)
 							{
 								ManagerBase<DataManager>.Instance.GetMyAvatar()
 									.AvatarPreferences[pref.Type] = pref.Active;

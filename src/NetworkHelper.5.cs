@@ -608,7 +608,7 @@ public static partial class NetworkHelper
             DwellerRef = dwellerRefID
         }).Ack<DwellerAddAck>((a, context) =>
         {
-            if (a.Result == DwellerResult.OK)
+            if (a.Result == DwellerResult.Success)
             {
                 AssetArgs assetArgs = AssetArgs.New().Set(a.TicketChangeList);
                 // The ticket cost is applied without an emptiness check, unlike the upgrade path
@@ -651,7 +651,7 @@ public static partial class NetworkHelper
             DwellerRef = dwellerRefID,
         }).Ack<DwellerUpgradeAck>((a, context) =>
         {
-            if (a.Result == DwellerResult.OK)
+            if (a.Result == DwellerResult.Success)
             {
                 // Dweller and mission data are applied before the ticket change and before the
                 // views refresh.

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 
 public static partial class NetworkHelper
 {

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 using TNetworkManager = NetworkManager;
 
 using NetworkMessage = System.Collections.Generic.Dictionary<string, System.Object>;

@@ -1,5 +1,6 @@
 using Core;
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 
 public static partial class NetworkHelper
 {
@@ -188,14 +189,14 @@ public static partial class NetworkHelper
 			{
 				// The creation event is logged only on success, and before the auth context sees
 				// the ack.
-				if (_.Result == AvatarRegisterResult.Ok)
+				if (_.Result == AvatarRegisterResult.Success)
 				{
 					ManagerBase<EventLogManager>.Instance.OnAvatarCreate(gender, outfit.HairRef, outfit.HairColorRef, outfit.FaceRef, outfit.SkinColorRef, outfit.BodyRef, randomOutfit == AvatarRegisterRandomType.Outfit);
 				}
 				authCtx.OnAvatarRegisterAck(_);
 				// The caller's handler runs only on failure. On success the auth context alone
 				// continues the flow.
-				if (_.Result != AvatarRegisterResult.Ok)
+				if (_.Result != AvatarRegisterResult.Success)
 				{
 					ackHandler();
 				}
@@ -278,7 +279,7 @@ public static partial class NetworkHelper
 		{
 			// Server-side change lists are applied first. The local name fields are set afterwards
 			// in a separate job, and the log sees both the old and new name.
-			if (_.Result == NicknameResult.NicknameResult_Ok)
+			if (_.Result == NicknameResult.Success)
 			{
 				JobHelper.PushIf(_.NicknameChangeList, Jobs.ApplyAvatarNicknameChange(_.NicknameChangeList));
 				JobHelper.PushIf(_.MoneyChangeList, Jobs.ApplyAvatarMoneyChange(_.MoneyChangeList));
@@ -361,7 +362,7 @@ public static partial class NetworkHelper
 		}).Ack<AvatarPreviewAck>(delegate(AvatarPreviewAck a, NetJobContext context)
 		{
 			// Non-Ok previews are ignored and no warning is shown.
-			if (a.Result == AvatarPreviewResult.Ok)
+			if (a.Result == PreviewResult.Ok)
 			{
 				JobHelper.Push(Jobs.ApplyAvatarSocialInfo(avatarId, a.Preview));
 			}

@@ -12,6 +12,11 @@ public class PlayerCharacter : AvatarCharacter
 
 	private GameObject heldProp;
 
+	public GameObject HeldProp
+	{
+		get { return heldProp; }
+	}
+
 	public bool IsCameraDragging()
 	{
 		var input = ManagerBase<InputManager>.Instance;

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;

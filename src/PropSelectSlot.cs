@@ -323,7 +323,7 @@ public class PropSelectSlot : UIReuseScrollViewCell
 		this.SetPropTexture(ResourceHelper.GetFieldDecoIconTextureByName(table.BundleNumber, table.Exterior));
 		this.propName.text = table.L10N().ExtName;
 
-		Avatar avatar = ManagerBase<DataManager>.Instance.GetMyAvatar();
+		MyAvatarData avatar = ManagerBase<DataManager>.Instance.GetMyAvatar();
 		int colleted = avatar.GetUnusedArtifactItemCount(table.ID);
 		if(colleted == 0)
 		{
@@ -369,7 +369,7 @@ public class PropSelectSlot : UIReuseScrollViewCell
 		this.SetPropTexture(ResourceHelper.GetFieldDecoIconTextureByName(table.BundleNumber, table.Exterior));
 		this.propName.text = table.L10N().ExtName;
 
-		Avatar avatar = ManagerBase<DataManager>.Instance.GetMyAvatar();
+		MyAvatarData avatar = ManagerBase<DataManager>.Instance.GetMyAvatar();
 		int colleted = avatar.GetUnusedSpecialtyMakerCount(table.ID);
 		if(colleted == 0)
 		{

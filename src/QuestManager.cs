@@ -1,5 +1,6 @@
 using Core;
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -59,6 +59,16 @@ public class RanchData : ILockable
         return Livestocks.Count >= RanchRef.MaxLivestockQty;
     }
 
+    public LivestockData FindLivestock(Predicate<LivestockData> match)
+    {
+        return Livestocks.Find(match);
+    }
+
+    public List<LivestockData> FindLivestocks(Predicate<LivestockData> match)
+    {
+        return Livestocks.FindAll(match);
+    }
+
     public void Lock(bool locked)
     {
         Locked = locked;

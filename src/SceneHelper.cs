@@ -126,6 +126,35 @@ public static class SceneHelper
 		return targetPos + away.normalized * distance;
 	}
 
+	/// <summary>
+	/// A free walkable cell at the given distance around the actor: count points are tried evenly
+	/// round the circle, starting in front of the actor. The angle found faces the actor. When no
+	/// point is free, the actor's own place is given and false returned.
+	/// </summary>
+	public static bool FindEmptyPositionAroundActor(CharacterBase actor, float radius, int count, out Vector2 logicPos, out float physicHeight, out float angle)
+	{
+		Vector2 center = actor.currentPosition;
+		for (int i = 0; i < count; i++)
+		{
+			float around = actor.currentAngle + 360f * i / count;
+			Vector3 dir = Quaternion.Euler(0f, around, 0f) * Vector3.forward;
+			Vector2 pos = center + new Vector2(dir.x, dir.z) * radius;
+			Grid grid = ManagerBase<GridSystem>.Instance.GetGrid(actor.isOutdoor, new GridPos(Mathf.FloorToInt(pos.x), Mathf.FloorToInt(pos.y)));
+			if (grid != null && grid.TestGridAttribute(GridAttributes.Walkable) && !grid.HasOccupant())
+			{
+				logicPos = pos;
+				physicHeight = MathFunctions.GetRaycastHeightByLogicPos(actor.isOutdoor, pos, LayerDef.maskForGroundHeight);
+				angle = Mathf.Repeat(around + 180f, 360f);
+				return true;
+			}
+		}
+
+		logicPos = center;
+		physicHeight = actor.currentHeight;
+		angle = actor.currentAngle;
+		return false;
+	}
+
 	private static IEnumerator VisitWhenPrepared(AuthCtxVisitTown authCtx, long townID)
 	{
 		while (authCtx.result == AuthCtxVisitTown.Result.NotRespond)

@@ -17,7 +17,7 @@ public class ShopController : BuildingController
 		this.data = data;
 	}
 
-	public ShopData GetData()
+	public new ShopData GetData()
 	{
 		return data;
 	}

@@ -14,6 +14,10 @@ public enum SystemResultCode
 	Meta_Exception,
 	EntryMeta_Failed,
 
+	AssetBundle_HttpFailed,
+	AssetBundle_FileNotFound,
+	AssetBundle_Exception,
+
 	EntryPoint_HttpFailed,
 	EntryPoint_Exception,
 	EntryPoint_UnderMaintenance,

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 using QuavaRix.Blueprint;
 
 using Core;

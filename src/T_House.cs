@@ -198,8 +198,8 @@ public partial class T_House : TutorialBase, ICutscene
             yield return NTAgentHelper.TalkAndWait(wiz, "g08_cloth_29", false, true);
             CutsceneUITrigger.SetExclusiveTouchTarget(cabinetWidget.transform.Find("Child/ClosePopUp").gameObject, true, 0f, true, null);
             yield return NTAgentHelper.WaitUntilBasicUIState();
-            ClothBag clothbagHeadAcc = ManagerBase<DataManager>.Instance.GetMyAvatar().ClothBagList.Find((ClothBag a) => {
-                return a.ClothBagType == QuavaRix.Blueprint.ClothBagType.HeadAcc;
+            QuavaRix.ClothBag clothbagHeadAcc = ManagerBase<DataManager>.Instance.GetMyAvatar().ClothBagList.Find((QuavaRix.ClothBag a) => {
+                return a.ClothBagType == QuavaRix.ClothBagType.HeadAcc;
             });
             yield return NTAgentHelper.WaitUntil(() => {
                 return playerCharacter.GetCurrentCharacterState() == E_CHARACTER_STATE.IDLE;
@@ -308,6 +308,24 @@ public partial class T_House : TutorialBase, ICutscene
                 },
                 null
             );
+        }
+    }
+
+    /// <summary>
+    /// The finger presses the slot to place (the exclusive touch target) again and again; StopAnim
+    /// ends it.
+    /// </summary>
+    public IEnumerator PlayAnimation()
+    {
+        while (CutsceneUITrigger.ExclusiveTarget != null)
+        {
+            FingerWidget finger = ManagerBase<WidgetManager>.Instance.ShowWidget("Finger Widget").GetComponent<FingerWidget>();
+            finger.target = CutsceneUITrigger.ExclusiveTarget.transform;
+            yield return new WaitForSeconds(0.4f);
+            finger.press();
+            yield return new WaitForSeconds(0.4f);
+            finger.release();
+            yield return new WaitForSeconds(0.8f);
         }
     }
 }

@@ -2,6 +2,7 @@ using Core;
 
 
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 
 using UnityEngine;
 
@@ -160,7 +161,7 @@ public class T_RoadShop : TutorialBase, ICutscene
 
 
 
-                RoadShop roadShop = GameManager.Scene.GetGround().roadShop;
+                GameObject roadShop = GameManager.Scene.GetGround().roadShop;
 
                 GameManager.Scene.CameraController.SetZoomRate(1.8f);
 

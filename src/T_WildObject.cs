@@ -134,5 +134,23 @@ public partial class T_WildObject : TutorialBase, ICutscene
 
 	#endregion // ICutscene
 
+	/// <summary>
+	/// The finger presses the gather button (the exclusive touch target) again and again while the
+	/// shellfish is there; StopAnim ends it.
+	/// </summary>
+	public IEnumerator PlayAnimation( ShellfishController shellfishCtrl )
+	{
+		while( CutsceneUITrigger.ExclusiveTarget != null && shellfishCtrl.GetGameObject() != null )
+		{
+			FingerWidget finger = ManagerBase<WidgetManager>.Instance.ShowWidget( "Finger Widget" ).GetComponent<FingerWidget>();
+			finger.target = CutsceneUITrigger.ExclusiveTarget.transform;
+			yield return new WaitForSeconds( 0.4f );
+			finger.press();
+			yield return new WaitForSeconds( 0.4f );
+			finger.release();
+			yield return new WaitForSeconds( 0.8f );
+		}
+	}
+
 	#endregion // Public Methods
 }

@@ -81,7 +81,7 @@ public class TicketShopSlot : MonoBehaviour {
 	{
 		if(slot.CostCrystal > 0)
 		{
-			Avatar avatar = DataManager.Instance.GetMyAvatar();
+			MyAvatarData avatar = DataManager.Instance.GetMyAvatar();
 			if(avatar.Money.Crystal < slot.CostCrystal)
 			{
 				UIManager.Instance.ShowDiamondShopWidget();

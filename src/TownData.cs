@@ -32,6 +32,19 @@ public class TownData
     public TownDayNightState TownDayNightState { get; set; }
     public ChatGroupState ChatGroupState { get; set; }
     public int FieldPoint { get; set; }
+
+    /// <summary>
+    /// The level of the avatar who lives in the town on screen (waypoints open by it); 0 for a
+    /// town not on screen or without a resident, such as the NPC town.
+    /// </summary>
+    public int Level
+    {
+        get
+        {
+            ResidentData resident = ManagerBase<DataManager>.Instance.GetResident();
+            return resident != null && ManagerBase<DataManager>.Instance.GetTown() == this ? resident.Level : 0;
+        }
+    }
     public int FavorRef { get; set; }
     public int FavorPoint { get; set; }
 

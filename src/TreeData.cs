@@ -17,7 +17,8 @@ public class TreeData
     }
 
     public long TreeID { get; private set; }
-    public int TreeRef { get; private set; }
+    public int ID { get { return (int)TreeID; } }
+    public QuavaRix.Blueprint.Tree TreeRef { get { return TreeBlueprint; } }
     public QuavaRix.Blueprint.Tree TreeBlueprint { get; private set; }
     public GridPos GridPos { get; private set; }
     public DateTime FruitAt { get; private set; }
@@ -42,7 +43,6 @@ public class TreeData
     public void Set(long treeID, int treeRef)
     {
         TreeID = treeID;
-        TreeRef = treeRef;
         TreeBlueprint = BlueprintStorage.Instance.Tables.Tree[treeRef];
     }
 

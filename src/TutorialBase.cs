@@ -59,6 +59,21 @@ public abstract class TutorialBase : NTAgentHelper
 	// Quest
 	public const int QuestRefID = 20000;							// 여행의 시작 퀘스트 ID
 
+	protected static DataManager DataMgr
+	{
+		get { return ManagerBase<DataManager>.Instance; }
+	}
+
+	protected static UIManager UIMgr
+	{
+		get { return ManagerBase<UIManager>.Instance; }
+	}
+
+	protected static WidgetManager WidgetMgr
+	{
+		get { return ManagerBase<WidgetManager>.Instance; }
+	}
+
 	#endregion // Fields
 
 	#region Public Methods

@@ -432,9 +432,10 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 		this.ChangeToGUIView("Coin Shop Widget");
 	}
 
-	public void ShowDiamondShopWidget()
+	public WidgetBase ShowDiamondShopWidget()
 	{
 		this.ChangeToGUIView("Diamond Shop Widget");
+		return ManagerBase<WidgetManager>.Instance.GetWidget<WidgetBase>("Diamond Shop Widget");
 	}
 
 	public void ShowAvatarInfo(long avatarID)

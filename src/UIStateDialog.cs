@@ -14,7 +14,7 @@ public class UIStateDialog : UIStateBase
 
 	private int speakerId;
 
-	public UIStateDialog(Talk talk, Identity talkerIdentify, int speakerId)
+	public UIStateDialog(Talk talk, Identity talkerIdentify, int speakerId = 0)
 		: base(UIState.Dialog)
 	{
 		this.talk = talk;

@@ -1,4 +1,5 @@
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 using UnityEngine;
 
 public class UIStatePlaceIndoor : UIStatePlaceBase

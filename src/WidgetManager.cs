@@ -194,6 +194,32 @@ public class WidgetManager : ManagerBase<WidgetManager>
 		return widget;
 	}
 
+	/// <summary>
+	/// Shows the widget over the world object: a popup opens attached to it, any other widget
+	/// follows it.
+	/// </summary>
+	public WidgetBase ShowWidget(string widgetID, Transform target)
+	{
+		WidgetBase widget = this.GetWidget<WidgetBase>(widgetID);
+		if (widget == null)
+		{
+			return null;
+		}
+		WidgetBaseEx widgetEx = widget as WidgetBaseEx;
+		if (widgetEx != null)
+		{
+			widgetEx.Expand(target);
+			return widget;
+		}
+		widget.Show();
+		TFollowObject follow = widget.GetComponent<TFollowObject>();
+		if (follow != null)
+		{
+			follow.Target = target;
+		}
+		return widget;
+	}
+
 	public void HideWidget(string widgetID)
 	{
 		GameObject go;

@@ -962,6 +962,7 @@ struct AttendanceEvent {
   12: RewardItem Furniture
   13: RewardItem Artifact
   14: RewardItem Ticket
+  15: DateTime StartAt
 }
 
 struct AvatarAttendanceEvent {
@@ -986,6 +987,7 @@ struct AttendanceComebackEvent {
   12: RewardItem Furniture
   13: RewardItem Artifact
   14: RewardItem Ticket
+  15: DateTime StartAt
 }
 
 struct AvatarAttendanceComebackEvent {
@@ -1019,6 +1021,7 @@ struct BannerEvent {
   5: i16 EventSort
   6: string Title
   7: string LinkUrl
+  8: DateTime StartAt
 }
 
 struct AvatarGoalItemEvent {

@@ -564,10 +564,8 @@ enum DwellerActionResult
     BadDwellerOrderState = 1,
 }
 
-/// Callers name the success member both OK and Success; both are 0.
 enum DwellerResult
 {
-    OK = 0,
     Success = 0,
 }
 
@@ -793,7 +791,6 @@ enum EventQuestState
 enum EventQuestResult
 {
     Ok = 0,
-    Success = 0,
     EventQuestTimeUp = 1,
     BadEventQuestRef = 2,
     BadEventQuestState = 3,

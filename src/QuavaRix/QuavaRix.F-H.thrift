@@ -376,6 +376,7 @@ struct FameHallRecord {
 }
 
 struct FameHallComment {
+    1: string Text
 }
 
 struct FameRankingRecordReq (cs.base = "ReqBase") {
@@ -1061,6 +1062,7 @@ struct GoalItemEvent {
   8: i16 EventCategory
   9: i16 EventSort
   10: string Title
+  11: i16 LevLimit
 }
 
 struct GoalAchieveEventStep {
@@ -1078,6 +1080,7 @@ struct GoalAchieveEvent {
   7: i16 Category
   8: i16 Sort
   9: string Title
+  10: i16 LevLimit
 }
 
 struct GoalItemEventChangeBase {

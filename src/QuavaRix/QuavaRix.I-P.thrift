@@ -121,6 +121,8 @@ struct Letter {
 }
 
 struct LetterDetail {
+    1: string Text
+    2: string SenderNickname
 }
 
 struct LetterPaperInfo {
@@ -232,6 +234,8 @@ struct LinoleumRemoveByRefAck (cs.base = "AckBase") {
 }
 
 struct Linoleum {
+    1: i16 SlotNo
+    2: i32 FurnitureRef
 }
 
 struct LinoleumChangeBase {
@@ -766,11 +770,6 @@ struct OutfitAddReq (cs.base = "ReqBase") {
     1: i32 EquipmentRef
 }
 
-enum OutfitAddResult {
-    Success = 0
-}
-
-/// The result type of the first commit's OutfitAddAck.
 enum OutfitResult {
     Success = 0
 }
@@ -925,6 +924,11 @@ struct Package {
 }
 
 struct PackageDetail {
+    1: string Text
+    2: string SenderNickname
+    3: i64 SenderID
+    4: i32 ItemRef
+    5: i16 ItemCount
 }
 
 struct PackageChangeBase {
@@ -974,6 +978,8 @@ struct PartitionRemoveByRefAck (cs.base = "AckBase") {
 }
 
 struct Partition {
+    1: i16 SlotNo
+    2: i32 FurnitureRef
 }
 
 struct PartitionChangeBase {
@@ -1229,6 +1235,10 @@ struct Posy {
 }
 
 struct PosyDetail {
+    1: i64 SenderID
+    2: string SenderNickname
+    3: i32 TicketRef
+    4: i16 TicketCount
 }
 
 struct PosyChangeBase {

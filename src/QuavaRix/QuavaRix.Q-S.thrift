@@ -965,6 +965,7 @@ struct Shop {
 }
 
 struct ShopItem {
+    1: i32 ItemRef
 }
 
 struct SnsInvitation {

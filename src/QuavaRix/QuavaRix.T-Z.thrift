@@ -381,6 +381,7 @@ enum TutorialSaveResult { Success = 0 }
 /// The avatar's current tutorial.
 struct Tutorial {
     1: i32 TutorialRef
+    2: TutorialState State
 }
 
 struct TutorialSaveReq (cs.base = "ReqBase") {
@@ -446,6 +447,8 @@ enum ValueType {
 // ---- Wallpaper ----
 
 struct WallPaper {
+    1: i16 SlotNo
+    2: i32 FurnitureRef
 }
 
 struct WallPaperChangeReplace {

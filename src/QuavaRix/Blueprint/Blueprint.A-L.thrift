@@ -139,6 +139,8 @@ struct Aquarium {
   12: MaterialItem Material3
   13: i32 RiverFishTank
   14: i32 SeaFishTank
+  15: GrSize Area
+  16: Vector2f PivotOffset
 }
 
 struct ArtifactTable (cs.base = "TBase, TAbstractBase") {
@@ -157,6 +159,8 @@ struct Artifact {
   9: i32 DecoOrder
   10: bool Collect
   11: ArtifactAssemblyType AssemblyType
+  12: GrSize Area
+  13: Vector2f PivotOffset
 }
 
 struct AvatarMakeItemTable (cs.base = "TBase, TAbstractBase") {
@@ -188,6 +192,8 @@ struct BeautyShop {
   4: i32 BundleNumber
   5: string Exterior
   6: bool Dummy
+  7: GrSize Area
+  8: Vector2f PivotOffset
 }
 
 /// A record of BingoMissionRewardTable: the shortcuts and alert of one bingo action.
@@ -298,6 +304,8 @@ struct CraftShop {
   5: i32 Price
   6: i32 BundleNumber
   7: string Exterior
+  8: GrSize Area
+  9: Vector2f PivotOffset
 }
 
 struct Crop {
@@ -443,6 +451,8 @@ struct Factory {
   4: string Name
   5: i32 FieldPointLimit1
   6: i32 FieldPointLimit2
+  7: GrSize Area
+  8: Vector2f PivotOffset
 }
 
 struct FactoryRecipeTable (cs.base = "TBase, TAbstractBase") {
@@ -648,6 +658,8 @@ struct House {
   8: MaterialItem Material1
   9: MaterialItem Material2
   10: MaterialItem Material3
+  11: GrSize Area
+  12: Vector2f PivotOffset
 }
 
 struct LaboratoryTable (cs.base = "TBase, TAbstractBase") {
@@ -661,6 +673,8 @@ struct Laboratory {
   4: i32 Price
   5: i32 BundleNumber
   6: string Exterior
+  7: GrSize Area
+  8: Vector2f PivotOffset
 }
 
 struct LivestockTable (cs.base = "TBase, TAbstractBase") {

@@ -173,6 +173,8 @@ struct Shop {
   11: i32 BundleNumber
   12: string Exterior
   13: bool Dummy
+  14: GrSize Area
+  15: Vector2f PivotOffset
 }
 
 struct SideQuestTable (cs.base = "TBase, TAbstractBase") {
@@ -278,6 +280,8 @@ struct Specialty {
   14: i32 ProcessTime
   15: RewardItem Stuff
   16: RewardItem OwnerReward
+  17: GrSize Area
+  18: Vector2f PivotOffset
 }
 
 struct StuffTable (cs.base = "TBase, TAbstractBase") {

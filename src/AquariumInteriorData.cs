@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using QuavaRix;
+
+/// <summary>
+/// An aquarium's room: the aquarium grade it belongs to (its tanks) and the fish kept in it.
+/// </summary>
+public class AquariumInteriorData
+{
+	public AquariumInteriorData(InstanceID interiorID, QuavaRix.Blueprint.Aquarium buildingInteriorRef)
+	{
+		InteriorID = interiorID;
+		BuildingInteriorRef = buildingInteriorRef;
+	}
+
+	public InstanceID InteriorID { get; private set; }
+	public QuavaRix.Blueprint.Aquarium BuildingInteriorRef { get; private set; }
+	public List<Fish> FishList { get; set; }
+}

@@ -1,0 +1,193 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The avatars in the town: the player's own character and the visitors', by avatar ID. The
+/// player's character is the one the scene holds, or one made on first use.
+/// </summary>
+public class AvatarManager : ManagerBase<AvatarManager>
+{
+	private readonly Dictionary<long, AvatarData> avatars = new Dictionary<long, AvatarData>();
+	private PlayerCharacter player;
+
+	public override void UnloadTown()
+	{
+		avatars.Clear();
+		player = null;
+	}
+
+	public override void UnloadGame()
+	{
+		avatars.Clear();
+		player = null;
+	}
+
+	public PlayerCharacter GetPlayerCharacter()
+	{
+		if (player == null)
+		{
+			player = Object.FindObjectOfType(typeof(PlayerCharacter)) as PlayerCharacter;
+			if (player == null)
+			{
+				player = new GameObject("Player").AddComponent<PlayerCharacter>();
+				player.isOutdoor = true;
+			}
+			GOHelper.GetComponent<CharacterShadow>(player.gameObject).InitShadow();
+			GOHelper.GetComponent<CharacterFootDust>(player.gameObject);
+			GOHelper.GetComponent<CharacterNetSync>(player.gameObject);
+			player.avatarData = GetMyAvatar();
+		}
+		ApplyPendingPosition(player, player.avatarData);
+		return player;
+	}
+
+	public MyAvatarData GetMyAvatar()
+	{
+		return ManagerBase<DataManager>.Instance.GetMyAvatar();
+	}
+
+	/// <summary>
+	/// The avatar in the town with that ID (my own included), or null.
+	/// </summary>
+	public AvatarData GetAvatar(long avatarID)
+	{
+		AvatarData avatar;
+		if (avatars.TryGetValue(avatarID, out avatar))
+			return avatar;
+		var me = GetMyAvatar();
+		return me != null && me.ID == avatarID ? me : null;
+	}
+
+	public Dictionary<long, AvatarData> GetAvatarList()
+	{
+		return avatars;
+	}
+
+	/// <summary>
+	/// The avatars in the town that are on my friend list.
+	/// </summary>
+	public List<AvatarData> GetOnlineFriends()
+	{
+		var friends = ManagerBase<DataManager>.Instance.GetFriend();
+		var online = new List<AvatarData>();
+		foreach (var avatar in avatars.Values)
+		{
+			if (avatar.ID != ManagerBase<DataManager>.Instance.GetMyAvatarID() && friends.FindFriend(avatar.ID) != null)
+				online.Add(avatar);
+		}
+		return online;
+	}
+
+	/// <summary>
+	/// The friend in the town whose character stands nearest to the player's, or null.
+	/// </summary>
+	public AvatarData FindNearestFriend()
+	{
+		Vector2 from = GetPlayerCharacter().currentPosition;
+		AvatarData nearest = null;
+		float best = float.MaxValue;
+		foreach (var friend in GetOnlineFriends())
+		{
+			if (friend.Character == null || !friend.Character.gameObject.activeInHierarchy)
+				continue;
+			float d = Vector2.Distance(from, friend.Character.currentPosition);
+			if (d < best)
+			{
+				best = d;
+				nearest = friend;
+			}
+		}
+		return nearest;
+	}
+
+	/// <summary>
+	/// Files my avatar under its ID (the server may have given it a new one since the town was
+	/// entered) and binds it to the player's character, which it dresses.
+	/// </summary>
+	public AvatarData RemapAvatarID(MyAvatarData myAvatar)
+	{
+		var stale = new List<long>();
+		foreach (var pair in avatars)
+		{
+			if (pair.Value == myAvatar && pair.Key != myAvatar.ID)
+				stale.Add(pair.Key);
+		}
+		foreach (long id in stale)
+			avatars.Remove(id);
+		avatars[myAvatar.ID] = myAvatar;
+
+		var character = GetPlayerCharacter();
+		character.avatarData = myAvatar;
+		character.identity.instanceID = new InstanceID(IdentifierType.Avatar, myAvatar.ID);
+		myAvatar.Character = character;
+		character.InitBones("human", myAvatar.Appearence.Gender);
+		character.InitAnimation("human");
+		CharacterHelper.ApplyOutfit(myAvatar.Appearence, character);
+		return myAvatar;
+	}
+
+	/// <summary>
+	/// Every avatar drops the prop it holds; with a valid ID only a prop that is that object.
+	/// </summary>
+	public void ReleaseAllProps(InstanceID propID)
+	{
+		var characters = new List<AvatarCharacter>();
+		characters.Add(GetPlayerCharacter());
+		foreach (var avatar in avatars.Values)
+		{
+			if (avatar.Character != null && !characters.Contains(avatar.Character))
+				characters.Add(avatar.Character);
+		}
+		foreach (var character in characters)
+		{
+			var holder = character as PlayerCharacter;
+			if (holder == null || holder.HeldProp == null)
+				continue;
+			var identity = holder.HeldProp.GetComponent<Identity>();
+			if (propID == InstanceID.InvalidID || (identity != null && identity.instanceID == propID))
+				holder.ReleasePropAndDoAction(Vector3.zero, null, ReleasePropOptions.MandatoryRelease);
+		}
+	}
+
+	/// <summary>
+	/// Casts the characters' shadows and raises their foot dust as the quality setting says.
+	/// </summary>
+	public void ApplyQualitySetting()
+	{
+		QualityController quality = Object.FindObjectOfType(typeof(QualityController)) as QualityController;
+		var characters = new List<AvatarCharacter>();
+		if (player != null)
+			characters.Add(player);
+		foreach (var avatar in avatars.Values)
+		{
+			if (avatar.Character != null && !characters.Contains(avatar.Character))
+				characters.Add(avatar.Character);
+		}
+		foreach (var character in characters)
+			CharacterHelper.ApplyQualitySetting(character, quality);
+	}
+
+	/// <summary>
+	/// Puts the character where its avatar was repositioned to (AvatarData.Position), once the
+	/// place on screen is that place.
+	/// </summary>
+	private void ApplyPendingPosition(AvatarCharacter character, AvatarData avatar)
+	{
+		if (avatar == null || !avatar.PositionChanged || avatar.Position == null)
+			return;
+		if (avatar.Position.indoor == ManagerBase<DataManager>.Instance.IsOutdoor())
+			return;
+		avatar.PositionChanged = false;
+		character.isOutdoor = !avatar.Position.indoor;
+		character.ImmediatePartsLoading = avatar.Position.immediatePartsLoading;
+		Vector3 physicPos;
+		if (!NTAgentHelper.TryGetPhysicPos(avatar.Position.targetPos, character.isOutdoor, out physicPos))
+			return;
+		character.ResetMove();
+		character.SetPosition(MathFunctions.GetLogicPosByPhysicPos(character.isOutdoor, physicPos));
+		character.SetHeight(physicPos.y);
+		character.SetAngle(avatar.Position.targetAngle);
+		character.targetAngle = avatar.Position.targetAngle;
+		character.ForceUpdatePhysics();
+	}
+}

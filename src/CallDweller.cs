@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// The post in the town where the player calls the dwellers (the Dweller widget opens on a touch).
+/// In the player's own town its locator marks it on screen.
+/// </summary>
+[RequireComponent(typeof(TraitTouchable))]
+public class CallDweller : MonoBehaviour
+{
+	public const string LocatorWidgetID = "CallDweller Locator Widget";
+
+	void Start()
+	{
+		if (ManagerBase<DataManager>.Instance.IsInMyTown())
+			GOHelper.GetComponent<WidgetHolder>(gameObject).Show(LocatorWidgetID);
+	}
+
+	void OnDestroy()
+	{
+		var holder = GetComponent<WidgetHolder>();
+		if (holder != null)
+			holder.Hide(LocatorWidgetID);
+	}
+}

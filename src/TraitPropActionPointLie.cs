@@ -1,0 +1,6 @@
+/// <summary>
+/// A bed or the like: a character lies on it.
+/// </summary>
+public class TraitPropActionPointLie : TraitPropActionPoint
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A seat: a character sits on it.
+/// </summary>
+public class TraitPropActionPointSit : TraitPropActionPoint
+{
+}
