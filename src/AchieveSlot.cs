@@ -144,7 +144,7 @@ public class AchieveSlot : MonoBehaviour {
 
         var buttonTransform = transform.Find("Child/RewardView/Collect/BG");
         buttonTransform.GetComponent<TButtonEnabler>().enableButton = false;
-        var buttonPosition = buttonTransform.position.UIWorldToUIScreenPoint();
+        var buttonPosition = GUIUtil.UIWorldToUIScreenPoint(buttonTransform.position);
 
         // Barn is the default storage type, kept when the reward is not a stuff item or the stuff
         // entry is missing.

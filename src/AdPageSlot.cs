@@ -319,7 +319,7 @@ public class AdPageSlot : MonoBehaviour
 
                 if (!ManagerBase<DataManager>.Instance.GetMyAvatar().IsPaymentEnabled())
                 {
-                    ManagerBase<WidgetManager>.Instance.Alert(transform.position.UIWorldToUIScreenPoint(), AlertMessageType.Info, "alert_payment_disabled");
+                    ManagerBase<WidgetManager>.Instance.Alert(GUIUtil.UIWorldToUIScreenPoint(transform.position), AlertMessageType.Info, "alert_payment_disabled");
                     return;
                 }
                 if (paymentInfo != null)

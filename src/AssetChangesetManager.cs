@@ -358,7 +358,7 @@ public class AssetChangesetManager : ManagerBase<AssetChangesetManager>
         Jobs.SpawnTicketFX(GetUIPosition(from), ToSeconds(startDelayMs), reward.ItemRef, reward.Count);
     }
 
-    public void PlayRewardEffectArtifact(Transform from, RewardItem reward, long startDelayMs)
+    public void PlayRewardEffectArtifact(Transform from, RewardItem reward, long startDelayMs = 0)
     {
         Jobs.SpawnArtifactFX(GetUIPosition(from), ToSeconds(startDelayMs), reward.ItemRef, reward.Count, false);
     }

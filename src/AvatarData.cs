@@ -17,7 +17,7 @@ public class AvatarData
 	public long HomeTownID { get; set; }
 	public string Nickname { get; set; }
 	public short Level { get; set; }
-	public short RewardLevel { get; set; }
+	public int RewardLevel { get; set; }
 	public int FameRef { get; set; }
 	public int HouseInteriorRef { get; set; }
 	public AvatarStatData Stat { get; private set; }

@@ -3,9 +3,10 @@ using QuavaRix.Blueprint;
 
 /// <summary>
 /// What every building of a town shares: its instance id, the id of its interior, where it stands
-/// and which way it faces, the music played inside and its construction state.
+/// and which way it faces, the music played inside and its construction state. It is locked
+/// while a request on it is under way.
 /// </summary>
-public class BuildingData
+public class BuildingData : ILockable
 {
     public InstanceID BuildingId { get; private set; }
     public InstanceID InteriorId { get; private set; }
@@ -13,6 +14,7 @@ public class BuildingData
     public Direction Direction { get; private set; }
     public string BGM { get; protected set; }
     public BuildingBuildState BuildState { get; set; }
+    public bool Locked { get; private set; }
 
     public InstanceID ID
     {
@@ -39,5 +41,15 @@ public class BuildingData
     public void SetInteriorId(int interiorRefID)
     {
         InteriorId = new InstanceID(InteriorId.idType, interiorRefID);
+    }
+
+    public void Lock(bool locked)
+    {
+        Locked = locked;
+    }
+
+    public bool IsLocked()
+    {
+        return Locked;
     }
 }

@@ -182,9 +182,10 @@ public class CharacterBase : PhysicalObject
 	}
 
 	/// <summary>
-	/// Walks to where the transform stands and faces the way it faces on arrival.
+	/// Walks to where the transform stands and faces the way it faces on arrival; onCanceled runs
+	/// when another move or a stop comes first.
 	/// </summary>
-	public void MoveToTransform(Transform target, bool run, Core.Action onArrive)
+	public void MoveToTransform(Transform target, bool run, Core.Action onArrive, Core.Action onCanceled = null)
 	{
 		Vector2 dest = MathFunctions.GetLogicPosByPhysicPos(isOutdoor, target.position);
 		float destAngle = target.eulerAngles.y;
@@ -194,6 +195,7 @@ public class CharacterBase : PhysicalObject
 			if (onArrive != null)
 				onArrive();
 		});
+		onCancel = onCanceled;
 	}
 
 	public void Follow(Transform target, float range, bool run)

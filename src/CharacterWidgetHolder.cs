@@ -175,7 +175,7 @@ public class CharacterWidgetHolder : MonoBehaviour
 		}
 		return actionCue;
 	}
-	public GameObject SpawnQuestCue(bool isQuestion)
+	public GameObject SpawnQuestCue(bool isQuestion = false)
 	{
 		GameObject questCue;
 		var name = isQuestion ? "_Question" : "_Exclam";

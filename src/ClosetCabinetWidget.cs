@@ -17,7 +17,7 @@ public class ClosetCabinetWidget : PopupBaseType1
 	
 	public UIReuseGrid uiGridBag;
 
-	private List<ClothBag> clothBagList;
+	private List<QuavaRix.ClothBag> clothBagList;
 	private List<ClothCabinetItem> closetCabinetList;
 
 	private ClothBagType curBagType;
@@ -101,7 +101,7 @@ public class ClosetCabinetWidget : PopupBaseType1
 		// Counts item units, not cells: a cell holding ItemCount 3 adds 3, so a bag of capacity 5
 		// with cells of 3 and 2 counts as full.
 		curBagItemCount = 0;
-		foreach (ClothBag bag in clothBagList)
+		foreach (QuavaRix.ClothBag bag in clothBagList)
 		{
 			if (curBagType == bag.ClothBagType)
 			{
@@ -293,7 +293,7 @@ public class ClosetCabinetWidget : PopupBaseType1
 
 	private bool IsExistClothBag(int equipID)
 	{
-		foreach (ClothBag clothBag in clothBagList)
+		foreach (QuavaRix.ClothBag clothBag in clothBagList)
 		{
 			if (clothBag.ItemList == null)
 			{

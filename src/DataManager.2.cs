@@ -64,7 +64,7 @@ public class DataManager : ManagerBase<DataManager>
     public Dictionary<int, SiteData> Sites { get; private set; }
     public Dictionary<long, ShellfishData> Shellfishes { get; private set; }
     public GameSessionData GameSession { get; private set; }
-    public Blackboard Blackboard { get; private set; }
+    public BehaviorTree.Blackboard Blackboard { get; private set; }
 
     public DataManager()
     {
@@ -74,7 +74,7 @@ public class DataManager : ManagerBase<DataManager>
         Sites = new Dictionary<int, SiteData>();
         Shellfishes = new Dictionary<long, ShellfishData>();
         GameSession = new GameSessionData();
-        Blackboard = new Blackboard();
+        Blackboard = new BehaviorTree.Blackboard();
     }
 
     public override void UnloadGame()
@@ -557,6 +557,11 @@ public class DataManager : ManagerBase<DataManager>
     public NamePlateData GetNamePlate(long namePlateID)
     {
         return Find(namePlates, namePlateID);
+    }
+
+    public void DelNamePlate(long namePlateID)
+    {
+        namePlates.Remove(namePlateID);
     }
 
     public Dictionary<int, BoatData> GetBoatList()

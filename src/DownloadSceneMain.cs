@@ -136,7 +136,7 @@ public class DownloadSceneMain : MonoBehaviour
 
                     // Waits for the player to press the single button. Any result other than None
                     // continues.
-                    while (widget.result == QuestionWidget.eResult.None)
+                    while (widget.result == QuestionResult.None)
                     {
                         yield return null;
                     }
@@ -164,7 +164,7 @@ public class DownloadSceneMain : MonoBehaviour
                     widget.oneButtonMode = true;
                     widget.questionText = StringUtil.GetAppUIString("ABProgress_Confirm", string.Format("{0}MB", (downloadSize * 10 / 1024 / 1024 / 10.0f)));
 
-                    while (widget.result == QuestionWidget.eResult.None)
+                    while (widget.result == QuestionResult.None)
                     {
                         yield return null;
                     }

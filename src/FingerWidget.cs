@@ -71,6 +71,27 @@ public class FingerWidget : MonoBehaviour
   /// </summary>
   public float DelaySec = 1.0f;
 
+  /// <summary>
+  /// The message that tells the playing cutscene to start its finger hint again.
+  /// </summary>
+  public string messageToResetCutScene;
+
+  /// <summary>
+  /// How the hand shows its target: pointing at it, or pressing it over and over.
+  /// </summary>
+  public enum EMode
+  {
+    POINT,
+    PRESS,
+  }
+
+  /// <summary>
+  /// The target the hand had before SetTarget last moved it.
+  /// </summary>
+  private Transform previousTarget;
+
+  private Coroutine pressLoop;
+
   #region 
   /// <summary>
   /// Pointing mode places the hand once here and keeps it on the target in Update; drag mode hands
@@ -281,6 +302,66 @@ public class FingerWidget : MonoBehaviour
   {
     transform.Find("Child/Finger/Press").gameObject.SetActive(true);
     transform.Find("Child/Finger/Normal").gameObject.SetActive(false);
+  }
+
+  /// <summary>
+  /// PRESS presses and lets go every PressSec; POINT holds still.
+  /// </summary>
+  public void SetMode(EMode mode)
+  {
+    if (pressLoop != null)
+    {
+      StopCoroutine(pressLoop);
+      pressLoop = null;
+    }
+    if (mode == EMode.PRESS)
+    {
+      pressLoop = StartCoroutine(PressLoop());
+    }
+    else
+    {
+      release();
+    }
+  }
+
+  private IEnumerator PressLoop()
+  {
+    while (true)
+    {
+      press();
+      yield return new WaitForSeconds(PressSec);
+      release();
+      yield return new WaitForSeconds(PressSec);
+    }
+  }
+
+  /// <summary>
+  /// Sends the hand to the object (none with null) and keeps the offset as TargetOffset; like the
+  /// tutorials that set target and oldTarget, oldTarget is cleared when the hand gets there. With
+  /// show, a hidden hand is shown.
+  /// </summary>
+  public void SetTarget(GameObject go, Vector3 offset, bool show)
+  {
+    Transform newTarget = go != null ? go.transform : null;
+    if (newTarget != target)
+    {
+      previousTarget = target;
+      target = newTarget;
+    }
+    oldTarget = newTarget;
+    TargetOffset = offset;
+    if (show && !gameObject.activeInHierarchy)
+    {
+      ManagerBase<WidgetManager>.Instance.ShowWidget("Finger Widget");
+    }
+  }
+
+  /// <summary>
+  /// The object the hand pointed at before SetTarget last moved it, or null.
+  /// </summary>
+  public Component GetOldTargetInfo()
+  {
+    return previousTarget;
   }
 
   /// <summary>

@@ -193,7 +193,7 @@ public class FishGuidebookPageSlot : MonoBehaviour
       {
         // Matches the float by Grade, not by key; the first match wins, and if nothing matches the
         // slot is left unchanged.
-        slot.Find("Icon").GetComponent<TItemView>().SetItem(0, 0, 0, new QuavaRix.RewardItem { ItemRef = element.Key }, null, null, null, null, null);
+        slot.Find("Icon").GetComponent<TItemView>().SetItem(0, 0, 0, new QuavaRix.RewardItem { ItemRef = element.Key }, null, null, null, null);
         // The first float is drawn 1.4 times larger than the others.
         slot.transform.localScale = index == 1 ? new Vector3(1.4f, 1.4f, 1f) : new Vector3(1f, 1f, 1f);
         break;

@@ -174,25 +174,12 @@ public class FriendRecommendWidget : PopupBaseType1
 	}
 
 	/// <summary>
-	/// Looks through every page of the local friend list for this avatar ID.
+	/// Looks through the local friend list, which holds the avatars of every page read, for this
+	/// avatar ID.
 	/// </summary>
 	private bool FindExistFriend(long friendId)
 	{
-		FriendListData friendListData = ManagerBase<DataManager>.Instance.GetFriend();
-		foreach (var item in friendListData.FriendList)
-		{
-			if (item.Value.ItemList != null)
-			{
-				foreach (var data in item.Value.ItemList)
-				{
-					if (data.AvatarId == friendId)
-					{
-						return true;
-					}
-				}
-			}
-		}
-		return false;
+		return ManagerBase<DataManager>.Instance.GetFriend().FindFriend(friendId) != null;
 	}
 
 	#region Button Event

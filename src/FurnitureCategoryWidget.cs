@@ -27,13 +27,13 @@ public class FurnitureCategoryItemCellData : IReuseCellData
 }
 public class FurnitureCategorySortItem
 {
-  public FurnitureCategorySortItem(FurnitureCollection data)
+  public FurnitureCategorySortItem(QuavaRix.Blueprint.FurnitureCollection data)
   {
     Data = data;
     SetExistItemCount();
   }
   public int ExistItemCount { get; set; }
-  public FurnitureCollection Data { get; set; }
+  public QuavaRix.Blueprint.FurnitureCollection Data { get; set; }
 
   /// <summary>
   /// Counts how many of the collection's twelve item slots the player already owns, from 0 to 12;

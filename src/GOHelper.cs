@@ -76,6 +76,16 @@ public static class GOHelper
 		return null;
 	}
 
+	/// <summary>
+	/// The point at a building's door where characters go in and come out: its "SpawnPoint" child,
+	/// or the building itself when it has none.
+	/// </summary>
+	public static Transform GetBuildingSpawnPoint(this GameObject building)
+	{
+		GameObject point = FindChild(building, "SpawnPoint");
+		return point != null ? point.transform : building.transform;
+	}
+
 	public static bool IsActive(Component component)
 	{
 		return component != null && component.gameObject.activeInHierarchy;

@@ -6,7 +6,7 @@ using UnityEngine.Networking;
 /// <summary>
 /// Downloads pictures over HTTP and hands them to the caller's action, null on failure. A picture
 /// with a key is kept in the storage and served from there the next time; one without a key is
-/// kept by its URL.
+/// kept by its URL when the caller asks for the cache.
 /// </summary>
 public class ImageDownloader : MonoBehaviour
 {
@@ -33,15 +33,19 @@ public class ImageDownloader : MonoBehaviour
 		StartCoroutine(Fetch(url, action, image => storage.Set(key, image)));
 	}
 
-	public void Download(string url, GOAction<Texture2D> action)
+	public void Download(string url, GOAction<Texture2D> action, bool useCache)
 	{
 		Texture2D cached;
-		if (byUrl.TryGetValue(url, out cached))
+		if (useCache && byUrl.TryGetValue(url, out cached))
 		{
 			action.Do(cached);
 			return;
 		}
-		StartCoroutine(Fetch(url, action, image => byUrl[url] = image));
+		StartCoroutine(Fetch(url, action, image =>
+		{
+			if (useCache)
+				byUrl[url] = image;
+		}));
 	}
 
 	/// <summary>

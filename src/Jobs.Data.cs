@@ -433,6 +433,56 @@ public static partial class Jobs
         }
     }
 
+    // ----- achievements and bingo
+
+    /// <summary>
+    /// 업적 변경 정보를 반영합니다: an achievement replaces the one of its group.
+    /// </summary>
+    public static IEnumerator ApplyAchievementChange(List<AchievementChangeBase> changes)
+    {
+        MyAvatarData myAvatar = DataManager.Instance.GetMyAvatar();
+        foreach (AchievementChangeBase change in changes)
+        {
+            if (change.AchievementChangeSet == null)
+                continue;
+            Achievement achievement = change.AchievementChangeSet.NewAchievement;
+            myAvatar.Achievements.RemoveAll(a => a.GroupRef == achievement.GroupRef);
+            myAvatar.Achievements.Add(achievement);
+        }
+        yield break;
+    }
+
+    /// <summary>
+    /// 빙고 변경 정보를 반영합니다: a new board, or boxes and lines by their number.
+    /// </summary>
+    public static IEnumerator ApplyBingoChange(List<BingoChangeBase> changes)
+    {
+        MyAvatarData myAvatar = DataManager.Instance.GetMyAvatar();
+        foreach (BingoChangeBase change in changes)
+        {
+            if (change.BingoChangeBoard != null)
+            {
+                myAvatar.Bingo = change.BingoChangeBoard.NewBingo;
+            }
+            else if (change.BingoChangeBox != null && myAvatar.Bingo != null)
+            {
+                BingoBox box = change.BingoChangeBox.NewBox;
+                int index = myAvatar.Bingo.BoxList.FindIndex(a => a.BoxNo == box.BoxNo);
+                if (index >= 0)
+                    myAvatar.Bingo.BoxList[index] = box;
+            }
+            else if (change.BingoChangeLine != null && myAvatar.Bingo != null)
+            {
+                BingoLine line = change.BingoChangeLine.NewLine;
+                int index = myAvatar.Bingo.LineList.FindIndex(a => a.LineNo == line.LineNo);
+                if (index >= 0)
+                    myAvatar.Bingo.LineList[index] = line;
+            }
+        }
+        myAvatar.BingoChanged = true;
+        yield break;
+    }
+
     // ----- my road shop and the dwellers
 
     static RoadShop GetMyRoadShop()

@@ -31,7 +31,7 @@ public static partial class Jobs
 			ManagerBase<DataManager>.Instance.Animals[newAnimal.InstanceID.id] = newAnimal;
 
 			// 있어야 할 위치에 있지 않는 놈들에 대해서는 delay 시켜줌
-			if( newAnimal.State == AnimalData.STATE.MOVE )
+			if( newAnimal.State == AnimalData.AnimalState.NotYet )
             {
                 ManagerBase<AnimalManager>.Instance.AddDelayObject(newAnimal.InstanceID, newAnimal);
             }
@@ -80,7 +80,7 @@ public static partial class Jobs
 
                 ManagerBase<DataManager>.Instance.Animals[newAnimal.InstanceID.id] = newAnimal;
 				// 있어야 할 위치에 있지 않는 놈들에 대해서는 delay 시켜줌
-				if (newAnimal.State == AnimalData.STATE.MOVE)
+				if (newAnimal.State == AnimalData.AnimalState.NotYet)
                 {
                     ManagerBase<AnimalManager>.Instance.AddDelayObject(newAnimal.InstanceID, newAnimal);
                 }

@@ -12,9 +12,12 @@ public class LaboratoryData : BuildingData
 	public DateTime BuildAt { get; private set; }
 	public LaboratoryState? BuildingState { get; private set; }
 
-	public LaboratoryData Set(int laboratoryRefID, GrPos pos, Direction direction)
+	/// <summary>
+	/// The number becomes the instance ID; a placement copy has number 0.
+	/// </summary>
+	public LaboratoryData Set(int laboratoryNo, int laboratoryRefID, GrPos pos, Direction direction)
 	{
-		base.Set(new InstanceID(IdentifierType.Laboratory, laboratoryRefID), InstanceID.InvalidID, pos, direction);
+		base.Set(new InstanceID(IdentifierType.Laboratory, laboratoryNo), InstanceID.InvalidID, pos, direction);
 		LaboratoryRef = BlueprintStorage.Instance.Tables.Laboratory[laboratoryRefID];
 		return this;
 	}

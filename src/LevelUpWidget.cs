@@ -5,7 +5,7 @@ using QuavaRix.Blueprint;
 
 /// <summary>
 /// What a level brings: the actions it permits and the goods it unlocks. LEVEL_UP celebrates the
-/// level just reached; LEVEL_PREVIEW shows the next level ahead of time.
+/// level just reached, with its reward; LEVEL_PREVIEW shows the next level ahead of time.
 /// </summary>
 public class LevelUpWidget : PopupBaseType1
 {
@@ -20,6 +20,35 @@ public class LevelUpWidget : PopupBaseType1
 
 	public GameObject unlockSlotPrefab;
 	public UIGrid unlockGrid;
+	public GameObject rewardSlotPrefab;
+	public UIGrid rewardGrid;
+
+	// The reward of a LEVEL_UP view, one slot each: money first, then the goods.
+	private readonly List<(TItemType type, int itemRef, int count)> rewards = new List<(TItemType type, int itemRef, int count)>();
+
+	public void SetRewards(int coin, int crystal, int heart, List<QuavaRix.RewardItem> items, List<QuavaRix.RewardItem> artifacts, List<QuavaRix.RewardItem> tickets)
+	{
+		rewards.Clear();
+		AddReward(TItemType.Coin, coin);
+		AddReward(TItemType.Crystal, crystal);
+		AddReward(TItemType.Heart, heart);
+		// The goods mix stuff with furniture; the furniture table tells them apart.
+		items?.ForEach(item => rewards.Add((BlueprintStorage.Instance.Tables.Furniture[item.ItemRef] != null ? TItemType.Furniture : TItemType.Stuff, item.ItemRef, item.Count)));
+		AddRewards(TItemType.Artifact, artifacts);
+		AddRewards(TItemType.Ticket, tickets);
+	}
+
+	void AddReward(TItemType type, int count)
+	{
+		if (count > 0)
+			rewards.Add((type, 0, count));
+	}
+
+	void AddRewards(TItemType type, List<QuavaRix.RewardItem> items)
+	{
+		if (items != null)
+			items.ForEach(item => rewards.Add((type, item.ItemRef, item.Count)));
+	}
 
 	protected override void Start()
 	{
@@ -66,6 +95,24 @@ public class LevelUpWidget : PopupBaseType1
 		}
 		unlockGrid.Reposition();
 		viewTransform.Find("Empty").gameObject.SetActive(unlocks.Count == 0);
+
+		int shown = viewType == VIEW_TYPE.LEVEL_UP ? rewards.Count : 0;
+		for (int i = 0; i < shown; i++)
+		{
+			Transform slot = rewardGrid.transform.Find(i.ToString());
+			if (slot == null)
+			{
+				slot = NGUITools.AddChild(rewardGrid.gameObject, rewardSlotPrefab).transform;
+				slot.name = i.ToString();
+			}
+			slot.gameObject.SetActive(true);
+			slot.GetComponent<TItemView>().SetItem(rewards[i].type, rewards[i].itemRef, rewards[i].count);
+		}
+		for (int i = shown; i < rewardGrid.transform.childCount; i++)
+		{
+			rewardGrid.transform.GetChild(i).gameObject.SetActive(false);
+		}
+		rewardGrid.Reposition();
 	}
 
 	public void OnClickClose()

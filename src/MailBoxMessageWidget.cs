@@ -11,7 +11,7 @@ public class MailBoxMessageWidget : PopupBaseType1
 	public GameObject itemSlotPrefab;
 	public UIGrid itemGrid;
 
-	private Mail mailData;
+	private QuavaRix.Mail mailData;
 
 	protected override void Start()
 	{
@@ -24,7 +24,7 @@ public class MailBoxMessageWidget : PopupBaseType1
 		UpdateView();
 	}
 
-	public void SetMailData(Mail mailData)
+	public void SetMailData(QuavaRix.Mail mailData)
 	{
 		this.mailData = mailData;
 	}

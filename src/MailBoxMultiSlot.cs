@@ -83,7 +83,7 @@ public class MailBoxMultiSlot : MonoBehaviour {
 		count.text = reward.Count.ToNumberString();
 		// Throws if ItemRef has no row in the equipment table; this is the only slot that keeps
 		// the grade sprite, because SetEquipmentGrade is called instead of hiding it.
-		grade.SetEquipmentGrade(BlueprintStorage.Instance.Tables.Equipment[reward.ItemRef].Grade);
+		GUIUtil.SetEquipmentGrade(grade, BlueprintStorage.Instance.Tables.Equipment[reward.ItemRef].Grade);
 		storageLock.gameObject.SetActive(false);
 
 		slotType = multiSlotType.EQUIPMENT;

@@ -11,7 +11,7 @@ public class MailBoxMultiWidget : PopupBaseType1 {
 	public GameObject	itemSlotPrefab;
 	public UIGrid		itemGrid;
 
-	private Mail		mailData = null;
+	private QuavaRix.Mail	mailData = null;
 
 	protected override void Start() {
 		base.Start();
@@ -22,7 +22,7 @@ public class MailBoxMultiWidget : PopupBaseType1 {
 		UpdateView();
 	}
 
-	public void SetMailData(Mail mailData) {
+	public void SetMailData(QuavaRix.Mail mailData) {
 		this.mailData = mailData;
 	}
 

@@ -1883,7 +1883,7 @@ public class MainHUDWidget : WidgetBase, EventListener
 
 		// The open time is stored before the widget opens, so badges compare against this visit.
 		ManagerBase<DataManager>.Instance.GetLocal().SetData(key: PlayerLocalData.Key.Timestamp_MailBoxMenuOpen,
-		                                                     value: ManagerBase<NetworkManager>.Instance.Now);
+		                                                     now: ManagerBase<NetworkManager>.Instance.Now);
 
 		ManagerBase<UIManager>.Instance.ChangeState(new UIStateGUIView("MailBox Widget"));
 	}

@@ -82,7 +82,7 @@ public sealed class MegaphoneWidget : PopupBaseType1
 
         // Enter keys are replaced so a broadcast stays on one line; the count below is taken after
         // the replacement.
-        uiInput.value = GUIUtil.ReplaceEnterKeyString(uiInput.value);
+        uiInput.value = GUIUtil.ReplaceEnterKeyString(uiInput.value, 1);
 
         uiInput.transform.Find("Count").GetComponent<UILabel>().text = uiInput.value.Length.ToString() + "/" + uiInput.characterLimit.ToString();
     }

@@ -47,7 +47,7 @@ public class MyAvatarData : AvatarData {
 	public long					FacebookFriendListChecksum	{get;	set;}
 	public int					FacebookFriendRewardRef		{get;	set;}
 	public bool					TalkTreeUpdated				{get;	set;}
-	public Gacha				Gacha						{get;	set;}
+	public QuavaRix.Gacha		Gacha						{get;	set;}
 	public List<GachaChangePick>	GachaNoti					{get;	set;}
 	public QuavaRix.Tutorial				Tutorial					{get;	set;}
 	public short				NicknameChangeCount			{get;	set;}
@@ -132,7 +132,7 @@ public class MyAvatarData : AvatarData {
 		, AvatarFishingGrade avatarFishingGrade, List<int> outfitBeautyBoughtList, List<QuavaRix.ClothBag> clothBagList
 		, ClothRecord clothRecord, QuavaRix.ClothCollection clothCollection, List<ClothCabinetItem> clothCabinetItemList
 		, FurnitureRecord furnitureRecord, QuavaRix.FurnitureCollection furnitureCollection, ArtifactRecord artifactRecord, AvatarFame avatarFame
-		, List<FameChangeBase> fameChangeList, List<Survey> surveyList, List<BoardOrderItem> boardOrderItemList, Gacha gacha
+		, List<FameChangeBase> fameChangeList, List<Survey> surveyList, List<BoardOrderItem> boardOrderItemList, QuavaRix.Gacha gacha
 		, List<SeasonShopEvent> seasonShopEventList, SnsInvitation snsInvitation, BillingBox billingBox
 		, List<SpecialtyBonusEvent> specialtyBonusEvent, List<ThemeShopEvent> themeShopEventList) {
 		LoginFreq					= loginFreq;

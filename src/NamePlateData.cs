@@ -6,10 +6,18 @@ using Blueprint = QuavaRix.Blueprint;
 /// </summary>
 public class NamePlateData : ArtifactData
 {
-    public string Desc { get; private set; }
+    public string NamePlateDesc { get; private set; }
+
+    /// <summary>
+    /// The plate's number as a field decoration.
+    /// </summary>
+    public long ArtifactID
+    {
+        get { return FieldDecoID; }
+    }
 
     public void SetNamePlateDesc(string text)
     {
-        Desc = text;
+        NamePlateDesc = text;
     }
 }

@@ -505,7 +505,7 @@ public static partial class NetworkHelper
 	/// <summary>
 	/// Buys from a chance shop. The ack handler runs on every result, after the state jobs.
 	/// </summary>
-	public static void SendChanceShopBuy(int SaleItemRef, Core.Action<ChanceShopResult> ackHandler, bool retry)
+	public static void SendChanceShopBuy(int SaleItemRef, Core.Action<ChanceShopResult> ackHandler = null, bool retry = false)
 	{
 		ManagerBase<NetworkManager>.Instance.SendToTS(new ChanceShopBuyReq
 		{

@@ -280,9 +280,9 @@ public static partial class NetworkHelper
 
 	/// <summary>
 	/// Upgrades a shop. ackHandler, if given, receives the result code for both success and
-	/// failure; nextFun runs after it in every case.
+	/// failure; nextFun, if given, runs after it in every case.
 	/// </summary>
-	public static void SendShopUpgrade(int buildingNo, Core.Action nextFun, Core.Action<ShopResult> ackHandler = null)
+	public static void SendShopUpgrade(int buildingNo, Core.Action nextFun = null, Core.Action<ShopResult> ackHandler = null)
 	{
 		ManagerBase<NetworkManager>.Instance.SendToTS(new ShopUpgradeReq
 		{
@@ -312,7 +312,7 @@ public static partial class NetworkHelper
 					ackHandler(_.Result);
 				});
 			}
-			JobHelper.Push(nextFun);
+			JobHelper.PushIf(nextFun, nextFun);
 		});
 	}
 

@@ -527,7 +527,7 @@ public static partial class NetworkHelper
 			GachaPickAck po = (GachaPickAck)payload;
 			if (po.Result == GachaPickResult.Success)
 			{
-				Gacha gacha = ManagerBase<DataManager>.Instance.GetMyAvatar().Gacha;
+				QuavaRix.Gacha gacha = ManagerBase<DataManager>.Instance.GetMyAvatar().Gacha;
 				// The pick count and box state are written directly to local data instead of
 				// through a change list.
 				gacha.PickCount = po.PickCount;

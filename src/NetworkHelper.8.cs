@@ -813,7 +813,7 @@ public static partial class NetworkHelper
 	{
 		ManagerBase<NetworkManager>.Instance.SendToTS(new SnsInvitationRewardCollectReq()).Ack<SnsInvitationRewardCollectAck>(
 			(_, context) => {
-				if (_.Result == GenericResult.Success)
+				if (_.Result == SnsInvitationResult.Success)
 				{
 					JobHelper.PushIf(
 						_.MoneyChangeList,

@@ -29,7 +29,7 @@ public class QuestInfoWidget : PopupBaseTooltip
 
         int series = 0;
 
-        L10N.QuestGuide guideBlueprint = BlueprintStorage.Instance.Tables.L10N.QuestGuide[data.refId];
+        QuavaRix.Blueprint.L10N.QuestGuide guideBlueprint = BlueprintStorage.Instance.Tables.L10N.QuestGuide[data.refId];
 
         if (guideBlueprint != null)
         {
@@ -516,7 +516,7 @@ public class QuestInfoWidget : PopupBaseTooltip
                 }
                 else if (!string.IsNullOrEmpty(sc.AlertMessage))
                 {
-                    ManagerBase<WidgetManager>.Instance.Alert(transform.position.UIWorldToUIScreenPoint(),AlertMessageType.Info, sc.AlertMessage);
+                    ManagerBase<WidgetManager>.Instance.Alert(GUIUtil.UIWorldToUIScreenPoint(transform.position),AlertMessageType.Info, sc.AlertMessage);
                 }
             }
         }

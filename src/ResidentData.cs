@@ -26,7 +26,7 @@ public class ResidentData
     public string ShardName { get; private set; }
     public QuavaRix.Blueprint.Gender Gender { get; private set; }
     public AvatarOutfit Outfit { get; private set; }
-    public string Greeting { get; private set; }
+    public string Greeting { get; set; }
     public short GameFriendCount { get; private set; }
     public short FollowerCount { get; private set; }
 

@@ -402,18 +402,17 @@ public class RoadShopItemWidget : PopupBaseType1
 
         transform.Find("Child/Sell/ADTime").GetComponent<TButtonEnabler>().enableButton = false;
 
-        // After a successful skip the advert request is sent as a chain, and that request releases
-        // the lock. A lack of crystals opens the diamond shop without releasing the lock. Only a
-        // packet failure releases it directly.
-        NetworkHelper.SendRoadShopAdvertCoolTimeSkip(goAction: GOAction.New(gameObject).OnLive(() =>
+        // After a successful skip the advert request is sent as a chain; a lack of crystals opens
+        // the diamond shop. The lock is released once the reply, whatever it is, has been handled.
+        NetworkHelper.SendRoadShopAdvertCoolTimeSkip(nextFun: GOAction.New(gameObject).OnLive(() =>
                                                                                                {
                                                                                                    RequestItemAdvert();
                                                                                                }),
-                                                     onNotEnoughCrystal: GOAction.New(gameObject).OnLive(() =>
+                                                     underflowCrystalHandler: GOAction.New(gameObject).OnLive(() =>
                                                                                                          {
                                                                                                              ShowDiamondShop();
                                                                                                          }),
-                                                     onPacketFail: GOAction.New(gameObject).OnLive(() =>
+                                                     unLockFun: GOAction.New(gameObject).OnLive(() =>
                                                                                                    {
                                                                                                        isRequestLock = false;
                                                                                                    }));

@@ -424,7 +424,7 @@ public class SettingWidget : PopupBaseType1
 
     public void OnClickDeveloperSetting()
     {
-        if (GameConfig.Build.DistroTarget == DistributionTarget.Dev ||
+        if (GameConfig.Build.DistroTarget == DistributionTarget.Dev_TH ||
             GameConfig.Build.DistroTarget == DistributionTarget.Dev_JP)
         {
             ManagerBase<UIManager>.Instance.ChangeState(new UIStateGUIView("Developer Setting Widget"));

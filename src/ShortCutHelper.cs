@@ -502,7 +502,7 @@ public class ShortCutHelper
     {
         if (ManagerBase<DataManager>.Instance.IsOutdoor())
         {
-            Farm farmData = null;
+            QuavaRix.Blueprint.Farm farmData = null;
             // Only the first record is looked at: the loop always breaks after one entry, whether
             // or not it is null.
             foreach (var pair in BlueprintStorage.Instance.Tables.Farm.Records)

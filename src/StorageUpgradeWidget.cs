@@ -326,7 +326,7 @@ public class StorageUpgradeWidget : PopupBaseType1
         Hide();
 
         //Try extra chance
-        int chanceValue = (int)ManagerBase<DataManager>.Instance.GetLocal().GetData(isSeed ? PlayerLocalData.Key.AvatarProgress_siloCount : PlayerLocalData.Key.AvatarProgress_barnCount, 0);
+        int chanceValue = (int)ManagerBase<DataManager>.Instance.GetLocal().GetData(isSeed ? PlayerLocalData.Key.Chance_SiloCount : PlayerLocalData.Key.Chance_BarnCount, 0);
         if (chanceValue != -1)
         {
             ++chanceValue;
@@ -359,7 +359,7 @@ public class StorageUpgradeWidget : PopupBaseType1
                 
             }
             // The incremented counter is saved even when no offer was requested.
-            ManagerBase<DataManager>.Instance.GetLocal().SetData(isSeed ? PlayerLocalData.Key.AvatarProgress_siloCount : PlayerLocalData.Key.AvatarProgress_barnCount, chanceValue);                                
+            ManagerBase<DataManager>.Instance.GetLocal().SetData(isSeed ? PlayerLocalData.Key.Chance_SiloCount : PlayerLocalData.Key.Chance_BarnCount, chanceValue);                                
         }
     }
 

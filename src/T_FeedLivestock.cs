@@ -135,7 +135,7 @@ public class T_FeedLivestock : TutorialBase, ICutscene
 					finger = ManagerBase<WidgetManager>.Instance.GetWidget<FingerWidget>("Finger Widget");
 					finger.messageToResetCutScene = CONST.MESSAGES.INTERPLAY_RESET;
 					finger.SetMode(FingerWidget.EMode.PRESS);
-					Transform tx = DataStorage.FindController(livestockDatas[0].RanchNo, 0).GetGameObject().transform.Find("RT/Anim");
+					Transform tx = ManagerBase<RanchManager>.Instance.FindController(livestockDatas[0].RanchNo).GetGameObject().transform.Find("RT/Anim");
 					finger.SetTarget(tx != null ? tx.gameObject : null, Vector3.zero, true);
 					bTargetAppeared = true;
 				} else if(IsTargetChanged() == true) {

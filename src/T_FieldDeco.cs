@@ -167,8 +167,8 @@ public class T_FieldDeco : TutorialBase, ICutscene
 	}
 	
 	/// <summary>
-	/// Finger hint on a temporary object placed next to the finger's parent while the chosen slot
-	/// is not yet installed.
+	/// Finger hint on a temporary object placed next to the finger's parent while the slot it
+	/// pointed at before is not shown.
 	/// </summary>
 	public IEnumerator PlayAnimation()
 	{
@@ -190,9 +190,9 @@ public class T_FieldDeco : TutorialBase, ICutscene
 					target = new GameObject("_TutorialFingerTarget_"+DateTime.Now.Ticks);
 				}
 				Component uiTargetSlot = finger.GetOldTargetInfo();
-				PropUI targetSlotProp = uiTargetSlot != null ? uiTargetSlot.GetComponent<PropUI>() : null;
+				PropSelectSlot targetSlotProp = uiTargetSlot != null ? uiTargetSlot.GetComponent<PropSelectSlot>() : null;
 				
-				bTargetAppeared = targetSlotProp != null && targetSlotProp.IsInstalled;
+				bTargetAppeared = targetSlotProp != null && targetSlotProp.gameObject.activeInHierarchy;
 				if(bTargetAppeared == false) {
 					Transform tx = finger.transform.parent;
 					target.transform.SetParent(tx, false);

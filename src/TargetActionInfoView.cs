@@ -161,7 +161,7 @@ public class TargetActionInfoView : MonoBehaviour
 			// The loop picks the producing livestock that finishes earliest. Hungry, locked and
 			// already-finished animals are skipped. Example: ProduceAt values of 12:05 and 12:01
 			// yield the 12:01 animal.
-			LivestockController currentCtrl = ManagerBase<LivestockManager>.Instance.FindController((int)ranchData.RanchID, list[candiIdx]);
+			LivestockController currentCtrl = ManagerBase<LivestockManager>.Instance.FindController((int)ranchData.RanchID, list[candiIdx].AnimalNo);
 
 			if (currentCtrl.GetData().IsHungry())
 				continue;

@@ -96,7 +96,7 @@ public class TimeOrderSupplyWidget: PopupBaseType1
 	
 		reward.Find("Fame/Value").GetComponent<UILabel>().text = timeOrderRef.Fame.ToNumberString();
 		
-		timer.StartTimer(timeOrder.ExpireAt);
+		timer.StartTimer(timeOrder.ExpireAt, false);
 
 		QuavaRix.Blueprint.Npc npcRef = BlueprintStorage.Instance.Tables.Npc[timeOrderRef.NpcID];
 

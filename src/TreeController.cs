@@ -34,7 +34,7 @@ public class TreeController : OutdoorGridObjectController
 
 	protected override void OnLoad()
 	{
-		LoadObject<FieldObject>(E_BUNDLE_TYPE.FieldDeco, data.TreeBlueprint.BundleNumber, data.TreeBlueprint.Name, data.TreeRef);
+		LoadObject<FieldObject>(E_BUNDLE_TYPE.FieldDeco, data.TreeBlueprint.BundleNumber, data.TreeBlueprint.Name, data.TreeRef.ID);
 		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
 		ChangeTreeState();
 	}

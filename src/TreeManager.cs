@@ -49,7 +49,7 @@ public class TreeManager : ManagerBase<TreeManager>
 	{
 		foreach (TreeController ctrl in ctrls.Values)
 		{
-			if (ctrl.ID.id != 0 && ctrl.GetData().TreeRef == refID)
+			if (ctrl.ID.id != 0 && ctrl.GetData().TreeRef.ID == refID)
 			{
 				return ctrl;
 			}

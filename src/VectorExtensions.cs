@@ -29,6 +29,11 @@ public static class VectorExtensions
 		return new Vector2(v.X, v.Y);
 	}
 
+	public static GrPos ToProtocolPos(this GridPos pos)
+	{
+		return new GrPos { X = (short)pos.gridX, Y = (short)pos.gridY };
+	}
+
 	public static Vector2f ToProtocolVector2(this Vector2 v)
 	{
 		return new Vector2f { X = v.x, Y = v.y };

@@ -458,9 +458,9 @@ public class WidgetManager : ManagerBase<WidgetManager>
 
 	/// <summary>
 	/// The payment popup for one seed at the crop's crystal price; the seed itself is not bought,
-	/// okHandler plants it.
+	/// okHandler plants it. A positive depth puts the popup at that panel depth.
 	/// </summary>
-	public void CrystalPaymentForCrop(string textKey, MaterialItem seed, int crystalCost, GOAction okHandler, GOAction cancelHandler)
+	public void CrystalPaymentForCrop(string textKey, MaterialItem seed, int crystalCost, GOAction okHandler, GOAction cancelHandler, int depth = 0)
 	{
 		CrystalPaymentWidget widget = this.GetWidget<CrystalPaymentWidget>("CrystalPayment Widget");
 		widget.text = StringUtil.GetUIString(textKey);
@@ -468,6 +468,7 @@ public class WidgetManager : ManagerBase<WidgetManager>
 		widget.overrideCrystalCost = crystalCost;
 		widget.okHandler = okHandler;
 		widget.cancelHandler = cancelHandler;
+		this.SetDepth(widget, depth);
 		widget.Show();
 		widget.SetNeedGoods(new List<MaterialItem> { seed }, 0);
 	}

@@ -38,48 +38,133 @@ enum BoatBoxState { Open = 0, Closed = 1 }
 enum BoatResult { OK = 0, UnderflowMoney = 1 }
 enum BoatState { SupplyDone = 0 }
 
-// ---------------------------------------------------------------- change structs whose inside no caller reads
-
-struct AchievementChangeBase {
-}
+// ---------------------------------------------------------------- change structs
 
 struct AdvertChangeBase {
+  1: AdvertChangeSet AdvertChangeSet
+}
+
+/// When the avatar may next be rewarded for an advert.
+struct AdvertChangeSet {
+  1: Advert NewAdvert
 }
 
 struct AttendanceBasicChangeBase {
+  1: AttendanceBasicChangeSet AttendanceBasicChangeSet
+}
+
+/// The avatar's attendance days after the change.
+struct AttendanceBasicChangeSet {
+  1: AvatarAttendanceBasic NewAttendance
 }
 
 struct AttendanceEventChangeBase {
+  1: AttendanceEventChangeSet AttendanceEventChangeSet
+}
+
+/// The avatar's event attendance after the change.
+struct AttendanceEventChangeSet {
+  1: AvatarAttendanceEvent NewAttendance
 }
 
 struct AttendanceComebackEventChangeBase {
+  1: AttendanceComebackEventChangeSet AttendanceComebackEventChangeSet
 }
 
-struct AvatarLevelChangeBase {
-}
-
-struct AvatarMoneyChangeBase {
+/// The avatar's comeback attendance after the change.
+struct AttendanceComebackEventChangeSet {
+  1: AvatarAttendanceComebackEvent NewAttendance
 }
 
 struct AvatarNicknameChangeBase {
+  1: AvatarNicknameChangeSet AvatarNicknameChangeSet
+}
+
+struct AvatarNicknameChangeSet {
+  1: string Nickname
+  2: i16 NicknameChangeCount
 }
 
 struct AvatarFishingChangeBase {
+  1: AvatarFishingChangeSet AvatarFishingChangeSet
 }
 
+/// The avatar's fishing grade after the change.
+struct AvatarFishingChangeSet {
+  1: AvatarFishingGrade NewFishingGrade
+}
+
+/// The coins that the aquarium's fish have made and that wait to be collected, as counted at
+/// RewardAt.
 struct AquariumChangeFishReward {
+  1: i32 Reward
+  2: DateTime RewardAt
 }
 
 struct BeautyShopChangeBase {
+  1: BeautyShopChangeAdd BeautyShopChangeAdd
+  2: BeautyShopChangeState BeautyShopChangeState
+  3: BeautyShopChangeMove BeautyShopChangeMove
 }
 
-struct BingoChangeBase {
+struct BeautyShopChangeAdd {
+  1: BeautyShop NewBeautyShop
+}
+
+struct BeautyShopChangeState {
+  1: BeautyShopState State
+  2: DateTime BuildAt
+}
+
+struct BeautyShopChangeMove {
+  1: GrPos Pos
+  2: QuavaRix.Blueprint.Direction Direction
 }
 
 struct BoardOrderChangeBase {
+  1: BoardOrderChangeItem BoardOrderChangeItem
+}
+
+/// A board order slot after the change.
+struct BoardOrderChangeItem {
+  1: BoardOrderItem NewItem
 }
 
 struct BoatChangeBase {
+  1: BoatChangeSet BoatChangeSet
+}
+
+/// A boat after the change (state, boxes, reward), kept by its ref.
+struct BoatChangeSet {
+  1: Boat NewBoat
+}
+
+// ---------------------------------------------------------------- avatar changes
+
+struct AvatarLevelChangeBase {
+  1: AvatarLevelChangeExp AvatarLevelChangeExp
+}
+
+/// The avatar's level and exp after the change, and the exp gained.
+struct AvatarLevelChangeExp {
+  1: i16 NewLevel
+  2: i32 NewExp
+  3: i32 NewMaxExp
+  4: i32 DeltaExp
+}
+
+struct AvatarMoneyChangeBase {
+  1: AvatarMoneyChangeMoney AvatarMoneyChangeMoney
+}
+
+/// The money held after the change (New*) and what it gained or lost (Delta*).
+struct AvatarMoneyChangeMoney {
+  1: i32 NewCoin
+  2: i32 NewCrystal
+  3: i32 NewHeart
+  4: i32 DeltaCoin
+  5: i32 DeltaCrystal
+  6: i32 DeltaHeart
 }
 
 // ---------------------------------------------------------------- storage changes
@@ -109,6 +194,15 @@ struct Achievement {
   2: i32 GroupRef
   3: i32 Value
   4: AchievementState State
+}
+
+struct AchievementChangeBase {
+  1: AchievementChangeSet AchievementChangeSet
+}
+
+/// The achievement that replaces the one of its group.
+struct AchievementChangeSet {
+  1: Achievement NewAchievement
 }
 
 struct AchievementRewardCollectReq (cs.base = "ReqBase") {
@@ -622,6 +716,25 @@ struct BillingCollectAck (cs.base = "AckBase") {
 }
 
 // ---------------------------------------------------------------- bingo
+
+/// A new board, or one box or line replaced by its number.
+struct BingoChangeBase {
+  1: BingoChangeBoard BingoChangeBoard
+  2: BingoChangeBox BingoChangeBox
+  3: BingoChangeLine BingoChangeLine
+}
+
+struct BingoChangeBoard {
+  1: Bingo NewBingo
+}
+
+struct BingoChangeBox {
+  1: BingoBox NewBox
+}
+
+struct BingoChangeLine {
+  1: BingoLine NewLine
+}
 
 struct BingoBoxCollectReq (cs.base = "ReqBase") {
   1: i16 BoxNo

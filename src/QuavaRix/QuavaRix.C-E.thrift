@@ -166,6 +166,19 @@ struct ChanceShopOpenAck (cs.base = "AckBase")
 /// Its members are not known: the job that applies it (Jobs.ApplyChanceShopChange) is missing.
 struct ChanceShopChangeBase
 {
+    1: ChanceShopChangeAdd ChanceShopChangeAdd
+    2: ChanceShopChangeRemove ChanceShopChangeRemove
+}
+
+/// A chance-shop offer opened to the avatar.
+struct ChanceShopChangeAdd
+{
+    1: AvatarChanceShop NewChanceShop
+}
+
+struct ChanceShopChangeRemove
+{
+    1: i32 SaleItemRef
 }
 
 enum ChanceShopResult
@@ -254,6 +267,7 @@ enum ChatGroupState
 
 // ---- Clothes: bags, cabinet, record, collection ----
 
+/// The closet's tabs 0, 1, 2 in this order.
 enum ClothBagType
 {
     Body = 0,
@@ -311,11 +325,12 @@ struct ClothCabinetChangeBase
     2: ClothCabinetChangeRecordAdd ClothCabinetChangeRecordAdd
 }
 
-/// NewItemCount is the new count, not a delta; 0 removes the item.
+/// NewItemCount is the new count (0 removes the item), DeltaItemCount what it gained.
 struct ClothCabinetChangeItemCount
 {
     1: i32 EquipmentRef
     2: i16 NewItemCount
+    3: i16 DeltaItemCount
 }
 
 struct ClothCabinetChangeRecordAdd
@@ -434,6 +449,10 @@ enum CouponResult
 struct CraftShop
 {
     1: CraftShopState State
+    2: i32 CraftShopRef
+    3: GrPos Pos
+    4: Blueprint.Direction Direction
+    5: DateTime BuildAt
 }
 
 enum CraftShopState
@@ -452,6 +471,27 @@ enum CraftShopResult
 /// Its members are not known: the job that applies it (Jobs.ApplyCraftShopChange) is missing.
 struct CraftShopChangeBase
 {
+    1: CraftShopChangeAdd CraftShopChangeAdd
+    2: CraftShopChangeState CraftShopChangeState
+    3: CraftShopChangeMove CraftShopChangeMove
+}
+
+struct CraftShopChangeAdd
+{
+    1: CraftShop NewCraftShop
+}
+
+struct CraftShopChangeState
+{
+    1: i32 CraftShopRef
+    2: CraftShopState State
+    3: DateTime BuildAt
+}
+
+struct CraftShopChangeMove
+{
+    1: GrPos Pos
+    2: Blueprint.Direction Direction
 }
 
 struct CraftShopAddReq (cs.base = "ReqBase")
@@ -583,19 +623,64 @@ enum DwellerOrderResult
     OverflowClothBag = 2,
 }
 
-/// Its members are not known: the job that applies it (Jobs.ApplyDwellerChanges) is missing.
 struct DwellerChangeBase
 {
+    1: DwellerChangeAdd DwellerChangeAdd
+    2: DwellerChangeRef DwellerChangeRef
 }
 
-/// Its members are not known: the job that applies it (Jobs.ApplyDwellerMissionChanges) is missing.
+/// A dweller that moved into town.
+struct DwellerChangeAdd
+{
+    1: Dweller NewDweller
+}
+
+/// A dweller of the group now shown as another dweller record (a grade up).
+struct DwellerChangeRef
+{
+    1: i32 DwellerGroupRef
+    2: i32 DwellerRef
+}
+
 struct DwellerMissionChangeBase
 {
+    1: DwellerMissionChangeAdd DwellerMissionChangeAdd
+    2: DwellerMissionChangeRemove DwellerMissionChangeRemove
+    3: DwellerMissionChangeState DwellerMissionChangeState
 }
 
-/// Its members are not known: the job that applies it (Jobs.ApplyDwellerOrderChanges) is missing.
+struct DwellerMissionChangeAdd
+{
+    1: DwellerMission NewMission
+}
+
+struct DwellerMissionChangeRemove
+{
+    1: i32 MissionNo
+}
+
+struct DwellerMissionChangeState
+{
+    1: i32 MissionNo
+    2: MissionState State
+    3: list<DwellerMissionBox> MissionBoxList
+}
+
 struct DwellerOrderChangeBase
 {
+    1: DwellerOrderChangeSet DwellerOrderChangeSet
+    2: DwellerOrderChangeRemove DwellerOrderChangeRemove
+}
+
+/// A dweller group's order after the change.
+struct DwellerOrderChangeSet
+{
+    1: DwellerOrder NewOrder
+}
+
+struct DwellerOrderChangeRemove
+{
+    1: i32 DwellerGroupRef
 }
 
 struct DwellerInfo
@@ -799,6 +884,19 @@ enum EventQuestResult
 /// Its members are not known: the job that applies it (Jobs.ApplyQuestChanges) is missing.
 struct EventQuestChangeBase
 {
+    1: EventQuestChangeSet EventQuestChangeSet
+    2: EventQuestChangeRemove EventQuestChangeRemove
+}
+
+/// A new or advanced event quest.
+struct EventQuestChangeSet
+{
+    1: EventQuest NewEventQuest
+}
+
+struct EventQuestChangeRemove
+{
+    1: i32 EventQuestRef
 }
 
 struct EventQuestSyncReq (cs.base = "ReqBase")

@@ -614,6 +614,12 @@ struct FieldDecoChangeBase {
 }
 
 struct FieldPointChangeBase {
+  1: FieldPointChangeSet FieldPointChangeSet
+}
+
+/// The town's field point after the change.
+struct FieldPointChangeSet {
+  1: i32 FieldPoint
 }
 
 struct FieldDecoAddReq (cs.base = "ReqBase") {
@@ -719,6 +725,17 @@ struct FishKeepnet {
 }
 
 struct FishKeepnetChangeBase {
+  1: FishKeepnetChangeAdd FishKeepnetChangeAdd
+  2: FishKeepnetChangeRemove FishKeepnetChangeRemove
+}
+
+struct FishKeepnetChangeAdd {
+  1: FishKeepnet NewFish
+}
+
+/// The fish taken out of the keepnet, by its place in it.
+struct FishKeepnetChangeRemove {
+  1: i16 Index
 }
 
 /// The best size caught per grade, and whether each grade's reward was collected.
@@ -737,6 +754,12 @@ struct FishBook {
 }
 
 struct FishBookChangeBase {
+  1: FishBookChangeItem FishBookChangeItem
+}
+
+/// A fish guide book entry after the change (a new fish or a new record).
+struct FishBookChangeItem {
+  1: FishBookItem NewItem
 }
 
 struct FishingReq (cs.base = "ReqBase") {
@@ -815,6 +838,22 @@ struct FriendRecommendation {
 }
 
 struct FriendChangeBase {
+  1: FriendChangeAdd FriendChangeAdd
+  2: FriendChangeRemove FriendChangeRemove
+  3: FriendChangeState FriendChangeState
+}
+
+struct FriendChangeAdd {
+  1: FriendPaperItem NewFriend
+}
+
+struct FriendChangeRemove {
+  1: i64 AvatarId
+}
+
+struct FriendChangeState {
+  1: i64 AvatarId
+  2: FriendState State
 }
 
 struct FriendPaperReq (cs.base = "ReqBase") {
@@ -1003,6 +1042,12 @@ struct GachaChangeBase {
 }
 
 struct GachaPeriodTicketShopChangeBase {
+  1: GachaPeriodTicketShopChangeSet GachaPeriodTicketShopChangeSet
+}
+
+/// The avatar's period ticket after the change.
+struct GachaPeriodTicketShopChangeSet {
+  1: AvatarGachaPeriodTicketShop NewTicketShop
 }
 
 struct GachaRenewReq (cs.base = "ReqBase") {
@@ -1084,9 +1129,21 @@ struct GoalAchieveEvent {
 }
 
 struct GoalItemEventChangeBase {
+  1: GoalItemEventChangeSet GoalItemEventChangeSet
+}
+
+/// The avatar's state of one goal-item event after the change.
+struct GoalItemEventChangeSet {
+  1: AvatarGoalItemEvent NewEvent
 }
 
 struct GoalAchieveEventChangeBase {
+  1: GoalAchieveEventChangeSet GoalAchieveEventChangeSet
+}
+
+/// The avatar's state of one goal-achieve event after the change.
+struct GoalAchieveEventChangeSet {
+  1: AvatarGoalAchieveEvent NewEvent
 }
 
 struct GoalItemEventBuyReq (cs.base = "ReqBase") {
@@ -1153,6 +1210,17 @@ struct House {
 }
 
 struct HouseChangeBase {
+  1: HouseChangeMove HouseChangeMove
+  2: HouseChangeUpgrade HouseChangeUpgrade
+}
+
+struct HouseChangeMove {
+  1: GrPos Pos
+  2: Blueprint.Direction Direction
+}
+
+struct HouseChangeUpgrade {
+  1: i32 HouseRef
 }
 
 struct HouseMoveReq (cs.base = "ReqBase") {

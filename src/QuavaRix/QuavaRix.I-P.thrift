@@ -51,6 +51,26 @@ enum LaboratoryResult {
 }
 
 struct LaboratoryChangeBase {
+    1: LaboratoryChangeAdd LaboratoryChangeAdd
+    2: LaboratoryChangeState LaboratoryChangeState
+    3: LaboratoryChangeMove LaboratoryChangeMove
+}
+
+struct LaboratoryChangeAdd {
+    1: Laboratory NewLaboratory
+}
+
+struct LaboratoryChangeState {
+    1: i32 LaboratoryNo
+    2: i32 LaboratoryRef
+    3: LaboratoryState State
+    4: DateTime BuildAt
+}
+
+struct LaboratoryChangeMove {
+    1: i32 LaboratoryNo
+    2: GrPos Pos
+    3: Blueprint.Direction Direction
 }
 
 enum LaboratoryState {
@@ -58,6 +78,12 @@ enum LaboratoryState {
 }
 
 struct Laboratory {
+    1: i32 LaboratoryNo
+    2: i32 LaboratoryRef
+    3: GrPos Pos
+    4: Blueprint.Direction Direction
+    5: LaboratoryState State
+    6: DateTime BuildAt
 }
 
 // ---------------------------------------------------------------- Letter
@@ -175,6 +201,12 @@ enum LevelChanceShopResult {
 }
 
 struct LevelChanceShopChangeBase {
+    1: LevelChanceShopChangeSet LevelChanceShopChangeSet
+}
+
+/// The avatar's level chance shop purchases after the change.
+struct LevelChanceShopChangeSet {
+    1: AvatarLevelChanceShop NewLevelChanceShop
 }
 
 struct LevelRewardCollectReq (cs.base = "ReqBase") {
@@ -318,6 +350,26 @@ enum LivestockResult {
 }
 
 struct LivestockChangeBase {
+    1: LivestockChangeAdd LivestockChangeAdd
+    2: LivestockChangeRemove LivestockChangeRemove
+    3: LivestockChangeProduce LivestockChangeProduce
+}
+
+struct LivestockChangeAdd {
+    1: i32 RanchNo
+    2: RanchAnimal NewLivestock
+}
+
+struct LivestockChangeRemove {
+    1: i32 RanchNo
+    2: i16 AnimalNo
+}
+
+/// The next time the animal has a product (after feeding or a harvest).
+struct LivestockChangeProduce {
+    1: i32 RanchNo
+    2: i16 AnimalNo
+    3: DateTime ProduceAt
 }
 
 // ---------------------------------------------------------------- Mail
@@ -488,6 +540,11 @@ struct MainQuest {
 }
 
 struct MainQuestChangeBase {
+    1: MainQuestChangeSet MainQuestChangeSet
+}
+
+struct MainQuestChangeSet {
+    1: MainQuest NewMainQuest
 }
 
 // ---------------------------------------------------------------- Maintenance
@@ -582,6 +639,12 @@ struct MoneyAchieveEventStep {
 }
 
 struct MoneyAchieveEventChangeBase {
+    1: MoneyAchieveEventChangeSet MoneyAchieveEventChangeSet
+}
+
+/// The avatar's state of one money-achieve event after the change.
+struct MoneyAchieveEventChangeSet {
+    1: AvatarMoneyAchieveEvent NewEvent
 }
 
 struct MoneyAchieveEventRewardCollectReq (cs.base = "ReqBase") {
@@ -663,6 +726,29 @@ struct NamePlate {
 }
 
 struct NamePlateChangeBase {
+    1: NamePlateChangeAdd NamePlateChangeAdd
+    2: NamePlateChangeRemove NamePlateChangeRemove
+    3: NamePlateChangeMove NamePlateChangeMove
+    4: NamePlateChangeText NamePlateChangeText
+}
+
+struct NamePlateChangeAdd {
+    1: NamePlate NewNamePlate
+}
+
+struct NamePlateChangeRemove {
+    1: i32 NamePlateNo
+}
+
+struct NamePlateChangeMove {
+    1: i32 NamePlateNo
+    2: GrPos Pos
+    3: Blueprint.Direction Direction
+}
+
+struct NamePlateChangeText {
+    1: i32 NamePlateNo
+    2: string Text
 }
 
 // ---------------------------------------------------------------- Network, nickname
@@ -744,6 +830,12 @@ enum NpcTownRoadShopItemState {
 }
 
 struct NpcTownRoadShopChangeBase {
+    1: NpcTownRoadShopChangeItem NpcTownRoadShopChangeItem
+}
+
+/// An NPC town road shop slot after the change.
+struct NpcTownRoadShopChangeItem {
+    1: NpcTownRoadShopItem NewItem
 }
 
 // ---------------------------------------------------------------- OneToOneChat
@@ -842,6 +934,13 @@ enum OutfitOriginReplaceResult {
 }
 
 struct OutfitChangeBase {
+    1: OutfitChangeSet OutfitChangeSet
+}
+
+/// The avatar's look after the change.
+struct OutfitChangeSet {
+    1: Blueprint.Gender Gender
+    2: AvatarOutfit NewOutfit
 }
 
 // ---------------------------------------------------------------- Package
@@ -1021,6 +1120,12 @@ struct PaymentFirstEvent {
 }
 
 struct PaymentFirstEventChangeBase {
+    1: PaymentFirstEventChangeSet PaymentFirstEventChangeSet
+}
+
+/// Whether the avatar has made its first payment.
+struct PaymentFirstEventChangeSet {
+    1: bool PaymentFirst
 }
 
 // ---------------------------------------------------------------- PondFishing
@@ -1147,9 +1252,21 @@ struct PondFishingPaperItem {
 }
 
 struct PondFishingChangeBase {
+    1: PondFishingChangeSet PondFishingChangeSet
+}
+
+/// The avatar's pond fishing tokens after the change.
+struct PondFishingChangeSet {
+    1: AvatarPondFishing NewPondFishing
 }
 
 struct PondFishingContestChangeBase {
+    1: PondFishingContestChangeSet PondFishingContestChangeSet
+}
+
+/// The town's fishing contest after the change (null when none is held).
+struct PondFishingContestChangeSet {
+    1: PondFishingContest NewContest
 }
 
 /// A fishing action sent to the P2P group; the cast carries CurPos and CorkPos, other states

@@ -99,24 +99,83 @@ struct SpecialtyItem {
     2: i32 ItemCount
 }
 
-// ---------------------------------------------------------------- changes (most: no caller reads their inside yet)
+// ---------------------------------------------------------------- changes
 
 struct RaftChangeBase {
+    1: RaftChangeSet RaftChangeSet
+}
+
+/// The raft after the change (state, columns, boxes).
+struct RaftChangeSet {
+    1: Raft NewRaft
 }
 
 struct RanchChangeBase {
+    1: RanchChangeAdd RanchChangeAdd
+    2: RanchChangeMove RanchChangeMove
+    3: RanchChangeRemove RanchChangeRemove
+    4: RanchChangeState RanchChangeState
+}
+
+struct RanchChangeAdd {
+    1: Ranch NewRanch
+}
+
+struct RanchChangeMove {
+    1: i32 RanchNo
+    2: GrPos Pos
+    3: Blueprint.Direction Direction
+}
+
+struct RanchChangeRemove {
+    1: i32 RanchNo
+}
+
+struct RanchChangeState {
+    1: i32 RanchNo
+    2: RanchState State
+    3: DateTime BuildAt
 }
 
 struct RandomBoxChangeBase {
+    1: RandomBoxChangeSet RandomBoxChangeSet
+}
+
+/// The avatar's random box after the change.
+struct RandomBoxChangeSet {
+    1: RandomBox NewRandomBox
 }
 
 struct RankingChangeBase {
+    1: RankingChangeSet RankingChangeSet
+}
+
+/// A ranking board of one category and period after the change.
+struct RankingChangeSet {
+    1: Blueprint.RankingCategory Category
+    2: Blueprint.RankingPeriod Period
+    3: Ranking NewRanking
 }
 
 struct ShopChangeBase {
+    1: ShopChangeAdd ShopChangeAdd
+    2: ShopChangeRemove ShopChangeRemove
+}
+
+struct ShopChangeAdd {
+    1: Shop NewShop
+}
+
+struct ShopChangeRemove {
+    1: i32 ShopNo
 }
 
 struct SideQuestChangeBase {
+    1: SideQuestChangeSet SideQuestChangeSet
+}
+
+struct SideQuestChangeSet {
+    1: SideQuest NewSideQuest
 }
 
 struct SiloChangeBase {
@@ -130,15 +189,53 @@ struct SiloItemChangeCount {
 }
 
 struct SiteChangeBase {
+    1: SiteChangeOpen SiteChangeOpen
+}
+
+/// A site (a field slot) that is now open.
+struct SiteChangeOpen {
+    1: i32 SlotNo
 }
 
 struct SkillChangeBase {
+    1: SkillChangeExp SkillChangeExp
+}
+
+/// The skill's level and exp after the change, and the exp gained.
+struct SkillChangeExp {
+    1: Blueprint.SkillType SkillType
+    2: i32 NewSkillLevel
+    3: i32 NewSkillExp
+    4: i32 DeltaSkillExp
 }
 
 struct SlotBuildingChangeBase {
+    1: SlotBuildingChangeAdd SlotBuildingChangeAdd
+    2: SlotBuildingChangeRemove SlotBuildingChangeRemove
+    3: SlotBuildingChangeState SlotBuildingChangeState
+}
+
+struct SlotBuildingChangeAdd {
+    1: SlotBuilding NewSlotBuilding
+}
+
+struct SlotBuildingChangeRemove {
+    1: i32 SlotNo
+}
+
+struct SlotBuildingChangeState {
+    1: i32 SlotNo
+    2: i32 SlotBuildingRef
+    3: DateTime BuildAt
 }
 
 struct SpecialItemEventChangeBase {
+    1: SpecialItemEventChangeSet SpecialItemEventChangeSet
+}
+
+/// The avatar's state of one special-item event after the change.
+struct SpecialItemEventChangeSet {
+    1: AvatarSpecialItemEvent NewEvent
 }
 
 struct SpecialtyChangeBase {
@@ -151,6 +248,38 @@ struct SpecialtyItemChangeCount {
 }
 
 struct SpecialtyMakerChangeBase {
+    1: SpecialtyMakerChangeAdd SpecialtyMakerChangeAdd
+    2: SpecialtyMakerChangeRemove SpecialtyMakerChangeRemove
+    3: SpecialtyMakerChangeMove SpecialtyMakerChangeMove
+    4: SpecialtyMakerChangeProduct SpecialtyMakerChangeProduct
+    5: SpecialtyMakerChangeHander SpecialtyMakerChangeHander
+}
+
+struct SpecialtyMakerChangeAdd {
+    1: SpecialtyMaker NewSpecialtyMaker
+}
+
+struct SpecialtyMakerChangeRemove {
+    1: i32 SpecialtyMakerNo
+}
+
+struct SpecialtyMakerChangeMove {
+    1: i32 SpecialtyMakerNo
+    2: GrPos Pos
+    3: Blueprint.Direction Direction
+}
+
+struct SpecialtyMakerChangeProduct {
+    1: i32 SpecialtyMakerNo
+    2: i32 ProductRef
+    3: DateTime FinishAt
+}
+
+struct SpecialtyMakerChangeHander {
+    1: i32 SpecialtyMakerNo
+    2: i64 HanderId
+    3: bool HanderAccept
+    4: SpecialtyMakerHanderTargetType HanderTargetType
 }
 
 // ---------------------------------------------------------------- raft
@@ -934,8 +1063,10 @@ struct RandomBox {
     3: DateTime ExpireAt
 }
 
-/// Sent in LivestockFeedPutReq/LivestockProductCollectReq; no caller sets its fields.
+/// One animal of a ranch, as LivestockFeedPutReq/LivestockProductCollectReq name it.
 struct RanchLiveStock {
+    1: i32 RanchNo
+    2: i16 LivestockNo
 }
 
 struct SeasonShopEvent {
@@ -1004,16 +1135,47 @@ struct Survey {
     4: DateTime EndAt
 }
 
-// ---------------------------------------------------------------- town buildings (TownBag lists; no caller reads their fields yet)
+// ---------------------------------------------------------------- town buildings (TownBag lists)
 
 struct Ranch {
+    1: i32 RanchNo
+    2: i32 RanchRef
+    3: GrPos Pos
+    4: Blueprint.Direction Direction
+    5: RanchState State
+    6: DateTime BuildAt
+    7: list<RanchAnimal> LivestockList
+}
+
+/// An animal kept in a ranch.
+struct RanchAnimal {
+    1: i16 AnimalNo
+    2: i32 LivestockRef
+    3: GrPos Pos
+    4: DateTime ProduceAt
 }
 
 struct Shellfish {
+    1: i32 SlotNo
+    2: i32 ShellfishRef
 }
 
 struct SlotBuilding {
+    1: i32 SlotNo
+    2: i32 SlotBuildingRef
+    3: GrPos Pos
+    4: Blueprint.Direction Direction
+    5: DateTime BuildAt
 }
 
 struct SpecialtyMaker {
+    1: i32 SpecialtyMakerNo
+    2: i32 SpecialtyRef
+    3: GrPos Pos
+    4: Blueprint.Direction Direction
+    5: i32 ProductRef
+    6: DateTime FinishAt
+    7: i64 HanderId
+    8: bool HanderAccept
+    9: SpecialtyMakerHanderTargetType HanderTargetType
 }

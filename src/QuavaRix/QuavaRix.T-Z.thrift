@@ -92,6 +92,11 @@ enum TownDayNightState { Undefined = 0, DayAlways = 1 }
 enum TownResult { Success_0 = 0 }
 
 struct TownChangeBase {
+    1: TownChangeDayNight TownChangeDayNight
+}
+
+struct TownChangeDayNight {
+    1: TownDayNightState NewState
 }
 
 struct TownDayNightStateChangeReq (cs.base = "ReqBase") {
@@ -215,7 +220,7 @@ enum TimeOrderBoxState { Opened = 0, Closed = 1 }
 struct TimeOrderBox {
     1: i16 BoxNo
     2: i32 ItemRef
-    3: i32 ItemCount
+    3: i16 ItemCount
     4: TimeOrderBoxState BoxState
 }
 
@@ -227,6 +232,11 @@ struct TimeOrder {
 }
 
 struct TimeOrderChangeBase {
+    1: TimeOrderChangeSet TimeOrderChangeSet
+}
+
+struct TimeOrderChangeSet {
+    1: TimeOrder NewTimeOrder
 }
 
 struct TimeOrderAddReq (cs.base = "ReqBase") {
@@ -502,9 +512,33 @@ struct WallPaperRemoveByRefAck (cs.base = "AckBase") {
 enum WareHouseResult { Ok = 0 }
 
 struct WareHouseBuilding {
+    1: i32 WareHouseNo
+    2: i32 WareHouseRef
+    3: GrPos Pos
+    4: Blueprint.Direction Direction
+    5: DateTime BuildAt
 }
 
 struct WareHouseChangeBase {
+    1: WareHouseChangeAdd WareHouseChangeAdd
+    2: WareHouseChangeMove WareHouseChangeMove
+    3: WareHouseChangeState WareHouseChangeState
+}
+
+struct WareHouseChangeAdd {
+    1: WareHouseBuilding NewWareHouse
+}
+
+struct WareHouseChangeMove {
+    1: i32 WareHouseNo
+    2: GrPos Pos
+    3: Blueprint.Direction Direction
+}
+
+struct WareHouseChangeState {
+    1: i32 WareHouseNo
+    2: i32 WareHouseRef
+    3: DateTime BuildAt
 }
 
 struct WareHouseMoveReq (cs.base = "ReqBase") {

@@ -24,9 +24,6 @@ enum ChanceShopAction { FacilityComplete = 1, Silo = 2, Barn = 3 }
 /// Compared with ChanceShop.Action through (int) casts, so each member has its ChanceShopAction number.
 enum ChanceShopType { Silo = 2, Barn = 3 }
 
-/// The closet's tabs 0, 1, 2 in this order.
-enum ClothBagType { Body = 0, HeadAcc = 1, BodyAcc = 2 }
-
 enum ConstantType {
   AttendanceBasicExtraAttendCost1 = 0
   AttendanceBasicExtraAttendCost2 = 1
@@ -141,6 +138,7 @@ struct Aquarium {
   14: i32 SeaFishTank
   15: GrSize Area
   16: Vector2f PivotOffset
+  17: i32 CoinLimit
 }
 
 struct ArtifactTable (cs.base = "TBase, TAbstractBase") {
@@ -340,13 +338,14 @@ struct DwellerActionSlot {
 }
 
 struct DwellerMission {
-  1: i32 EquipmentReward
-  2: MaterialItem Box1
-  3: MaterialItem Box2
-  4: MaterialItem Box3
-  5: MaterialItem Box4
-  6: MaterialItem Box5
-  7: MaterialItem Box6
+  1: i32 ID
+  2: i32 EquipmentReward
+  3: MaterialItem Box1
+  4: MaterialItem Box2
+  5: MaterialItem Box3
+  6: MaterialItem Box4
+  7: MaterialItem Box5
+  8: MaterialItem Box6
 }
 
 struct DwellerOrder {
@@ -717,6 +716,7 @@ struct AquariumTable (cs.base = "TBase, TAbstractBase") {
 struct Aquarium {
   1: i32 ID (cs.attribute = "ProtoPrimaryKey")
   2: string ExtName
+  3: string Desc
 }
 
 struct ArtifactTable (cs.base = "TBase, TAbstractBase") {
@@ -736,6 +736,7 @@ struct BeautyShopTable (cs.base = "TBase, TAbstractBase") {
 struct BeautyShop {
   1: i32 ID (cs.attribute = "ProtoPrimaryKey")
   2: string ExtName
+  3: string Desc
 }
 
 struct BingoMissionTable (cs.base = "TBase, TAbstractBase") {
@@ -844,6 +845,7 @@ struct HouseTable (cs.base = "TBase, TAbstractBase") {
 struct House {
   1: i32 ID (cs.attribute = "ProtoPrimaryKey")
   2: string ExtName
+  3: string Description
 }
 
 struct LaboratoryTable (cs.base = "TBase, TAbstractBase") {

@@ -28,6 +28,14 @@ namespace UnityEngine
 
         // The world-space box that the queries test.
         public abstract Bounds bounds { get; }
+
+        // The point of that box nearest to the position (the position itself when inside).
+        public Vector3 ClosestPointOnBounds(Vector3 position)
+        {
+            Vector3 min = bounds.min;
+            Vector3 max = bounds.max;
+            return new Vector3(System.Math.Clamp(position.x, min.x, max.x), System.Math.Clamp(position.y, min.y, max.y), System.Math.Clamp(position.z, min.z, max.z));
+        }
     }
 
     public class BoxCollider : Collider
