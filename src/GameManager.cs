@@ -90,6 +90,7 @@ public static class GameManager
 				tools.profileUploader = go.AddComponent<ImageUploader>();
 				tools.profileHQUploader = go.AddComponent<ImageUploader>();
 				tools.photoSelector = go.AddComponent<PhotoSelector>();
+				go.AddComponent<UnityAds>();
 				tools.ads = go.AddComponent<RewardAds>();
 			}
 			return tools;

@@ -6,12 +6,14 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
     // One argument of a method called by name: the value of obj's field or property named field,
     // or obj itself when no field is named.
+    [Serializable]
     public class Parameter
     {
         public UnityEngine.Object obj;
