@@ -21,9 +21,12 @@ public class UIStateNormal : UIStateBase
 	public override void Enter()
 	{
 		base.Enter();
+		// The HUD comes up with the first plain mode of the town, once the town's data is in (its
+		// Awake caches the avatar and the town); the other modes only shrink and expand it.
 		MainHUDWidget hud = ManagerBase<WidgetManager>.Instance.GetWidget<MainHUDWidget>("Main HUD Widget");
 		if (hud != null)
 		{
+			hud.Show();
 			hud.ExpandAll();
 		}
 		ManagerBase<InputManager>.Instance.SetParams(this.GetTouchTarget(), this.GetMaxTouchDistance(), this.GetTouchLayerMask());

@@ -160,7 +160,9 @@ public class WidgetManager : ManagerBase<WidgetManager>
 	}
 
 	/// <summary>
-	/// The widget kept under the id, made (hidden) from its prefab the first time.
+	/// The widget kept under the id, made from its prefab the first time: hidden, but for an
+	/// expandable widget, which stays live so that its Start sets up (and hides) its view and its
+	/// Update carries out the expand that Show asks for.
 	/// </summary>
 	public T GetWidget<T>(string widgetID) where T : Component
 	{
@@ -178,7 +180,10 @@ public class WidgetManager : ManagerBase<WidgetManager>
 		go = this.SpawnWidget(widgetID);
 		if (go != null)
 		{
-			go.SetActive(false);
+			if (go.GetComponent<WidgetBaseEx>() == null)
+			{
+				go.SetActive(false);
+			}
 			this.widgets[widgetID] = go;
 		}
 		return go;
