@@ -59,6 +59,23 @@ public class UIStateGUIView : UIStateBase
 		base.Leave();
 	}
 
+	/// <summary>
+	/// The screen closing itself (its close button shrinks it away) ends this state.
+	/// </summary>
+	public override bool OnMessage(EventBase msg)
+	{
+		if (msg is WidgetEvent && msg.MsgType == (int)E_WIDGET_EVENT.WIDGET_SHRINK_END)
+		{
+			WidgetBase widget = ManagerBase<WidgetManager>.Instance.GetWidget<WidgetBase>(this.widgetID);
+			if (widget != null && (GameObject)msg.GetParam(0) == widget.gameObject)
+			{
+				ManagerBase<UIManager>.Instance.ChangeToBasicState();
+				return true;
+			}
+		}
+		return base.OnMessage(msg);
+	}
+
 	public override InputResult OnTouchBegin(GameObject hitObject, Ray ray, Vector3 screenPos)
 	{
 		return InputResult.OverrideAndReturn;
