@@ -59,6 +59,8 @@ namespace ThriftGen
         static void Run(SourceProductionContext spc, ImmutableArray<IdlFile> files, Compilation comp)
         {
             var decls = new Dictionary<string, Decl>();
+            // Generated file names must differ in more than letter case.
+            var fileNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (var f in files.OrderBy(x => x.Path, StringComparer.Ordinal))
             {
                 if (f.Error != null)
@@ -71,6 +73,11 @@ namespace ThriftGen
                     if (decls.TryGetValue(full, out var old))
                     {
                         spc.ReportDiagnostic(At(Meaning, d.Path, new IdlError(d.Line, full + " is declared twice (also in " + old.Path + ")")));
+                        continue;
+                    }
+                    if (!fileNames.Add(full))
+                    {
+                        spc.ReportDiagnostic(At(Meaning, d.Path, new IdlError(d.Line, full + " differs from another declaration only in letter case")));
                         continue;
                     }
                     decls[full] = d;
