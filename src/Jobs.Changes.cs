@@ -40,8 +40,7 @@ public static partial class Jobs
         BuildingController controller = BuildingManager.Instance.FindController(data.ID);
         if (controller == null)
             return;
-        controller.Relocate(data.GridPos, data.Direction);
-        controller.GetPosData().SetOriginData(data.GridPos, data.Direction);
+        controller.RelocateAsOrigin(data.GridPos, data.Direction);
         controller.Locked = false;
     }
 
@@ -299,8 +298,7 @@ public static partial class Jobs
                 NamePlateController controller = NamePlateManager.Instance.FindController(move.NamePlateNo);
                 if (controller != null)
                 {
-                    controller.Relocate(move.Pos.ToGridPos(), move.Direction);
-                    controller.GetPosData().SetOriginData(move.Pos.ToGridPos(), move.Direction);
+                    controller.RelocateAsOrigin(move.Pos.ToGridPos(), move.Direction);
                 }
             }
             else if (change.NamePlateChangeText != null)
@@ -357,8 +355,7 @@ public static partial class Jobs
                     continue;
                 data.SetPos(move.Pos, move.Direction);
                 SpecialtyMakerController controller = SpecialtyMakerManager.Instance.FindController(move.SpecialtyMakerNo);
-                controller.Relocate(data.GridPos, data.Direction);
-                controller.GetPosData().SetOriginData(data.GridPos, data.Direction);
+                controller.RelocateAsOrigin(data.GridPos, data.Direction);
             }
             else if (change.SpecialtyMakerChangeProduct != null)
             {
@@ -489,8 +486,7 @@ public static partial class Jobs
                     continue;
                 data.SetPos(move.Pos, move.Direction);
                 RanchController controller = RanchManager.Instance.FindController(move.RanchNo);
-                controller.Relocate(data.GridPos, data.Direction);
-                controller.GetPosData().SetOriginData(data.GridPos, data.Direction);
+                controller.RelocateAsOrigin(data.GridPos, data.Direction);
             }
             else if (change.RanchChangeRemove != null)
             {

@@ -151,8 +151,7 @@ public static partial class Jobs
             {
                 aquariumData.SetPos(change.AquariumChangeMove.Pos, change.AquariumChangeMove.Direction);
                 BuildingController controller = BuildingManager.Instance.FindController(aquariumData.ID);
-                controller.Relocate(aquariumData.GridPos, aquariumData.Direction);
-                controller.GetPosData().SetOriginData(aquariumData.GridPos, aquariumData.Direction);
+                controller.RelocateAsOrigin(aquariumData.GridPos, aquariumData.Direction);
                 controller.Locked = false;
             }
             else if (change.AquariumChangeFishAdd != null)
@@ -220,8 +219,7 @@ public static partial class Jobs
                     continue;
                 factoryData.SetPos(change.FactoryChangeMove.Pos, change.FactoryChangeMove.Direction);
                 FactoryController controller = FactoryManager.Instance.FindController(change.FactoryChangeMove.FactoryNo);
-                controller.Relocate(factoryData.GridPos, factoryData.Direction);
-                controller.GetPosData().SetOriginData(factoryData.GridPos, factoryData.Direction);
+                controller.RelocateAsOrigin(factoryData.GridPos, factoryData.Direction);
                 controller.Locked = false;
             }
             else if (change.FactoryChangeRemove != null)
@@ -259,8 +257,7 @@ public static partial class Jobs
                     continue;
                 facilityData.SetPos(change.FacilityChangeMove.Pos, change.FacilityChangeMove.Direction);
                 FacilityController controller = FacilityManager.Instance.FindController(change.FacilityChangeMove.FacilityNo);
-                controller.Relocate(facilityData.GridPos, facilityData.Direction);
-                controller.GetPosData().SetOriginData(facilityData.GridPos, facilityData.Direction);
+                controller.RelocateAsOrigin(facilityData.GridPos, facilityData.Direction);
                 controller.Locked = false;
             }
             else if (change.FacilityChangeRemove != null)

@@ -77,6 +77,15 @@ public class OutdoorGridObjectController : GridObjectController
 	}
 
 	/// <summary>
+	/// Settles the object where the server moved it: relocated, and that place kept as its origin.
+	/// </summary>
+	public void RelocateAsOrigin(GridPos gridPos, Direction direction)
+	{
+		Relocate(gridPos, direction);
+		pData.SetOriginData(gridPos, direction);
+	}
+
+	/// <summary>
 	/// Builds the object from a prefab of the bundle under the wild group, tags it with this
 	/// controller's id and the ref id, and makes it the object the base positions.
 	/// </summary>
