@@ -4,7 +4,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIGrid : MonoBehaviour
+public class UIGrid : UILayoutBase
 {
     public enum Arrangement
     {
@@ -20,53 +20,16 @@ public class UIGrid : MonoBehaviour
         Vertical,
     }
 
-    public delegate void OnReposition();
-
     public Arrangement arrangement = Arrangement.Horizontal;
-    public Sorting sorting = Sorting.None;
     public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
     public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
-    public bool hideInactive = true;
-    public OnReposition onReposition;
 
-    bool mReposition;
 
-    public bool repositionNow
+    public override void Reposition()
     {
-        get { return mReposition; }
-        set
-        {
-            mReposition = value;
-            if (value)
-            {
-                enabled = true;
-            }
-        }
-    }
-
-    public List<Transform> GetChildList()
-    {
-        return NGUILayout.Children(transform, hideInactive, (int)sorting);
-    }
-
-    void Start()
-    {
-        Reposition();
-    }
-
-    void Update()
-    {
-        if (mReposition)
-        {
-            Reposition();
-        }
-    }
-
-    public void Reposition()
-    {
-        mReposition = false;
+        repositionNow = false;
         List<Transform> list = GetChildList();
         int x = 0;
         int y = 0;
@@ -108,7 +71,7 @@ public class UIGrid : MonoBehaviour
     }
 }
 
-public class UITable : MonoBehaviour
+public class UITable : UILayoutBase
 {
     public enum Direction
     {
@@ -116,54 +79,17 @@ public class UITable : MonoBehaviour
         Up,
     }
 
-    public delegate void OnReposition();
-
     public int columns;
     public Direction direction = Direction.Down;
-    public UIGrid.Sorting sorting = UIGrid.Sorting.None;
     public Vector2 padding = Vector2.zero;
-    public bool hideInactive = true;
-    public OnReposition onReposition;
 
-    bool mReposition;
-
-    public bool repositionNow
-    {
-        get { return mReposition; }
-        set
-        {
-            mReposition = value;
-            if (value)
-            {
-                enabled = true;
-            }
-        }
-    }
-
-    public List<Transform> GetChildList()
-    {
-        return NGUILayout.Children(transform, hideInactive, (int)sorting);
-    }
-
-    void Start()
-    {
-        Reposition();
-    }
-
-    void Update()
-    {
-        if (mReposition)
-        {
-            Reposition();
-        }
-    }
 
     // Each child takes a cell as wide as the widest child of its column and as tall as the
     // tallest of its row, plus padding on every side; its widgets' box starts at the cell's
     // top left (bottom left going up).
-    public void Reposition()
+    public override void Reposition()
     {
-        mReposition = false;
+        repositionNow = false;
         List<Transform> list = GetChildList();
         int count = list.Count;
         int cols = columns > 0 ? columns : Mathf.Max(count, 1);
@@ -204,6 +130,52 @@ public class UITable : MonoBehaviour
             onReposition();
         }
     }
+}
+
+// What the grid and the table share: the children to lay out, and laying them out at Start and
+// whenever repositionNow is set.
+public abstract class UILayoutBase : MonoBehaviour
+{
+    public delegate void OnReposition();
+
+    public UIGrid.Sorting sorting = UIGrid.Sorting.None;
+    public bool hideInactive = true;
+    public OnReposition onReposition;
+
+    bool mReposition;
+
+    public bool repositionNow
+    {
+        get { return mReposition; }
+        set
+        {
+            mReposition = value;
+            if (value)
+            {
+                enabled = true;
+            }
+        }
+    }
+
+    public List<Transform> GetChildList()
+    {
+        return NGUILayout.Children(transform, hideInactive, (int)sorting);
+    }
+
+    void Start()
+    {
+        Reposition();
+    }
+
+    void Update()
+    {
+        if (mReposition)
+        {
+            Reposition();
+        }
+    }
+
+    public abstract void Reposition();
 }
 
 // Child lists shared by the grid and the table.
