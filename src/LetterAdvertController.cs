@@ -1,29 +1,10 @@
-using QuavaRix;
-using QuavaRix.Blueprint;
-
 /// <summary>
-/// The advert letter box that the town drops on a free cell; there is one, under AdvertNo.
+/// The advert letter box that the town drops on a free cell.
 /// </summary>
-public class LetterAdvertController : OutdoorGridObjectController
+public class LetterAdvertController : AdvertController<LetterAdvertObject>
 {
-	public const long AdvertNo = 77778;
-
 	public LetterAdvertController(GridPos gridPos)
+		: base(IdentifierType.LetterAdvert, "LetterAdvert", gridPos)
 	{
-		instanceID = new InstanceID(IdentifierType.LetterAdvert, AdvertNo);
-		pData = new PosLogicData(true, gridPos, Direction.South);
-		pData.SetSizeOffset(new GrSize { Width = 1, Height = 1 }, new Vector2f());
-		Spawn();
-	}
-
-	protected override GridOccupants Occupant
-	{
-		get { return GridOccupants.Relic; }
-	}
-
-	protected override void OnLoad()
-	{
-		LoadObject<LetterAdvertObject>(E_BUNDLE_TYPE.Prop, -1, "LetterAdvert", 0);
-		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
 	}
 }

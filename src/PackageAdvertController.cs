@@ -1,29 +1,10 @@
-using QuavaRix;
-using QuavaRix.Blueprint;
-
 /// <summary>
-/// The advert package that the town drops on a free cell; there is one, under AdvertNo.
+/// The advert package that the town drops on a free cell.
 /// </summary>
-public class PackageAdvertController : OutdoorGridObjectController
+public class PackageAdvertController : AdvertController<FieldObject>
 {
-	public const long AdvertNo = 77778;
-
 	public PackageAdvertController(GridPos gridPos)
+		: base(IdentifierType.PackageAdvert, "PackageAdvert", gridPos)
 	{
-		instanceID = new InstanceID(IdentifierType.PackageAdvert, AdvertNo);
-		pData = new PosLogicData(true, gridPos, Direction.South);
-		pData.SetSizeOffset(new GrSize { Width = 1, Height = 1 }, new Vector2f());
-		Spawn();
-	}
-
-	protected override GridOccupants Occupant
-	{
-		get { return GridOccupants.Relic; }
-	}
-
-	protected override void OnLoad()
-	{
-		LoadObject<FieldObject>(E_BUNDLE_TYPE.Prop, -1, "PackageAdvert", 0);
-		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
 	}
 }
