@@ -2,10 +2,12 @@
 // It serves over HTTP the entry meta ({stage}/EntryP{n}.json) and the entry call (a Thrift-binary
 // ESEntryPointReq posted to /EntryPoint), and runs the dispatch server (DS) and the town server
 // (TS) over the ProudNet stand-in's TCP framing (ProudServer.cs). Every request gets its reply
-// type with a success result and what the client needs to go on (Replies.cs); the account, avatar
-// and town come from town.json. Each request and reply is logged to standard error in one line.
+// type with what the client needs to go on (Replies.cs); the account, avatar and town come from
+// town.json and are kept in memory, the crop rows from the game's blueprint tables (--tables, by
+// default src/Resources/Blueprint/Tables.bytes of the checkout that holds the program). Each
+// request and reply is logged to standard error in one line.
 //
-//   dotnet run --project stubs/Server -- [--http 8080] [--ds 7001] [--ts 7002] [--data town.json] [--assets DIR]
+//   dotnet run --project stubs/Server -- [--http 8080] [--ds 7001] [--ts 7002] [--data town.json] [--tables Tables.bytes] [--assets DIR]
 using System;
 using System.IO;
 using System.Net;
@@ -19,6 +21,7 @@ public static class Program
     public static int DsPort = 7001;
     public static int TsPort = 7002;
     public static string DataPath = Path.Combine(AppContext.BaseDirectory, "town.json");
+    public static string TablesPath = FindTables();
     public static string AssetsDir;
 
     public static string HttpBase
@@ -36,26 +39,27 @@ public static class Program
                 case "--ds": DsPort = int.Parse(args[i + 1]); break;
                 case "--ts": TsPort = int.Parse(args[i + 1]); break;
                 case "--data": DataPath = Path.GetFullPath(args[i + 1]); break;
+                case "--tables": TablesPath = Path.GetFullPath(args[i + 1]); break;
                 case "--assets": AssetsDir = Path.GetFullPath(args[i + 1]); break;
                 default:
-                    Console.Error.WriteLine("usage: Server [--http 8080] [--ds 7001] [--ts 7002] [--data town.json] [--assets DIR]");
+                    Console.Error.WriteLine("usage: Server [--http 8080] [--ds 7001] [--ts 7002] [--data town.json] [--tables Tables.bytes] [--assets DIR]");
                     return 2;
             }
         }
         if (args.Length % 2 != 0)
         {
-            Console.Error.WriteLine("usage: Server [--http 8080] [--ds 7001] [--ts 7002] [--data town.json] [--assets DIR]");
+            Console.Error.WriteLine("usage: Server [--http 8080] [--ds 7001] [--ts 7002] [--data town.json] [--tables Tables.bytes] [--assets DIR]");
             return 2;
         }
 
-        Replies.Load(DataPath);
+        Replies.Load(DataPath, TablesPath);
 
         HttpListener http = new HttpListener();
         http.Prefixes.Add(HttpBase + "/");
         http.Start();
         new ProudServer("DS", DsPort).Start();
         new ProudServer("TS", TsPort).Start();
-        Log("HTTP", "listening on " + HttpBase + ", entry meta " + HttpBase + "/Default/EntryP" + GameConfig.Version.Protocol + ".json, data " + DataPath);
+        Log("HTTP", "listening on " + HttpBase + ", entry meta " + HttpBase + "/Default/EntryP" + GameConfig.Version.Protocol + ".json, data " + DataPath + ", tables " + TablesPath);
 
         while (true)
         {
@@ -67,6 +71,22 @@ public static class Program
     public static void Log(string who, string line)
     {
         Console.Error.WriteLine("{0:HH:mm:ss.fff} [{1}] {2}", DateTime.Now, who, line);
+    }
+
+    /// <summary>
+    /// The game's blueprint tables: src/Resources/Blueprint/Tables.bytes in the folder above the
+    /// program that holds Assembly-CSharp.csproj, as the player program finds the Resources.
+    /// </summary>
+    private static string FindTables()
+    {
+        for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+        {
+            if (File.Exists(Path.Combine(d.FullName, "Assembly-CSharp.csproj")))
+            {
+                return Path.Combine(d.FullName, "src", "Resources", "Blueprint", "Tables.bytes");
+            }
+        }
+        return Path.Combine(Directory.GetCurrentDirectory(), "src", "Resources", "Blueprint", "Tables.bytes");
     }
 
     private static void Serve(HttpListenerContext ctx)

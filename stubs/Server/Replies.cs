@@ -1,11 +1,14 @@
-// Stand-in for the game's servers' logic: what the stand-in server answers. The login path gets
-// its real replies (the entry call names the DS, the DS account auth names the town from
-// town.json, the DS booking names the TS, the TS auth gives the server time, the town visit gives
-// the avatar and the town read from town.json); any other request FooReq gets a new FooAck with
-// Result set to its enum's value 0 (the success member) when it has one. The one thing kept is a
-// registration: with TownId 0 in town.json (a new player, sent to make an avatar), an
-// AvatarRegisterReq gives the account town 1 until the server stops. town.json's avatar and town
-// are read again at each town visit, so edits show at the next login.
+// Stand-in for the game's servers' logic: what the stand-in server answers. It is not a game server;
+// it checks no game rule beyond what a reply needs. The login path gets its real replies (the entry
+// call names the DS, the DS account auth names the town from town.json, the DS booking names the
+// TS, the TS auth gives the server time, the town visit gives the avatar and the town). The avatar
+// and the town are read from town.json once, at start, and kept in memory while the server runs:
+// the farm's requests change them and answer with the changes that their client code reads, built
+// from the request's values, that avatar and town, and the rows of the game's blueprint tables
+// (Tables.bytes), so what one request changed is there for the next and for the next town visit.
+// Any other request FooReq gets a new FooAck with Result set to its enum's value 0 (the success
+// member) when it has one. With TownId 0 in town.json (a new player, sent to make an avatar), an
+// AvatarRegisterReq gives the account town 1 until the server stops.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +17,9 @@ using System.IO;
 using System.Reflection;
 using System.Text.Json;
 using QuavaRix;
+using Thrift.Protocol;
+using Thrift.Transport;
+using Blueprint = QuavaRix.Blueprint;
 
 public static class Replies
 {
@@ -24,16 +30,25 @@ public static class Replies
     };
 
     private static readonly Dictionary<int, Type> requestTypes = new Dictionary<int, Type>();
+    private static readonly object sync = new object();
     private static string dataPath;
+    private static string tablesPath;
     private static long avatarID;
     private static long townID;
     private static short levelPoint;
     private static string shardName;
+    private static AvatarBag avatar;
+    private static TownBag town;
+    private static Blueprint.Tables tables;
 
-    /// <summary>Reads the account block of the data file and maps every request type by its message id.</summary>
-    public static void Load(string path)
+    /// <summary>
+    /// Reads the data file (the account, the avatar and the town kept from now on) and the
+    /// blueprint tables, and maps every request type by its message id.
+    /// </summary>
+    public static void Load(string path, string blueprintPath)
     {
         dataPath = path;
+        tablesPath = blueprintPath;
         using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path), JsonOptions))
         {
             JsonElement account = doc.RootElement.GetProperty("Account");
@@ -41,6 +56,15 @@ public static class Replies
             townID = account.GetProperty("TownId").GetInt64();
             levelPoint = account.GetProperty("LevelPoint").GetInt16();
             shardName = account.GetProperty("ShardName").GetString();
+            avatar = (AvatarBag)FromJson(doc.RootElement.GetProperty("AvatarBag"), typeof(AvatarBag));
+            avatar.AvatarId = avatarID;
+            avatar.LevelPoint = levelPoint;
+            town = (TownBag)FromJson(doc.RootElement.GetProperty("TownBag"), typeof(TownBag));
+        }
+        tables = new Blueprint.Tables();
+        using (FileStream stream = File.OpenRead(blueprintPath))
+        {
+            tables.Read(new TBinaryProtocol(new TStreamTransport(stream, null)));
         }
         foreach (Type type in typeof(ReqBase).Assembly.GetExportedTypes())
         {
@@ -59,6 +83,14 @@ public static class Replies
 
     /// <summary>The reply to a request; null when the request has no reply type.</summary>
     public static object Answer(ReqBase req)
+    {
+        lock (sync)
+        {
+            return Reply(req);
+        }
+    }
+
+    private static object Reply(ReqBase req)
     {
         switch (req)
         {
@@ -86,14 +118,105 @@ public static class Replies
                 }
                 return Generic(req);
             case AvatarTownLoginVisitReq _:
-                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(dataPath), JsonOptions))
+                return new AvatarTownLoginVisitAck { Result = AvatarTownLoginVisitResult.Success, AvatarBag = avatar, TownBag = town };
+            case FarmCropAddReq cropAdd:
+            {
+                // The seed of a crop is the silo item of the crop's own ref (UIStateCropSeed), one a farm.
+                Blueprint.Crop crop = CropRow(cropAdd.CropRef);
+                FarmCropAddAck ack = new FarmCropAddAck { Result = FarmResult.Success, FarmChangeList = new List<FarmChangeBase>() };
+                foreach (int farmNo in cropAdd.FarmNoList)
                 {
-                    AvatarBag avatar = (AvatarBag)FromJson(doc.RootElement.GetProperty("AvatarBag"), typeof(AvatarBag));
-                    avatar.AvatarId = avatarID;
-                    avatar.LevelPoint = levelPoint;
-                    TownBag town = (TownBag)FromJson(doc.RootElement.GetProperty("TownBag"), typeof(TownBag));
-                    return new AvatarTownLoginVisitAck { Result = AvatarTownLoginVisitResult.Success, AvatarBag = avatar, TownBag = town };
+                    ack.FarmChangeList.Add(CropState(farmNo, crop.ID, DateTime.Now.AddMinutes(crop.CoolTime), 0));
                 }
+                ack.SiloChangeList = new List<SiloChangeBase> { Silo(crop.ID, -cropAdd.FarmNoList.Count) };
+                return ack;
+            }
+            case FarmCropAddNowReq cropAddNow:
+            {
+                // One seed bought at the crop's crystal price and sown at once: no silo change.
+                Blueprint.Crop crop = CropRow(cropAddNow.CropRef);
+                if (avatar.Money.Crystal < crop.Crystal)
+                {
+                    return new FarmCropAddNowAck { Result = FarmResult.UnderflowCrystal };
+                }
+                return new FarmCropAddNowAck
+                {
+                    Result = FarmResult.Success,
+                    FarmChangeList = new List<FarmChangeBase> { CropState(cropAddNow.FarmNo, crop.ID, DateTime.Now.AddMinutes(crop.CoolTime), 0) },
+                    MoneyChangeList = Money(0, -crop.Crystal, 0),
+                };
+            }
+            case FarmCropFinishNowReq finishNow:
+            {
+                // A crop is ripe from its GrowAt on (FarmData.CanHavest).
+                if (avatar.Money.Crystal < finishNow.CostCrystalSum)
+                {
+                    return new FarmCropFinishNowAck { Result = FarmResult.UnderflowCrystal };
+                }
+                Farm farm = FindFarm(finishNow.FarmNo);
+                return new FarmCropFinishNowAck
+                {
+                    Result = FarmResult.Success,
+                    FarmChangeList = new List<FarmChangeBase> { CropState(finishNow.FarmNo, finishNow.CropRef, DateTime.Now, farm != null ? farm.HelperId : 0) },
+                    MoneyChangeList = Money(0, -finishNow.CostCrystalSum, 0),
+                };
+            }
+            case FarmCropCollectReq collect:
+            {
+                // A crop yields FruitQty of the stuff of its own ref (UIStateCropHarvest), into the
+                // barn for a barn stuff, else the silo; one change an item, as the client's basket
+                // takes it off once.
+                FarmCropCollectAck ack = new FarmCropCollectAck
+                {
+                    Result = FarmResult.Success,
+                    FarmChangeList = new List<FarmChangeBase>(),
+                    SiloChangeList = new List<SiloChangeBase>(),
+                    BarnChangeList = new List<BarnChangeBase>(),
+                };
+                Dictionary<int, int> harvest = new Dictionary<int, int>();
+                foreach (int farmNo in collect.FarmNoList)
+                {
+                    Farm farm = FindFarm(farmNo);
+                    if (farm == null || farm.CropRef == 0)
+                    {
+                        continue;
+                    }
+                    Blueprint.Crop crop = CropRow(farm.CropRef);
+                    int count;
+                    harvest.TryGetValue(crop.ID, out count);
+                    harvest[crop.ID] = count + crop.FruitQty;
+                    ack.FarmChangeList.Add(CropState(farmNo, 0, DateTime.MinValue, 0));
+                }
+                foreach (KeyValuePair<int, int> item in harvest)
+                {
+                    Blueprint.Stuff stuff = tables.Stuff[item.Key];
+                    if (stuff != null && stuff.Type == Blueprint.StuffType.Barn)
+                    {
+                        ack.BarnChangeList.Add(Barn(item.Key, item.Value));
+                    }
+                    else
+                    {
+                        ack.SiloChangeList.Add(Silo(item.Key, item.Value));
+                    }
+                }
+                return ack;
+            }
+            case FarmCropWaterReq water:
+            {
+                // A bucket spent; a growing crop has half its time left taken off (nothing in the
+                // client names how much water speeds it).
+                FarmWaterBucketInfo bucket = avatar.FarmWaterBucketInfo;
+                bucket.FarmWaterBucketCount = (short)Math.Max(0, bucket.FarmWaterBucketCount - 1);
+                FarmCropWaterAck ack = new FarmCropWaterAck { Result = FarmResult.Success, FarmWaterBucketInfo = bucket };
+                Farm farm = FindFarm(water.FarmNo);
+                DateTime now = DateTime.Now;
+                if (farm != null && farm.CropRef != 0 && farm.GrowAt > now)
+                {
+                    DateTime growAt = now + TimeSpan.FromTicks((farm.GrowAt - now).Ticks / 2);
+                    ack.FarmChangeList = new List<FarmChangeBase> { CropState(farm.FarmNo, farm.CropRef, growAt, farm.HelperId) };
+                }
+                return ack;
+            }
             default:
                 return Generic(req);
         }
@@ -122,19 +245,166 @@ public static class Replies
         return ack;
     }
 
-    /// <summary>The type's name and, when it has them, its result and a few ids, for the log.</summary>
+    /// <summary>A farm of the town kept in memory; null when it has none of that number.</summary>
+    private static Farm FindFarm(int farmNo)
+    {
+        return town.FarmList == null ? null : town.FarmList.Find(f => f.FarmNo == farmNo);
+    }
+
+    private static Blueprint.Crop CropRow(int cropRef)
+    {
+        Blueprint.Crop crop = tables.Crop[cropRef];
+        if (crop == null)
+        {
+            throw new InvalidDataException(tablesPath + ": no Crop row " + cropRef);
+        }
+        return crop;
+    }
+
+    /// <summary>Sets a farm's crop (CropRef 0: none) in the town kept; the change that says so.</summary>
+    private static FarmChangeBase CropState(int farmNo, int cropRef, DateTime growAt, long helperID)
+    {
+        Farm farm = FindFarm(farmNo);
+        if (farm != null)
+        {
+            farm.CropRef = cropRef;
+            farm.GrowAt = growAt;
+            farm.HelperId = helperID;
+        }
+        return new FarmChangeBase { FarmChangeCropState = new FarmChangeCropState { FarmNo = farmNo, CropRef = cropRef, GrowAt = growAt, HelperId = helperID } };
+    }
+
+    /// <summary>Adds the deltas to the avatar's money; the change gives the money after it and the deltas.</summary>
+    private static List<AvatarMoneyChangeBase> Money(int coin, int crystal, int heart)
+    {
+        AvatarMoney money = avatar.Money;
+        money.Coin += coin;
+        money.Crystal += crystal;
+        money.Heart += heart;
+        AvatarMoneyChangeMoney change = new AvatarMoneyChangeMoney
+        {
+            NewCoin = money.Coin,
+            NewCrystal = money.Crystal,
+            NewHeart = money.Heart,
+            DeltaCoin = coin,
+            DeltaCrystal = crystal,
+            DeltaHeart = heart,
+        };
+        return new List<AvatarMoneyChangeBase> { new AvatarMoneyChangeBase { AvatarMoneyChangeMoney = change } };
+    }
+
+    /// <summary>
+    /// Adds delta of an item to the silo; an item with none left is dropped, and TypeCount (which
+    /// the client takes as the silo's total) follows, as the client's StorageStuffData does.
+    /// </summary>
+    private static SiloChangeBase Silo(int itemRef, int delta)
+    {
+        SiloInfo silo = avatar.SiloInfo;
+        if (silo.SiloItemList == null)
+        {
+            silo.SiloItemList = new List<SiloItem>();
+        }
+        SiloItem item = silo.SiloItemList.Find(i => i.SiloItemRef == itemRef);
+        if (item == null)
+        {
+            item = new SiloItem { SiloItemRef = itemRef, SiloItemCount = 0 };
+            silo.SiloItemList.Add(item);
+        }
+        int count = Math.Max(0, item.SiloItemCount + delta);
+        silo.TypeCount += count - item.SiloItemCount;
+        item.SiloItemCount = count;
+        if (count == 0)
+        {
+            silo.SiloItemList.Remove(item);
+        }
+        return new SiloChangeBase { SiloItemChangeCount = new SiloItemChangeCount { SiloItemRef = itemRef, DeltaItemCount = delta } };
+    }
+
+    /// <summary>Adds delta of an item to the barn, as Silo does to the silo.</summary>
+    private static BarnChangeBase Barn(int itemRef, int delta)
+    {
+        BarnInfo barn = avatar.BarnInfo;
+        if (barn.BarnItemList == null)
+        {
+            barn.BarnItemList = new List<BarnItem>();
+        }
+        BarnItem item = barn.BarnItemList.Find(i => i.BarnItemRef == itemRef);
+        if (item == null)
+        {
+            item = new BarnItem { BarnItemRef = itemRef, BarnItemCount = 0 };
+            barn.BarnItemList.Add(item);
+        }
+        int count = Math.Max(0, item.BarnItemCount + delta);
+        barn.TypeCount += count - item.BarnItemCount;
+        item.BarnItemCount = count;
+        if (count == 0)
+        {
+            barn.BarnItemList.Remove(item);
+        }
+        return new BarnChangeBase { BarnItemChangeCount = new BarnItemChangeCount { BarnItemRef = itemRef, DeltaItemCount = delta } };
+    }
+
+    /// <summary>
+    /// The type's name and, when it has them, its result, a few ids, the farm request's values and
+    /// the change lists that it carries, for the log.
+    /// </summary>
     public static string Describe(object message)
     {
         string text = message.GetType().Name;
-        foreach (string field in new[] { "Result", "AvatarId", "TownId", "MyTownId", "DispatchServerPort", "TownServerPort" })
+        foreach (string field in new[] { "Result", "AvatarId", "TownId", "MyTownId", "DispatchServerPort", "TownServerPort", "SaleItemRef", "CropRef", "FarmNo", "FarmNoList", "CostCrystalSum", "FarmWaterBucketInfo" })
         {
             PropertyInfo p = message.GetType().GetProperty(field);
-            if (p != null)
+            object value = p != null ? p.GetValue(message) : null;
+            if (value != null)
             {
-                text += " " + field + "=" + p.GetValue(message);
+                text += " " + field + (value is TBase ? "(" + Text(value) + ")" : "=" + Text(value));
+            }
+        }
+        foreach (PropertyInfo p in message.GetType().GetProperties())
+        {
+            IList list = p.GetValue(message) as IList;
+            if (p.Name.EndsWith("ChangeList") && list != null && list.Count > 0)
+            {
+                text += " " + p.Name + "=" + Text(list);
             }
         }
         return text;
+    }
+
+    /// <summary>A value for the log: a list as [a, b]; a struct as its fields that hold something, a struct in one as Name(fields).</summary>
+    private static string Text(object value)
+    {
+        if (value is IList list)
+        {
+            List<string> items = new List<string>();
+            foreach (object item in list)
+            {
+                items.Add(Text(item));
+            }
+            return "[" + string.Join(", ", items) + "]";
+        }
+        if (value is TBase)
+        {
+            List<string> fields = new List<string>();
+            foreach (PropertyInfo p in value.GetType().GetProperties())
+            {
+                object v = p.GetValue(value);
+                if (v is TBase)
+                {
+                    fields.Add(p.Name + "(" + Text(v) + ")");
+                }
+                else if (v != null)
+                {
+                    fields.Add(p.Name + "=" + Text(v));
+                }
+            }
+            return string.Join(" ", fields);
+        }
+        if (value is DateTime time)
+        {
+            return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        }
+        return Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
