@@ -54,6 +54,10 @@ public class FarmActionSeedCropDrag : ITargetAction, ITargetActionDraggable
 		return this;
 	}
 
+	public void Run()
+	{
+	}
+
 	public void DragStart()
 	{
 		state = new UIStateCropSeed(target.target, stuffRefID);

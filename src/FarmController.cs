@@ -45,6 +45,10 @@ public class FarmController : OutdoorGridObjectController
 	{
 		LoadObject<FieldObject>(E_BUNDLE_TYPE.FieldDeco, data.FarmRef.BundleNumber, data.FarmRef.Exterior, data.FarmRef.ID);
 		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
+		GOHelper.GetComponent<FarmActionSeed>(physicalObject.gameObject);
+		GOHelper.GetComponent<FarmActionSelect>(physicalObject.gameObject);
+		GOHelper.GetComponent<FarmActionHarvest>(physicalObject.gameObject);
+		GOHelper.GetComponent<FarmActionWater>(physicalObject.gameObject);
 		if (data.HasCrop())
 		{
 			SeedCrop();

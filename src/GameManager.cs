@@ -155,12 +155,17 @@ public static class GameManager
 		}
 	}
 
+	/// <summary>
+	/// The managers of the outdoor or an interior run their frames once the town is configured,
+	/// since what they update is made by the town's setup.
+	/// </summary>
 	public static void Update()
 	{
-		foreach (ManagerBase manager in ActiveManagers())
+		foreach (Registration r in managers)
 		{
-			IUpdatable updatable = manager as IUpdatable;
-			if (updatable != null)
+			IUpdatable updatable = r.manager as IUpdatable;
+			bool placeManager = (r.sceneTypes & SceneType.TownIdle) == 0 && (r.sceneTypes & SceneType.Town) != 0;
+			if (updatable != null && (r.sceneTypes & currentScene) != 0 && (!placeManager || townConfigured))
 			{
 				updatable.Update();
 			}

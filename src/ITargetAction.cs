@@ -33,6 +33,12 @@ public interface ITargetAction
 	/// The drag of the action, or null for an action done by a tap.
 	/// </summary>
 	ITargetActionDraggable GetDraggable();
+
+	/// <summary>
+	/// What a tap on the button does (its USER_ACTION_BUTTON_CLICKED); a dragged action does
+	/// nothing on a tap.
+	/// </summary>
+	void Run();
 }
 
 /// <summary>

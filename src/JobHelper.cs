@@ -203,7 +203,11 @@ public static class JobHelper
 
 	private static IEnumerator Call(Core.Action action)
 	{
-		action();
+		// The handlers that the requests hand on are optional and often null.
+		if (action != null)
+		{
+			action();
+		}
 		yield break;
 	}
 }

@@ -20,7 +20,7 @@ public static partial class Jobs
     {
         HouseData houseData = new HouseData().Set(house.HouseRef, house.Pos, house.Direction);
         DataManager.Instance.AddBuilding(houseData);
-        BuildingManager.Instance.CreateController(houseData);
+        BuildingManager.Instance.CreateController(houseData).Spawn();
         yield break;
     }
 

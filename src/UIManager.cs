@@ -23,7 +23,8 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 	}
 
 	/// <summary>
-	/// The actions that the selected object offers, shown as buttons by the target action widget.
+	/// The actions that the selected object offers now (those not Unavailable), shown as buttons
+	/// by the target action widget over it.
 	/// </summary>
 	public class TargetActionControl
 	{
@@ -37,12 +38,16 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 				ITargetAction action = component as ITargetAction;
 				if (action != null)
 				{
-					this.AvailiableActions.Add(action);
+					action.UpdateState();
+					if (action.State != ActionState.Unavailable)
+					{
+						this.AvailiableActions.Add(action);
+					}
 				}
 			}
 			if (this.AvailiableActions.Count > 0)
 			{
-				ManagerBase<WidgetManager>.Instance.ShowWidget("Target Action Widget");
+				ManagerBase<WidgetManager>.Instance.ShowWidget("Target Action Widget", target.transform);
 			}
 		}
 

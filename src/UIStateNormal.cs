@@ -32,6 +32,23 @@ public class UIStateNormal : UIStateBase
 		ManagerBase<InputManager>.Instance.SetParams(this.GetTouchTarget(), this.GetMaxTouchDistance(), this.GetTouchLayerMask());
 	}
 
+	/// <summary>
+	/// A tapped button of the target action widget runs its action.
+	/// </summary>
+	public override bool OnMessage(EventBase msg)
+	{
+		if (msg is WidgetEvent && msg.MsgType == (int)E_WIDGET_EVENT.USER_ACTION_BUTTON_CLICKED)
+		{
+			ITargetAction action = msg.GetParam(0) as ITargetAction;
+			if (action != null)
+			{
+				action.Run();
+				return true;
+			}
+		}
+		return base.OnMessage(msg);
+	}
+
 	public override InputResult OnTouchBegin(GameObject hitObject, Ray ray, Vector3 screenPos)
 	{
 		this.touchedObject = hitObject;

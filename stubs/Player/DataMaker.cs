@@ -55,6 +55,13 @@ public static class DataMaker
                 continue;
             }
             op.WriteFieldBegin(new TField(f.Name, TType.Struct, f.Id));
+            if (IsTablesStruct(table.GetType()))
+            {
+                // A struct of tables (the localized ones): its tables are written the same way.
+                WriteTables(table, idl, op);
+                op.WriteFieldEnd();
+                continue;
+            }
             bool hasRecords = false;
             foreach (PropertyInfo tp in table.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
@@ -103,13 +110,30 @@ public static class DataMaker
         return Path.Combine("..", "..", "QuavaRix", "Blueprint");
     }
 
+    // A struct whose properties are all tables (TBase), as Tables and L10N.Tables are.
+    static bool IsTablesStruct(Type type)
+    {
+        foreach (PropertyInfo p in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (p.GetIndexParameters().Length == 0 && !typeof(TBase).IsAssignableFrom(p.PropertyType))
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
     // The struct with each struct-typed property set to a new one whose collections are empty.
     static object NewWithEmptyTables(Type type)
     {
         object data = Activator.CreateInstance(type);
         foreach (PropertyInfo p in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
         {
-            if (p.CanWrite && p.GetIndexParameters().Length == 0 && typeof(TBase).IsAssignableFrom(p.PropertyType))
+            if (p.CanWrite && p.GetIndexParameters().Length == 0 && IsTablesStruct(p.PropertyType))
+            {
+                p.SetValue(data, NewWithEmptyTables(p.PropertyType));
+            }
+            else if (p.CanWrite && p.GetIndexParameters().Length == 0 && typeof(TBase).IsAssignableFrom(p.PropertyType))
             {
                 object table = Activator.CreateInstance(p.PropertyType);
                 foreach (PropertyInfo tp in p.PropertyType.GetProperties(BindingFlags.Public | BindingFlags.Instance))
