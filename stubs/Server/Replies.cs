@@ -6,9 +6,10 @@
 // the farm's requests change them and answer with the changes that their client code reads, built
 // from the request's values, that avatar and town, and the rows of the game's blueprint tables
 // (Tables.bytes), so what one request changed is there for the next and for the next town visit.
-// Any other request FooReq gets a new FooAck with Result set to its enum's value 0 (the success
-// member) when it has one. With TownId 0 in town.json (a new player, sent to make an avatar), an
-// AvatarRegisterReq gives the account town 1 until the server stops.
+// A real-money payment answers unpaid (VerificationError): nothing is bought. Any other request
+// FooReq gets a new FooAck with Result set to its enum's value 0 (the success member) when it has
+// one. With TownId 0 in town.json (a new player, sent to make an avatar), an AvatarRegisterReq
+// gives the account town 1 until the server stops.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -217,6 +218,8 @@ public static class Replies
                 }
                 return ack;
             }
+            case SaleItemPaymentCollectReq _:
+                return new SaleItemPaymentCollectAck { Result = SaleItemPaymentResult.VerificationError };
             default:
                 return Generic(req);
         }
