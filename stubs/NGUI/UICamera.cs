@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UICamera: the event source of the UI. There is no screen to raycast, so the
 // host names the object it touches: Click(go) sends "OnPress" true and false and then "OnClick" to
-// it by GameObject.SendMessage, with currentTouch set, as NGUI delivers a tap.
+// it by GameObject.SendMessage, with currentTouch set, as NGUI delivers a tap; Press, Move and
+// Release deliver a drag the same way (the drag messages, and "OnDrop" where it is let go).
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -24,6 +25,10 @@ public class UICamera : MonoBehaviour
     public static GetTouchCountCallback GetInputTouchCount;
 
     static GameObject mSelected;
+
+    // The host's touch that is held down (Press to Release), and whether it has begun to drag.
+    static MouseOrTouch mHeld;
+    static bool mDragStarted;
 
     Camera mCam;
 
@@ -126,19 +131,100 @@ public class UICamera : MonoBehaviour
         MouseOrTouch touch = new MouseOrTouch();
         touch.current = go;
         touch.pressed = go;
-        MouseOrTouch previous = currentTouch;
-        currentTouch = touch;
-        try
+        Deliver(touch, () =>
         {
             Notify(go, "OnPress", true);
             selectedObject = go;
             Notify(go, "OnPress", false);
             Notify(go, "OnClick", null);
+        });
+        return true;
+    }
+
+    // For the host: a touch held down on go at the screen point pos. As for a tap, the press
+    // selects go and sends it "OnPress" true; false (nothing sent) when go cannot take a touch.
+    public static bool Press(GameObject go, Vector2 pos)
+    {
+        if (go == null || !go.activeInHierarchy || !NGUIColliders.Enabled(go))
+        {
+            return false;
+        }
+        mHeld = new MouseOrTouch();
+        mHeld.pos = pos;
+        mHeld.current = go;
+        mHeld.pressed = go;
+        mDragStarted = false;
+        Deliver(mHeld, () =>
+        {
+            Notify(go, "OnPress", true);
+            selectedObject = go;
+        });
+        return true;
+    }
+
+    // Moves the held touch to pos, over the object over (null over none). The first move starts
+    // the drag of the pressed object ("OnDragStart"); each move sends it "OnDrag" with the move.
+    public static void Move(Vector2 pos, GameObject over)
+    {
+        if (mHeld == null)
+        {
+            return;
+        }
+        mHeld.delta = pos - mHeld.pos;
+        mHeld.totalDelta += mHeld.delta;
+        mHeld.pos = pos;
+        mHeld.current = over;
+        GameObject dragged = mHeld.pressed;
+        Deliver(mHeld, () =>
+        {
+            if (!mDragStarted)
+            {
+                mDragStarted = true;
+                Notify(dragged, "OnDragStart", null);
+            }
+            Notify(dragged, "OnDrag", mHeld.delta);
+        });
+    }
+
+    // Lets the held touch go: a drag ends ("OnDragEnd" to the dragged object), the pressed object
+    // gets "OnPress" false, and the object under the touch gets "OnDrop" with the dragged one.
+    public static void Release()
+    {
+        if (mHeld == null)
+        {
+            return;
+        }
+        GameObject pressed = mHeld.pressed;
+        GameObject over = mHeld.current;
+        bool dragged = mDragStarted;
+        Deliver(mHeld, () =>
+        {
+            if (dragged)
+            {
+                Notify(pressed, "OnDragEnd", null);
+            }
+            Notify(pressed, "OnPress", false);
+            if (dragged && over != null)
+            {
+                Notify(over, "OnDrop", pressed);
+            }
+        });
+        mHeld = null;
+        mDragStarted = false;
+    }
+
+    // Sends events with touch as currentTouch.
+    static void Deliver(MouseOrTouch touch, System.Action send)
+    {
+        MouseOrTouch previous = currentTouch;
+        currentTouch = touch;
+        try
+        {
+            send();
         }
         finally
         {
             currentTouch = previous;
         }
-        return true;
     }
 }

@@ -1,10 +1,16 @@
 // Not an engine API: the host's player program. It does what the engine does at start-up (builds
 // the first scene, runs the frames) and lets a person drive the screens from typed commands, one
 // per line on standard input, since nothing is drawn:
-//   show                the active objects as a tree, with UILabel texts and [button]/[trigger]
+//   show                the active objects as a tree, with UILabel texts and [button]/[trigger],
+//                       and [tap] on the world objects that a tap hits
 //   show all            every object, the inactive ones marked
-//   click <path>        a tap on the object at that path (UICamera.Click)
+//   click <path>        a tap on the UI object at that path (UICamera.Click)
 //   type <path> <text>  sets the UIInput's value, then submits it
+//   tap <path>          a touch pressed and let go on a world object, at the screen point of its
+//                       collider's centre (Camera.main), given to the game's InputManager
+//   drag <path> <path>  a touch pressed on the first object, moved in steps to the second and let
+//                       go there: from a UI object as NGUI's drag (UICamera.Press/Move/Release),
+//                       from a world object through InputManager
 //   frames <n>          runs n frames
 //   quit
 // Between commands it runs --step frames (30 by default). "--frames N" runs N frames, prints the
@@ -21,6 +27,12 @@ public static class Program
 {
     static int step = 30;
     static int sleepMs = 0;
+
+    // A drag moves in this many steps after its first move of DragThreshold pixels, with this many
+    // frames after the press and each move.
+    const int DragSteps = 8;
+    const int TouchFrames = 2;
+    const float DragThreshold = 4f;
 
     public static int Main(string[] args)
     {
@@ -163,10 +175,166 @@ public static class Program
                 Run(step);
                 return true;
             }
+            case "tap":
+            {
+                GameObject go = Find(rest);
+                Vector3 point = Vector3.zero;
+                string problem = go == null ? "no active object " + rest : (IsUI(go) ? "not a world object (use click): " + rest : TapPoint(go, out point));
+                if (problem != null)
+                {
+                    Console.WriteLine(problem);
+                    return true;
+                }
+                InputManager.TouchDevice device = ManagerBase<InputManager>.Instance.GetCurrentDeveice();
+                device.Touch(true, point);
+                Run(TouchFrames);
+                device.Touch(false, point);
+                Run(step);
+                return true;
+            }
+            case "drag":
+                Drag(rest);
+                Run(step);
+                return true;
             default:
-                Console.WriteLine("commands: show [all] | click <path> | type <path> <text> | frames <n> | quit");
+                Console.WriteLine("commands: show [all] | click <path> | type <path> <text> | tap <path> | drag <path> <path> | frames <n> | quit");
                 return true;
         }
+    }
+
+    // Paths may hold spaces: the line is split at the first space where both sides name objects.
+    static void Drag(string rest)
+    {
+        GameObject from = null;
+        GameObject to = null;
+        for (int space = rest.IndexOf(' '); space > 0 && to == null; space = rest.IndexOf(' ', space + 1))
+        {
+            from = Find(rest.Substring(0, space));
+            to = from != null ? Find(rest.Substring(space + 1)) : null;
+        }
+        if (to == null)
+        {
+            Console.WriteLine("not two active objects: " + rest);
+            return;
+        }
+        Vector3 start;
+        Vector3 end = Vector3.zero;
+        string problem = OnScreen(from, out start) ?? OnScreen(to, out end);
+        if (problem != null)
+        {
+            Console.WriteLine(problem);
+            return;
+        }
+        bool ui = IsUI(from);
+        InputManager.TouchDevice device = ManagerBase<InputManager>.Instance.GetCurrentDeveice();
+        if (ui && !UICamera.Press(from, start))
+        {
+            Console.WriteLine("not touchable: " + from.name);
+            return;
+        }
+        if (!ui)
+        {
+            device.Touch(true, start);
+        }
+        Run(TouchFrames);
+        // The touch first moves a few pixels, as a finger does before a drag begins (NGUI starts
+        // the drag on that move), then goes to the end in steps.
+        Vector3 way = end - start;
+        way.z = 0f;
+        float length = Mathf.Sqrt(way.x * way.x + way.y * way.y);
+        Vector3 first = start + (length > DragThreshold ? way * (DragThreshold / length) : way);
+        for (int i = 0; i <= DragSteps; i++)
+        {
+            // The end is taken again at each step: the camera may move under the drag.
+            ScreenPoint(to, out end);
+            Vector3 at = i == 0 ? first : first + (end - first) * ((float)i / DragSteps);
+            if (ui)
+            {
+                // Over the UI object at the end; over the world (no UI object) on the way.
+                UICamera.Move(at, i == DragSteps && IsUI(to) ? to : null);
+            }
+            else
+            {
+                device.Touch(true, at);
+            }
+            Run(TouchFrames);
+        }
+        if (ui)
+        {
+            UICamera.Release();
+        }
+        else
+        {
+            device.Touch(false, end);
+        }
+    }
+
+    static bool IsUI(GameObject go)
+    {
+        return go.GetComponentInParent<UIRoot>() != null;
+    }
+
+    // The screen point of an object: its collider's centre (else its position) through the camera
+    // that shows it, the UI camera of its UI root or Camera.main. False when there is no camera.
+    static bool ScreenPoint(GameObject go, out Vector3 point)
+    {
+        point = Vector3.zero;
+        Collider col = go.GetComponent<Collider>();
+        Vector3 centre = col != null ? col.bounds.center : go.transform.position;
+        UIRoot root = go.GetComponentInParent<UIRoot>();
+        UICamera uiCamera = root != null ? root.GetComponentInChildren<UICamera>() : null;
+        Camera cam = root != null ? (uiCamera != null ? uiCamera.cachedCamera : UICamera.currentCamera) : Camera.main;
+        if (cam == null)
+        {
+            return false;
+        }
+        point = cam.WorldToScreenPoint(centre);
+        return true;
+    }
+
+    // Null when the object's screen point is in front of its camera and on the screen, else why not.
+    static string OnScreen(GameObject go, out Vector3 point)
+    {
+        if (!ScreenPoint(go, out point))
+        {
+            return "no camera shows " + go.name;
+        }
+        if (point.z < 0f || point.x < 0f || point.y < 0f || point.x >= Screen.width || point.y >= Screen.height)
+        {
+            return string.Format("{0} is off the screen, at ({1:0}, {2:0})", go.name, point.x, point.y);
+        }
+        return null;
+    }
+
+    // Null when a tap at the world object's screen point hits it: its collider is on, it is on the
+    // screen, and it is the nearest collider on the camera's ray there. Else why not.
+    static string TapPoint(GameObject go, out Vector3 point)
+    {
+        point = Vector3.zero;
+        Collider col = go.GetComponent<Collider>();
+        if (col == null || !col.enabled)
+        {
+            return "no collider on " + go.name;
+        }
+        string problem = OnScreen(go, out point);
+        if (problem != null)
+        {
+            return problem;
+        }
+        Ray ray = Camera.main.ScreenPointToRay(point);
+        RaycastHit nearest = default(RaycastHit);
+        foreach (RaycastHit hit in Physics.RaycastAll(ray.origin, ray.direction, float.PositiveInfinity, ~0))
+        {
+            if (nearest.collider == null || hit.distance < nearest.distance)
+            {
+                nearest = hit;
+            }
+        }
+        if (nearest.collider != col)
+        {
+            return go.name + " is behind " + (nearest.collider != null ? nearest.collider.name : "nothing");
+        }
+        return null;
     }
 
     // A path of active object names from a root object, separated by '/'.
@@ -248,6 +416,11 @@ public static class Program
         if (go.GetComponent<UIEventTrigger>() != null)
         {
             sb.Append(" [trigger]");
+        }
+        Vector3 point;
+        if (go.activeInHierarchy && go.GetComponent<Collider>() != null && !IsUI(go) && TapPoint(go, out point) == null)
+        {
+            sb.Append(" [tap]");
         }
         sb.AppendLine();
         foreach (Transform child in go.transform)
