@@ -167,8 +167,8 @@ public static class Scenes
 
     // The town: TownSceneMain under a UI root, and the world of the town: the root "World" object
     // with WorldScene and its links (cameras, environment, ground, ground decoration and the
-    // groups that world objects are spawned under). GameMain outlives scene loads and is made by
-    // GameManager.
+    // groups that world objects are spawned under), the NPCs' paths and spawn points, and the slot
+    // markers. GameMain outlives scene loads and is made by GameManager.
     public static void BuildTown(string sceneName)
     {
         GameObject world = new GameObject("World");
@@ -177,22 +177,132 @@ public static class Scenes
         ViewLoader.InitSerialized(ws);
         ws.EnvironmentController = world.AddComponent<EnvironmentController>();
         ViewLoader.InitSerialized(ws.EnvironmentController);
-        GameObject mainCamera = Obj("Main Camera", world, typeof(Camera));
+        GameObject mainCamera = Obj("Main Camera", world, typeof(Camera), typeof(PlayerCamera));
         mainCamera.tag = "MainCamera";
         ws.MainCamera = mainCamera.GetComponent<Camera>();
         ws.CameraController = mainCamera.AddComponent<CameraController>();
         ViewLoader.InitSerialized(ws.CameraController);
         ws.TownCamera = Obj("Town Camera", world, typeof(Camera)).GetComponent<Camera>();
-        ws.Ground = Obj("Ground", world, typeof(Ground));
+        ws.Ground = BuildGround(world);
         ws.GroundDeco = Obj("GroundDeco", world, typeof(GroundDeco));
         ws.FXGroup = Obj("FXGroup", world);
         ws.WildGroup = Obj("WildGroup", world);
         ws.AnimalGroup = Obj("AnimalGroup", world);
         ws.FieldSlot = Obj("FieldSlot", world);
+        BuildSlots(ws.FieldSlot);
+
+        // NPCManager reads the paths under "Waypoints": "<group>_<id>", its points as children.
+        // The tutorials send Wiz (2001) and Pierre (1053) home on their "fixed" paths.
+        GameObject waypoints = Obj("Waypoints", world);
+        Place("0", Obj("fixed_2001", waypoints), 4, 2);
+        Place("0", Obj("fixed_1053", waypoints), -4, 2);
+        // A spawn point that DialogManager looks for by name (the train station is another).
+        Place("TalkTree", world, 2, 10);
 
         GameObject root = UIRootObject(out GameObject camera);
         Obj("TownSceneMain", root, typeof(TownSceneMain));
         world.SetActive(true);
         root.SetActive(true);
+    }
+
+    // An object standing on the grid cell (x, z) of the outdoor map. The grid's cells are one unit,
+    // a cell's logic position is the world (x, z), and the ground is at height 0.
+    static GameObject Place(string name, GameObject parent, int x, int z, params Type[] components)
+    {
+        GameObject go = Obj(name, parent, components);
+        go.transform.position = new Vector3(x, 0f, z);
+        return go;
+    }
+
+    // A world object that a touch can hit: on the layer "Touchable", with a box collider of the
+    // given size standing on the ground, and a blank model.
+    static GameObject Touchable(string name, GameObject parent, int x, int z, Vector3 size, params Type[] components)
+    {
+        GameObject go = Place(name, parent, x, z, components);
+        go.layer = LayerMask.NameToLayer("Touchable");
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.center = new Vector3(0f, size.y * 0.5f, 0f);
+        box.size = size;
+        Obj("Model", go);
+        return go;
+    }
+
+    // The ground: a collider over the outdoor grid (cells -64 to 63 both ways) with its top at
+    // height 0, on the layer "Ground" that the ground raycasts look for, and the fixed objects of
+    // the town that Ground links.
+    static GameObject BuildGround(GameObject world)
+    {
+        GameObject go = Obj("Ground", world, typeof(Ground));
+        go.layer = LayerMask.NameToLayer("Ground");
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.center = new Vector3(-0.5f, -0.5f, -0.5f);
+        box.size = new Vector3(128f, 1f, 128f);
+        Ground ground = go.GetComponent<Ground>();
+        Vector3 small = new Vector3(2f, 2f, 2f);
+        Vector3 large = new Vector3(4f, 4f, 4f);
+
+        // The pond's water is its child "WaterCollider", caught fish come up at the spawn point.
+        ground.pond = Touchable("Pond", go, -8, 6, small, typeof(Pond)).GetComponent<Pond>();
+        GameObject water = Place("WaterCollider", ground.pond.gameObject, -8, 6);
+        water.layer = LayerMask.NameToLayer("Water");
+        BoxCollider waterBox = water.AddComponent<BoxCollider>();
+        waterBox.center = new Vector3(0f, -0.5f, 0f);
+        waterBox.size = new Vector3(6f, 1f, 4f);
+        ground.pond.pondFishSpawnPoint = Place("FishSpawnPoint", ground.pond.gameObject, -8, 4).transform;
+
+        ground.hotAirBalloon = Place("HotAirBalloon", go, 9, 10, typeof(HotAirBalloon)).GetComponent<HotAirBalloon>();
+        Obj("Model", ground.hotAirBalloon.gameObject);
+        ground.orderBoard = Touchable("OrderBoard", go, 6, 8, small, typeof(OrderBoard)).GetComponent<OrderBoard>();
+        ground.orderBoard.hotAirBalloon = ground.hotAirBalloon;
+
+        // The pot shows its child "Broken" below the level that opens the boat orders, else
+        // "Unbroken" with the boats' notes and dragons (none here).
+        ground.deliveryPot = Touchable("DeliveryPot", go, 10, -4, small, typeof(DeliveryPot)).GetComponent<DeliveryPot>();
+        ground.deliveryPot.broken = Obj("Broken", ground.deliveryPot.gameObject).transform;
+        ground.deliveryPot.unbroken = Obj("Unbroken", ground.deliveryPot.gameObject, typeof(DeliveryPotUnbroken)).transform;
+
+        ground.fishguideBook = Touchable("FishGuidebook", go, -4, 9, small, typeof(FishGuidebook)).GetComponent<FishGuidebook>();
+        // The gacha's bird appears on its child "NestSocket".
+        ground.gacha = Touchable("Gacha", go, -10, -6, small, typeof(Gacha), typeof(CueBirdNest)).GetComponent<Gacha>();
+        Obj("NestSocket", ground.gacha.gameObject);
+        ground.callDweller = Touchable("CallDweller", go, 3, -8, small, typeof(CallDweller)).GetComponent<CallDweller>();
+        // The statue's model is its first child, replaced as the fame rank changes.
+        ground.fameStatue = Touchable("FameStatue", go, 0, 12, small, typeof(FameStatue)).GetComponent<FameStatue>();
+        // The station (also the spawn point "TrainStation") lays its child "Railroad" at a level.
+        ground.trainStation = Touchable("TrainStation", go, 4, -14, large, typeof(TrainStation)).GetComponent<TrainStation>();
+        Obj("Railroad", ground.trainStation.gameObject);
+        ground.roadShop = Touchable("RoadShop", go, 12, 4, large);
+        ground.dock = Touchable("Dock", go, -14, 0, large);
+        return go;
+    }
+
+    // The slot markers under World/FieldSlot that ConfigureTownJob collects: a FieldSlot for each
+    // record of the FieldSlot table (sites, beach spots for shellfish, ...), placed in rows south
+    // of the town's centre, and four AnimalSlots where wild animals may stand. Each has a flat collider
+    // on the ground and a blank model.
+    static void BuildSlots(GameObject parent)
+    {
+        int i = 0;
+        foreach (int slotIndex in new SortedSet<int>(BlueprintStorage.Instance.Tables.FieldSlot.Records.Keys))
+        {
+            FieldSlot slot = Marker("FieldSlot_" + slotIndex, parent, -21 + 6 * (i % 8), -14 - 6 * (i / 8), typeof(FieldSlot)).GetComponent<FieldSlot>();
+            slot.slotIndex = slotIndex;
+            slot.direction = QuavaRix.Blueprint.Direction.South;
+            i++;
+        }
+        for (int a = 0; a < 4; a++)
+        {
+            Marker("AnimalSlot_" + (a + 1), parent, 14 + 4 * (a % 2), -10 + 4 * (a / 2), typeof(AnimalSlot)).GetComponent<AnimalSlot>().slotIndex = a + 1;
+        }
+    }
+
+    static GameObject Marker(string name, GameObject parent, int x, int z, Type component)
+    {
+        GameObject go = Place(name, parent, x, z, component);
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.center = new Vector3(0f, 0.05f, 0f);
+        box.size = new Vector3(1f, 0.1f, 1f);
+        Obj("Model", go);
+        return go;
     }
 }
