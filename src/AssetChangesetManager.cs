@@ -396,20 +396,21 @@ public class AssetChangesetManager : ManagerBase<AssetChangesetManager>
 
     /// <summary>
     /// A field object uses stuff (and coins): the basket counts them and the icon sinks into the
-    /// object.
+    /// object. The count is the change, negative for what is used (UIStateCropSeed reserves -1 a
+    /// field).
     /// </summary>
     public void EnqueueConsumeEffectStuffInField(AssetBasketData basket, GameObject to, Stuff stuff, int count, int coin)
     {
-        basket.AddItem(stuff.ID, -count);
+        basket.AddItem(stuff.ID, count);
         basket.AddMoney(-coin, 0, 0);
 
         GameObject go = ManagerBase<WidgetManager>.Instance.SpawnWidget("Sink Item");
         go.transform.localPosition = GUIUtil.TownWorldToUIScreenPoint(to.transform.position);
         SinkItem sink = go.GetComponent<SinkItem>();
-        sink.value = "-" + count.ToNumberString();
+        sink.value = count.ToNumberString();
         sink.useCoin = coin > 0;
         sink.fxID = AssignFX();
         StorageStuffData storage = DataHelper.GetStorage(stuff.Type);
-        Enqueue(sink.fxID, () => storage.FxTotalCount -= count);
+        Enqueue(sink.fxID, () => storage.FxTotalCount += count);
     }
 }

@@ -5,7 +5,9 @@ using UnityEngine;
 /// under the UI root and that copy follows the touch (OnClone, OnDragDropStart, OnDragDropMove) until
 /// it is let go over a surface (OnDragDropRelease), when it is destroyed. The slot itself stays;
 /// subclasses hide or change it as they need. The drag comes as NGUI's drag messages (OnDragStart,
-/// OnDrag, OnDragEnd) sent to the slot by the UI camera, or starts with StartDragging. With
+/// OnDrag, OnDragEnd) sent to the slot by the UI camera, or starts with StartDragging; as NGUI's
+/// drag-drop items do, the slot hands the touch's drag to the copy, so the drag goes on when the
+/// slot's screen closes. With
 /// cameraMoveAtEdge the town camera pans while the copy is held near an edge of the screen.
 /// </summary>
 public class TDragDropItem : MonoBehaviour
@@ -43,25 +45,38 @@ public class TDragDropItem : MonoBehaviour
 			col.enabled = false;
 		}
 		this.dragClone = go.GetComponent<TDragDropItem>();
+		if (UICamera.currentTouch != null)
+		{
+			UICamera.currentTouch.dragged = go;
+		}
 		this.dragClone.OnClone(this.gameObject);
 		this.dragClone.OnDragDropStart();
 	}
 
+	/// <summary>
+	/// The copy that is dragged: the slot's, or this one when the touch was handed to it.
+	/// </summary>
+	private TDragDropItem DraggedCopy()
+	{
+		return this.dragClone != null ? this.dragClone : (this.dragging ? this : null);
+	}
+
 	private void OnDrag(Vector2 delta)
 	{
-		if (this.dragClone != null)
+		TDragDropItem clone = this.DraggedCopy();
+		if (clone != null)
 		{
-			this.dragClone.OnDragDropMove(delta);
+			clone.OnDragDropMove(delta);
 		}
 	}
 
 	private void OnDragEnd()
 	{
-		if (this.dragClone == null)
+		TDragDropItem clone = this.DraggedCopy();
+		if (clone == null)
 		{
 			return;
 		}
-		TDragDropItem clone = this.dragClone;
 		this.dragClone = null;
 		clone.OnDragDropRelease(UICamera.currentTouch != null ? UICamera.currentTouch.current : null);
 	}

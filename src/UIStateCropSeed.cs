@@ -72,6 +72,11 @@ public class UIStateCropSeed : WorkStateBase
 		// this seed goes down by one for each sown field.
 		if (num2 + this.GetAssetBasket().GetItemCount(this.stuffRefID) < num)
 		{
+			// Once the crystals are accepted, the field they pay for is picked.
+			if (this.useDia && this.multiTargets.Count == 0)
+			{
+				return true;
+			}
 			// The crystal offer appears only when nothing has been picked yet; after that, running
 			// out just stops further picks.
 			if (this.multiTargets.Count == 0)

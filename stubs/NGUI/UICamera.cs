@@ -16,6 +16,9 @@ public class UICamera : MonoBehaviour
         public Vector2 totalDelta;
         public GameObject current;
         public GameObject pressed;
+        // The object that gets the drag messages: the pressed one, unless a script hands the
+        // drag to another (a drag-drop item to its copy).
+        public GameObject dragged;
     }
 
     public delegate int GetTouchCountCallback();
@@ -153,6 +156,7 @@ public class UICamera : MonoBehaviour
         mHeld.pos = pos;
         mHeld.current = go;
         mHeld.pressed = go;
+        mHeld.dragged = go;
         mDragStarted = false;
         Deliver(mHeld, () =>
         {
@@ -174,15 +178,14 @@ public class UICamera : MonoBehaviour
         mHeld.totalDelta += mHeld.delta;
         mHeld.pos = pos;
         mHeld.current = over;
-        GameObject dragged = mHeld.pressed;
         Deliver(mHeld, () =>
         {
             if (!mDragStarted)
             {
                 mDragStarted = true;
-                Notify(dragged, "OnDragStart", null);
+                Notify(mHeld.dragged, "OnDragStart", null);
             }
-            Notify(dragged, "OnDrag", mHeld.delta);
+            Notify(mHeld.dragged, "OnDrag", mHeld.delta);
         });
     }
 
@@ -201,12 +204,12 @@ public class UICamera : MonoBehaviour
         {
             if (dragged)
             {
-                Notify(pressed, "OnDragEnd", null);
+                Notify(mHeld.dragged, "OnDragEnd", null);
             }
             Notify(pressed, "OnPress", false);
             if (dragged && over != null)
             {
-                Notify(over, "OnDrop", pressed);
+                Notify(over, "OnDrop", mHeld.dragged);
             }
         });
         mHeld = null;

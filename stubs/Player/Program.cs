@@ -13,6 +13,8 @@
 //                       from a world object through InputManager
 //   frames <n>          runs n frames
 //   quit
+// A path is object names from a root, separated by '/'; "Name#2" is the second active sibling of
+// that name.
 // Between commands it runs --step frames (30 by default). "--frames N" runs N frames, prints the
 // tree and ends. "--sleep ms" waits that long after each frame (for the network threads);
 // "--asset-bundles None" sets the game's build setting so that no asset bundle is downloaded.
@@ -356,16 +358,24 @@ public static class Program
         return null;
     }
 
-    // Names may repeat among siblings, so every match is tried.
+    // Names may repeat among siblings, so every match is tried; "Name#2" takes only the second
+    // active sibling of that name.
     static GameObject FindBelow(GameObject go, string[] names, int index)
     {
         if (index == names.Length)
         {
             return go;
         }
+        string name = names[index];
+        int nth = 0;
+        int hash = name.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+        {
+            name = name.Substring(0, hash);
+        }
         foreach (Transform child in go.transform)
         {
-            if (child.name == names[index] && child.gameObject.activeInHierarchy)
+            if (child.name == name && child.gameObject.activeInHierarchy && --nth <= 0)
             {
                 GameObject found = FindBelow(child.gameObject, names, index + 1);
                 if (found != null)

@@ -1,6 +1,6 @@
 // Not an engine API: the host's loader of plain view files, standing in for the engine's prefab
 // assets. A view file (JSON, under a Resources root, "<path>.json") holds one object tree:
-//   { "name": "X", "active": true,
+//   { "name": "X", "active": true, "layer": "Touchable",
 //     "components": [ { "type": "UILabel", "enabled": true, "fields": { "text": "Hello" } } ],
 //     "children": [ ... ] }
 // A field value is a JSON number, string (also enum names), bool, an array ([x, y, z] for vectors
@@ -107,6 +107,10 @@ public static class ViewLoader
         if (e.TryGetProperty("active", out JsonElement active) && active.ValueKind == JsonValueKind.False)
         {
             go.SetActive(false);
+        }
+        if (e.TryGetProperty("layer", out JsonElement layer))
+        {
+            go.layer = LayerMask.NameToLayer(layer.GetString());
         }
         if (e.TryGetProperty("position", out JsonElement pos))
         {

@@ -1,0 +1,98 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Xunit;
+
+// A game as a person plays it: the stand-in server and the player program run as child processes
+// on free loopback ports; the player takes its commands on standard input (or runs --frames and
+// shows the tree). The player's output and log, and the server's log, come back.
+public class PlayerSession
+{
+    public string Output;
+    public string Log;
+    public string ServerLog;
+
+    static string BuiltDll(string project, string name)
+    {
+        // The tests' own output is tests/bin/<configuration>/<framework>/; the other projects
+        // that the tests build sit in the same layout.
+        DirectoryInfo framework = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+        DirectoryInfo configuration = framework.Parent;
+        string root = configuration.Parent.Parent.Parent.FullName;
+        return Path.Combine(root, project, "bin", configuration.Name, framework.Name, name);
+    }
+
+    static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    static Process Start(string dll, string args, string entryUrl = null)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + args);
+        info.RedirectStandardInput = true;
+        info.RedirectStandardOutput = true;
+        info.RedirectStandardError = true;
+        if (entryUrl != null)
+        {
+            info.Environment["ENTRY_META_URL"] = entryUrl;
+        }
+        return Process.Start(info);
+    }
+
+    /// <summary>
+    /// Plays the commands (or, with null, runs 600 frames and shows the tree); serverArgs are
+    /// added to the server's command line.
+    /// </summary>
+    public static async Task<PlayerSession> Play(string commands, string serverArgs = "")
+    {
+        int http = FreePort(), ds = FreePort(), ts = FreePort();
+        Process server = Start(BuiltDll("stubs/Server", "Server.dll"), "--http " + http + " --ds " + ds + " --ts " + ts + " " + serverArgs);
+        try
+        {
+            // The server says on standard error when its entry listener is up.
+            string line;
+            while ((line = server.StandardError.ReadLine()) != null && !line.Contains("[HTTP] listening"))
+            {
+            }
+            Assert.NotNull(line);
+            // Its log is drained so that it never waits on a full pipe.
+            Task<string> serverLog = server.StandardError.ReadToEndAsync();
+            _ = server.StandardOutput.ReadToEndAsync();
+
+            string args = commands == null ? "--frames 600 --sleep 5 --asset-bundles None" : "--sleep 5 --asset-bundles None";
+            Process player = Start(BuiltDll("stubs/Player", "Player.dll"), args, "http://127.0.0.1:" + http);
+            Task<string> errors = player.StandardError.ReadToEndAsync();
+            Task<string> tree = player.StandardOutput.ReadToEndAsync();
+            if (commands != null)
+            {
+                player.StandardInput.Write(commands.Replace("\r", ""));
+                player.StandardInput.Close();
+            }
+            if (!player.WaitForExit(120000))
+            {
+                player.Kill();
+                Assert.Fail("the player did not end");
+            }
+            PlayerSession session = new PlayerSession { Output = (await tree).Replace("\r", ""), Log = await errors };
+            server.Kill();
+            server.WaitForExit(5000);
+            session.ServerLog = await serverLog;
+            return session;
+        }
+        finally
+        {
+            if (!server.HasExited)
+            {
+                server.Kill();
+            }
+        }
+    }
+}
