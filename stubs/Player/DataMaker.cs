@@ -1,6 +1,7 @@
 // Not an engine API: the host's maker of the game's blueprint data files. The game reads its tables
 // as one Thrift struct in binary (e.g. Resources "Blueprint/Tables"); this writes that file from a
-// plain JSON source beside it. Every table of the struct is present with empty records unless the
+// plain JSON source beside it, and the other "*.source.json" files there (one a part of the game),
+// whose records are added. Every table of the struct is present with empty records unless a
 // source gives some:
 //   { "Constant": { "Records": { "ChatTextLengthMax": { "Value": "40" } } } }
 // Map keys are enum names or numbers; fields are the struct's property names.
@@ -26,9 +27,12 @@ public static class DataMaker
             return 2;
         }
         object data = NewWithEmptyTables(type);
-        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(source), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+        foreach (string file in Sources(source))
         {
-            Fill(data, doc.RootElement);
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+            {
+                Fill(data, doc.RootElement);
+            }
         }
         Idl idl = Idl.Read(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(source)), FindIdlFolder()));
         using (FileStream stream = File.Create(output))
@@ -149,6 +153,18 @@ public static class DataMaker
         return data;
     }
 
+    // The source, then the other "*.source.json" beside it (one a part of the game) by name: each
+    // adds its records to the tables.
+    static List<string> Sources(string source)
+    {
+        List<string> files = new List<string> { Path.GetFullPath(source) };
+        List<string> parts = new List<string>(Directory.GetFiles(Path.GetDirectoryName(files[0]), "*.source.json"));
+        parts.Sort(StringComparer.Ordinal);
+        parts.Remove(files[0]);
+        files.AddRange(parts);
+        return files;
+    }
+
     static void Fill(object target, JsonElement e)
     {
         foreach (JsonProperty jp in e.EnumerateObject())
@@ -159,7 +175,14 @@ public static class DataMaker
                 throw new Exception(target.GetType().Name + " has no " + jp.Name);
             }
             object current = p.GetValue(target);
-            if (jp.Value.ValueKind == JsonValueKind.Object && current != null && !(current is IDictionary))
+            if (jp.Value.ValueKind == JsonValueKind.Object && current is IDictionary records)
+            {
+                foreach (DictionaryEntry entry in (IDictionary)Convert(jp.Value, p.PropertyType))
+                {
+                    records[entry.Key] = entry.Value;
+                }
+            }
+            else if (jp.Value.ValueKind == JsonValueKind.Object && current != null)
             {
                 Fill(current, jp.Value);
                 p.SetValue(target, current);

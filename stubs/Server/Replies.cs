@@ -6,6 +6,8 @@
 // the farm's requests change them and answer with the changes that their client code reads, built
 // from the request's values, that avatar and town, and the rows of the game's blueprint tables
 // (Tables.bytes), so what one request changed is there for the next and for the next town visit.
+// A part of the game may keep its replies in a file of its own (Replies.<part>.cs, its Answer<Part>
+// method) and its data in town.<part>.json beside town.json, merged in at start.
 // A real-money payment answers unpaid (VerificationError): nothing is bought. Any other request
 // FooReq gets a new FooAck with Result set to its enum's value 0 (the success member) when it has
 // one. With TownId 0 in town.json (a new player, sent to make an avatar), an AvatarRegisterReq
@@ -22,7 +24,7 @@ using Thrift.Protocol;
 using Thrift.Transport;
 using Blueprint = QuavaRix.Blueprint;
 
-public static class Replies
+public static partial class Replies
 {
     private static readonly JsonDocumentOptions JsonOptions = new JsonDocumentOptions
     {
@@ -31,6 +33,10 @@ public static class Replies
     };
 
     private static readonly Dictionary<int, Type> requestTypes = new Dictionary<int, Type>();
+    // The replies of the parts of the game that stand in files of their own (Replies.<part>.cs):
+    // each private static object Answer<Part>(ReqBase req) gives its reply, or null for a
+    // request that is not its own.
+    private static readonly List<Func<ReqBase, object>> partAnswers = new List<Func<ReqBase, object>>();
     private static readonly object sync = new object();
     private static string dataPath;
     private static string tablesPath;
@@ -61,6 +67,32 @@ public static class Replies
             avatar.AvatarId = avatarID;
             avatar.LevelPoint = levelPoint;
             town = (TownBag)FromJson(doc.RootElement.GetProperty("TownBag"), typeof(TownBag));
+        }
+        // The data of one part of the game may stand in a file of its own beside it
+        // (town.<part>.json): its AvatarBag and TownBag are merged in.
+        string[] parts = Directory.GetFiles(Path.GetDirectoryName(Path.GetFullPath(path)), Path.GetFileNameWithoutExtension(path) + ".*.json");
+        Array.Sort(parts, StringComparer.Ordinal);
+        foreach (string part in parts)
+        {
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(part), JsonOptions))
+            {
+                if (doc.RootElement.TryGetProperty("AvatarBag", out JsonElement partAvatar))
+                {
+                    Merge(avatar, partAvatar);
+                }
+                if (doc.RootElement.TryGetProperty("TownBag", out JsonElement partTown))
+                {
+                    Merge(town, partTown);
+                }
+            }
+        }
+        foreach (MethodInfo answer in typeof(Replies).GetMethods(BindingFlags.Static | BindingFlags.NonPublic))
+        {
+            ParameterInfo[] ps = answer.GetParameters();
+            if (answer.Name.StartsWith("Answer") && ps.Length == 1 && ps[0].ParameterType == typeof(ReqBase) && answer.ReturnType == typeof(object))
+            {
+                partAnswers.Add((Func<ReqBase, object>)answer.CreateDelegate(typeof(Func<ReqBase, object>)));
+            }
         }
         tables = new Blueprint.Tables();
         using (FileStream stream = File.OpenRead(blueprintPath))
@@ -221,6 +253,14 @@ public static class Replies
             case SaleItemPaymentCollectReq _:
                 return new SaleItemPaymentCollectAck { Result = SaleItemPaymentResult.VerificationError };
             default:
+                foreach (Func<ReqBase, object> answer in partAnswers)
+                {
+                    object ack = answer(req);
+                    if (ack != null)
+                    {
+                        return ack;
+                    }
+                }
                 return Generic(req);
         }
     }
@@ -455,15 +495,41 @@ public static class Replies
             return list;
         }
         object o = Activator.CreateInstance(t);
+        Merge(o, e);
+        return o;
+    }
+
+    /// <summary>
+    /// Sets the fields that the JSON names on a protocol object: a list gets the items added, a
+    /// struct that is there already gets its own fields merged, anything else is replaced.
+    /// </summary>
+    private static void Merge(object o, JsonElement e)
+    {
         foreach (JsonProperty p in e.EnumerateObject())
         {
-            PropertyInfo pi = t.GetProperty(p.Name);
+            PropertyInfo pi = o.GetType().GetProperty(p.Name);
             if (pi == null || pi.CanWrite == false)
             {
-                throw new InvalidDataException(dataPath + ": " + t.Name + " has no field " + p.Name);
+                throw new InvalidDataException(dataPath + ": " + o.GetType().Name + " has no field " + p.Name);
             }
-            pi.SetValue(o, FromJson(p.Value, pi.PropertyType));
+            object current = pi.GetValue(o);
+            if (current is IList list && p.Value.ValueKind == JsonValueKind.Array)
+            {
+                foreach (object item in (IList)FromJson(p.Value, pi.PropertyType))
+                {
+                    list.Add(item);
+                }
+                pi.SetValue(o, list);
+            }
+            else if (current != null && p.Value.ValueKind == JsonValueKind.Object && !(current is string))
+            {
+                Merge(current, p.Value);
+                pi.SetValue(o, current);
+            }
+            else
+            {
+                pi.SetValue(o, FromJson(p.Value, pi.PropertyType));
+            }
         }
-        return o;
     }
 }
