@@ -151,17 +151,30 @@ public static class Scenes
         root.SetActive(true);
     }
 
-    // The avatar scene: AvatarSceneMain with its camera, light and avatar maker (the maker's own
-    // screen is not built: the path to the town does not go through it for an existing avatar).
+    // The avatar scene: AvatarSceneMain with its camera, light and the avatar maker's screen (the
+    // view "Scenes/AvatarMaker"), and the world object with the camera controller that the scene
+    // applies its camera preset to.
     public static void BuildAvatar()
     {
+        GameObject world = new GameObject("World");
+        world.SetActive(false);
+        WorldScene ws = world.AddComponent<WorldScene>();
+        ViewLoader.InitSerialized(ws);
+        ws.EnvironmentController = world.AddComponent<EnvironmentController>();
+        ViewLoader.InitSerialized(ws.EnvironmentController);
         GameObject root = UIRootObject(out GameObject camera);
         GameObject main = Obj("AvatarSceneMain", root);
         AvatarSceneMain asm = main.AddComponent<AvatarSceneMain>();
         ViewLoader.InitSerialized(asm);
-        asm.camera = Obj("Main Camera", main, typeof(Camera)).GetComponent<Camera>();
+        asm.camera = Obj("Main Camera", main, typeof(Camera), typeof(PlayerCamera)).GetComponent<Camera>();
+        ws.CameraController = asm.camera.gameObject.AddComponent<CameraController>();
+        ViewLoader.InitSerialized(ws.CameraController);
         asm.light = Obj("Light", main, typeof(Light)).GetComponent<Light>();
-        asm.makeoverHandler = Obj("AvatarMaker", main, typeof(AvatarMaker)).GetComponent<AvatarMaker>();
+        GameObject prefab = Resources.Load<GameObject>("Scenes/AvatarMaker");
+        GameObject maker = NGUITools.AddChild(camera, prefab);
+        maker.name = "AvatarMaker";
+        asm.makeoverHandler = maker.GetComponent<AvatarMaker>();
+        world.SetActive(true);
         root.SetActive(true);
     }
 

@@ -144,11 +144,12 @@ public static partial class Replies
                 return new DSTownBookingAck { Result = DSTownBookingResult.Success, TownServerIp = "127.0.0.1", TownServerPort = Program.TsPort };
             case TSAccountAuthReq _:
                 return new TSAccountAuthAck { Result = TSAccountAuthResult.Success, ShardName = shardName, ServerTime = DateTime.Now };
-            case AvatarRegisterReq _:
+            case AvatarRegisterReq register:
                 if (townID == 0)
                 {
                     townID = 1;
                 }
+                Register(register);
                 return Generic(req);
             case AvatarTownLoginVisitReq _:
                 return new AvatarTownLoginVisitAck { Result = AvatarTownLoginVisitResult.Success, AvatarBag = avatar, TownBag = town };

@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Xunit;
+
+// The new player's jobs as a person plays them, on stubs/Server/newplayer.json (town.json's avatar
+// and town with TownId 0: the login goes to the avatar maker).
+public class NewPlayerTests
+{
+    const string Maker = "UI Root/Camera/AvatarMaker/";
+
+    static string NewPlayerData()
+    {
+        // tests/bin/<configuration>/<framework>/ -> the repository's root.
+        string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", ".."));
+        return "--data \"" + Path.Combine(root, "stubs", "Server", "newplayer.json") + "\"";
+    }
+
+    // The n-th show's tree (from 1).
+    static string Shown(string output, int n)
+    {
+        string[] shows = output.Split("> show\n");
+        return shows[n].Substring(0, shows[n].IndexOf("\n> ") + 1);
+    }
+
+    [Fact]
+    public async Task AMadeAvatarRegistersWithItsPicksAndArrivesInTown()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click " + Maker + "Gender/Male\n" +
+            "click " + Maker + "Table/0/View/Item/Panel/Grids/01/BG\n" +
+            "click " + Maker + "Table/1\n" +
+            "click " + Maker + "Table/1/View/Item/Panel/Grids/01/BG\n" +
+            "click " + Maker + "Table/1/View/Color/Panel/Grids/01\n" +
+            "show\n" +
+            "click " + Maker + "OK\n" +
+            "frames 300\n" +
+            "show\n" +
+            "quit\n", NewPlayerData());
+        string maker = Shown(game.Output, 1);
+        Assert.Contains("scene Avatar", game.Output);
+        Assert.Matches("Male \\[button\\]\n +Label \"Male\"\n +Checked", maker);
+        Assert.Matches("\nPlayer\n  Shadow\n  Bones\n(    .*\n)*    hair_long\n", maker);
+        Assert.Matches("\nPlayer\n  Shadow\n  Bones\n(    .*\n)*    face_calm\n", maker);
+        Assert.Contains("registered Male hair 10003 colour", game.ServerLog);
+        Assert.Contains("face 10004 skin 10201", game.ServerLog);
+        Assert.Contains("random None", game.ServerLog);
+        string town = Shown(game.Output, 2);
+        Assert.Contains("scene Town", town);
+        Assert.Contains("UIState Normal", town);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
