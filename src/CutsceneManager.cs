@@ -137,6 +137,9 @@ public class CutsceneManager : ManagerBase<CutsceneManager>
 
 	private IEnumerator Play(ICutscene cutscene)
 	{
+		// Starts on the next frame: the caller (the town's fade-in) puts the UI in its basic state
+		// right after StartNextTutorial, which would close the first talk at once.
+		yield return null;
 		yield return cutscene.Prepare();
 		yield return cutscene.Play();
 		playing = null;

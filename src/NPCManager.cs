@@ -149,6 +149,7 @@ public class NPCManager : ManagerBase<NPCManager>
 			npc = go.AddComponent<NPC>();
 			go.AddComponent<Talk>();
 			go.AddComponent<CharacterFace>();
+			go.AddComponent<CharacterWidgetHolder>();
 			GOHelper.GetComponent<CharacterShadow>(go).InitShadow();
 			go.AddComponent<CharacterFootDust>();
 			npc.isOutdoor = !data.spawnLoc.indoor;

@@ -48,7 +48,30 @@ public class NewPlayerTests
         Assert.Contains("random None", game.ServerLog);
         string town = Shown(game.Output, 2);
         Assert.Contains("scene Town", town);
-        Assert.Contains("UIState Normal", town);
+        Assert.Contains("Main HUD Widget", town);
         Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFirstLessonTalksPageByPageAndSavesWhenTheWalkEnds()
+    {
+        const string Dialog = "UI Root/Dialog Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click " + Maker + "OK\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + Dialog + "Frame\n" +
+            "frames 10\n" +
+            "show\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "frames 300\n" +
+            "show\n" +
+            "quit\n", NewPlayerData());
+        Assert.Matches("Name \"Wiz\"\n(.*\n)* +Say3 \".*Welcome to the town! I am Wiz.", Shown(game.Output, 1));
+        Assert.Contains("UIState Dialog", Shown(game.Output, 1));
+        Assert.Matches("Name \"Pierre\"\n(.*\n)* +Say3 \".*And I am Pierre.", Shown(game.Output, 2));
+        Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 3));
+        Assert.Contains("tutorial 10300 Closed, next 10301", game.ServerLog);
     }
 }

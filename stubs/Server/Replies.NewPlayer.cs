@@ -1,11 +1,42 @@
 // Stand-in replies of the new player's part: the registered look becomes the avatar's (and its
-// resident's), so that the town visit after the registration shows it.
+// resident's), so that the town visit after the registration shows it; a closed tutorial moves the
+// avatar to the next record of the Tutorial table (none after the last); a new nickname is the
+// avatar's, its change counted.
+using System.Collections.Generic;
+using System.Linq;
 using QuavaRix;
 
 public static partial class Replies
 {
     private static object AnswerNewPlayer(ReqBase req)
     {
+        switch (req)
+        {
+            case TutorialSaveReq save:
+                if (save.State == TutorialState.Closed)
+                {
+                    List<int> ids = tables.Tutorial.Records.Keys.Where(id => id > save.TutorialRef).OrderBy(id => id).ToList();
+                    avatar.Tutorial = ids.Count > 0 ? new Tutorial { TutorialRef = ids[0] } : null;
+                }
+                Program.Log("TS", "tutorial " + save.TutorialRef + " " + save.State + ", next " + (avatar.Tutorial != null ? avatar.Tutorial.TutorialRef : 0));
+                return new TutorialSaveAck { Result = TutorialSaveResult.Success };
+            case AvatarNicknameChangeReq nickname:
+                avatar.Nickname = nickname.NewNickname;
+                avatar.NicknameChangeCount++;
+                if (town.Resident != null)
+                {
+                    town.Resident.Nickname = nickname.NewNickname;
+                }
+                Program.Log("TS", "nickname " + nickname.NewNickname);
+                return new AvatarNicknameChangeAck
+                {
+                    Result = NicknameResult.Success,
+                    NicknameChangeList = new List<AvatarNicknameChangeBase>
+                    {
+                        new AvatarNicknameChangeBase { AvatarNicknameChangeSet = new AvatarNicknameChangeSet { Nickname = avatar.Nickname, NicknameChangeCount = avatar.NicknameChangeCount } },
+                    },
+                };
+        }
         return null;
     }
 
