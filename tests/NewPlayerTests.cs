@@ -74,4 +74,36 @@ public class NewPlayerTests
         Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 3));
         Assert.Contains("tutorial 10300 Closed, next 10301", game.ServerLog);
     }
+
+    [Fact]
+    public async Task TheNamingLessonAlertsOnBadNamesAndSetsAGoodOne()
+    {
+        const string Dialog = "UI Root/Dialog Widget/Child/";
+        const string Name = Dialog + "Anchor/InputName/Name";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "show\n" +
+            "type " + Name + " Jo  Ann\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "show\n" +
+            "type " + Name + " Admin1\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "show\n" +
+            "type " + Name + " Mina\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "show\n" +
+            "click UI Root/Question Widget/Child/Buttons/Yes\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n", NewPlayerData().Replace("newplayer.json", "newplayer-naming.json"));
+        Assert.Contains("Label \"Type a name of at least two letters.\"", Shown(game.Output, 1));
+        Assert.Contains("Label \"A name may not hold two spaces in a row.\"", Shown(game.Output, 2));
+        Assert.Contains("Label \"That name holds a word that may not be used.\"", Shown(game.Output, 3));
+        Assert.Contains("Text \"Is your name Mina?\"", Shown(game.Output, 4));
+        Assert.DoesNotContain("nickname Admin1", game.ServerLog);
+        Assert.Contains("nickname Mina", game.ServerLog);
+        Assert.Contains("tutorial 10305 Closed", game.ServerLog);
+        Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 5));
+    }
 }
