@@ -62,16 +62,20 @@ public class NewPlayerTests
             "frames 150\n" +
             "show\n" +
             "click " + Dialog + "Frame\n" +
+            "show\n" +
+            "click " + Dialog + "Frame\n" +
             "frames 10\n" +
             "show\n" +
             "click " + Dialog + "PageButtons/2_End\n" +
             "frames 300\n" +
             "show\n" +
             "quit\n", NewPlayerData());
-        Assert.Matches("Name \"Wiz\"\n(.*\n)* +Say3 \".*Welcome to the town! I am Wiz.", Shown(game.Output, 1));
+        // Wiz's talk has two pages (three lines a page): a tap on the first shows the second.
+        Assert.Matches("Name \"Wiz\"\n(.*\n)* +Say3 \".*Welcome to the town! I am Wiz.*It is small, but it will grow.\\\\n\\[-\\]\"\n +PageButtons\n +1_Next", Shown(game.Output, 1));
         Assert.Contains("UIState Dialog", Shown(game.Output, 1));
-        Assert.Matches("Name \"Pierre\"\n(.*\n)* +Say3 \".*And I am Pierre.", Shown(game.Output, 2));
-        Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 3));
+        Assert.Matches("Name \"Wiz\"\n(.*\n)* +Say3 \".*Let me show you around.\\\\n\\[-\\]\"\n +PageButtons\n +2_End", Shown(game.Output, 2));
+        Assert.Matches("Name \"Pierre\"\n(.*\n)* +Say3 \".*And I am Pierre.", Shown(game.Output, 3));
+        Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 4));
         Assert.Contains("tutorial 10300 Closed, next 10301", game.ServerLog);
     }
 
