@@ -658,7 +658,7 @@ public class DownloadScreen : WidgetBase
   // 오른쪽 대사 설정
   public void SetRightDialogMessage(string message)
   {
-    dialogNextLeft = false;
+    dialogNextRight = false;
     dialogMessageBeginAt = Time.time;
     transform.Find("FigureR/Base/Dialog/Message").GetComponent<UILabel>().text = message;
     transform.Find("FigureR/Base/Dialog/Message").GetComponent<TypewriterEffect>().ResetToBeginning();
@@ -678,10 +678,12 @@ public class DownloadScreen : WidgetBase
 
   public void OnClickLeftDialog()
   {
+    dialogNextLeft = true;
   }
 
   public void OnClickRightDialog()
   {
+    dialogNextRight = true;
   }
 
   // 프로그래스 바 출력

@@ -110,4 +110,35 @@ public class NewPlayerTests
         Assert.Contains("tutorial 10305 Closed", game.ServerLog);
         Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 5));
     }
+
+    [Fact]
+    public async Task ADownloadAsksWithItsSizeAndYesGetsTheBundlesBeforeTheTown()
+    {
+        // The bundles of stubs/Server/Assets's meta are fetched anew only when not in the
+        // player's download cache.
+        foreach (string bundle in new[] { "buildingexterior", "characterequipment", "fx", "fielddeco", "prop" })
+        {
+            string cached = Path.Combine(UnityEngine.Application.persistentDataPath, "AssetBundles", bundle);
+            if (Directory.Exists(cached))
+            {
+                Directory.Delete(cached, true);
+            }
+        }
+        string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", ".."));
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "show\n" +
+            "click UI Root/Question Widget/Child/Buttons/Yes\n" +
+            "frames 300\n" +
+            "show\n" +
+            "quit\n", "--assets \"" + Path.Combine(root, "stubs", "Server", "Assets") + "\"", "--asset-bundles WWW");
+        Assert.Contains("Text \"New data to download: 3.2MB. Download now?\"", Shown(game.Output, 1));
+        Assert.Contains("GET /Assets/AB/fielddeco.unity3d -> 200", game.ServerLog);
+        Assert.Contains("All asset bundles are ready", game.Log);
+        string town = Shown(game.Output, 2);
+        Assert.Contains("scene Town", town);
+        // The town's objects come from the downloaded bundles.
+        Assert.Contains("\n    House_01\n", town);
+        Assert.Contains("\n    Farm_01 [tap]\n", town);
+    }
 }

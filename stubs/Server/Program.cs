@@ -5,7 +5,9 @@
 // type with what the client needs to go on (Replies.cs); the account, avatar and town come from
 // town.json and are kept in memory, the crop rows from the game's blueprint tables (--tables, by
 // default src/Resources/Blueprint/Tables.bytes of the checkout that holds the program). Each
-// request and reply is logged to standard error in one line.
+// request and reply is logged to standard error in one line. With --assets DIR it serves the files
+// under DIR at /Assets/ (the asset bundles' meta), and a bundle <name>.unity3d as the zip of the
+// folder <name> there.
 //
 //   dotnet run --project stubs/Server -- [--http 8080] [--ds 7001] [--ts 7002] [--data town.json] [--tables Tables.bytes] [--assets DIR]
 using System;
@@ -110,6 +112,12 @@ public static class Program
             {
                 what = Reply(res, 200, "application/octet-stream", File.ReadAllBytes(Path.Combine(AssetsDir, Uri.UnescapeDataString(path.Substring(8)))));
             }
+            else if (req.HttpMethod == "GET" && path.StartsWith("/Assets/") && path.EndsWith(GameConfig.AssetBundle.AssetBundleExtension) && AssetsDir != null
+                     && Directory.Exists(Path.Combine(AssetsDir, Uri.UnescapeDataString(path.Substring(8, path.Length - 8 - GameConfig.AssetBundle.AssetBundleExtension.Length)))))
+            {
+                // A bundle is served as the zip of the folder of its name (the client's bundles are folders).
+                what = Reply(res, 200, "application/zip", Zip(Path.Combine(AssetsDir, Uri.UnescapeDataString(path.Substring(8, path.Length - 8 - GameConfig.AssetBundle.AssetBundleExtension.Length)))));
+            }
             else
             {
                 what = Reply(res, 404, "text/plain", Encoding.UTF8.GetBytes("not served here"));
@@ -120,6 +128,16 @@ public static class Program
             what = Reply(res, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message)) + " " + e.GetType().Name + ": " + e.Message;
         }
         Log("HTTP", req.HttpMethod + " " + path + " -> " + what);
+    }
+
+    /// <summary>The folder's files in a zip archive, by their paths under it.</summary>
+    private static byte[] Zip(string folder)
+    {
+        using (MemoryStream stream = new MemoryStream())
+        {
+            System.IO.Compression.ZipFile.CreateFromDirectory(folder, stream);
+            return stream.ToArray();
+        }
     }
 
     /// <summary>The entry meta: one "Default" block naming the addresses, all on this server.</summary>
