@@ -77,6 +77,7 @@ public class NewPlayerTests
         Assert.Matches("Name \"Pierre\"\n(.*\n)* +Say3 \".*And I am Pierre.", Shown(game.Output, 3));
         Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 4));
         Assert.Contains("tutorial 10300 Closed, next 10301", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
     }
 
     [Fact]
