@@ -89,6 +89,10 @@ public static partial class Jobs
 			, bag.AvatarGachaPeriodTicketShop, bag.PaymentEventList);
 
 		myAvatar.SetSkillData(bag.AvatarSkillList);
+
+		// The avatar's look, on the player's character.
+		myAvatar.Appearence.CopyFrom(bag.Gender, bag.Outfit);
+		ManagerBase<AvatarManager>.Instance.RemapAvatarID(myAvatar);
 		yield break;
 	}
 

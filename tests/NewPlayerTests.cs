@@ -49,6 +49,8 @@ public class NewPlayerTests
         string town = Shown(game.Output, 2);
         Assert.Contains("scene Town", town);
         Assert.Contains("Main HUD Widget", town);
+        // The town's character wears the registered look.
+        Assert.Matches("\nPlayer\n  Shadow\n  Bones\n    hair_long\n      Model\n    face_calm\n", town);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
