@@ -29,6 +29,7 @@ public class NewPlayerTests
         PlayerSession game = await PlayerSession.Play(
             "frames 100\n" +
             "click " + Maker + "Gender/Male\n" +
+            "click " + Maker + "Random\n" +
             "click " + Maker + "Table/0/View/Item/Panel/Grids/01/BG\n" +
             "click " + Maker + "Table/1\n" +
             "click " + Maker + "Table/1/View/Item/Panel/Grids/01/BG\n" +
