@@ -89,6 +89,7 @@ public static partial class Jobs
 			, bag.AvatarGachaPeriodTicketShop, bag.PaymentEventList);
 
 		myAvatar.SetSkillData(bag.AvatarSkillList);
+		ManagerBase<QuestManager>.Instance.SetQuestData(bag.MainQuest, bag.SideQuest, bag.TimeOrder, bag.EventQuestList, bag.LastEventQuestSyncAt);
 		yield break;
 	}
 

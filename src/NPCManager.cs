@@ -151,6 +151,7 @@ public class NPCManager : ManagerBase<NPCManager>
 			go.AddComponent<CharacterFace>();
 			GOHelper.GetComponent<CharacterShadow>(go).InitShadow();
 			go.AddComponent<CharacterFootDust>();
+			go.AddComponent<CharacterWidgetHolder>();
 			npc.isOutdoor = !data.spawnLoc.indoor;
 			npc.ImmediatePartsLoading = data.spawnLoc.immediatePartsLoading;
 			npc.Setup(data);

@@ -471,7 +471,8 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 		widget.closeHandler = closeHandler;
 		widget.isTimeOrder = isTimeOrder || data == null;
 		widget.timeOrderBoxNo = timeOrderBoxNo;
-		widget.Show();
+		// The widget sets its view up and expands in UpdateView.
+		widget.UpdateView();
 	}
 
 	public void ShowNoticeWidget()
@@ -569,8 +570,8 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 	/// </summary>
 	public bool IsNewOrderReward()
 	{
-		TimeOrderData data = QuestManager.Instance.TimeOrderData;
-		return data != null && QuestManager.Instance.CheckTimeOrderStuff(data);
+		// A resident order whose reward time has come waits to be collected.
+		return ManagerBase<DataManager>.Instance.GetTown().DwellerOrders.Exists(o => o.RewardAt <= ManagerBase<NetworkManager>.Instance.Now);
 	}
 
 	public bool IsNewDwellerOrderSign()

@@ -29,6 +29,12 @@ public class UIStateNormal : UIStateBase
 			hud.Show();
 			hud.ExpandAll();
 		}
+		// The quest list slides out beside it, the quests held at login as its slots.
+		QuestWidget quest = ManagerBase<WidgetManager>.Instance.GetWidget<QuestWidget>("Quest Widget");
+		if (quest != null && quest.IsExpanded() == false)
+		{
+			quest.Show();
+		}
 		ManagerBase<InputManager>.Instance.SetParams(this.GetTouchTarget(), this.GetMaxTouchDistance(), this.GetTouchLayerMask());
 	}
 

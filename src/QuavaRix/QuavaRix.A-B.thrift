@@ -1250,4 +1250,10 @@ struct AvatarBag {
   // SetSkillData
   76: list<AvatarSkill> AvatarSkillList
   77: AvatarPondFishing PondFishing
+  // QuestManager.SetQuestData
+  78: MainQuest MainQuest
+  79: SideQuest SideQuest
+  80: TimeOrder TimeOrder
+  81: list<EventQuest> EventQuestList
+  82: DateTime LastEventQuestSyncAt
 }

@@ -196,6 +196,9 @@ public static class Scenes
         GameObject waypoints = Obj("Waypoints", world);
         Place("0", Obj("fixed_2001", waypoints), 4, 2);
         Place("0", Obj("fixed_1053", waypoints), -4, 2);
+        // The quest givers of the residents' part, the mayor (15001) and the baker (15002).
+        Place("0", Obj("fixed_15001", waypoints), 6, 6);
+        Place("0", Obj("fixed_15002", waypoints), -6, 6);
         // A spawn point that DialogManager looks for by name (the train station is another).
         Place("TalkTree", world, 2, 10);
 

@@ -1,0 +1,54 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+// The residents' and quests' jobs as a person plays them, on stubs/Server/town.residents.json: a
+// main quest (15001) done and waiting to be closed, a side quest under way, and the time order that
+// the server adds on the town's entry.
+public class ResidentsTests
+{
+    const string Slots = "UI Root/Quest Widget/Child/ScrollView/Slots/";
+
+    // The badges lit on a quest slot, in the show that starts at that command.
+    static string Badges(string output, string command, string slot)
+    {
+        string shown = output.Substring(output.IndexOf(command));
+        Match m = Regex.Match(shown, "\n {10}" + slot + "\n((?: {12}.*\n)*)");
+        Assert.True(m.Success, "no slot " + slot);
+        return string.Join(",", Regex.Matches(m.Groups[1].Value, " {12}(\\w+)").Select(b => b.Groups[1].Value));
+    }
+
+    [Fact]
+    public async Task TheQuestListShowsTheHeldQuestsAndTheAddedTimeOrder()
+    {
+        PlayerSession game = await PlayerSession.Play("frames 300\nshow\nquit\n");
+
+        Assert.Equal("BG,Icon,Complete", Badges(game.Output, "> show", "1Main"));
+        Assert.Equal("BG,Icon", Badges(game.Output, "> show", "2Side"));
+        Assert.Equal("BG,Icon,New", Badges(game.Output, "> show", "3Time"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ClosingADoneMainQuestGivesItsRewardsAndTheNextQuest()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Slots + "1Main/Icon\n" +
+            "show\n" +
+            "click UI Root/Quest Reward Widget/Child/Close\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        string reward = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.Contains("Text1 \"Rewards : Meet the baker\"", reward);
+        Assert.Matches("Coin\n +Icon\n +Value \"100\"", reward);
+        // The next main quest, with no step done, has no badge; the coins came in.
+        string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Equal("BG,Icon", Badges(after, "> show", "1Main"));
+        Assert.Contains("Value \"1,100\"", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
