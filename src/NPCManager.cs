@@ -152,6 +152,12 @@ public class NPCManager : ManagerBase<NPCManager>
 			GOHelper.GetComponent<CharacterShadow>(go).InitShadow();
 			go.AddComponent<CharacterFootDust>();
 			go.AddComponent<CharacterWidgetHolder>();
+			// A tap on the character selects it and offers its talks.
+			BoxCollider box = go.AddComponent<BoxCollider>();
+			box.center = new Vector3(0f, 1f, 0f);
+			box.size = new Vector3(1f, 2f, 1f);
+			go.AddComponent<NpcActionTalk>();
+			go.AddComponent<NpcActionTimeTalk>();
 			npc.isOutdoor = !data.spawnLoc.indoor;
 			npc.ImmediatePartsLoading = data.spawnLoc.immediatePartsLoading;
 			npc.Setup(data);

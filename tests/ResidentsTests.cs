@@ -51,4 +51,39 @@ public class ResidentsTests
         Assert.Contains("Value \"1,100\"", after);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheNextQuestsTalkAndHandInStepsAreDoneWithItsGivers()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Slots + "1Main/Icon\n" +
+            "click UI Root/Quest Reward Widget/Child/Close\n" +
+            "frames 100\n" +
+            "tap Baker\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/Talk\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/Dialog Widget/Child/Buttons/0_Quest\n" +
+            "frames 60\n" +
+            "tap Mayor\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/Talk\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/Dialog Widget/Child/Buttons/0_Quest\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The baker asks for the wheat; the mayor takes two of the silo's five and says so.
+        Assert.Contains("Name \"Baker\"", shows[1]);
+        Assert.Contains("Bring him 2 wheat", shows[1]);
+        Assert.Contains("Name \"Mayor\"", shows[2]);
+        Assert.Matches("0_Quest \\[button\\]\n +Text \"Hand in\"", shows[2]);
+        Assert.Contains("Say3 \"[5F3214]Well done.", shows[3]);
+        Assert.Equal("BG,Icon,Complete", Badges(shows[3], "Slots", "1Main"));
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

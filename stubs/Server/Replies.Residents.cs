@@ -56,8 +56,67 @@ public static partial class Replies
                     ack.MainQuestChangeList = new List<MainQuestChangeBase> { new MainQuestChangeBase { MainQuestChangeSet = new MainQuestChangeSet { NewMainQuest = avatar.MainQuest } } };
                     return ack;
                 }
+            case MainQuestNpcTalkReq talk:
+                return new MainQuestNpcTalkAck { Result = MainQuestResult.Ok, MainQuestChangeList = MainQuestStep() };
+            case MainQuestFixedNpcOrderSupplyReq supply:
+                {
+                    // The step's goods (Param1, Param2 of them) leave the silo or the barn.
+                    Blueprint.MainQuest row = tables.MainQuest[supply.MainQuestRef];
+                    int step = !avatar.MainQuest.Cond1 ? 1 : !avatar.MainQuest.Cond2 ? 2 : 3;
+                    int itemRef = step == 1 ? row.Action1Param1 : step == 2 ? row.Action2Param1 : row.Action3Param1;
+                    int count = step == 1 ? row.Action1Param2 : step == 2 ? row.Action2Param2 : row.Action3Param2;
+                    MainQuestFixedNpcOrderSupplyAck ack = new MainQuestFixedNpcOrderSupplyAck { Result = MainQuestResult.Ok };
+                    if (tables.Stuff[itemRef].Type == Blueprint.StuffType.Barn)
+                    {
+                        ack.BarnChangeList = new List<BarnChangeBase> { Barn(itemRef, -count) };
+                    }
+                    else
+                    {
+                        ack.SiloChangeList = new List<SiloChangeBase> { Silo(itemRef, -count) };
+                    }
+                    ack.MainQuestChangeList = MainQuestStep();
+                    return ack;
+                }
         }
         return null;
+    }
+
+    // The main quest's first step not done is done (a step with no action in the table too).
+    private static List<MainQuestChangeBase> MainQuestStep()
+    {
+        MainQuest quest = avatar.MainQuest;
+        Blueprint.MainQuest row = tables.MainQuest[quest.MainQuestRef];
+        if (!quest.Cond1)
+        {
+            quest.Cond1 = true;
+            quest.Value1 = row.Action1Param2;
+        }
+        else if (!quest.Cond2)
+        {
+            quest.Cond2 = true;
+            quest.Value2 = row.Action2Param2;
+        }
+        else
+        {
+            quest.Cond3 = true;
+            quest.Value3 = row.Action3Param2;
+        }
+        quest.Cond2 |= row.Action2 == Blueprint.MainQuestActionType.Undefined;
+        quest.Cond3 |= quest.Cond2 && row.Action3 == Blueprint.MainQuestActionType.Undefined;
+        // A hand-in step that comes next counts the goods held.
+        if (quest.Cond1 && !quest.Cond2 && row.Action2 == Blueprint.MainQuestActionType.FixedNpcOrderSupply)
+        {
+            quest.Value2 = Math.Min(Held(row.Action2Param1), row.Action2Param2);
+        }
+        return new List<MainQuestChangeBase> { new MainQuestChangeBase { MainQuestChangeSet = new MainQuestChangeSet { NewMainQuest = quest } } };
+    }
+
+    // How many of an item the silo and the barn hold.
+    private static int Held(int itemRef)
+    {
+        SiloItem silo = avatar.SiloInfo.SiloItemList?.Find(i => i.SiloItemRef == itemRef);
+        BarnItem barn = avatar.BarnInfo.BarnItemList?.Find(i => i.BarnItemRef == itemRef);
+        return (silo != null ? silo.SiloItemCount : 0) + (barn != null ? barn.BarnItemCount : 0);
     }
 
     private static List<TimeOrderChangeBase> TimeOrderChange()
