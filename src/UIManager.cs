@@ -466,13 +466,16 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 	/// </summary>
 	public void ShowQuestReward(QuestData data, Core.Action closeHandler, bool isTimeOrder = false, int timeOrderBoxNo = 0)
 	{
-		QuestRewardWidget widget = ManagerBase<WidgetManager>.Instance.GetWidget<QuestRewardWidget>("Quest Reward Widget");
-		widget.data = data;
-		widget.closeHandler = closeHandler;
-		widget.isTimeOrder = isTimeOrder || data == null;
-		widget.timeOrderBoxNo = timeOrderBoxNo;
-		// The widget sets its view up and expands in UpdateView.
-		widget.UpdateView();
+		// A screen of its own, which the change back to the town mode on its close hides; the widget
+		// sets its view up and expands in UpdateView.
+		this.ChangeToGUIView<QuestRewardWidget>("Quest Reward Widget", GUIViewOption.Default, widget =>
+		{
+			widget.data = data;
+			widget.closeHandler = closeHandler;
+			widget.isTimeOrder = isTimeOrder || data == null;
+			widget.timeOrderBoxNo = timeOrderBoxNo;
+			widget.UpdateView();
+		});
 	}
 
 	public void ShowNoticeWidget()

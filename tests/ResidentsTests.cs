@@ -86,4 +86,52 @@ public class ResidentsTests
         Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ATimeOrderIsAcceptedSuppliedBoxByBoxAndClosed()
+    {
+        const string supply = "UI Root/TimeOrder Supply Widget/Child/";
+        string box(int no) =>
+            "click " + Slots + "3Time/Icon\n" +
+            "frames 30\n" +
+            "click " + supply + "Actions/Grid/" + no + "/Icon/Box\n" +
+            "click " + supply + "Tooltip/Supply\n" +
+            "frames 200\n" +
+            "click UI Root/Dialog Widget/Child/Buttons/0_Quest\n" +
+            "frames 30\n" +
+            "click UI Root/Quest Reward Widget/Child/Close\n" +
+            "frames 60\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/TimeTalk\n" +
+            "frames 60\n" +
+            "click UI Root/Dialog Widget/Child/PageButtons/1_Next\n" +
+            "show\n" +
+            "click UI Root/Dialog Widget/Child/Views/TimeOrder/Accept\n" +
+            "frames 60\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/TimeOrder Supply Widget/Child/Close\n" +
+            box(1) + box(2) +
+            "show\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "click UI Root/Quest Reward Widget/Child/Close\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The baker's offer, then the two boxes: the silo's five wheat and the barn's three flour.
+        Assert.Contains("Accept [button]", shows[1]);
+        Assert.Contains("Count \"5/2\"", shows[2]);
+        Assert.Contains("Count \"3/2\"", shows[2]);
+        // Both boxes handed in: the flour's 10 coins each came in, the order waits to be closed.
+        Assert.Equal("BG,Icon,Complete", Badges(shows[3], "Slots", "3Time"));
+        Assert.Contains("Value \"1,020\"", shows[3]);
+        Assert.Contains("TimeOrderCloseReq -> TimeOrderCloseAck Result=Success", game.ServerLog);
+        Assert.DoesNotContain("3Time", shows[4]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

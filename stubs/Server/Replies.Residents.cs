@@ -14,7 +14,7 @@ public static partial class Replies
         {
             case TimeOrderAddReq _:
                 {
-                    // The table's first order, added with two boxes of the farm's goods.
+                    // The table's first order, added with two boxes: the farm's wheat and flour.
                     int orderRef = 0;
                     foreach (int key in tables.TimeOrder.Records.Keys)
                     {
@@ -28,7 +28,7 @@ public static partial class Replies
                         BoxList = new List<TimeOrderBox>
                         {
                             new TimeOrderBox { BoxNo = 1, ItemRef = 101, ItemCount = 2, BoxState = TimeOrderBoxState.Opened },
-                            new TimeOrderBox { BoxNo = 2, ItemRef = 102, ItemCount = 2, BoxState = TimeOrderBoxState.Opened },
+                            new TimeOrderBox { BoxNo = 2, ItemRef = 15001, ItemCount = 2, BoxState = TimeOrderBoxState.Opened },
                         },
                     };
                     return new TimeOrderAddAck { Result = TimeOrderResult.Success, TimeOrderChangeList = TimeOrderChange() };
@@ -56,6 +56,29 @@ public static partial class Replies
                     ack.MainQuestChangeList = new List<MainQuestChangeBase> { new MainQuestChangeBase { MainQuestChangeSet = new MainQuestChangeSet { NewMainQuest = avatar.MainQuest } } };
                     return ack;
                 }
+            case TimeOrderAcceptReq _:
+                avatar.TimeOrder.TimeOrderState = TimeOrderState.Accepted;
+                return new TimeOrderAcceptAck { Result = TimeOrderResult.Success, TimeOrderChangeList = TimeOrderChange() };
+            case TimeOrderSupplyReq supply:
+                {
+                    // The box's goods leave storage for the stuff's coins per item; the box closes.
+                    TimeOrderBox box = avatar.TimeOrder.BoxList.Find(b => b.BoxNo == supply.BoxNo);
+                    Blueprint.Stuff stuff = tables.Stuff[box.ItemRef];
+                    box.BoxState = TimeOrderBoxState.Closed;
+                    TimeOrderSupplyAck ack = new TimeOrderSupplyAck { Result = TimeOrderResult.Success, MoneyChangeList = Money(stuff.TimeOrderCoin * box.ItemCount, 0, 0), TimeOrderChangeList = TimeOrderChange() };
+                    if (stuff.Type == Blueprint.StuffType.Barn)
+                    {
+                        ack.BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) };
+                    }
+                    else
+                    {
+                        ack.SiloChangeList = new List<SiloChangeBase> { Silo(box.ItemRef, -box.ItemCount) };
+                    }
+                    return ack;
+                }
+            case TimeOrderCloseReq _:
+                avatar.TimeOrder.TimeOrderState = TimeOrderState.Closed;
+                return new TimeOrderCloseAck { Result = TimeOrderResult.Success, TimeOrderChangeList = TimeOrderChange() };
             case MainQuestNpcTalkReq talk:
                 return new MainQuestNpcTalkAck { Result = MainQuestResult.Ok, MainQuestChangeList = MainQuestStep() };
             case MainQuestFixedNpcOrderSupplyReq supply:
