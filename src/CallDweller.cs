@@ -11,6 +11,9 @@ public class CallDweller : MonoBehaviour
 
 	void Start()
 	{
+		// A tapped post is selected like other world objects: its identity and its action.
+		GOHelper.GetComponent<Identity>(gameObject);
+		GOHelper.GetComponent<CallDwellerActionSelect>(gameObject);
 		if (ManagerBase<DataManager>.Instance.IsInMyTown())
 			GOHelper.GetComponent<WidgetHolder>(gameObject).Show(LocatorWidgetID);
 	}

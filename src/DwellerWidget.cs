@@ -91,6 +91,10 @@ public class DwellerWidget : PopupBaseType1
 		slot.transform.Find("Name").GetComponent<UILabel>().text = npc.L10N().ExtName;
 		slot.transform.Find("Locked").gameObject.SetActive(dweller == null);
 		slot.transform.Find("Running").gameObject.SetActive(dweller != null && dweller.ActionState == QuavaRix.DwellerActionState.Running);
+		// A touch on the slot opens its detail.
+		EventDelegate click = new EventDelegate(this, "OnClickDweller");
+		click.parameters[0] = new EventDelegate.Parameter { obj = slot.transform, field = "gameObject" };
+		EventDelegate.Set(slot.GetComponent<UIEventTrigger>().onClick, click);
 	}
 
 	private void UpdateActionView()

@@ -134,4 +134,29 @@ public class ResidentsTests
         Assert.DoesNotContain("3Time", shows[4]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AResidentIsInvitedAtTheCallDwellerPostForATicket()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/CallDweller\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+            "frames 30\n" +
+            "click UI Root/Dweller Widget/Child/List/Grid/15003\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Dweller Detail Widget/Child/Invite\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The farmer is locked, with the two tickets of town.residents.json; invited, one is left.
+        Assert.Matches("15003 \\[trigger\\]\n +Face\n +Name \"Farmer\"\n +Locked", shows[1]);
+        Assert.Matches("Count \"2\"\n +Invite \\[button\\]", shows[1]);
+        Assert.Matches("15003 \\[trigger\\]\n +Face\n +Name \"Farmer\"\n +Close", shows[2]);
+        Assert.Matches("Count \"1\"\n +Change \\[button\\]", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -79,6 +79,23 @@ public static partial class Replies
             case TimeOrderCloseReq _:
                 avatar.TimeOrder.TimeOrderState = TimeOrderState.Closed;
                 return new TimeOrderCloseAck { Result = TimeOrderResult.Success, TimeOrderChangeList = TimeOrderChange() };
+            case DwellerAddReq add:
+                {
+                    // The resident joins the town for one of its tickets.
+                    Blueprint.Dweller row = tables.Dweller[add.DwellerRef];
+                    Dweller dweller = new Dweller { DwellerGroupRef = row.GroupID, DwellerRef = row.ID };
+                    if (town.DwellerInfo.DwellerList == null)
+                    {
+                        town.DwellerInfo.DwellerList = new List<Dweller>();
+                    }
+                    town.DwellerInfo.DwellerList.Add(dweller);
+                    return new DwellerAddAck
+                    {
+                        Result = DwellerResult.Success,
+                        TicketChangeList = new List<TicketChangeBase> { Ticket(row.TicketID, -1) },
+                        DwellerChangeList = new List<DwellerChangeBase> { new DwellerChangeBase { DwellerChangeAdd = new DwellerChangeAdd { NewDweller = dweller } } },
+                    };
+                }
             case MainQuestNpcTalkReq talk:
                 return new MainQuestNpcTalkAck { Result = MainQuestResult.Ok, MainQuestChangeList = MainQuestStep() };
             case MainQuestFixedNpcOrderSupplyReq supply:
@@ -132,6 +149,19 @@ public static partial class Replies
             quest.Value2 = Math.Min(Held(row.Action2Param1), row.Action2Param2);
         }
         return new List<MainQuestChangeBase> { new MainQuestChangeBase { MainQuestChangeSet = new MainQuestChangeSet { NewMainQuest = quest } } };
+    }
+
+    // Adds delta tickets of a kind to the avatar's; the change that says so.
+    private static TicketChangeBase Ticket(int ticketRef, int delta)
+    {
+        TicketItem item = avatar.TicketList.Find(t => t.TicketRef == ticketRef);
+        if (item == null)
+        {
+            item = new TicketItem { TicketRef = ticketRef };
+            avatar.TicketList.Add(item);
+        }
+        item.Count += delta;
+        return new TicketChangeBase { TicketItemChangeCount = new TicketItemChangeCount { TicketRef = ticketRef, DeltaCount = delta } };
     }
 
     // How many of an item the silo and the barn hold.
