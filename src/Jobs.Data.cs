@@ -445,6 +445,9 @@ public static partial class Jobs
             Achievement achievement = change.AchievementChangeSet.NewAchievement;
             myAvatar.Achievements.RemoveAll(a => a.GroupRef == achievement.GroupRef);
             myAvatar.Achievements.Add(achievement);
+            // An open achievement list redraws the achievement's slot and the total.
+            if (WidgetManager.Instance.IsWidgetActive("Achieve Widget"))
+                WidgetManager.Instance.GetWidget<AchieveWidget>("Achieve Widget").SetupView(achievement);
         }
         yield break;
     }

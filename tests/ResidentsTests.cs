@@ -159,4 +159,32 @@ public class ResidentsTests
         Assert.Matches("Count \"1\"\n +Change \\[button\\]", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AReachedAchievementsRewardIsCollectedFromTheHudsAchievementList()
+    {
+        const string hud = "UI Root/Main HUD Widget/RBSafe/H/";
+        const string row = "UI Root/Achieve Widget/Child/ScrollView/Grid/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + hud + "MenuBar\n" +
+            "frames 30\n" +
+            "click " + hud + "SubPanel/SubMenu/5-Achieve\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click " + row + "15002/Child/RewardView/Collect/BG\n" +
+            "click " + row + "15001/Child/RewardView/Collect/BG\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The reached row (5 / 5) can be collected, the one under way (3 / 10) not.
+        Assert.Matches("Text \"5 / 5\"(\n.*)*?\n +Collect\n +BG \\[button\\]\n", shows[1]);
+        Assert.Matches("Text \"3 / 10\"(\n.*)*?\n +Collect\n +BG \\[button, disabled\\]\n", shows[1]);
+        // Collected: its 50 coins came in, once, and the row is complete.
+        Assert.Contains("Value \"1,050\"", shows[2]);
+        Assert.Matches("Text \"5 / 5\"\n +Stars\n( +\\d\n)+ +Complete\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -4,7 +4,9 @@ namespace csharp QuavaRix
 
 enum AchievementResult { Success = 0, OverflowStuff = 1, OverflowClothBag = 2 }
 /// Closed: reached and ready to collect; Complete: collected.
-enum AchievementState { Closed = 0, Complete = 1 }
+/// Closed: reached, its reward ready to collect (AchieveSlot); Complete: collected at the last step;
+/// Opened: still under way.
+enum AchievementState { Closed = 0, Complete = 1, Opened = 2 }
 enum AdvertResult { Success = 0 }
 enum AnimalResult { Success = 0 }
 enum AquariumResult { Success = 0, UnderflowCrystal = 1, OverflowRiverFishTank = 2, OverflowSeaFishTank = 3 }

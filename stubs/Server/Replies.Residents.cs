@@ -96,6 +96,19 @@ public static partial class Replies
                         DwellerChangeList = new List<DwellerChangeBase> { new DwellerChangeBase { DwellerChangeAdd = new DwellerChangeAdd { NewDweller = dweller } } },
                     };
                 }
+            case AchievementRewardCollectReq collect:
+                {
+                    // The reward of a reached achievement comes in; at its last step it is complete.
+                    Blueprint.Achievement row = tables.Achievement[collect.AchievementRef];
+                    Achievement achievement = avatar.AchievementList.Find(a => a.AchivementRef == collect.AchievementRef);
+                    achievement.State = AchievementState.Complete;
+                    return new AchievementRewardCollectAck
+                    {
+                        Result = AchievementResult.Success,
+                        MoneyChangeList = Money(row.Coin, row.Crystal, row.Heart),
+                        AchievementChangeList = new List<AchievementChangeBase> { new AchievementChangeBase { AchievementChangeSet = new AchievementChangeSet { NewAchievement = achievement } } },
+                    };
+                }
             case MainQuestNpcTalkReq talk:
                 return new MainQuestNpcTalkAck { Result = MainQuestResult.Ok, MainQuestChangeList = MainQuestStep() };
             case MainQuestFixedNpcOrderSupplyReq supply:
