@@ -33,6 +33,10 @@ public class BoardOrderWidget : PopupBaseType1
 			{
 				slot = NGUITools.AddChild(slotGrid.gameObject, slotPrefab).transform;
 				slot.name = name;
+				// The slot's buttons call this widget with the button pressed.
+				SetClick(slot.Find("Child/On/Deliver"), "OnClickDeliver");
+				SetClick(slot.Find("Child/On/Refuse"), "OnClickRefuse");
+				SetClick(slot.Find("Child/Off/Collect"), "OnClickCollect");
 			}
 			slot.gameObject.SetActive(true);
 			UpdateSlot(slot, order, avatar);
@@ -71,6 +75,13 @@ public class BoardOrderWidget : PopupBaseType1
 		}
 		slot.Find("Child/On/Deliver").GetComponent<TButtonEnabler>().enableButton =
 			DataHelper.IsEnoughOrder(avatar.SeedStorage, avatar.StuffStorage, order.MaterialList);
+	}
+
+	private void SetClick(Transform button, string method)
+	{
+		EventDelegate click = new EventDelegate(this, method);
+		click.parameters[0] = new EventDelegate.Parameter { obj = button, field = "gameObject" };
+		EventDelegate.Set(button.GetComponent<UIButton>().onClick, click);
 	}
 
 	private BoardOrderItemData FindOrder(GameObject button)

@@ -24,6 +24,9 @@ public class OrderBoard : MonoBehaviour
 
 	void Start()
 	{
+		// A tapped board is selected like other world objects: its identity and its action.
+		GOHelper.GetComponent<Identity>(gameObject);
+		GOHelper.GetComponent<OrderBoardActionSelect>(gameObject);
 		UpdateActionMark();
 	}
 

@@ -187,4 +187,42 @@ public class ResidentsTests
         Assert.Matches("Text \"5 / 5\"\n +Stars\n( +\\d\n)+ +Complete\n", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task BoardOrdersAreRefusedDeliveredAndTheirRewardCollected()
+    {
+        const string grid = "UI Root/Board Order Widget/Child/Grid/";
+        const string open =
+            "tap World/Ground/OrderBoard\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/OrderBoardSelect\n" +
+            "frames 30\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + open +
+            "show\n" +
+            "click " + grid + "2/Child/On/Deliver\n" +
+            "click " + grid + "2/Child/On/Refuse\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + grid + "1/Child/On/Deliver\n" +
+            "frames 60\n" + open +
+            "show\n" +
+            "click " + grid + "1/Child/Off/Collect\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Two wheat and a flour can be delivered; nine corn, with none in the silo, cannot.
+        Assert.Matches("Count \"5/2\"\n.*\n.*\n +Count \"3/1\"\n +Deliver \\[button\\]", shows[1]);
+        Assert.Matches("Count \"0/9\"\n +Deliver \\[button, disabled\\]", shows[1]);
+        Assert.DoesNotContain("SlotNo=2 ", game.ServerLog.Substring(0, game.ServerLog.IndexOf("BoardOrderItemRefuseReq")));
+        // Refused, the second order asks for one wheat instead.
+        Assert.Matches("2\n +Child\n +On\n +Items\n +0\n +Icon\n +Count \"5/1\"", shows[2]);
+        // Delivered, the first waits for its reward; collected, its 30 coins came in.
+        Assert.Matches("1\n +Child\n +Off\n +Collect \\[button\\]", shows[3]);
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
+        Assert.Contains("BarnItemRef=15001 DeltaItemCount=-1", game.ServerLog);
+        Assert.Contains("Value \"1,030\"", shows[4]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -109,6 +109,43 @@ public static partial class Replies
                         AchievementChangeList = new List<AchievementChangeBase> { new AchievementChangeBase { AchievementChangeSet = new AchievementChangeSet { NewAchievement = achievement } } },
                     };
                 }
+            case BoardOrderItemSupplyReq supply:
+                {
+                    // The order's materials leave storage; the balloon takes it, its reward waits.
+                    BoardOrderItem order = avatar.BoardOrderItemList.Find(o => o.SlotNo == supply.SlotNo);
+                    BoardOrderItemSupplyAck ack = new BoardOrderItemSupplyAck { Result = BoardOrderResult.OK, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    foreach (MaterialItem material in order.MaterialList)
+                    {
+                        if (tables.Stuff[material.ItemRef].Type == Blueprint.StuffType.Barn)
+                        {
+                            ack.BarnChangeList.Add(Barn(material.ItemRef, -material.Count));
+                        }
+                        else
+                        {
+                            ack.SiloChangeList.Add(Silo(material.ItemRef, -material.Count));
+                        }
+                    }
+                    order.State = BoardOrderItemState.WaitForCollectReward;
+                    ack.BoardOrderChangeList = BoardOrderChange(order);
+                    return ack;
+                }
+            case BoardOrderItemRefuseReq refuse:
+                {
+                    // A refused order gives way to another: one wheat.
+                    BoardOrderItem order = avatar.BoardOrderItemList.Find(o => o.SlotNo == refuse.SlotNo);
+                    order.MaterialList = new List<MaterialItem> { new MaterialItem { ItemRef = 101, Count = 1 } };
+                    return new BoardOrderItemRefuseAck { Result = BoardOrderItemRefuseResult.Success, BoardOrderChangeList = BoardOrderChange(order) };
+                }
+            case BoardOrderItemCollectReq collect:
+                {
+                    // Ten coins an item delivered; a new order of one wheat takes the slot.
+                    BoardOrderItem order = avatar.BoardOrderItemList.Find(o => o.SlotNo == collect.SlotNo);
+                    int coin = 0;
+                    order.MaterialList.ForEach(m => coin += 10 * m.Count);
+                    order.State = BoardOrderItemState.New;
+                    order.MaterialList = new List<MaterialItem> { new MaterialItem { ItemRef = 101, Count = 1 } };
+                    return new BoardOrderItemCollectAck { Result = BoardOrderResult.OK, MoneyChangeList = Money(coin, 0, 0), BoardOrderChangeList = BoardOrderChange(order) };
+                }
             case MainQuestNpcTalkReq talk:
                 return new MainQuestNpcTalkAck { Result = MainQuestResult.Ok, MainQuestChangeList = MainQuestStep() };
             case MainQuestFixedNpcOrderSupplyReq supply:
@@ -175,6 +212,11 @@ public static partial class Replies
         }
         item.Count += delta;
         return new TicketChangeBase { TicketItemChangeCount = new TicketItemChangeCount { TicketRef = ticketRef, DeltaCount = delta } };
+    }
+
+    private static List<BoardOrderChangeBase> BoardOrderChange(BoardOrderItem order)
+    {
+        return new List<BoardOrderChangeBase> { new BoardOrderChangeBase { BoardOrderChangeItem = new BoardOrderChangeItem { NewItem = order } } };
     }
 
     // How many of an item the silo and the barn hold.
