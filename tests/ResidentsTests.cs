@@ -225,4 +225,29 @@ public class ResidentsTests
         Assert.Contains("Value \"1,030\"", shows[4]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheQuestListsSpecialtySlotListsTheInvitedResidentReadyToOrder()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/CallDweller\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+            "frames 30\n" +
+            "click UI Root/Dweller Widget/Child/List/Grid/15003\n" +
+            "frames 30\n" +
+            "click UI Root/Dweller Detail Widget/Child/Invite\n" +
+            "frames 60\n" +
+            "click UI Root/Dweller Detail Widget/Child/Close\n" +
+            "click UI Root/Dweller Widget/Child/Close\n" +
+            "frames 30\n" +
+            "click " + Slots + "0/Icon\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string shown = game.Output.Substring(game.Output.IndexOf("  Dweller Order Widget"));
+        Assert.Matches("15003\n +Face\n +Name \"Farmer\"\n +Owned\n +B\n +Info \\[button\\]\n +Order \\[button\\]", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
