@@ -93,6 +93,7 @@ public static partial class Jobs
 		// The avatar's look, on the player's character.
 		myAvatar.Appearence.CopyFrom(bag.Gender, bag.Outfit);
 		ManagerBase<AvatarManager>.Instance.RemapAvatarID(myAvatar);
+		ManagerBase<QuestManager>.Instance.SetQuestData(bag.MainQuest, bag.SideQuest, bag.TimeOrder, bag.EventQuestList, bag.LastEventQuestSyncAt);
 		yield break;
 	}
 

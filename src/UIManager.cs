@@ -466,12 +466,16 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 	/// </summary>
 	public void ShowQuestReward(QuestData data, Core.Action closeHandler, bool isTimeOrder = false, int timeOrderBoxNo = 0)
 	{
-		QuestRewardWidget widget = ManagerBase<WidgetManager>.Instance.GetWidget<QuestRewardWidget>("Quest Reward Widget");
-		widget.data = data;
-		widget.closeHandler = closeHandler;
-		widget.isTimeOrder = isTimeOrder || data == null;
-		widget.timeOrderBoxNo = timeOrderBoxNo;
-		widget.Show();
+		// A screen of its own, which the change back to the town mode on its close hides; the widget
+		// sets its view up and expands in UpdateView.
+		this.ChangeToGUIView<QuestRewardWidget>("Quest Reward Widget", GUIViewOption.Default, widget =>
+		{
+			widget.data = data;
+			widget.closeHandler = closeHandler;
+			widget.isTimeOrder = isTimeOrder || data == null;
+			widget.timeOrderBoxNo = timeOrderBoxNo;
+			widget.UpdateView();
+		});
 	}
 
 	public void ShowNoticeWidget()
@@ -569,8 +573,8 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 	/// </summary>
 	public bool IsNewOrderReward()
 	{
-		TimeOrderData data = QuestManager.Instance.TimeOrderData;
-		return data != null && QuestManager.Instance.CheckTimeOrderStuff(data);
+		// A resident order whose reward time has come waits to be collected.
+		return ManagerBase<DataManager>.Instance.GetTown().DwellerOrders.Exists(o => o.RewardAt <= ManagerBase<NetworkManager>.Instance.Now);
 	}
 
 	public bool IsNewDwellerOrderSign()

@@ -1,0 +1,234 @@
+// The stand-in server's replies for the residents, quests and orders: a time order when the town
+// asks for one, and a main quest's close (its coin and goods rewards, then the next main quest of
+// the table, opened with no step done). They change the avatar kept in memory.
+using System;
+using System.Collections.Generic;
+using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
+
+public static partial class Replies
+{
+    private static object AnswerResidents(ReqBase req)
+    {
+        switch (req)
+        {
+            case TimeOrderAddReq _:
+                {
+                    // The table's first order, added with two boxes: the farm's wheat and flour.
+                    int orderRef = 0;
+                    foreach (int key in tables.TimeOrder.Records.Keys)
+                    {
+                        orderRef = orderRef == 0 ? key : Math.Min(orderRef, key);
+                    }
+                    avatar.TimeOrder = new TimeOrder
+                    {
+                        TimeOrderRef = orderRef,
+                        TimeOrderState = TimeOrderState.Added,
+                        ExpireAt = DateTime.Now.AddHours(5),
+                        BoxList = new List<TimeOrderBox>
+                        {
+                            new TimeOrderBox { BoxNo = 1, ItemRef = 101, ItemCount = 2, BoxState = TimeOrderBoxState.Opened },
+                            new TimeOrderBox { BoxNo = 2, ItemRef = 15001, ItemCount = 2, BoxState = TimeOrderBoxState.Opened },
+                        },
+                    };
+                    return new TimeOrderAddAck { Result = TimeOrderResult.Success, TimeOrderChangeList = TimeOrderChange() };
+                }
+            case MainQuestCloseReq close:
+                {
+                    Blueprint.MainQuest row = tables.MainQuest[close.MainQuestRef];
+                    MainQuestCloseAck ack = new MainQuestCloseAck { Result = MainQuestResult.Ok };
+                    if (row != null)
+                    {
+                        ack.MoneyChangeList = Money(row.Coin, row.Crystal, row.Heart);
+                        if (row.StuffReward != null)
+                        {
+                            ack.SiloChangeList = new List<SiloChangeBase>();
+                            foreach (RewardItem item in row.StuffReward)
+                            {
+                                ack.SiloChangeList.Add(Silo(item.ItemRef, item.Count));
+                            }
+                        }
+                    }
+                    Blueprint.MainQuest next = tables.MainQuest[close.MainQuestRef + 1];
+                    avatar.MainQuest = next == null
+                        ? new MainQuest { MainQuestRef = close.MainQuestRef, State = MainQuestState.Closed }
+                        : new MainQuest { MainQuestRef = next.ID, State = MainQuestState.Opened };
+                    ack.MainQuestChangeList = new List<MainQuestChangeBase> { new MainQuestChangeBase { MainQuestChangeSet = new MainQuestChangeSet { NewMainQuest = avatar.MainQuest } } };
+                    return ack;
+                }
+            case TimeOrderAcceptReq _:
+                avatar.TimeOrder.TimeOrderState = TimeOrderState.Accepted;
+                return new TimeOrderAcceptAck { Result = TimeOrderResult.Success, TimeOrderChangeList = TimeOrderChange() };
+            case TimeOrderSupplyReq supply:
+                {
+                    // The box's goods leave storage for the stuff's coins per item; the box closes.
+                    TimeOrderBox box = avatar.TimeOrder.BoxList.Find(b => b.BoxNo == supply.BoxNo);
+                    Blueprint.Stuff stuff = tables.Stuff[box.ItemRef];
+                    box.BoxState = TimeOrderBoxState.Closed;
+                    TimeOrderSupplyAck ack = new TimeOrderSupplyAck { Result = TimeOrderResult.Success, MoneyChangeList = Money(stuff.TimeOrderCoin * box.ItemCount, 0, 0), TimeOrderChangeList = TimeOrderChange() };
+                    if (stuff.Type == Blueprint.StuffType.Barn)
+                    {
+                        ack.BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) };
+                    }
+                    else
+                    {
+                        ack.SiloChangeList = new List<SiloChangeBase> { Silo(box.ItemRef, -box.ItemCount) };
+                    }
+                    return ack;
+                }
+            case TimeOrderCloseReq _:
+                avatar.TimeOrder.TimeOrderState = TimeOrderState.Closed;
+                return new TimeOrderCloseAck { Result = TimeOrderResult.Success, TimeOrderChangeList = TimeOrderChange() };
+            case DwellerAddReq add:
+                {
+                    // The resident joins the town for one of its tickets.
+                    Blueprint.Dweller row = tables.Dweller[add.DwellerRef];
+                    Dweller dweller = new Dweller { DwellerGroupRef = row.GroupID, DwellerRef = row.ID };
+                    if (town.DwellerInfo.DwellerList == null)
+                    {
+                        town.DwellerInfo.DwellerList = new List<Dweller>();
+                    }
+                    town.DwellerInfo.DwellerList.Add(dweller);
+                    return new DwellerAddAck
+                    {
+                        Result = DwellerResult.Success,
+                        TicketChangeList = new List<TicketChangeBase> { Ticket(row.TicketID, -1) },
+                        DwellerChangeList = new List<DwellerChangeBase> { new DwellerChangeBase { DwellerChangeAdd = new DwellerChangeAdd { NewDweller = dweller } } },
+                    };
+                }
+            case AchievementRewardCollectReq collect:
+                {
+                    // The reward of a reached achievement comes in; at its last step it is complete.
+                    Blueprint.Achievement row = tables.Achievement[collect.AchievementRef];
+                    Achievement achievement = avatar.AchievementList.Find(a => a.AchivementRef == collect.AchievementRef);
+                    achievement.State = AchievementState.Complete;
+                    return new AchievementRewardCollectAck
+                    {
+                        Result = AchievementResult.Success,
+                        MoneyChangeList = Money(row.Coin, row.Crystal, row.Heart),
+                        AchievementChangeList = new List<AchievementChangeBase> { new AchievementChangeBase { AchievementChangeSet = new AchievementChangeSet { NewAchievement = achievement } } },
+                    };
+                }
+            case BoardOrderItemSupplyReq supply:
+                {
+                    // The order's materials leave storage; the balloon takes it, its reward waits.
+                    BoardOrderItem order = avatar.BoardOrderItemList.Find(o => o.SlotNo == supply.SlotNo);
+                    BoardOrderItemSupplyAck ack = new BoardOrderItemSupplyAck { Result = BoardOrderResult.OK, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    foreach (MaterialItem material in order.MaterialList)
+                    {
+                        if (tables.Stuff[material.ItemRef].Type == Blueprint.StuffType.Barn)
+                        {
+                            ack.BarnChangeList.Add(Barn(material.ItemRef, -material.Count));
+                        }
+                        else
+                        {
+                            ack.SiloChangeList.Add(Silo(material.ItemRef, -material.Count));
+                        }
+                    }
+                    order.State = BoardOrderItemState.WaitForCollectReward;
+                    ack.BoardOrderChangeList = BoardOrderChange(order);
+                    return ack;
+                }
+            case BoardOrderItemRefuseReq refuse:
+                {
+                    // A refused order gives way to another: one wheat.
+                    BoardOrderItem order = avatar.BoardOrderItemList.Find(o => o.SlotNo == refuse.SlotNo);
+                    order.MaterialList = new List<MaterialItem> { new MaterialItem { ItemRef = 101, Count = 1 } };
+                    return new BoardOrderItemRefuseAck { Result = BoardOrderItemRefuseResult.Success, BoardOrderChangeList = BoardOrderChange(order) };
+                }
+            case BoardOrderItemCollectReq collect:
+                {
+                    // Ten coins an item delivered; a new order of one wheat takes the slot.
+                    BoardOrderItem order = avatar.BoardOrderItemList.Find(o => o.SlotNo == collect.SlotNo);
+                    int coin = 0;
+                    order.MaterialList.ForEach(m => coin += 10 * m.Count);
+                    order.State = BoardOrderItemState.New;
+                    order.MaterialList = new List<MaterialItem> { new MaterialItem { ItemRef = 101, Count = 1 } };
+                    return new BoardOrderItemCollectAck { Result = BoardOrderResult.OK, MoneyChangeList = Money(coin, 0, 0), BoardOrderChangeList = BoardOrderChange(order) };
+                }
+            case MainQuestNpcTalkReq talk:
+                return new MainQuestNpcTalkAck { Result = MainQuestResult.Ok, MainQuestChangeList = MainQuestStep() };
+            case MainQuestFixedNpcOrderSupplyReq supply:
+                {
+                    // The step's goods (Param1, Param2 of them) leave the silo or the barn.
+                    Blueprint.MainQuest row = tables.MainQuest[supply.MainQuestRef];
+                    int step = !avatar.MainQuest.Cond1 ? 1 : !avatar.MainQuest.Cond2 ? 2 : 3;
+                    int itemRef = step == 1 ? row.Action1Param1 : step == 2 ? row.Action2Param1 : row.Action3Param1;
+                    int count = step == 1 ? row.Action1Param2 : step == 2 ? row.Action2Param2 : row.Action3Param2;
+                    MainQuestFixedNpcOrderSupplyAck ack = new MainQuestFixedNpcOrderSupplyAck { Result = MainQuestResult.Ok };
+                    if (tables.Stuff[itemRef].Type == Blueprint.StuffType.Barn)
+                    {
+                        ack.BarnChangeList = new List<BarnChangeBase> { Barn(itemRef, -count) };
+                    }
+                    else
+                    {
+                        ack.SiloChangeList = new List<SiloChangeBase> { Silo(itemRef, -count) };
+                    }
+                    ack.MainQuestChangeList = MainQuestStep();
+                    return ack;
+                }
+        }
+        return null;
+    }
+
+    // The main quest's first step not done is done (a step with no action in the table too).
+    private static List<MainQuestChangeBase> MainQuestStep()
+    {
+        MainQuest quest = avatar.MainQuest;
+        Blueprint.MainQuest row = tables.MainQuest[quest.MainQuestRef];
+        if (!quest.Cond1)
+        {
+            quest.Cond1 = true;
+            quest.Value1 = row.Action1Param2;
+        }
+        else if (!quest.Cond2)
+        {
+            quest.Cond2 = true;
+            quest.Value2 = row.Action2Param2;
+        }
+        else
+        {
+            quest.Cond3 = true;
+            quest.Value3 = row.Action3Param2;
+        }
+        quest.Cond2 |= row.Action2 == Blueprint.MainQuestActionType.Undefined;
+        quest.Cond3 |= quest.Cond2 && row.Action3 == Blueprint.MainQuestActionType.Undefined;
+        // A hand-in step that comes next counts the goods held.
+        if (quest.Cond1 && !quest.Cond2 && row.Action2 == Blueprint.MainQuestActionType.FixedNpcOrderSupply)
+        {
+            quest.Value2 = Math.Min(Held(row.Action2Param1), row.Action2Param2);
+        }
+        return new List<MainQuestChangeBase> { new MainQuestChangeBase { MainQuestChangeSet = new MainQuestChangeSet { NewMainQuest = quest } } };
+    }
+
+    // Adds delta tickets of a kind to the avatar's; the change that says so.
+    private static TicketChangeBase Ticket(int ticketRef, int delta)
+    {
+        TicketItem item = avatar.TicketList.Find(t => t.TicketRef == ticketRef);
+        if (item == null)
+        {
+            item = new TicketItem { TicketRef = ticketRef };
+            avatar.TicketList.Add(item);
+        }
+        item.Count += delta;
+        return new TicketChangeBase { TicketItemChangeCount = new TicketItemChangeCount { TicketRef = ticketRef, DeltaCount = delta } };
+    }
+
+    private static List<BoardOrderChangeBase> BoardOrderChange(BoardOrderItem order)
+    {
+        return new List<BoardOrderChangeBase> { new BoardOrderChangeBase { BoardOrderChangeItem = new BoardOrderChangeItem { NewItem = order } } };
+    }
+
+    // How many of an item the silo and the barn hold.
+    private static int Held(int itemRef)
+    {
+        SiloItem silo = avatar.SiloInfo.SiloItemList?.Find(i => i.SiloItemRef == itemRef);
+        BarnItem barn = avatar.BarnInfo.BarnItemList?.Find(i => i.BarnItemRef == itemRef);
+        return (silo != null ? silo.SiloItemCount : 0) + (barn != null ? barn.BarnItemCount : 0);
+    }
+
+    private static List<TimeOrderChangeBase> TimeOrderChange()
+    {
+        return new List<TimeOrderChangeBase> { new TimeOrderChangeBase { TimeOrderChangeSet = new TimeOrderChangeSet { NewTimeOrder = avatar.TimeOrder } } };
+    }
+}

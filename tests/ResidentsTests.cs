@@ -1,0 +1,253 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+// The residents' and quests' jobs as a person plays them, on stubs/Server/town.residents.json: a
+// main quest (15001) done and waiting to be closed, a side quest under way, and the time order that
+// the server adds on the town's entry.
+public class ResidentsTests
+{
+    const string Slots = "UI Root/Quest Widget/Child/ScrollView/Slots/";
+
+    // The badges lit on a quest slot, in the show that starts at that command.
+    static string Badges(string output, string command, string slot)
+    {
+        string shown = output.Substring(output.IndexOf(command));
+        Match m = Regex.Match(shown, "\n {10}" + slot + "\n((?: {12}.*\n)*)");
+        Assert.True(m.Success, "no slot " + slot);
+        return string.Join(",", Regex.Matches(m.Groups[1].Value, " {12}(\\w+)").Select(b => b.Groups[1].Value));
+    }
+
+    [Fact]
+    public async Task TheQuestListShowsTheHeldQuestsAndTheAddedTimeOrder()
+    {
+        PlayerSession game = await PlayerSession.Play("frames 300\nshow\nquit\n");
+
+        Assert.Equal("BG,Icon,Complete", Badges(game.Output, "> show", "1Main"));
+        Assert.Equal("BG,Icon", Badges(game.Output, "> show", "2Side"));
+        Assert.Equal("BG,Icon,New", Badges(game.Output, "> show", "3Time"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ClosingADoneMainQuestGivesItsRewardsAndTheNextQuest()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Slots + "1Main/Icon\n" +
+            "show\n" +
+            "click UI Root/Quest Reward Widget/Child/Close\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        string reward = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.Contains("Text1 \"Rewards : Meet the baker\"", reward);
+        Assert.Matches("Coin\n +Icon\n +Value \"100\"", reward);
+        // The next main quest, with no step done, has no badge; the coins came in.
+        string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Equal("BG,Icon", Badges(after, "> show", "1Main"));
+        Assert.Contains("Value \"1,100\"", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheNextQuestsTalkAndHandInStepsAreDoneWithItsGivers()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Slots + "1Main/Icon\n" +
+            "click UI Root/Quest Reward Widget/Child/Close\n" +
+            "frames 100\n" +
+            "tap Baker\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/Talk\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/Dialog Widget/Child/Buttons/0_Quest\n" +
+            "frames 60\n" +
+            "tap Mayor\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/Talk\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/Dialog Widget/Child/Buttons/0_Quest\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The baker asks for the wheat; the mayor takes two of the silo's five and says so.
+        Assert.Contains("Name \"Baker\"", shows[1]);
+        Assert.Contains("Bring him 2 wheat", shows[1]);
+        Assert.Contains("Name \"Mayor\"", shows[2]);
+        Assert.Matches("0_Quest \\[button\\]\n +Text \"Hand in\"", shows[2]);
+        Assert.Contains("Say3 \"[5F3214]Well done.", shows[3]);
+        Assert.Equal("BG,Icon,Complete", Badges(shows[3], "Slots", "1Main"));
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ATimeOrderIsAcceptedSuppliedBoxByBoxAndClosed()
+    {
+        const string supply = "UI Root/TimeOrder Supply Widget/Child/";
+        string box(int no) =>
+            "click " + Slots + "3Time/Icon\n" +
+            "frames 30\n" +
+            "click " + supply + "Actions/Grid/" + no + "/Icon/Box\n" +
+            "click " + supply + "Tooltip/Supply\n" +
+            "frames 200\n" +
+            "click UI Root/Dialog Widget/Child/Buttons/0_Quest\n" +
+            "frames 30\n" +
+            "click UI Root/Quest Reward Widget/Child/Close\n" +
+            "frames 60\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/TimeTalk\n" +
+            "frames 60\n" +
+            "click UI Root/Dialog Widget/Child/PageButtons/1_Next\n" +
+            "show\n" +
+            "click UI Root/Dialog Widget/Child/Views/TimeOrder/Accept\n" +
+            "frames 60\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/TimeOrder Supply Widget/Child/Close\n" +
+            box(1) + box(2) +
+            "show\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "click UI Root/Quest Reward Widget/Child/Close\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The baker's offer, then the two boxes: the silo's five wheat and the barn's three flour.
+        Assert.Contains("Accept [button]", shows[1]);
+        Assert.Contains("Count \"5/2\"", shows[2]);
+        Assert.Contains("Count \"3/2\"", shows[2]);
+        // Both boxes handed in: the flour's 10 coins each came in, the order waits to be closed.
+        Assert.Equal("BG,Icon,Complete", Badges(shows[3], "Slots", "3Time"));
+        Assert.Contains("Value \"1,020\"", shows[3]);
+        Assert.Contains("TimeOrderCloseReq -> TimeOrderCloseAck Result=Success", game.ServerLog);
+        Assert.DoesNotContain("3Time", shows[4]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AResidentIsInvitedAtTheCallDwellerPostForATicket()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/CallDweller\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+            "frames 30\n" +
+            "click UI Root/Dweller Widget/Child/List/Grid/15003\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Dweller Detail Widget/Child/Invite\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The farmer is locked, with the two tickets of town.residents.json; invited, one is left.
+        Assert.Matches("15003 \\[trigger\\]\n +Face\n +Name \"Farmer\"\n +Locked", shows[1]);
+        Assert.Matches("Count \"2\"\n +Invite \\[button\\]", shows[1]);
+        Assert.Matches("15003 \\[trigger\\]\n +Face\n +Name \"Farmer\"\n +Close", shows[2]);
+        Assert.Matches("Count \"1\"\n +Change \\[button\\]", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AReachedAchievementsRewardIsCollectedFromTheHudsAchievementList()
+    {
+        const string hud = "UI Root/Main HUD Widget/RBSafe/H/";
+        const string row = "UI Root/Achieve Widget/Child/ScrollView/Grid/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + hud + "MenuBar\n" +
+            "frames 30\n" +
+            "click " + hud + "SubPanel/SubMenu/5-Achieve\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click " + row + "15002/Child/RewardView/Collect/BG\n" +
+            "click " + row + "15001/Child/RewardView/Collect/BG\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The reached row (5 / 5) can be collected, the one under way (3 / 10) not.
+        Assert.Matches("Text \"5 / 5\"(\n.*)*?\n +Collect\n +BG \\[button\\]\n", shows[1]);
+        Assert.Matches("Text \"3 / 10\"(\n.*)*?\n +Collect\n +BG \\[button, disabled\\]\n", shows[1]);
+        // Collected: its 50 coins came in, once, and the row is complete.
+        Assert.Contains("Value \"1,050\"", shows[2]);
+        Assert.Matches("Text \"5 / 5\"\n +Stars\n( +\\d\n)+ +Complete\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task BoardOrdersAreRefusedDeliveredAndTheirRewardCollected()
+    {
+        const string grid = "UI Root/Board Order Widget/Child/Grid/";
+        const string open =
+            "tap World/Ground/OrderBoard\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/OrderBoardSelect\n" +
+            "frames 30\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + open +
+            "show\n" +
+            "click " + grid + "2/Child/On/Deliver\n" +
+            "click " + grid + "2/Child/On/Refuse\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + grid + "1/Child/On/Deliver\n" +
+            "frames 60\n" + open +
+            "show\n" +
+            "click " + grid + "1/Child/Off/Collect\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Two wheat and a flour can be delivered; nine corn, with none in the silo, cannot.
+        Assert.Matches("Count \"5/2\"\n.*\n.*\n +Count \"3/1\"\n +Deliver \\[button\\]", shows[1]);
+        Assert.Matches("Count \"0/9\"\n +Deliver \\[button, disabled\\]", shows[1]);
+        Assert.DoesNotContain("SlotNo=2 ", game.ServerLog.Substring(0, game.ServerLog.IndexOf("BoardOrderItemRefuseReq")));
+        // Refused, the second order asks for one wheat instead.
+        Assert.Matches("2\n +Child\n +On\n +Items\n +0\n +Icon\n +Count \"5/1\"", shows[2]);
+        // Delivered, the first waits for its reward; collected, its 30 coins came in.
+        Assert.Matches("1\n +Child\n +Off\n +Collect \\[button\\]", shows[3]);
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
+        Assert.Contains("BarnItemRef=15001 DeltaItemCount=-1", game.ServerLog);
+        Assert.Contains("Value \"1,030\"", shows[4]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheQuestListsSpecialtySlotListsTheInvitedResidentReadyToOrder()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/CallDweller\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+            "frames 30\n" +
+            "click UI Root/Dweller Widget/Child/List/Grid/15003\n" +
+            "frames 30\n" +
+            "click UI Root/Dweller Detail Widget/Child/Invite\n" +
+            "frames 60\n" +
+            "click UI Root/Dweller Detail Widget/Child/Close\n" +
+            "click UI Root/Dweller Widget/Child/Close\n" +
+            "frames 30\n" +
+            "click " + Slots + "0/Icon\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string shown = game.Output.Substring(game.Output.IndexOf("  Dweller Order Widget"));
+        Assert.Matches("15003\n +Face\n +Name \"Farmer\"\n +Owned\n +B\n +Info \\[button\\]\n +Order \\[button\\]", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
