@@ -27,6 +27,8 @@ public class FishingRodWidget : PopupBaseType1
 			int count = stuffStorage.FindItemByRefID(refId);
 			button.Find("Count").GetComponent<UILabel>().text = count.ToNumberString();
 			button.GetComponent<TButtonEnabler>().enableButton = count > 0;
+			button.GetComponent<StorageItemChooseButton>().action = new FishingFloatThrowDrag(attachTarget.gameObject, refId);
+			button.GetComponent<StorageItemChooseButton>().target = attachTarget.gameObject;
 		}
 	}
 

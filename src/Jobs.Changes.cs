@@ -955,7 +955,8 @@ public static partial class Jobs
     }
 
     /// <summary>
-    /// 살림망 변경 정보를 반영합니다.
+    /// 살림망 변경 정보를 반영합니다; a new fish goes first, as the readers take Keepnet[0] as the
+    /// newest catch.
     /// </summary>
     public static IEnumerator ApplyKeepnetChange(List<FishKeepnetChangeBase> changes)
     {
@@ -965,10 +966,12 @@ public static partial class Jobs
         foreach (FishKeepnetChangeBase change in changes)
         {
             if (change.FishKeepnetChangeAdd != null)
-                myAvatar.Keepnet.Add(change.FishKeepnetChangeAdd.NewFish);
+                myAvatar.Keepnet.Insert(0, change.FishKeepnetChangeAdd.NewFish);
             else if (change.FishKeepnetChangeRemove != null && change.FishKeepnetChangeRemove.Index < myAvatar.Keepnet.Count)
                 myAvatar.Keepnet.RemoveAt(change.FishKeepnetChangeRemove.Index);
         }
+        // The HUD's keep net button shows while the net holds a fish.
+        MainHUDWidget.SetDirtySubMenu();
         yield break;
     }
 

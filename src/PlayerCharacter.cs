@@ -24,15 +24,18 @@ public class PlayerCharacter : AvatarCharacter
 	}
 
 	/// <summary>
-	/// Walks to the fishing spot, faces the water and starts casting.
+	/// Walks to the fishing spot, faces the water and takes out the rod: the fishing rod widget
+	/// shows over the fishing target there, its floats ready to be cast.
 	/// </summary>
 	public void DoFishing(CameraController cameraController, Vector3 fishingPos)
 	{
 		cameraController.SetLookAtTarget(transform);
-		MoveTo(MathFunctions.GetLogicPosByPhysicPos(isOutdoor, fishingPos), true, () =>
+		GameObject fishingTarget = ManagerBase<UIManager>.Instance.SetFishingTarget(fishingPos);
+		MoveTo(fishingPos, 3f, () =>
 		{
 			ChangeState(new CharacterStatePlayAnim("fishing_casting01", false), true);
-		});
+			ManagerBase<WidgetManager>.Instance.ShowWidget("Fishing Rod Widget", fishingTarget.transform);
+		}, null);
 	}
 
 	/// <summary>

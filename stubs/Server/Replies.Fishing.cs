@@ -1,0 +1,107 @@
+// Stand-in replies of fishing (see Replies.cs): a cast spends the float and puts a fish of the
+// water's habitat into the keep net (newest first, as the client keeps it) and the town's fish
+// book; a fillet puts fillets into the barn and takes the fish out of the net. The keep net is
+// kept here; the town visit sends its newest fish (AvatarBag.FishKeepnet).
+using System;
+using System.Collections.Generic;
+using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
+
+public static partial class Replies
+{
+    private const int FishFilletRef = 14201;
+    private static List<FishKeepnet> keepnet;
+
+    private static object AnswerFishing(ReqBase req)
+    {
+        if (keepnet == null)
+        {
+            keepnet = new List<FishKeepnet>();
+            if (avatar.FishKeepnet != null)
+            {
+                keepnet.Add(avatar.FishKeepnet);
+            }
+        }
+        switch (req)
+        {
+            case FishingReq fishing:
+            {
+                // The first fish of the habitat, its grade the float's, its size from both.
+                Blueprint.Fish fish = null;
+                foreach (Blueprint.Fish row in tables.Fish.Records.Values)
+                {
+                    if (row.Habitat == fishing.Habitat && (fish == null || row.ID < fish.ID))
+                    {
+                        fish = row;
+                    }
+                }
+                Blueprint.FishingFloat fishingFloat = tables.FishingFloat[fishing.FishingFloatRef];
+                if (fish == null || fishingFloat == null)
+                {
+                    return new FishingAck { Result = FishResult.OverflowStorage };
+                }
+                short grade = (short)Math.Clamp(fishingFloat.Grade, 1, 3);
+                FishKeepnet caught = new FishKeepnet { FishRef = fish.ID, FishGrade = grade, FishSize = 1000 * (fish.FishRarity + grade) };
+                keepnet.Insert(0, caught);
+                avatar.FishKeepnet = caught;
+                return new FishingAck
+                {
+                    Result = FishResult.Success,
+                    BarnChangeList = new List<BarnChangeBase> { Barn(fishing.FishingFloatRef, -1) },
+                    FishKeepnetChangeList = new List<FishKeepnetChangeBase> { new FishKeepnetChangeBase { FishKeepnetChangeAdd = new FishKeepnetChangeAdd { NewFish = caught } } },
+                    FishBookChangeList = new List<FishBookChangeBase> { new FishBookChangeBase { FishBookChangeItem = new FishBookChangeItem { NewItem = BookRecord(caught) } } },
+                };
+            }
+            case FishFilletReq fillet:
+            {
+                // As many fillets as the fish's grade, into the barn while it has room.
+                int index = keepnet.FindIndex(f => f.FishRef == fillet.FishRef && f.FishGrade == fillet.Grade && f.FishSize == fillet.FishSize);
+                if (avatar.BarnInfo.TypeCount + fillet.Grade > avatar.BarnInfo.BarnCapacity)
+                {
+                    return new FishFilletAck { Result = FishResult.OverflowStorage };
+                }
+                FishFilletAck ack = new FishFilletAck { Result = FishResult.Success, BarnChangeList = new List<BarnChangeBase> { Barn(FishFilletRef, fillet.Grade) } };
+                if (index >= 0)
+                {
+                    ack.FishKeepnetChangeList = new List<FishKeepnetChangeBase> { KeepnetRemove(index) };
+                }
+                return ack;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>Takes the fish at that place out of the keep net; the change that says so.</summary>
+    private static FishKeepnetChangeBase KeepnetRemove(int index)
+    {
+        keepnet.RemoveAt(index);
+        avatar.FishKeepnet = keepnet.Count > 0 ? keepnet[0] : null;
+        return new FishKeepnetChangeBase { FishKeepnetChangeRemove = new FishKeepnetChangeRemove { Index = (short)index } };
+    }
+
+    /// <summary>The town's fish book with the catch: the fish's page, its grade's record size raised.</summary>
+    private static FishBookItem BookRecord(FishKeepnet caught)
+    {
+        if (town.FishBook == null)
+        {
+            town.FishBook = new FishBook();
+        }
+        if (town.FishBook.FishBookItemList == null)
+        {
+            town.FishBook.FishBookItemList = new List<FishBookItem>();
+        }
+        FishBookItem item = town.FishBook.FishBookItemList.Find(i => i.FishRef == caught.FishRef);
+        if (item == null)
+        {
+            item = new FishBookItem { FishRef = caught.FishRef, SizeGrade1 = 0, SizeGrade2 = 0, SizeGrade3 = 0, RewardGrade1 = false, RewardGrade2 = false, RewardGrade3 = false };
+            town.FishBook.FishBookItemList.Add(item);
+        }
+        switch (caught.FishGrade)
+        {
+            case 1: item.SizeGrade1 = Math.Max(item.SizeGrade1, caught.FishSize); break;
+            case 2: item.SizeGrade2 = Math.Max(item.SizeGrade2, caught.FishSize); break;
+            default: item.SizeGrade3 = Math.Max(item.SizeGrade3, caught.FishSize); break;
+        }
+        return item;
+    }
+}

@@ -1,0 +1,68 @@
+using System.Threading.Tasks;
+using Xunit;
+
+// Fishing's jobs as a person plays them, on stubs/Server/town.fishing.json: two floats (14001) in
+// the barn, none of the gold ones (14002); the sea and the river beside the pond.
+public class FishingTests
+{
+    const string Cast =
+        "frames 100\n" +
+        "tap World/Ground/Sea\n" +
+        "click UI Root/Target Action Widget/Child/Buttons/FloatThrow\n" +
+        "frames 600\n" +
+        "show\n" +
+        "drag UI Root/Fishing Rod Widget/Child/Buttons/14001 World/Ground/Sea\n" +
+        "frames 60\n" +
+        "show\n";
+
+    // The show that follows the command (up to the next command).
+    static string After(string output, string command)
+    {
+        string shown = output.Substring(output.IndexOf(command) + command.Length);
+        int next = shown.IndexOf("\n> ");
+        return next < 0 ? shown : shown.Substring(0, next);
+    }
+
+    [Fact]
+    public async Task AFloatCastOnTheSeaCatchesASeaFish()
+    {
+        PlayerSession game = await PlayerSession.Play(Cast + "quit\n");
+
+        // The rod widget counted the two floats (the gold one greyed at 0); the cast caught the
+        // sea fish, shown with its name and size as the newest fish of the net (the carp of the
+        // data is older).
+        string rod = After(game.Output, "> frames 600\n> show");
+        Assert.Matches("14001 \\[trigger\\]\n( +.*\n)*? +Count \"2\"", rod);
+        Assert.Matches("14002 \\[trigger\\]\n( +.*\n)*? +Count \"0\"", rod);
+        string result = After(game.Output, "> frames 60\n> show");
+        Assert.Contains("Name \"Mackerel\"", result);
+        Assert.Contains("Size \"3.0kg\"", result);
+        Assert.Contains("UIState FishingResult", result);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheKeepNetShowsItsFishAndAFilletTakesItOut()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/MenuBar\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/1-FishKeepnet\n" +
+            "show\n" +
+            "click UI Root/Fishing Result Widget/Child/Button/FilletButton\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string keepnet = After(game.Output, "/SubMenu/1-FishKeepnet\n> show");
+        Assert.Contains("Name \"Carp\"", keepnet);
+        Assert.Contains("Size \"2.5kg\"", keepnet);
+        // The fillet took the only fish out of the net, its HUD button is gone, and the fillet
+        // went into the barn.
+        string filleted = After(game.Output, "> frames 30\n> show");
+        Assert.DoesNotContain("1-FishKeepnet", filleted);
+        Assert.Contains("UIState Normal", filleted);
+        Assert.Contains("FishFilletAck Result=Success BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=1)]", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
