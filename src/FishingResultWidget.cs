@@ -3,7 +3,7 @@ using QuavaRix.Blueprint;
 
 /// <summary>
 /// The fish just caught, read from the fishing result state: its picture, name, grade and size.
-/// "Button/FilletButton" fillets it into goods; "Button/KeepButton" leaves it in the keep net.
+/// "Button/FilletButton" fillets it into goods; "Button/KeepButton" moves it into the aquarium.
 /// Either closes the result and goes back to the town mode. A fish ref of 0 shows the empty net.
 /// </summary>
 public class FishingResultWidget : PopupBaseType1
@@ -45,16 +45,27 @@ public class FishingResultWidget : PopupBaseType1
 		ManagerBase<UIManager>.Instance.ChangeToBasicState();
 	}
 
+	/// <summary>
+	/// Keeps the fish in the aquarium's tank of its habitat; a full tank answers with the fishing
+	/// message.
+	/// </summary>
 	public void OnClickKeep()
 	{
 		if (IsExpanded())
 		{
 			ManagerBase<UIManager>.Instance.ChangeToBasicState();
+			if (result != null && result.FishRef != 0)
+			{
+				NetworkHelper.SendAquariumFishAdd(result.FishRef, result.FishGrade, result.FishSize);
+			}
 		}
 	}
 
 	void OnNavigateBack()
 	{
-		OnClickKeep();
+		if (IsExpanded())
+		{
+			ManagerBase<UIManager>.Instance.ChangeToBasicState();
+		}
 	}
 }

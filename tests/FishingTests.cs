@@ -65,4 +65,53 @@ public class FishingTests
         Assert.Contains("FishFilletAck Result=Success BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=1)]", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AKeptFishMovesFromTheKeepNetIntoItsTank()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/MenuBar\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/1-FishKeepnet\n" +
+            "click UI Root/Fishing Result Widget/Child/Button/KeepButton\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The carp went into the river tank and out of the net, whose HUD button is gone.
+        Assert.Contains("AquariumFishAddAck Result=Success AquariumChangeList=[AquariumChangeFishAdd(NewFish(FishNo=2 FishRef=14101 Grade=1 FishSize=2500 Habitat=River))] FishKeepnetChangeList=[FishKeepnetChangeRemove(Index=0)]", game.ServerLog);
+        Assert.DoesNotContain("1-FishKeepnet", After(game.Output, "> frames 30\n> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFullSeaTankOpensTheAquariumWhereAReleaseMakesRoom()
+    {
+        PlayerSession game = await PlayerSession.Play(Cast +
+            "click UI Root/Fishing Result Widget/Child/Button/KeepButton\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Fishing Message Widget/Yes\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Aquarium Widget/Child/R/Sea/1/Button\n" +
+            "click UI Root/Aquarium Widget/ReleaseWidget/Child/ReleaseView/Release\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The sea tank holds one fish, so the mackerel is not kept: the message says the tank
+        // is full, and its button opens the aquarium on the sea tank.
+        Assert.Contains("MSG_AquariumFull", After(game.Output, "KeepButton\n> frames 30\n> show"));
+        string aquarium = After(game.Output, "/Yes\n> frames 30\n> show");
+        Assert.Matches("Sea \\[button\\]\n +Active\n +Qty \"1/1\"", aquarium);
+        Assert.Matches("River \\[button\\]\n +Inactive\n +Qty \"0/2\"", aquarium);
+        Assert.Contains("Name \"Mackerel\"", aquarium);
+        Assert.Contains("Fee \"120 / hour\"", aquarium);
+        // Released, the tank is empty.
+        string released = After(game.Output, "/Release\n> frames 30\n> show");
+        Assert.Matches("Sea \\[button\\]\n +Active\n +Qty \"0/1\"", released);
+        Assert.Contains("NoFish", released);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -1,7 +1,8 @@
 // Stand-in replies of fishing (see Replies.cs): a cast spends the float and puts a fish of the
 // water's habitat into the keep net (newest first, as the client keeps it) and the town's fish
-// book; a fillet puts fillets into the barn and takes the fish out of the net. The keep net is
-// kept here; the town visit sends its newest fish (AvatarBag.FishKeepnet).
+// book; a fillet puts fillets into the barn and takes the fish out of the net; a kept fish moves
+// from the net into the aquarium's tank of its habitat (a full tank says so), and a release takes
+// it out. The keep net is kept here; the town visit sends its newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -67,6 +68,46 @@ public static partial class Replies
                 }
                 return ack;
             }
+            case AquariumFishAddReq add:
+            {
+                // The fish goes from the keep net into its habitat's tank while the tank has room.
+                Blueprint.Fish fish = tables.Fish[add.FishRef];
+                Blueprint.Aquarium aquarium = tables.Aquarium[town.Aquarium.AquariumRef];
+                if (town.Aquarium.FishList == null)
+                {
+                    town.Aquarium.FishList = new List<Fish>();
+                }
+                int held = town.Aquarium.FishList.FindAll(f => f.Habitat == fish.Habitat).Count;
+                if (held >= (fish.Habitat == Blueprint.FishHabitat.Sea ? aquarium.SeaFishTank : aquarium.RiverFishTank))
+                {
+                    return new AquariumFishAddAck { Result = fish.Habitat == Blueprint.FishHabitat.Sea ? AquariumResult.OverflowSeaFishTank : AquariumResult.OverflowRiverFishTank };
+                }
+                int fishNo = 1;
+                foreach (Fish f in town.Aquarium.FishList)
+                {
+                    fishNo = Math.Max(fishNo, f.FishNo + 1);
+                }
+                Fish kept = new Fish { FishNo = fishNo, FishRef = add.FishRef, Grade = add.FishGrade, FishSize = add.FishSize, Habitat = fish.Habitat };
+                town.Aquarium.FishList.Add(kept);
+                AquariumFishAddAck ack = new AquariumFishAddAck
+                {
+                    Result = AquariumResult.Success,
+                    AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeFishAdd = new AquariumChangeFishAdd { NewFish = kept } } },
+                };
+                int index = keepnet.FindIndex(f => f.FishRef == add.FishRef && f.FishGrade == add.FishGrade && f.FishSize == add.FishSize);
+                if (index >= 0)
+                {
+                    ack.FishKeepnetChangeList = new List<FishKeepnetChangeBase> { KeepnetRemove(index) };
+                }
+                return ack;
+            }
+            case AquariumFishRemoveReq remove:
+                town.Aquarium.FishList.RemoveAll(f => f.FishNo == remove.FishNo);
+                return new AquariumFishRemoveAck
+                {
+                    Result = AquariumResult.Success,
+                    AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeFishRemove = new AquariumChangeFishRemove { FishNo = remove.FishNo } } },
+                };
         }
         return null;
     }
