@@ -994,11 +994,25 @@ public static partial class Jobs
             FishBookItem item = change.FishBookChangeItem.NewItem;
             FishBookItem old = items.Find(a => a.FishRef == item.FishRef);
             if (old == null)
+            {
                 myAvatar.FishGuidebookNewFish = true;
-            else if (item.SizeGrade1 > old.SizeGrade1 || item.SizeGrade2 > old.SizeGrade2 || item.SizeGrade3 > old.SizeGrade3)
-                myAvatar.FishGuidebookNewRecord = true;
-            Put(items, item, a => a.FishRef == item.FishRef);
+                items.Add(item);
+            }
+            else
+            {
+                if (item.SizeGrade1 > old.SizeGrade1 || item.SizeGrade2 > old.SizeGrade2 || item.SizeGrade3 > old.SizeGrade3)
+                    myAvatar.FishGuidebookNewRecord = true;
+                // Changed in place: the open book and the tutorial hold the entry.
+                old.SizeGrade1 = item.SizeGrade1;
+                old.SizeGrade2 = item.SizeGrade2;
+                old.SizeGrade3 = item.SizeGrade3;
+                old.RewardGrade1 = item.RewardGrade1;
+                old.RewardGrade2 = item.RewardGrade2;
+                old.RewardGrade3 = item.RewardGrade3;
+            }
             myAvatar.FishGuidebookStateChanged = true;
+            if (WidgetManager.Instance.IsWidgetActive("Fish Guidebook Widget"))
+                WidgetManager.Instance.GetWidget<FishGuidebookWidget>("Fish Guidebook Widget").RefreshPage(item.FishRef);
         }
         yield break;
     }

@@ -114,4 +114,33 @@ public class FishingTests
         Assert.Contains("NoFish", released);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheGuidebookShowsTheCarpsRecordAndPaysItsGradeReward()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/FishGuidebook\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FishGuidebookSelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Fish Guidebook Widget/Child/Pages/2/Front/Content/Reward/Grid/1/On/Qty/Icon\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The carp's pages: name, habitat, its record and star, the first grade's reward of one
+        // crystal to claim; the mackerel's page is not caught yet.
+        string book = After(game.Output, "> frames 30\n> show");
+        Assert.Contains("Name \"Carp\"", book);
+        Assert.Contains("Value \"River\"", book);
+        Assert.Matches("Record\n +Value \"2.5kg\"\n +Star\n +1\n", book);
+        Assert.Matches("Grid\n +1\n +On\n +Qty\n +Value \"1\"", book);
+        Assert.Contains("Not caught yet.", book);
+        // Claimed: a check instead of the amount, and the crystal in the HUD (10 + 1).
+        string claimed = After(game.Output, "/Grid/1/On/Qty/Icon\n> frames 30\n> show");
+        Assert.Matches("Grid\n +1\n +On\n +Qty\n +Check\n +2\n", claimed);
+        Assert.Contains("Crystal [button]\n          Value \"11\"", claimed);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -261,7 +261,7 @@ public static class Scenes
         ground.deliveryPot.broken = Obj("Broken", ground.deliveryPot.gameObject).transform;
         ground.deliveryPot.unbroken = Obj("Unbroken", ground.deliveryPot.gameObject, typeof(DeliveryPotUnbroken)).transform;
 
-        ground.fishguideBook = Touchable("FishGuidebook", go, -4, 9, small, typeof(FishGuidebook)).GetComponent<FishGuidebook>();
+        ground.fishguideBook = Touchable("FishGuidebook", go, -4, 9, small, typeof(FishGuidebook), typeof(FishGuidebookActionSelect), typeof(Identity)).GetComponent<FishGuidebook>();
         // The gacha's bird appears on its child "NestSocket".
         ground.gacha = Touchable("Gacha", go, -10, -6, small, typeof(Gacha), typeof(CueBirdNest)).GetComponent<Gacha>();
         Obj("NestSocket", ground.gacha.gameObject);

@@ -2,7 +2,8 @@
 // water's habitat into the keep net (newest first, as the client keeps it) and the town's fish
 // book; a fillet puts fillets into the barn and takes the fish out of the net; a kept fish moves
 // from the net into the aquarium's tank of its habitat (a full tank says so), and a release takes
-// it out. The keep net is kept here; the town visit sends its newest fish (AvatarBag.FishKeepnet).
+// it out; a fish book grade's reward gives its crystals. The keep net is kept here; the town
+// visit sends its newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -100,6 +101,31 @@ public static partial class Replies
                     ack.FishKeepnetChangeList = new List<FishKeepnetChangeBase> { KeepnetRemove(index) };
                 }
                 return ack;
+            }
+            case FishBookItemRewardCollectReq collect:
+            {
+                // The crystals of the fish's grade; the book marks the grade's reward as taken.
+                FishBookItem item = town.FishBook.FishBookItemList.Find(i => i.FishRef == collect.ItemRef);
+                int crystal = 0;
+                foreach (Blueprint.FishGrade grade in tables.FishGrade.Records.Values)
+                {
+                    if (grade.FishID == collect.ItemRef && grade.Grade == collect.Grade)
+                    {
+                        crystal = grade.CrystalReward;
+                    }
+                }
+                switch (collect.Grade)
+                {
+                    case 1: item.RewardGrade1 = true; break;
+                    case 2: item.RewardGrade2 = true; break;
+                    default: item.RewardGrade3 = true; break;
+                }
+                return new FishBookItemRewardCollectAck
+                {
+                    Result = FishBookResult.Ok,
+                    MoneyChangeList = Money(0, crystal, 0),
+                    FishBookChangeList = new List<FishBookChangeBase> { new FishBookChangeBase { FishBookChangeItem = new FishBookChangeItem { NewItem = item } } },
+                };
             }
             case AquariumFishRemoveReq remove:
                 town.Aquarium.FishList.RemoveAll(f => f.FishNo == remove.FishNo);
