@@ -1056,6 +1056,8 @@ public static partial class Jobs
             if (town.FishingContest != null)
                 town.FishingContest.UpdatedAt = NetworkManager.Instance.Now;
         }
+        if (WidgetManager.Instance.IsWidgetActive("Pond Fishing Widget"))
+            WidgetManager.Instance.GetWidget<PondFishingWidget>("Pond Fishing Widget").UpdateContest();
         JobHelper.Run(TrackPondFishingContest());
         yield break;
     }

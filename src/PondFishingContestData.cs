@@ -58,7 +58,8 @@ public class PondFishingContestData
 
     /// <summary>
     /// Replaces PlayerList; PrevRank starts equal to Rank. FishSizeList is shared with the source
-    /// contest's list, so sorting it also reorders the source.
+    /// contest's list, so sorting it also reorders the source; a player with no fish (an empty
+    /// list is not sent) gets an empty one.
     /// </summary>
     public void SetData(PondFishingContest contest)
     {
@@ -77,7 +78,7 @@ public class PondFishingContestData
                     Rank = player.Rank,
                     PrevRank = player.Rank,
                     Nickname = player.Nickname,
-                    FishSizeList = player.FishSizeList,
+                    FishSizeList = player.FishSizeList ?? new List<int>(),
                     RewardFame = player.RewardFame,
                     Rewarded = player.Rewarded
                 });

@@ -67,7 +67,7 @@ public class PondFishingWidget : PopupBaseType1
 	/// <summary>
 	/// The ranking, best first, and the join button while the player may still join.
 	/// </summary>
-	private void UpdateContest()
+	public void UpdateContest()
 	{
 		TownData town = ManagerBase<DataManager>.Instance.GetTown();
 		List<PondFishingPlayerData> players = town.FishingContest != null && town.FishingContest.PlayerList != null
@@ -90,7 +90,7 @@ public class PondFishingWidget : PopupBaseType1
 			slot.gameObject.SetActive(true);
 			slot.Find("Rank").GetComponent<UILabel>().text = players[i].Rank.ToString();
 			slot.Find("Name").GetComponent<UILabel>().text = players[i].Nickname;
-			slot.Find("Weight").GetComponent<UILabel>().text = StringUtil.GetWeight(players[i].GetTotalWeight());
+			slot.Find("Weight").GetComponent<UILabel>().text = StringUtil.GetWeight(players[i].GetTotalWeight() * 0.001f);
 		}
 		rankGrid.Reposition();
 

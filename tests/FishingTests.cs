@@ -143,4 +143,35 @@ public class FishingTests
         Assert.Contains("Crystal [button]\n          Value \"11\"", claimed);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ThePondContestListsItsPlayersTakesThePlayerInAndShowsThePaper()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RUnsafe/H/PondFishing\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Pond Fishing Widget/Child/Contest/Join\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Pond Fishing Widget/Child/Tabs/1/Off/Button\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // Anna and Ben by rank with their total weight, the time left, a Join button.
+        string contest = After(game.Output, "/PondFishing\n> frames 30\n> show");
+        Assert.Matches("Rank \"1\"\n +Name \"Anna\"\n +Weight \"5.0kg\"\n( +.*\n)+ +Rank \"2\"\n +Name \"Ben\"\n +Weight \"2.5kg\"", contest);
+        Assert.Matches("Time \"\\d+d ", contest);
+        Assert.Contains("Join [button]", contest);
+        // Joined: the player is third, with no fish, and Join is gone.
+        string joined = After(game.Output, "/Join\n> frames 30\n> show");
+        Assert.Matches("Rank \"3\"\n +Name \"Player\"\n +Weight \"0.0kg\"", joined);
+        Assert.DoesNotContain("Join [button]", joined);
+        // The paper tab: two papers, an hour to go.
+        string paper = After(game.Output, "/Off/Button\n> frames 30\n> show");
+        Assert.Matches("Paper\n +Count \"2\"\n +Time \"59m", paper);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

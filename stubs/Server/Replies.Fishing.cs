@@ -2,7 +2,8 @@
 // water's habitat into the keep net (newest first, as the client keeps it) and the town's fish
 // book; a fillet puts fillets into the barn and takes the fish out of the net; a kept fish moves
 // from the net into the aquarium's tank of its habitat (a full tank says so), and a release takes
-// it out; a fish book grade's reward gives its crystals. The keep net is kept here; the town
+// it out; a fish book grade's reward gives its crystals; the pond
+// contest takes the player in and gives its paper. The keep net is kept here; the town
 // visit sends its newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
@@ -127,6 +128,28 @@ public static partial class Replies
                     FishBookChangeList = new List<FishBookChangeBase> { new FishBookChangeBase { FishBookChangeItem = new FishBookChangeItem { NewItem = item } } },
                 };
             }
+            case PondFishingContestJoinReq _:
+            {
+                // The player enters the contest last, with no fish yet.
+                PondFishingContest contest = town.PondFishingContest;
+                if (contest == null || contest.WillCloseAt <= DateTime.Now)
+                {
+                    return new PondFishingContestJoinAck { Result = PondFishingContestResult.NotOpened };
+                }
+                if (contest.PlayerList.Find(p => p.PlayerId == avatarID) == null)
+                {
+                    contest.PlayerList.Add(new PondFishingPlayer { PlayerId = avatarID, Nickname = avatar.Nickname, Rank = (short)(contest.PlayerList.Count + 1), FishSizeList = new List<int>(), RewardFame = 0, Rewarded = false });
+                }
+                return new PondFishingContestJoinAck { Result = PondFishingContestResult.Ok, PondFishingContestChangeList = ContestChange() };
+            }
+            case PondFishingContestPaperReq _:
+                // Two papers, good for an hour.
+                return new PondFishingContestPaperAck
+                {
+                    Result = PondFishingContestPaperResult.Success,
+                    PaperItemList = new List<PondFishingPaperItem> { new PondFishingPaperItem(), new PondFishingPaperItem() },
+                    PaperExpireAt = DateTime.Now.AddHours(1),
+                };
             case AquariumFishRemoveReq remove:
                 town.Aquarium.FishList.RemoveAll(f => f.FishNo == remove.FishNo);
                 return new AquariumFishRemoveAck
@@ -136,6 +159,12 @@ public static partial class Replies
                 };
         }
         return null;
+    }
+
+    /// <summary>The town's contest as it stands, as its change.</summary>
+    private static List<PondFishingContestChangeBase> ContestChange()
+    {
+        return new List<PondFishingContestChangeBase> { new PondFishingContestChangeBase { PondFishingContestChangeSet = new PondFishingContestChangeSet { NewContest = town.PondFishingContest } } };
     }
 
     /// <summary>Takes the fish at that place out of the keep net; the change that says so.</summary>
