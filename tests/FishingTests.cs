@@ -174,4 +174,53 @@ public class FishingTests
         Assert.Matches("Paper\n +Count \"2\"\n +Time \"59m", paper);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheRaftComesForCrystalsTakesItsBoxesAndLeavesWithItsCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/Dock\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/ShipStuff\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Raft Wait Widget/Child/Button\n" +
+            "click UI Root/Raft Wait Widget/Child/Button\n" +
+            "frames 90\n" +
+            "show\n" +
+            "click UI Root/Raft Widget/Child/Boxes/11\n" +
+            "click UI Root/Raft Widget/Child/BoxMenu/Supply\n" +
+            "click UI Root/Raft Widget/Child/Close\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/MenuBar\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/1-FishKeepnet\n" +
+            "click UI Root/Fishing Result Widget/Child/Button/FilletButton\n" +
+            "frames 30\n" +
+            "tap World/Ground/Dock\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/ShipStuff\n" +
+            "click UI Root/Raft Widget/Child/Boxes/12\n" +
+            "click UI Root/Raft Widget/Child/BoxMenu/Supply\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Raft Widget/Child/Send\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // Twenty minutes to wait, two crystals to skip.
+        string wait = After(game.Output, "/ShipStuff\n> frames 30\n> show");
+        Assert.Matches("Value \"19m \\d+s\"", wait);
+        Assert.Contains("Button [button]\n        Value \"2\"", wait);
+        // Skipped: the boxes ask two floats (held) and a fillet (none yet, in red); Send waits.
+        string raft = After(game.Output, "> frames 90\n> show");
+        Assert.Matches("11 \\[button\\]\n +Active\n +Icon\n +Count \"2/2\"", raft);
+        Assert.Matches("12 \\[button\\]\n +Active\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"", raft);
+        Assert.Contains("Send [button, disabled]", raft);
+        Assert.Contains("Value \"8\"", raft);
+        // With the carp filleted, both boxes are filled and the raft leaves with 20 coins.
+        string filled = After(game.Output, "/Supply\n> frames 30\n> show");
+        Assert.Matches("12 \\[button\\]\n +Closed\n +Checked", filled);
+        Assert.Contains("Send [button]", filled);
+        Assert.Contains("Value \"1,020\"", After(game.Output, "/Send\n> frames 30\n> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -272,7 +272,7 @@ public static class Scenes
         ground.trainStation = Touchable("TrainStation", go, 4, -14, large, typeof(TrainStation)).GetComponent<TrainStation>();
         Obj("Railroad", ground.trainStation.gameObject);
         ground.roadShop = Touchable("RoadShop", go, 12, 4, large);
-        ground.dock = Touchable("Dock", go, -14, 0, large);
+        ground.dock = Touchable("Dock", go, -14, 0, large, typeof(RaftActionSelect), typeof(Identity));
         // The sea and the river, where a float is cast (the action FloatThrow with its habitat).
         Touchable("Sea", go, -14, 8, small, typeof(FishingActionFloatThrow), typeof(Identity)).GetComponent<FishingActionFloatThrow>().habitat = QuavaRix.Blueprint.FishHabitat.Sea;
         Touchable("River", go, -2, -3, small, typeof(FishingActionFloatThrow), typeof(Identity)).GetComponent<FishingActionFloatThrow>().habitat = QuavaRix.Blueprint.FishHabitat.River;

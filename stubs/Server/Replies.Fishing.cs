@@ -3,7 +3,8 @@
 // book; a fillet puts fillets into the barn and takes the fish out of the net; a kept fish moves
 // from the net into the aquarium's tank of its habitat (a full tank says so), and a release takes
 // it out; a fish book grade's reward gives its crystals; the pond
-// contest takes the player in and gives its paper. The keep net is kept here; the town
+// contest takes the player in and gives its paper; the raft comes now for crystals, takes the items
+// of a box, asks for help, and leaves with its coins. The keep net is kept here; the town
 // visit sends its newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
@@ -150,6 +151,43 @@ public static partial class Replies
                     PaperItemList = new List<PondFishingPaperItem> { new PondFishingPaperItem(), new PondFishingPaperItem() },
                     PaperExpireAt = DateTime.Now.AddHours(1),
                 };
+            case RaftOpenNowReq openNow:
+                if (avatar.Money.Crystal < openNow.CostCrystal)
+                {
+                    return new RaftOpenNowAck { Result = RaftResult.UnderflowCrystal };
+                }
+                town.Raft.WillOpenAt = DateTime.Now;
+                return new RaftOpenNowAck { Result = RaftResult.Success, RaftChangeList = RaftChange(), MoneyChangeList = Money(0, -openNow.CostCrystal, 0) };
+            case RaftBoxSupplyReq supply:
+            {
+                // The box's column (the last digit of its number) takes its items from the barn or
+                // the silo; the box is closed.
+                RaftColumn column = town.Raft.Columns.Find(c => c.ColumnNo == supply.BoxNo % 10);
+                town.Raft.Boxes.Find(b => b.BoxNo == supply.BoxNo).BoxState = RaftBoxState.Closed;
+                RaftBoxSupplyAck ack = new RaftBoxSupplyAck { Result = RaftResult.Success, RaftChangeList = RaftChange() };
+                if (tables.Stuff[column.ItemRef].Type == Blueprint.StuffType.Barn)
+                {
+                    ack.BarnChangeList = new List<BarnChangeBase> { Barn(column.ItemRef, -column.ItemCount) };
+                }
+                else
+                {
+                    ack.SiloChangeList = new List<SiloChangeBase> { Silo(column.ItemRef, -column.ItemCount) };
+                }
+                return ack;
+            }
+            case RaftBoxNeedHelpReq needHelp:
+                town.Raft.Boxes.Find(b => b.BoxNo == needHelp.BoxNo).HelpState = RaftBoxHelpState.NeedHelp;
+                return new RaftBoxNeedHelpAck { Result = RaftResult.Success, RaftChangeList = RaftChange() };
+            case RaftCloseReq close:
+                // The raft leaves with the coins; the next comes in a day with its boxes open.
+                town.Raft.WillOpenAt = DateTime.Now.AddDays(1);
+                foreach (RaftBox box in town.Raft.Boxes)
+                {
+                    box.BoxState = RaftBoxState.Open;
+                    box.HelpState = RaftBoxHelpState.Active;
+                    box.HelperId = 0;
+                }
+                return new RaftCloseAck { Result = RaftResult.Success, RaftChangeList = RaftChange(), MoneyChangeList = Money(close.RewardCoin, 0, 0) };
             case AquariumFishRemoveReq remove:
                 town.Aquarium.FishList.RemoveAll(f => f.FishNo == remove.FishNo);
                 return new AquariumFishRemoveAck
@@ -159,6 +197,12 @@ public static partial class Replies
                 };
         }
         return null;
+    }
+
+    /// <summary>The town's raft as it stands, as its change.</summary>
+    private static List<RaftChangeBase> RaftChange()
+    {
+        return new List<RaftChangeBase> { new RaftChangeBase { RaftChangeSet = new RaftChangeSet { NewRaft = town.Raft } } };
     }
 
     /// <summary>The town's contest as it stands, as its change.</summary>

@@ -452,7 +452,7 @@ public static partial class Replies
 
     /// <summary>
     /// Builds a protocol object from JSON by its property names: numbers, strings, booleans, enums
-    /// (by name or value), DateTime ("now" or a date), TimeSpan, lists and nested structs. The
+    /// (by name or value), DateTime ("now", "now+hh:mm:ss" or a date), TimeSpan, lists and nested structs. The
     /// properties' setters mark the fields as set, so exactly what the file names is sent.
     /// </summary>
     public static object FromJson(JsonElement e, Type t)
@@ -471,6 +471,10 @@ public static partial class Replies
         }
         if (t == typeof(DateTime))
         {
+            if (e.GetString().StartsWith("now+"))
+            {
+                return DateTime.Now + TimeSpan.Parse(e.GetString().Substring(4), CultureInfo.InvariantCulture);
+            }
             return e.GetString() == "now" ? DateTime.Now : DateTime.Parse(e.GetString(), CultureInfo.InvariantCulture);
         }
         if (t == typeof(TimeSpan))
