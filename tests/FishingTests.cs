@@ -223,4 +223,35 @@ public class FishingTests
         Assert.Contains("Value \"1,020\"", After(game.Output, "/Send\n> frames 30\n> show"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheDragonBoatsCrateTakesAFloatAndASecondBoatIsBuiltForItsCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/DeliveryPot\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AirShipStuff\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/0\n" +
+            "click UI Root/DragonBoat Widget/Child/ActionMenu/Supply\n" +
+            "frames 30\n" +
+            "click UI Root/DragonBoat Widget/Child/Boats/2/Empty/Button-Build\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The first boat's crates ask a float (two held) and a gold float (none, in red); the
+        // second boat may be built for 200 coins.
+        string boats = After(game.Output, "/AirShipStuff\n> frames 30\n> show");
+        Assert.Contains("Count \"2/1\"", boats);
+        Assert.Contains("Count \"[FC321D]0[-]/1\"", boats);
+        Assert.Matches("Button-Build \\[button\\]\n +Gold\n +Qty \"200\"", boats);
+        // The float went in (its crate capped), the second boat came with its crates, for 200 coins.
+        string after = After(game.Output, "/Button-Build\n> frames 30\n> show");
+        Assert.Matches("ItemGrid\n +0 \\[button\\]\n +Item\n +Cap\n +Close\n", after);
+        Assert.Matches("2\n +Exist\n +Boat-Send\n", after);
+        Assert.Contains("Value \"800\"", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

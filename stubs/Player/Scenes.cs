@@ -257,9 +257,17 @@ public static class Scenes
 
         // The pot shows its child "Broken" below the level that opens the boat orders, else
         // "Unbroken" with the boats' notes and dragons (none here).
-        ground.deliveryPot = Touchable("DeliveryPot", go, 10, -4, small, typeof(DeliveryPot)).GetComponent<DeliveryPot>();
+        ground.deliveryPot = Touchable("DeliveryPot", go, 10, -4, small, typeof(DeliveryPot), typeof(DragonBoatActionSelect), typeof(Identity)).GetComponent<DeliveryPot>();
         ground.deliveryPot.broken = Obj("Broken", ground.deliveryPot.gameObject).transform;
         ground.deliveryPot.unbroken = Obj("Unbroken", ground.deliveryPot.gameObject, typeof(DeliveryPotUnbroken)).transform;
+        // A note and a dragon for each of the two boats of the Boat table.
+        DeliveryPotUnbroken unbroken = ground.deliveryPot.unbroken.GetComponent<DeliveryPotUnbroken>();
+        unbroken.papers = new List<Transform> { Obj("Paper1", unbroken.gameObject, typeof(Animation)).transform, Obj("Paper2", unbroken.gameObject, typeof(Animation)).transform };
+        unbroken.dragons = new List<Transform> { Obj("Dragon1", unbroken.gameObject).transform, Obj("Dragon2", unbroken.gameObject).transform };
+        foreach (Transform dragon in unbroken.dragons)
+        {
+            Obj("Model", dragon.gameObject, typeof(Animation), typeof(TraitDeliveryDragon));
+        }
 
         ground.fishguideBook = Touchable("FishGuidebook", go, -4, 9, small, typeof(FishGuidebook), typeof(FishGuidebookActionSelect), typeof(Identity)).GetComponent<FishGuidebook>();
         // The gacha's bird appears on its child "NestSocket".

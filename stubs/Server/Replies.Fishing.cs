@@ -4,7 +4,8 @@
 // from the net into the aquarium's tank of its habitat (a full tank says so), and a release takes
 // it out; a fish book grade's reward gives its crystals; the pond
 // contest takes the player in and gives its paper; the raft comes now for crystals, takes the items
-// of a box, asks for help, and leaves with its coins. The keep net is kept here; the town
+// of a box, asks for help, and leaves with its coins; a dragon boat is added for its coins and
+// its crates take their items. The keep net is kept here; the town
 // visit sends its newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
@@ -188,6 +189,30 @@ public static partial class Replies
                     box.HelperId = 0;
                 }
                 return new RaftCloseAck { Result = RaftResult.Success, RaftChangeList = RaftChange(), MoneyChangeList = Money(close.RewardCoin, 0, 0) };
+            case BoatAddReq add:
+            {
+                // A new boat for its coins, asking a float in each of its two crates.
+                Blueprint.Boat row = tables.Boat[add.BoatRef];
+                if (avatar.Money.Coin < row.PriceCoin)
+                {
+                    return new BoatAddAck { Result = BoatResult.UnderflowMoney };
+                }
+                Boat boat = new Boat { BoatRef = add.BoatRef, BoatState = (BoatState)1, BoxList = new List<BoatBox>() };
+                for (short no = 1; no <= 2; no++)
+                {
+                    boat.BoxList.Add(new BoatBox { BoxNo = no, BoxState = BoatBoxState.Open, HelpState = (BoatBoxHelpState)1, HelperId = 0, ItemRef = 14001, ItemCount = 1 });
+                }
+                town.BoatList.Add(boat);
+                return new BoatAddAck { Result = BoatResult.OK, MoneyChangeList = Money(-row.PriceCoin, 0, 0), BoatChangeList = BoatChange(boat) };
+            }
+            case BoatBoxSupplyReq supply:
+            {
+                // The crate takes its items from the barn and is closed.
+                Boat boat = town.BoatList.Find(b => b.BoatRef == supply.BoatRef);
+                BoatBox box = boat.BoxList.Find(b => b.BoxNo == supply.BoxNo);
+                box.BoxState = BoatBoxState.Closed;
+                return new BoatBoxSupplyAck { Result = BoatResult.OK, BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) }, BoatChangeList = BoatChange(boat) };
+            }
             case AquariumFishRemoveReq remove:
                 town.Aquarium.FishList.RemoveAll(f => f.FishNo == remove.FishNo);
                 return new AquariumFishRemoveAck
@@ -197,6 +222,12 @@ public static partial class Replies
                 };
         }
         return null;
+    }
+
+    /// <summary>A boat of the town as it stands, as its change.</summary>
+    private static List<BoatChangeBase> BoatChange(Boat boat)
+    {
+        return new List<BoatChangeBase> { new BoatChangeBase { BoatChangeSet = new BoatChangeSet { NewBoat = boat } } };
     }
 
     /// <summary>The town's raft as it stands, as its change.</summary>
