@@ -156,7 +156,7 @@ public class FishingTests
             "frames 30\n" +
             "show\n" +
             "click UI Root/Pond Fishing Widget/Child/Tabs/1/Off/Button\n" +
-            "frames 30\n" +
+            "frames 100\n" +
             "show\n" +
             "quit\n");
 
@@ -170,7 +170,7 @@ public class FishingTests
         Assert.Matches("Rank \"3\"\n +Name \"Player\"\n +Weight \"0.0kg\"", joined);
         Assert.DoesNotContain("Join [button]", joined);
         // The paper tab: two papers, an hour to go.
-        string paper = After(game.Output, "/Off/Button\n> frames 30\n> show");
+        string paper = After(game.Output, "/Off/Button\n> frames 100\n> show");
         Assert.Matches("Paper\n +Count \"2\"\n +Time \"59m", paper);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
@@ -252,6 +252,42 @@ public class FishingTests
         Assert.Matches("ItemGrid\n +0 \\[button\\]\n +Item\n +Cap\n +Close\n", after);
         Assert.Matches("2\n +Exist\n +Boat-Send\n", after);
         Assert.Contains("Value \"800\"", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFishReeledInFromThePondJoinsThePlayersContestRecord()
+    {
+        string reel = "";
+        for (int i = 0; i < 7; i++)
+        {
+            // Each drag holds the reel for a moment; the line slackens between them.
+            reel += "drag UI Root/Pond Fishing Reel Widget UI Root/Pond Fishing Reel Widget/Child/Tension\n";
+        }
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RUnsafe/H/PondFishing\n" +
+            "click UI Root/Pond Fishing Widget/Child/Contest/Join\n" +
+            "click UI Root/Pond Fishing Widget/Child/Close\n" +
+            "frames 30\n" +
+            "tap World/Ground/Pond\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/PondSelect\n" +
+            "frames 10\n" +
+            "show\n" +
+            reel +
+            "frames 30\n" +
+            "click UI Root/Main HUD Widget/RUnsafe/H/PondFishing\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The carp bit: the reel's gauges show.
+        string reeling = After(game.Output, "/PondSelect\n> frames 10\n> show");
+        Assert.Matches("Pond Fishing Reel Widget\n +Child\n +Distance\n +Tension\n", reeling);
+        Assert.Contains("UIState PondFishing", reeling);
+        // Landed, its 1.5 kg are the player's in the contest.
+        string contest = After(game.Output, "/RUnsafe/H/PondFishing\n> frames 30\n> show");
+        Assert.Matches("Rank \"3\"\n +Name \"Player\"\n +Weight \"1.5kg\"", contest);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -242,7 +242,7 @@ public static class Scenes
         Vector3 large = new Vector3(4f, 4f, 4f);
 
         // The pond's water is its child "WaterCollider", caught fish come up at the spawn point.
-        ground.pond = Touchable("Pond", go, -8, 6, small, typeof(Pond)).GetComponent<Pond>();
+        ground.pond = Touchable("Pond", go, -8, 6, small, typeof(Pond), typeof(PondActionSelect), typeof(Identity)).GetComponent<Pond>();
         GameObject water = Place("WaterCollider", ground.pond.gameObject, -8, 6);
         water.layer = LayerMask.NameToLayer("Water");
         BoxCollider waterBox = water.AddComponent<BoxCollider>();

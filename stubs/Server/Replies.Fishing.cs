@@ -5,7 +5,7 @@
 // it out; a fish book grade's reward gives its crystals; the pond
 // contest takes the player in and gives its paper; the raft comes now for crystals, takes the items
 // of a box, asks for help, and leaves with its coins; a dragon boat is added for its coins and
-// its crates take their items. The keep net is kept here; the town
+// its crates take their items; in the pond the carp bites, and a landed one joins the contest record. The keep net is kept here; the town
 // visit sends its newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
@@ -212,6 +212,19 @@ public static partial class Replies
                 BoatBox box = boat.BoxList.Find(b => b.BoxNo == supply.BoxNo);
                 box.BoxState = BoatBoxState.Closed;
                 return new BoatBoxSupplyAck { Result = BoatResult.OK, BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) }, BoatChangeList = BoatChange(boat) };
+            }
+            case PondFishingPlayBeginReq _:
+                // The carp bites, one and a half kilos.
+                return new PondFishingPlayBeginAck { Result = PondFishingContestResult.Ok, FishRef = 14101, FishSize = 1500 };
+            case PondFishingPlayEndReq end:
+            {
+                // A landed fish joins the player's contest record.
+                PondFishingPlayer me = town.PondFishingContest.PlayerList.Find(p => p.PlayerId == avatarID);
+                if (end.PlayResult == PondFishingPlayResult.Catch && me != null)
+                {
+                    me.FishSizeList.Add(end.FishSize);
+                }
+                return new PondFishingPlayEndAck { Result = PondFishingContestResult.Ok, PondFishingContestChangeList = ContestChange() };
             }
             case AquariumFishRemoveReq remove:
                 town.Aquarium.FishList.RemoveAll(f => f.FishNo == remove.FishNo);
