@@ -2,11 +2,11 @@
 // water's habitat into the keep net (newest first, as the client keeps it) and the town's fish
 // book; a fillet puts fillets into the barn and takes the fish out of the net; a kept fish moves
 // from the net into the aquarium's tank of its habitat (a full tank says so), and a release takes
-// it out; a fish book grade's reward gives its crystals; the pond
-// contest takes the player in and gives its paper; the raft comes now for crystals, takes the items
-// of a box, asks for help, and leaves with its coins; a dragon boat is added for its coins and
-// its crates take their items; in the pond the carp bites, and a landed one joins the contest record. The keep net is kept here; the town
-// visit sends its newest fish (AvatarBag.FishKeepnet).
+// it out; a fish book grade's reward gives its crystals; the pond contest takes the player in and
+// gives its paper; in the pond the carp bites, and a landed one joins the contest record; the raft
+// comes now for crystals, takes the items of a box, asks for help, and leaves with its coins; a
+// dragon boat is added for its coins and its crates take their items. The keep net is kept here;
+// the town visit sends its newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
