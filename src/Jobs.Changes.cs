@@ -955,7 +955,8 @@ public static partial class Jobs
     }
 
     /// <summary>
-    /// 살림망 변경 정보를 반영합니다.
+    /// 살림망 변경 정보를 반영합니다; a new fish goes first, as the readers take Keepnet[0] as the
+    /// newest catch.
     /// </summary>
     public static IEnumerator ApplyKeepnetChange(List<FishKeepnetChangeBase> changes)
     {
@@ -965,10 +966,12 @@ public static partial class Jobs
         foreach (FishKeepnetChangeBase change in changes)
         {
             if (change.FishKeepnetChangeAdd != null)
-                myAvatar.Keepnet.Add(change.FishKeepnetChangeAdd.NewFish);
+                myAvatar.Keepnet.Insert(0, change.FishKeepnetChangeAdd.NewFish);
             else if (change.FishKeepnetChangeRemove != null && change.FishKeepnetChangeRemove.Index < myAvatar.Keepnet.Count)
                 myAvatar.Keepnet.RemoveAt(change.FishKeepnetChangeRemove.Index);
         }
+        // The HUD's keep net button shows while the net holds a fish.
+        MainHUDWidget.SetDirtySubMenu();
         yield break;
     }
 
@@ -991,11 +994,25 @@ public static partial class Jobs
             FishBookItem item = change.FishBookChangeItem.NewItem;
             FishBookItem old = items.Find(a => a.FishRef == item.FishRef);
             if (old == null)
+            {
                 myAvatar.FishGuidebookNewFish = true;
-            else if (item.SizeGrade1 > old.SizeGrade1 || item.SizeGrade2 > old.SizeGrade2 || item.SizeGrade3 > old.SizeGrade3)
-                myAvatar.FishGuidebookNewRecord = true;
-            Put(items, item, a => a.FishRef == item.FishRef);
+                items.Add(item);
+            }
+            else
+            {
+                if (item.SizeGrade1 > old.SizeGrade1 || item.SizeGrade2 > old.SizeGrade2 || item.SizeGrade3 > old.SizeGrade3)
+                    myAvatar.FishGuidebookNewRecord = true;
+                // Changed in place: the open book and the tutorial hold the entry.
+                old.SizeGrade1 = item.SizeGrade1;
+                old.SizeGrade2 = item.SizeGrade2;
+                old.SizeGrade3 = item.SizeGrade3;
+                old.RewardGrade1 = item.RewardGrade1;
+                old.RewardGrade2 = item.RewardGrade2;
+                old.RewardGrade3 = item.RewardGrade3;
+            }
             myAvatar.FishGuidebookStateChanged = true;
+            if (WidgetManager.Instance.IsWidgetActive("Fish Guidebook Widget"))
+                WidgetManager.Instance.GetWidget<FishGuidebookWidget>("Fish Guidebook Widget").RefreshPage(item.FishRef);
         }
         yield break;
     }
@@ -1039,6 +1056,8 @@ public static partial class Jobs
             if (town.FishingContest != null)
                 town.FishingContest.UpdatedAt = NetworkManager.Instance.Now;
         }
+        if (WidgetManager.Instance.IsWidgetActive("Pond Fishing Widget"))
+            WidgetManager.Instance.GetWidget<PondFishingWidget>("Pond Fishing Widget").UpdateContest();
         JobHelper.Run(TrackPondFishingContest());
         yield break;
     }

@@ -258,7 +258,7 @@ public static class Scenes
         Vector3 large = new Vector3(4f, 4f, 4f);
 
         // The pond's water is its child "WaterCollider", caught fish come up at the spawn point.
-        ground.pond = Touchable("Pond", go, -8, 6, small, typeof(Pond)).GetComponent<Pond>();
+        ground.pond = Touchable("Pond", go, -8, 6, small, typeof(Pond), typeof(PondActionSelect), typeof(Identity)).GetComponent<Pond>();
         GameObject water = Place("WaterCollider", ground.pond.gameObject, -8, 6);
         water.layer = LayerMask.NameToLayer("Water");
         BoxCollider waterBox = water.AddComponent<BoxCollider>();
@@ -273,11 +273,19 @@ public static class Scenes
 
         // The pot shows its child "Broken" below the level that opens the boat orders, else
         // "Unbroken" with the boats' notes and dragons (none here).
-        ground.deliveryPot = Touchable("DeliveryPot", go, 10, -4, small, typeof(DeliveryPot)).GetComponent<DeliveryPot>();
+        ground.deliveryPot = Touchable("DeliveryPot", go, 10, -4, small, typeof(DeliveryPot), typeof(DragonBoatActionSelect), typeof(Identity)).GetComponent<DeliveryPot>();
         ground.deliveryPot.broken = Obj("Broken", ground.deliveryPot.gameObject).transform;
         ground.deliveryPot.unbroken = Obj("Unbroken", ground.deliveryPot.gameObject, typeof(DeliveryPotUnbroken)).transform;
+        // A note and a dragon for each of the two boats of the Boat table.
+        DeliveryPotUnbroken unbroken = ground.deliveryPot.unbroken.GetComponent<DeliveryPotUnbroken>();
+        unbroken.papers = new List<Transform> { Obj("Paper1", unbroken.gameObject, typeof(Animation)).transform, Obj("Paper2", unbroken.gameObject, typeof(Animation)).transform };
+        unbroken.dragons = new List<Transform> { Obj("Dragon1", unbroken.gameObject).transform, Obj("Dragon2", unbroken.gameObject).transform };
+        foreach (Transform dragon in unbroken.dragons)
+        {
+            Obj("Model", dragon.gameObject, typeof(Animation), typeof(TraitDeliveryDragon));
+        }
 
-        ground.fishguideBook = Touchable("FishGuidebook", go, -4, 9, small, typeof(FishGuidebook)).GetComponent<FishGuidebook>();
+        ground.fishguideBook = Touchable("FishGuidebook", go, -4, 9, small, typeof(FishGuidebook), typeof(FishGuidebookActionSelect), typeof(Identity)).GetComponent<FishGuidebook>();
         // The gacha's bird appears on its child "NestSocket".
         ground.gacha = Touchable("Gacha", go, -10, -6, small, typeof(Gacha), typeof(CueBirdNest)).GetComponent<Gacha>();
         Obj("NestSocket", ground.gacha.gameObject);
@@ -288,7 +296,10 @@ public static class Scenes
         ground.trainStation = Touchable("TrainStation", go, 4, -14, large, typeof(TrainStation)).GetComponent<TrainStation>();
         Obj("Railroad", ground.trainStation.gameObject);
         ground.roadShop = Touchable("RoadShop", go, 12, 4, large);
-        ground.dock = Touchable("Dock", go, -14, 0, large);
+        ground.dock = Touchable("Dock", go, -14, 0, large, typeof(RaftActionSelect), typeof(Identity));
+        // The sea and the river, where a float is cast (the action FloatThrow with its habitat).
+        Touchable("Sea", go, -14, 8, small, typeof(FishingActionFloatThrow), typeof(Identity)).GetComponent<FishingActionFloatThrow>().habitat = QuavaRix.Blueprint.FishHabitat.Sea;
+        Touchable("River", go, -2, -3, small, typeof(FishingActionFloatThrow), typeof(Identity)).GetComponent<FishingActionFloatThrow>().habitat = QuavaRix.Blueprint.FishHabitat.River;
         return go;
     }
 

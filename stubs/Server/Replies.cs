@@ -17,6 +17,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using QuavaRix;
@@ -85,6 +86,16 @@ public static partial class Replies
                     Merge(town, partTown);
                 }
             }
+        }
+        // The silo's and the barn's TypeCount is the count of all their items, whichever files
+        // hold them.
+        if (parts.Length > 0 && avatar.SiloInfo != null && avatar.SiloInfo.SiloItemList != null)
+        {
+            avatar.SiloInfo.TypeCount = avatar.SiloInfo.SiloItemList.Sum(item => item.SiloItemCount);
+        }
+        if (parts.Length > 0 && avatar.BarnInfo != null && avatar.BarnInfo.BarnItemList != null)
+        {
+            avatar.BarnInfo.TypeCount = avatar.BarnInfo.BarnItemList.Sum(item => item.BarnItemCount);
         }
         foreach (MethodInfo answer in typeof(Replies).GetMethods(BindingFlags.Static | BindingFlags.NonPublic))
         {
@@ -453,7 +464,7 @@ public static partial class Replies
 
     /// <summary>
     /// Builds a protocol object from JSON by its property names: numbers, strings, booleans, enums
-    /// (by name or value), DateTime ("now" or a date), TimeSpan, lists and nested structs. The
+    /// (by name or value), DateTime ("now", "now+hh:mm:ss" or a date), TimeSpan, lists and nested structs. The
     /// properties' setters mark the fields as set, so exactly what the file names is sent.
     /// </summary>
     public static object FromJson(JsonElement e, Type t)
@@ -472,6 +483,10 @@ public static partial class Replies
         }
         if (t == typeof(DateTime))
         {
+            if (e.GetString().StartsWith("now+"))
+            {
+                return DateTime.Now + TimeSpan.Parse(e.GetString().Substring(4), CultureInfo.InvariantCulture);
+            }
             return e.GetString() == "now" ? DateTime.Now : DateTime.Parse(e.GetString(), CultureInfo.InvariantCulture);
         }
         if (t == typeof(TimeSpan))

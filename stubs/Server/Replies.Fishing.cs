@@ -1,0 +1,291 @@
+// Stand-in replies of fishing (see Replies.cs): a cast spends the float and puts a fish of the
+// water's habitat into the keep net (newest first, as the client keeps it) and the town's fish
+// book; a fillet puts fillets into the barn and takes the fish out of the net; a kept fish moves
+// from the net into the aquarium's tank of its habitat (a full tank says so), and a release takes
+// it out; a fish book grade's reward gives its crystals; the pond contest takes the player in and
+// gives its paper; in the pond the carp bites, and a landed one joins the contest record; the raft
+// comes now for crystals, takes the items of a box, asks for help, and leaves with its coins; a
+// dragon boat is added for its coins and its crates take their items. The keep net is kept here;
+// the town visit sends its newest fish (AvatarBag.FishKeepnet).
+using System;
+using System.Collections.Generic;
+using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
+
+public static partial class Replies
+{
+    private const int FishFilletRef = 14201;
+    private static List<FishKeepnet> keepnet;
+
+    private static object AnswerFishing(ReqBase req)
+    {
+        if (keepnet == null)
+        {
+            keepnet = new List<FishKeepnet>();
+            if (avatar.FishKeepnet != null)
+            {
+                keepnet.Add(avatar.FishKeepnet);
+            }
+        }
+        switch (req)
+        {
+            case FishingReq fishing:
+            {
+                // The first fish of the habitat, its grade the float's, its size from both.
+                Blueprint.Fish fish = null;
+                foreach (Blueprint.Fish row in tables.Fish.Records.Values)
+                {
+                    if (row.Habitat == fishing.Habitat && (fish == null || row.ID < fish.ID))
+                    {
+                        fish = row;
+                    }
+                }
+                Blueprint.FishingFloat fishingFloat = tables.FishingFloat[fishing.FishingFloatRef];
+                if (fish == null || fishingFloat == null)
+                {
+                    return new FishingAck { Result = FishResult.OverflowStorage };
+                }
+                short grade = (short)Math.Clamp(fishingFloat.Grade, 1, 3);
+                FishKeepnet caught = new FishKeepnet { FishRef = fish.ID, FishGrade = grade, FishSize = 1000 * (fish.FishRarity + grade) };
+                keepnet.Insert(0, caught);
+                avatar.FishKeepnet = caught;
+                return new FishingAck
+                {
+                    Result = FishResult.Success,
+                    BarnChangeList = new List<BarnChangeBase> { Barn(fishing.FishingFloatRef, -1) },
+                    FishKeepnetChangeList = new List<FishKeepnetChangeBase> { new FishKeepnetChangeBase { FishKeepnetChangeAdd = new FishKeepnetChangeAdd { NewFish = caught } } },
+                    FishBookChangeList = new List<FishBookChangeBase> { new FishBookChangeBase { FishBookChangeItem = new FishBookChangeItem { NewItem = BookRecord(caught) } } },
+                };
+            }
+            case FishFilletReq fillet:
+            {
+                // As many fillets as the fish's grade, into the barn while it has room.
+                int index = keepnet.FindIndex(f => f.FishRef == fillet.FishRef && f.FishGrade == fillet.Grade && f.FishSize == fillet.FishSize);
+                if (avatar.BarnInfo.TypeCount + fillet.Grade > avatar.BarnInfo.BarnCapacity)
+                {
+                    return new FishFilletAck { Result = FishResult.OverflowStorage };
+                }
+                FishFilletAck ack = new FishFilletAck { Result = FishResult.Success, BarnChangeList = new List<BarnChangeBase> { Barn(FishFilletRef, fillet.Grade) } };
+                if (index >= 0)
+                {
+                    ack.FishKeepnetChangeList = new List<FishKeepnetChangeBase> { KeepnetRemove(index) };
+                }
+                return ack;
+            }
+            case AquariumFishAddReq add:
+            {
+                // The fish goes from the keep net into its habitat's tank while the tank has room.
+                Blueprint.Fish fish = tables.Fish[add.FishRef];
+                Blueprint.Aquarium aquarium = tables.Aquarium[town.Aquarium.AquariumRef];
+                if (town.Aquarium.FishList == null)
+                {
+                    town.Aquarium.FishList = new List<Fish>();
+                }
+                int held = town.Aquarium.FishList.FindAll(f => f.Habitat == fish.Habitat).Count;
+                if (held >= (fish.Habitat == Blueprint.FishHabitat.Sea ? aquarium.SeaFishTank : aquarium.RiverFishTank))
+                {
+                    return new AquariumFishAddAck { Result = fish.Habitat == Blueprint.FishHabitat.Sea ? AquariumResult.OverflowSeaFishTank : AquariumResult.OverflowRiverFishTank };
+                }
+                int fishNo = 1;
+                foreach (Fish f in town.Aquarium.FishList)
+                {
+                    fishNo = Math.Max(fishNo, f.FishNo + 1);
+                }
+                Fish kept = new Fish { FishNo = fishNo, FishRef = add.FishRef, Grade = add.FishGrade, FishSize = add.FishSize, Habitat = fish.Habitat };
+                town.Aquarium.FishList.Add(kept);
+                AquariumFishAddAck ack = new AquariumFishAddAck
+                {
+                    Result = AquariumResult.Success,
+                    AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeFishAdd = new AquariumChangeFishAdd { NewFish = kept } } },
+                };
+                int index = keepnet.FindIndex(f => f.FishRef == add.FishRef && f.FishGrade == add.FishGrade && f.FishSize == add.FishSize);
+                if (index >= 0)
+                {
+                    ack.FishKeepnetChangeList = new List<FishKeepnetChangeBase> { KeepnetRemove(index) };
+                }
+                return ack;
+            }
+            case FishBookItemRewardCollectReq collect:
+            {
+                // The crystals of the fish's grade; the book marks the grade's reward as taken.
+                FishBookItem item = town.FishBook.FishBookItemList.Find(i => i.FishRef == collect.ItemRef);
+                int crystal = 0;
+                foreach (Blueprint.FishGrade grade in tables.FishGrade.Records.Values)
+                {
+                    if (grade.FishID == collect.ItemRef && grade.Grade == collect.Grade)
+                    {
+                        crystal = grade.CrystalReward;
+                    }
+                }
+                switch (collect.Grade)
+                {
+                    case 1: item.RewardGrade1 = true; break;
+                    case 2: item.RewardGrade2 = true; break;
+                    default: item.RewardGrade3 = true; break;
+                }
+                return new FishBookItemRewardCollectAck
+                {
+                    Result = FishBookResult.Ok,
+                    MoneyChangeList = Money(0, crystal, 0),
+                    FishBookChangeList = new List<FishBookChangeBase> { new FishBookChangeBase { FishBookChangeItem = new FishBookChangeItem { NewItem = item } } },
+                };
+            }
+            case PondFishingContestJoinReq _:
+            {
+                // The player enters the contest last, with no fish yet.
+                PondFishingContest contest = town.PondFishingContest;
+                if (contest == null || contest.WillCloseAt <= DateTime.Now)
+                {
+                    return new PondFishingContestJoinAck { Result = PondFishingContestResult.NotOpened };
+                }
+                if (contest.PlayerList.Find(p => p.PlayerId == avatarID) == null)
+                {
+                    contest.PlayerList.Add(new PondFishingPlayer { PlayerId = avatarID, Nickname = avatar.Nickname, Rank = (short)(contest.PlayerList.Count + 1), FishSizeList = new List<int>(), RewardFame = 0, Rewarded = false });
+                }
+                return new PondFishingContestJoinAck { Result = PondFishingContestResult.Ok, PondFishingContestChangeList = ContestChange() };
+            }
+            case PondFishingContestPaperReq _:
+                // Two papers, good for an hour.
+                return new PondFishingContestPaperAck
+                {
+                    Result = PondFishingContestPaperResult.Success,
+                    PaperItemList = new List<PondFishingPaperItem> { new PondFishingPaperItem(), new PondFishingPaperItem() },
+                    PaperExpireAt = DateTime.Now.AddHours(1),
+                };
+            case RaftOpenNowReq openNow:
+                if (avatar.Money.Crystal < openNow.CostCrystal)
+                {
+                    return new RaftOpenNowAck { Result = RaftResult.UnderflowCrystal };
+                }
+                town.Raft.WillOpenAt = DateTime.Now;
+                return new RaftOpenNowAck { Result = RaftResult.Success, RaftChangeList = RaftChange(), MoneyChangeList = Money(0, -openNow.CostCrystal, 0) };
+            case RaftBoxSupplyReq supply:
+            {
+                // The box's column (the last digit of its number) takes its items from the barn or
+                // the silo; the box is closed.
+                RaftColumn column = town.Raft.Columns.Find(c => c.ColumnNo == supply.BoxNo % 10);
+                town.Raft.Boxes.Find(b => b.BoxNo == supply.BoxNo).BoxState = RaftBoxState.Closed;
+                RaftBoxSupplyAck ack = new RaftBoxSupplyAck { Result = RaftResult.Success, RaftChangeList = RaftChange() };
+                if (tables.Stuff[column.ItemRef].Type == Blueprint.StuffType.Barn)
+                {
+                    ack.BarnChangeList = new List<BarnChangeBase> { Barn(column.ItemRef, -column.ItemCount) };
+                }
+                else
+                {
+                    ack.SiloChangeList = new List<SiloChangeBase> { Silo(column.ItemRef, -column.ItemCount) };
+                }
+                return ack;
+            }
+            case RaftBoxNeedHelpReq needHelp:
+                town.Raft.Boxes.Find(b => b.BoxNo == needHelp.BoxNo).HelpState = RaftBoxHelpState.NeedHelp;
+                return new RaftBoxNeedHelpAck { Result = RaftResult.Success, RaftChangeList = RaftChange() };
+            case RaftCloseReq close:
+                // The raft leaves with the coins; the next comes in a day with its boxes open.
+                town.Raft.WillOpenAt = DateTime.Now.AddDays(1);
+                foreach (RaftBox box in town.Raft.Boxes)
+                {
+                    box.BoxState = RaftBoxState.Open;
+                    box.HelpState = RaftBoxHelpState.Active;
+                    box.HelperId = 0;
+                }
+                return new RaftCloseAck { Result = RaftResult.Success, RaftChangeList = RaftChange(), MoneyChangeList = Money(close.RewardCoin, 0, 0) };
+            case BoatAddReq add:
+            {
+                // A new boat for its coins, asking a float in each of its two crates.
+                Blueprint.Boat row = tables.Boat[add.BoatRef];
+                if (avatar.Money.Coin < row.PriceCoin)
+                {
+                    return new BoatAddAck { Result = BoatResult.UnderflowMoney };
+                }
+                Boat boat = new Boat { BoatRef = add.BoatRef, BoatState = (BoatState)1, BoxList = new List<BoatBox>() };
+                for (short no = 1; no <= 2; no++)
+                {
+                    boat.BoxList.Add(new BoatBox { BoxNo = no, BoxState = BoatBoxState.Open, HelpState = (BoatBoxHelpState)1, HelperId = 0, ItemRef = 14001, ItemCount = 1 });
+                }
+                town.BoatList.Add(boat);
+                return new BoatAddAck { Result = BoatResult.OK, MoneyChangeList = Money(-row.PriceCoin, 0, 0), BoatChangeList = BoatChange(boat) };
+            }
+            case BoatBoxSupplyReq supply:
+            {
+                // The crate takes its items from the barn and is closed.
+                Boat boat = town.BoatList.Find(b => b.BoatRef == supply.BoatRef);
+                BoatBox box = boat.BoxList.Find(b => b.BoxNo == supply.BoxNo);
+                box.BoxState = BoatBoxState.Closed;
+                return new BoatBoxSupplyAck { Result = BoatResult.OK, BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) }, BoatChangeList = BoatChange(boat) };
+            }
+            case PondFishingPlayBeginReq _:
+                // The carp bites, one and a half kilos.
+                return new PondFishingPlayBeginAck { Result = PondFishingContestResult.Ok, FishRef = 14101, FishSize = 1500 };
+            case PondFishingPlayEndReq end:
+            {
+                // A landed fish joins the player's contest record.
+                PondFishingPlayer me = town.PondFishingContest.PlayerList.Find(p => p.PlayerId == avatarID);
+                if (end.PlayResult == PondFishingPlayResult.Catch && me != null)
+                {
+                    me.FishSizeList.Add(end.FishSize);
+                }
+                return new PondFishingPlayEndAck { Result = PondFishingContestResult.Ok, PondFishingContestChangeList = ContestChange() };
+            }
+            case AquariumFishRemoveReq remove:
+                town.Aquarium.FishList.RemoveAll(f => f.FishNo == remove.FishNo);
+                return new AquariumFishRemoveAck
+                {
+                    Result = AquariumResult.Success,
+                    AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeFishRemove = new AquariumChangeFishRemove { FishNo = remove.FishNo } } },
+                };
+        }
+        return null;
+    }
+
+    /// <summary>A boat of the town as it stands, as its change.</summary>
+    private static List<BoatChangeBase> BoatChange(Boat boat)
+    {
+        return new List<BoatChangeBase> { new BoatChangeBase { BoatChangeSet = new BoatChangeSet { NewBoat = boat } } };
+    }
+
+    /// <summary>The town's raft as it stands, as its change.</summary>
+    private static List<RaftChangeBase> RaftChange()
+    {
+        return new List<RaftChangeBase> { new RaftChangeBase { RaftChangeSet = new RaftChangeSet { NewRaft = town.Raft } } };
+    }
+
+    /// <summary>The town's contest as it stands, as its change.</summary>
+    private static List<PondFishingContestChangeBase> ContestChange()
+    {
+        return new List<PondFishingContestChangeBase> { new PondFishingContestChangeBase { PondFishingContestChangeSet = new PondFishingContestChangeSet { NewContest = town.PondFishingContest } } };
+    }
+
+    /// <summary>Takes the fish at that place out of the keep net; the change that says so.</summary>
+    private static FishKeepnetChangeBase KeepnetRemove(int index)
+    {
+        keepnet.RemoveAt(index);
+        avatar.FishKeepnet = keepnet.Count > 0 ? keepnet[0] : null;
+        return new FishKeepnetChangeBase { FishKeepnetChangeRemove = new FishKeepnetChangeRemove { Index = (short)index } };
+    }
+
+    /// <summary>The town's fish book with the catch: the fish's page, its grade's record size raised.</summary>
+    private static FishBookItem BookRecord(FishKeepnet caught)
+    {
+        if (town.FishBook == null)
+        {
+            town.FishBook = new FishBook();
+        }
+        if (town.FishBook.FishBookItemList == null)
+        {
+            town.FishBook.FishBookItemList = new List<FishBookItem>();
+        }
+        FishBookItem item = town.FishBook.FishBookItemList.Find(i => i.FishRef == caught.FishRef);
+        if (item == null)
+        {
+            item = new FishBookItem { FishRef = caught.FishRef, SizeGrade1 = 0, SizeGrade2 = 0, SizeGrade3 = 0, RewardGrade1 = false, RewardGrade2 = false, RewardGrade3 = false };
+            town.FishBook.FishBookItemList.Add(item);
+        }
+        switch (caught.FishGrade)
+        {
+            case 1: item.SizeGrade1 = Math.Max(item.SizeGrade1, caught.FishSize); break;
+            case 2: item.SizeGrade2 = Math.Max(item.SizeGrade2, caught.FishSize); break;
+            default: item.SizeGrade3 = Math.Max(item.SizeGrade3, caught.FishSize); break;
+        }
+        return item;
+    }
+}

@@ -1,0 +1,293 @@
+using System.Threading.Tasks;
+using Xunit;
+
+// Fishing's jobs as a person plays them, on stubs/Server/town.fishing.json: two floats (14001) in
+// the barn, none of the gold ones (14002); the sea and the river beside the pond.
+public class FishingTests
+{
+    const string Cast =
+        "frames 100\n" +
+        "tap World/Ground/Sea\n" +
+        "click UI Root/Target Action Widget/Child/Buttons/FloatThrow\n" +
+        "frames 600\n" +
+        "show\n" +
+        "drag UI Root/Fishing Rod Widget/Child/Buttons/14001 World/Ground/Sea\n" +
+        "frames 60\n" +
+        "show\n";
+
+    // The show that follows the command (up to the next command).
+    static string After(string output, string command)
+    {
+        string shown = output.Substring(output.IndexOf(command) + command.Length);
+        int next = shown.IndexOf("\n> ");
+        return next < 0 ? shown : shown.Substring(0, next);
+    }
+
+    [Fact]
+    public async Task AFloatCastOnTheSeaCatchesASeaFish()
+    {
+        PlayerSession game = await PlayerSession.Play(Cast + "quit\n");
+
+        // The rod widget counted the two floats (the gold one greyed at 0); the cast caught the
+        // sea fish, shown with its name and size as the newest fish of the net (the carp of the
+        // data is older).
+        string rod = After(game.Output, "> frames 600\n> show");
+        Assert.Matches("14001 \\[trigger\\]\n( +.*\n)*? +Count \"2\"", rod);
+        Assert.Matches("14002 \\[trigger\\]\n( +.*\n)*? +Count \"0\"", rod);
+        string result = After(game.Output, "> frames 60\n> show");
+        Assert.Contains("Name \"Mackerel\"", result);
+        Assert.Contains("Size \"3.0kg\"", result);
+        Assert.Contains("UIState FishingResult", result);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheKeepNetShowsItsFishAndAFilletTakesItOut()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/MenuBar\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/1-FishKeepnet\n" +
+            "show\n" +
+            "click UI Root/Fishing Result Widget/Child/Button/FilletButton\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string keepnet = After(game.Output, "/SubMenu/1-FishKeepnet\n> show");
+        Assert.Contains("Name \"Carp\"", keepnet);
+        Assert.Contains("Size \"2.5kg\"", keepnet);
+        // The fillet took the only fish out of the net, its HUD button is gone, and the fillet
+        // went into the barn.
+        string filleted = After(game.Output, "> frames 30\n> show");
+        Assert.DoesNotContain("1-FishKeepnet", filleted);
+        Assert.Contains("UIState Normal", filleted);
+        Assert.Contains("FishFilletAck Result=Success BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=1)]", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AKeptFishMovesFromTheKeepNetIntoItsTank()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/MenuBar\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/1-FishKeepnet\n" +
+            "click UI Root/Fishing Result Widget/Child/Button/KeepButton\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The carp went into the river tank and out of the net, whose HUD button is gone.
+        Assert.Contains("AquariumFishAddAck Result=Success AquariumChangeList=[AquariumChangeFishAdd(NewFish(FishNo=2 FishRef=14101 Grade=1 FishSize=2500 Habitat=River))] FishKeepnetChangeList=[FishKeepnetChangeRemove(Index=0)]", game.ServerLog);
+        Assert.DoesNotContain("1-FishKeepnet", After(game.Output, "> frames 30\n> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFullSeaTankOpensTheAquariumWhereAReleaseMakesRoom()
+    {
+        PlayerSession game = await PlayerSession.Play(Cast +
+            "click UI Root/Fishing Result Widget/Child/Button/KeepButton\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Fishing Message Widget/Yes\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Aquarium Widget/Child/R/Sea/1/Button\n" +
+            "click UI Root/Aquarium Widget/ReleaseWidget/Child/ReleaseView/Release\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The sea tank holds one fish, so the mackerel is not kept: the message says the tank
+        // is full, and its button opens the aquarium on the sea tank.
+        Assert.Contains("MSG_AquariumFull", After(game.Output, "KeepButton\n> frames 30\n> show"));
+        string aquarium = After(game.Output, "/Yes\n> frames 30\n> show");
+        Assert.Matches("Sea \\[button\\]\n +Active\n +Qty \"1/1\"", aquarium);
+        Assert.Matches("River \\[button\\]\n +Inactive\n +Qty \"0/2\"", aquarium);
+        Assert.Contains("Name \"Mackerel\"", aquarium);
+        Assert.Contains("Fee \"120 / hour\"", aquarium);
+        // Released, the tank is empty.
+        string released = After(game.Output, "/Release\n> frames 30\n> show");
+        Assert.Matches("Sea \\[button\\]\n +Active\n +Qty \"0/1\"", released);
+        Assert.Contains("NoFish", released);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheGuidebookShowsTheCarpsRecordAndPaysItsGradeReward()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/FishGuidebook\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FishGuidebookSelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Fish Guidebook Widget/Child/Pages/2/Front/Content/Reward/Grid/1/On/Qty/Icon\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The carp's pages: name, habitat, its record and star, the first grade's reward of one
+        // crystal to claim; the mackerel's page is not caught yet.
+        string book = After(game.Output, "> frames 30\n> show");
+        Assert.Contains("Name \"Carp\"", book);
+        Assert.Contains("Value \"River\"", book);
+        Assert.Matches("Record\n +Value \"2.5kg\"\n +Star\n +1\n", book);
+        Assert.Matches("Grid\n +1\n +On\n +Qty\n +Value \"1\"", book);
+        Assert.Contains("Not caught yet.", book);
+        // Claimed: a check instead of the amount, and the crystal in the HUD (10 + 1).
+        string claimed = After(game.Output, "/Grid/1/On/Qty/Icon\n> frames 30\n> show");
+        Assert.Matches("Grid\n +1\n +On\n +Qty\n +Check\n +2\n", claimed);
+        Assert.Contains("Crystal [button]\n          Value \"11\"", claimed);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ThePondContestListsItsPlayersTakesThePlayerInAndShowsThePaper()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RUnsafe/H/PondFishing\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Pond Fishing Widget/Child/Contest/Join\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Pond Fishing Widget/Child/Tabs/1/Off/Button\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        // Anna and Ben by rank with their total weight, the time left, a Join button.
+        string contest = After(game.Output, "/PondFishing\n> frames 30\n> show");
+        Assert.Matches("Rank \"1\"\n +Name \"Anna\"\n +Weight \"5.0kg\"\n( +.*\n)+ +Rank \"2\"\n +Name \"Ben\"\n +Weight \"2.5kg\"", contest);
+        Assert.Matches("Time \"\\d+d ", contest);
+        Assert.Contains("Join [button]", contest);
+        // Joined: the player is third, with no fish, and Join is gone.
+        string joined = After(game.Output, "/Join\n> frames 30\n> show");
+        Assert.Matches("Rank \"3\"\n +Name \"Player\"\n +Weight \"0.0kg\"", joined);
+        Assert.DoesNotContain("Join [button]", joined);
+        // The paper tab: two papers, an hour to go.
+        string paper = After(game.Output, "/Off/Button\n> frames 100\n> show");
+        Assert.Matches("Paper\n +Count \"2\"\n +Time \"59m", paper);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheRaftComesForCrystalsTakesItsBoxesAndLeavesWithItsCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/Dock\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/ShipStuff\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Raft Wait Widget/Child/Button\n" +
+            "click UI Root/Raft Wait Widget/Child/Button\n" +
+            "frames 90\n" +
+            "show\n" +
+            "click UI Root/Raft Widget/Child/Boxes/11\n" +
+            "click UI Root/Raft Widget/Child/BoxMenu/Supply\n" +
+            "click UI Root/Raft Widget/Child/Close\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/MenuBar\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/1-FishKeepnet\n" +
+            "click UI Root/Fishing Result Widget/Child/Button/FilletButton\n" +
+            "frames 30\n" +
+            "tap World/Ground/Dock\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/ShipStuff\n" +
+            "click UI Root/Raft Widget/Child/Boxes/12\n" +
+            "click UI Root/Raft Widget/Child/BoxMenu/Supply\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Raft Widget/Child/Send\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // Twenty minutes to wait, two crystals to skip.
+        string wait = After(game.Output, "/ShipStuff\n> frames 30\n> show");
+        Assert.Matches("Value \"19m \\d+s\"", wait);
+        Assert.Contains("Button [button]\n        Value \"2\"", wait);
+        // Skipped: the boxes ask two floats (held) and a fillet (none yet, in red); Send waits.
+        string raft = After(game.Output, "> frames 90\n> show");
+        Assert.Matches("11 \\[button\\]\n +Active\n +Icon\n +Count \"2/2\"", raft);
+        Assert.Matches("12 \\[button\\]\n +Active\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"", raft);
+        Assert.Contains("Send [button, disabled]", raft);
+        Assert.Contains("Value \"8\"", raft);
+        // With the carp filleted, both boxes are filled and the raft leaves with 20 coins.
+        string filled = After(game.Output, "/Supply\n> frames 30\n> show");
+        Assert.Matches("12 \\[button\\]\n +Closed\n +Checked", filled);
+        Assert.Contains("Send [button]", filled);
+        Assert.Contains("Value \"1,020\"", After(game.Output, "/Send\n> frames 30\n> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheDragonBoatsCrateTakesAFloatAndASecondBoatIsBuiltForItsCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/DeliveryPot\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AirShipStuff\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/0\n" +
+            "click UI Root/DragonBoat Widget/Child/ActionMenu/Supply\n" +
+            "frames 30\n" +
+            "click UI Root/DragonBoat Widget/Child/Boats/2/Empty/Button-Build\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The first boat's crates ask a float (two held) and a gold float (none, in red); the
+        // second boat may be built for 200 coins.
+        string boats = After(game.Output, "/AirShipStuff\n> frames 30\n> show");
+        Assert.Contains("Count \"2/1\"", boats);
+        Assert.Contains("Count \"[FC321D]0[-]/1\"", boats);
+        Assert.Matches("Button-Build \\[button\\]\n +Gold\n +Qty \"200\"", boats);
+        // The float went in (its crate capped), the second boat came with its crates, for 200 coins.
+        string after = After(game.Output, "/Button-Build\n> frames 30\n> show");
+        Assert.Matches("ItemGrid\n +0 \\[button\\]\n +Item\n +Cap\n +Close\n", after);
+        Assert.Matches("2\n +Exist\n +Boat-Send\n", after);
+        Assert.Contains("Value \"800\"", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFishReeledInFromThePondJoinsThePlayersContestRecord()
+    {
+        string reel = "";
+        for (int i = 0; i < 7; i++)
+        {
+            // Each drag holds the reel for a moment; the line slackens between them.
+            reel += "drag UI Root/Pond Fishing Reel Widget UI Root/Pond Fishing Reel Widget/Child/Tension\n";
+        }
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RUnsafe/H/PondFishing\n" +
+            "click UI Root/Pond Fishing Widget/Child/Contest/Join\n" +
+            "click UI Root/Pond Fishing Widget/Child/Close\n" +
+            "frames 30\n" +
+            "tap World/Ground/Pond\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/PondSelect\n" +
+            "frames 10\n" +
+            "show\n" +
+            reel +
+            "frames 30\n" +
+            "click UI Root/Main HUD Widget/RUnsafe/H/PondFishing\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The carp bit: the reel's gauges show.
+        string reeling = After(game.Output, "/PondSelect\n> frames 10\n> show");
+        Assert.Matches("Pond Fishing Reel Widget\n +Child\n +Distance\n +Tension\n", reeling);
+        Assert.Contains("UIState PondFishing", reeling);
+        // Landed, its 1.5 kg are the player's in the contest.
+        string contest = After(game.Output, "/RUnsafe/H/PondFishing\n> frames 30\n> show");
+        Assert.Matches("Rank \"3\"\n +Name \"Player\"\n +Weight \"1.5kg\"", contest);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
