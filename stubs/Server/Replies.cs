@@ -150,7 +150,8 @@ public static partial class Replies
                     townID = 1;
                 }
                 return Generic(req);
-            case AvatarTownLoginVisitReq _:
+            case AvatarTownLoginVisitReq visit when visit.TownId == townID || visit.TownId == 0:
+                // Another player's town is a part's answer (Replies.Social.cs).
                 return new AvatarTownLoginVisitAck { Result = AvatarTownLoginVisitResult.Success, AvatarBag = avatar, TownBag = town };
             case FarmCropAddReq cropAdd:
             {

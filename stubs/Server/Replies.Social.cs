@@ -1,0 +1,147 @@
+// Stand-in replies of the social part (mail, friends, visits, profiles, chat, letters, packages,
+// roses): built from the request's values and the avatar and town kept in memory, which they
+// change so that the next request and the next town visit see it. The other players' towns (an
+// avatar whose town id is its avatar id) stand in town.social.json under "Towns".
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using QuavaRix;
+
+public static partial class Replies
+{
+    // The avatar's friends, followers and helpers (town.social.json "Friends"), and the other
+    // players' towns by their id ("Towns"), read at the first request that needs them.
+    private static Dictionary<string, List<FriendPaperItem>> socialLists;
+    private static Dictionary<long, TownBag> otherTowns;
+
+    private static void LoadSocial()
+    {
+        if (socialLists != null)
+        {
+            return;
+        }
+        socialLists = new Dictionary<string, List<FriendPaperItem>>();
+        otherTowns = new Dictionary<long, TownBag>();
+        string file = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataPath)), Path.GetFileNameWithoutExtension(dataPath) + ".social.json");
+        if (!File.Exists(file))
+        {
+            return;
+        }
+        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), JsonOptions))
+        {
+            if (doc.RootElement.TryGetProperty("Friends", out JsonElement friends))
+            {
+                foreach (JsonProperty list in friends.EnumerateObject())
+                {
+                    socialLists[list.Name] = (List<FriendPaperItem>)FromJson(list.Value, typeof(List<FriendPaperItem>));
+                }
+            }
+            if (doc.RootElement.TryGetProperty("Towns", out JsonElement towns))
+            {
+                foreach (JsonProperty other in towns.EnumerateObject())
+                {
+                    otherTowns[long.Parse(other.Name)] = (TownBag)FromJson(other.Value, typeof(TownBag));
+                }
+            }
+        }
+    }
+
+    /// <summary>One of the avatar's lists, all on the first page.</summary>
+    private static FriendPaper Paper(string list, short pageNo)
+    {
+        LoadSocial();
+        List<FriendPaperItem> items;
+        if (!socialLists.TryGetValue(list, out items))
+        {
+            items = new List<FriendPaperItem>();
+            socialLists[list] = items;
+        }
+        return new FriendPaper { ItemList = pageNo <= 1 ? new List<FriendPaperItem>(items) : new List<FriendPaperItem>(), ExpireAt = DateTime.Now.AddMinutes(10) };
+    }
+
+    private static object AnswerSocial(ReqBase req)
+    {
+        switch (req)
+        {
+            case AvatarTownLoginVisitReq visit:
+            {
+                // Another player's town, with the visitor's own avatar.
+                LoadSocial();
+                TownBag other;
+                if (otherTowns.TryGetValue(visit.TownId, out other))
+                {
+                    return new AvatarTownLoginVisitAck { Result = AvatarTownLoginVisitResult.Success, AvatarBag = avatar, TownBag = other };
+                }
+                return null;
+            }
+            case FriendPaperReq paper:
+                return new FriendPaperAck { Result = GenericResult.Success, FriendPaper = Paper("Friend", paper.PageNo) };
+            case FriendFollowerPaperReq paper:
+                return new FriendFollowerPaperAck { Result = GenericResult.Success, FollowerPaper = Paper("Follower", paper.PageNo), FollowerLastPageNo = 1 };
+            case FriendHelperPaperReq paper:
+                return new FriendHelperPaperAck { Result = GenericResult.Success, HelperPaper = Paper("Helper", paper.PageNo) };
+            case MailReadReq read:
+            {
+                MailReadAck ack = new MailReadAck { Result = MailResult.Success };
+                TakeMail(new List<int> { read.MailNo }, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail);
+                ack.MoneyChangeList = money;
+                ack.SiloChangeList = silo;
+                ack.BarnChangeList = barn;
+                ack.MailChangeList = mail;
+                return ack;
+            }
+            case MailReadAllReq readAll:
+            {
+                MailReadAllAck ack = new MailReadAllAck { Result = MailAllResult.Success };
+                TakeMail(readAll.MailNoList, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail);
+                ack.MoneyChangeList = money;
+                ack.SiloChangeList = silo;
+                ack.BarnChangeList = barn;
+                ack.MailChangeList = mail;
+                return ack;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Takes the mails out of the avatar's mailbox and their gifts (money, silo or barn stuff) into
+    /// its money and storage; the changes that say so, one removal for all the mails.
+    /// </summary>
+    private static void TakeMail(List<int> mailNos, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail)
+    {
+        int coin = 0, crystal = 0, heart = 0;
+        silo = new List<SiloChangeBase>();
+        barn = new List<BarnChangeBase>();
+        List<Mail> mails = avatar.AvatarMail != null && avatar.AvatarMail.MailList != null ? avatar.AvatarMail.MailList : new List<Mail>();
+        List<int> removed = new List<int>();
+        foreach (int mailNo in mailNos)
+        {
+            Mail m = mails.Find(x => x.MailNo == mailNo);
+            if (m == null)
+            {
+                continue;
+            }
+            mails.Remove(m);
+            removed.Add(mailNo);
+            coin += m.Coin;
+            crystal += m.Crystal;
+            heart += m.Heart;
+            foreach (RewardItem item in m.Stuff ?? new List<RewardItem>())
+            {
+                QuavaRix.Blueprint.Stuff stuff = tables.Stuff[item.ItemRef];
+                if (stuff != null && stuff.Type == QuavaRix.Blueprint.StuffType.Barn)
+                {
+                    barn.Add(Barn(item.ItemRef, item.Count));
+                }
+                else
+                {
+                    silo.Add(Silo(item.ItemRef, item.Count));
+                }
+            }
+        }
+        money = coin != 0 || crystal != 0 || heart != 0 ? Money(coin, crystal, heart) : null;
+        mail = new List<MailChangeBase> { new MailChangeBase { MailChangeRemove = new MailChangeRemove { RemovedMailNoList = removed } } };
+    }
+}

@@ -1,0 +1,62 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+// The social jobs as a person plays them, on the data of stubs/Server/town.social.json: five
+// mails (100 coins; wheat 3 and corn 2; a message with 5 crystals; 3 hearts; 50 wheat, more than
+// the silo holds), the friend lists, and Ann's town (1600).
+public class SocialTests
+{
+    const string Mails = "UI Root/MailBox Widget/Child/Panel/Scroll/Grid";
+    const string OpenMailBox = "frames 300\nclick UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/4-MailBox\nframes 60\n";
+
+    // The output of the show after the command.
+    static string After(string output, string command)
+    {
+        string rest = output.Substring(output.IndexOf("> " + command));
+        int next = rest.IndexOf("\n> show", 1);
+        rest = rest.Substring(next + 1);
+        int end = rest.IndexOf("\n> ", 1);
+        return end < 0 ? rest : rest.Substring(0, end);
+    }
+
+    // The mail titles listed, in order.
+    static string MailTitles(string shown)
+    {
+        return string.Join(",", Regex.Matches(shown, "\n +Slot \\d+\n +Child\n( +.*\n)*? +Text \"(.*)\"").Select(m => m.Groups[2].Value));
+    }
+
+    [Fact]
+    public async Task MailGiftsAreTakenOneByOneAndAllAtOnceAndAFullSiloRefuses()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenMailBox +
+            "show\n" +
+            "click " + Mails + "/Slot 1/Child/View\n" +
+            "show\n" +
+            "click UI Root/MailBox Multi Widget/Child/Collect\n" +
+            "frames 60\n" +
+            "click UI Root/MailBox Widget/Child/Button\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click " + Mails + "/Slot 1/Child/Collect\n" +
+            "frames 10\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Equal("Welcome gift,Seeds from Ann,Hello,Hearts,Big harvest", MailTitles(After(game.Output, "frames 60")));
+        // The two seeds of a mail show in its own popup.
+        string multi = After(game.Output, "click " + Mails + "/Slot 1/Child/View");
+        Assert.Matches("MailBox Multi Widget\n( +.*\n)*? +Count \"3\"\n( +.*\n)*? +Count \"2\"", multi);
+        // Taken: the seeds, then all the single gifts (coins and hearts); the message and the
+        // wheat that does not fit stay.
+        string afterAll = After(game.Output, "click UI Root/MailBox Widget/Child/Button");
+        Assert.Equal("Hello,Big harvest", MailTitles(afterAll));
+        Assert.Matches("Coin \\[button\\]\n +Value \"1,100\"", afterAll);
+        Assert.Matches("Heart \\[button\\]\n +Value \"13\"", afterAll);
+        Assert.Contains("Label \"The storage is full.\"", After(game.Output, "click " + Mails + "/Slot 1/Child/Collect"));
+        Assert.Contains("MailReadAllReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
