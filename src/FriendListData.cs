@@ -22,10 +22,11 @@ public class FriendListData
 	}
 
 	/// <summary>
-	/// A page's avatars replace the ones known before.
+	/// A page's avatars replace the ones known before; the fetch is over.
 	/// </summary>
 	public void AddPage(FriendPaper paper)
 	{
+		IsServerSyncing = false;
 		if (paper.ItemList == null)
 			return;
 		foreach (FriendPaperItem item in paper.ItemList)

@@ -587,11 +587,15 @@ public static partial class Jobs
 
     /// <summary>
     /// 친구 변경 정보를 반영합니다. The friend asked about (friendId) may come without a nickname
-    /// in the change; the one the caller knows is kept then.
+    /// in the change; the one the caller knows is kept then. The avatar's friend count and the
+    /// relation to the loaded town's resident follow.
     /// </summary>
     public static IEnumerator ApplyFriendChanges(List<FriendChangeBase> changes, long friendId, string nickname)
     {
         List<FriendPaperItem> friends = DataManager.Instance.GetFriend().FriendList;
+        MyAvatarData me = DataManager.Instance.GetMyAvatar();
+        TownData town = DataManager.Instance.GetTown();
+        ResidentData resident = DataManager.Instance.GetResident();
         foreach (FriendChangeBase change in changes)
         {
             if (change.FriendChangeAdd != null)
@@ -601,10 +605,16 @@ public static partial class Jobs
                     friend.Nickname = nickname;
                 friends.RemoveAll(a => a.AvatarId == friend.AvatarId);
                 friends.Add(friend);
+                me.GameFriendCount++;
+                if (resident != null && resident.ID == friend.AvatarId)
+                    town.AvatarRelation |= AvatarRelation.Friend;
             }
             else if (change.FriendChangeRemove != null)
             {
                 friends.RemoveAll(a => a.AvatarId == change.FriendChangeRemove.AvatarId);
+                me.GameFriendCount--;
+                if (resident != null && resident.ID == change.FriendChangeRemove.AvatarId)
+                    town.AvatarRelation &= ~AvatarRelation.Friend;
             }
             else if (change.FriendChangeState != null)
             {

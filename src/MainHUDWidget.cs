@@ -375,6 +375,7 @@ public class MainHUDWidget : WidgetBase, EventListener
 		UpdateFieldDecoButton(true);
 		UpdateHomeDecoButton(true);
 		UpdateBackMyTownButton(false);
+		UpdateFriendButton(false);
 	}
 
 	private void SetResidentTownView()
@@ -406,6 +407,7 @@ public class MainHUDWidget : WidgetBase, EventListener
 		UpdateFieldDecoButton(false);
 		UpdateHomeDecoButton(false);
 		UpdateBackMyTownButton(true);
+		UpdateFriendButton(true);
 	}
 
 	private void SetNpcTownView()
@@ -428,6 +430,17 @@ public class MainHUDWidget : WidgetBase, EventListener
 		UpdateFieldDecoButton(false);
 		UpdateHomeDecoButton(false);
 		UpdateBackMyTownButton(true);
+		UpdateFriendButton(false);
+	}
+
+	/// <summary>
+	/// In a resident's town, AddFriend or DelFriend as the resident is a friend or not; else neither.
+	/// </summary>
+	private void UpdateFriendButton(bool isShow)
+	{
+		bool isFriend = (ManagerBase<DataManager>.Instance.GetTown().AvatarRelation & AvatarRelation.Friend) != 0;
+		transform.Find("LT/H/AddFriend").gameObject.SetActive(isShow && !isFriend);
+		transform.Find("LT/H/DelFriend").gameObject.SetActive(isShow && isFriend);
 	}
 
 	private void UpdateResidentTownFame(bool isShow)

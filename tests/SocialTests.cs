@@ -59,4 +59,52 @@ public class SocialTests
         Assert.Contains("MailReadAllReq", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    const string OpenFriends = "frames 300\nclick UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\n";
+    const string VisitAnn = OpenFriends + "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\nframes 400\n";
+    const string Hud = "UI Root/Main HUD Widget/";
+
+    // The names on the rows of the friend widget, a Zzz after a dormant one.
+    static string FriendRows(string shown)
+    {
+        string widget = shown.Substring(shown.IndexOf("\n  Friend Widget"));
+        return string.Join(",", Regex.Matches(widget, "UserName \"(.*)\"\n +Level \"(\\d+)\"\n( +Zzz\n)?").Select(m => m.Groups[1].Value + " " + m.Groups[2].Value + (m.Groups[3].Success ? " Zzz" : "")));
+    }
+
+    [Fact]
+    public async Task TheFriendListShowsFriendsAndFollowersByTab()
+    {
+        PlayerSession game = await PlayerSession.Play(OpenFriends + "show\nclick UI Root/Friend Widget/Child/Tabs/1/Off/Bt\nframes 60\nshow\nquit\n");
+
+        Assert.Equal("Ann 12,Bob 8 Zzz", FriendRows(After(game.Output, "frames 60")));
+        Assert.Equal("Cid 5", FriendRows(After(game.Output, "click UI Root/Friend Widget/Child/Tabs/1/Off/Bt")));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AVisitedFriendIsRemovedAndAddedAgainAndMyTownBringsThePlayerHome()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn + "show\n" +
+            "click " + Hud + "LT/H/DelFriend\nframes 30\nclick UI Root/Question Widget/Child/Buttons/Yes\nframes 60\nshow\n" +
+            "click " + Hud + "LT/H/AddFriend\nframes 30\nclick UI Root/Question Widget/Child/Buttons/Yes\nframes 60\nshow\n" +
+            "click " + Hud + "LB/H/MyTown\nframes 400\nshow\nquit\n");
+
+        string visit = After(game.Output, "frames 400");
+        Assert.Contains("TownName \"Ann\"", visit);
+        Assert.Contains("MyTown [button]", visit);
+        Assert.Contains("DelFriend [button]", visit);
+        Assert.DoesNotContain("AddFriend", visit);
+        string removed = After(game.Output, "click UI Root/Question Widget/Child/Buttons/Yes");
+        Assert.Contains("AddFriend [button]", removed);
+        Assert.DoesNotContain("DelFriend", removed);
+        Assert.Contains("FriendRemoveReq AvatarId=1600", game.ServerLog);
+        Assert.Contains("FriendAddReq AvatarId=1600", game.ServerLog);
+        string home = After(game.Output, "click " + Hud + "LB/H/MyTown");
+        Assert.DoesNotContain("MyTown", home);
+        Assert.DoesNotContain("TownName \"Ann\"", home);
+        Assert.DoesNotContain("AddFriend", home);
+        Assert.DoesNotContain("DelFriend", home);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

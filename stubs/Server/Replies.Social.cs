@@ -60,6 +60,26 @@ public static partial class Replies
         return new FriendPaper { ItemList = pageNo <= 1 ? new List<FriendPaperItem>(items) : new List<FriendPaperItem>(), ExpireAt = DateTime.Now.AddMinutes(10) };
     }
 
+    /// <summary>A player named in one of the lists (a copy), or the resident of a town here; null if none.</summary>
+    private static FriendPaperItem FindAvatar(long avatarId)
+    {
+        LoadSocial();
+        foreach (List<FriendPaperItem> list in socialLists.Values)
+        {
+            FriendPaperItem found = list.Find(f => f.AvatarId == avatarId);
+            if (found != null)
+            {
+                return new FriendPaperItem { AvatarId = found.AvatarId, Nickname = found.Nickname, LevelPoint = found.LevelPoint, State = found.State, LoginAt = found.LoginAt, FameRef = found.FameRef, Relation = found.Relation };
+            }
+        }
+        if (otherTowns.TryGetValue(avatarId, out TownBag town) && town.Resident != null)
+        {
+            Resident r = town.Resident;
+            return new FriendPaperItem { AvatarId = avatarId, Nickname = r.Nickname, LevelPoint = r.LevelPoint, State = FriendState.None, LoginAt = DateTime.Now, FameRef = r.FameRef };
+        }
+        return null;
+    }
+
     private static object AnswerSocial(ReqBase req)
     {
         switch (req)
@@ -79,6 +99,33 @@ public static partial class Replies
                 return new FriendPaperAck { Result = GenericResult.Success, FriendPaper = Paper("Friend", paper.PageNo) };
             case FriendFollowerPaperReq paper:
                 return new FriendFollowerPaperAck { Result = GenericResult.Success, FollowerPaper = Paper("Follower", paper.PageNo), FollowerLastPageNo = 1 };
+            case FriendAddReq add:
+            {
+                // The friend's row from the other lists, or a bare one; a town of theirs now
+                // counts the avatar a friend.
+                Paper("Friend", 1);
+                FriendPaperItem friend = FindAvatar(add.AvatarId) ?? new FriendPaperItem { AvatarId = add.AvatarId, State = FriendState.None, LoginAt = DateTime.Now };
+                friend.Relation |= AvatarRelation.Friend;
+                socialLists["Friend"].RemoveAll(f => f.AvatarId == add.AvatarId);
+                socialLists["Friend"].Add(friend);
+                avatar.GameFriendCount++;
+                if (otherTowns.TryGetValue(add.AvatarId, out TownBag theirs))
+                {
+                    theirs.AvatarRelation |= AvatarRelation.Friend;
+                }
+                return new FriendAddAck { Result = GenericResult.Success, FriendChangeList = new List<FriendChangeBase> { new FriendChangeBase { FriendChangeAdd = new FriendChangeAdd { NewFriend = friend } } } };
+            }
+            case FriendRemoveReq remove:
+            {
+                Paper("Friend", 1);
+                socialLists["Friend"].RemoveAll(f => f.AvatarId == remove.AvatarId);
+                avatar.GameFriendCount--;
+                if (otherTowns.TryGetValue(remove.AvatarId, out TownBag theirs))
+                {
+                    theirs.AvatarRelation &= ~AvatarRelation.Friend;
+                }
+                return new FriendRemoveAck { Result = GenericResult.Success, FriendChangeList = new List<FriendChangeBase> { new FriendChangeBase { FriendChangeRemove = new FriendChangeRemove { AvatarId = remove.AvatarId } } } };
+            }
             case FriendHelperPaperReq paper:
                 return new FriendHelperPaperAck { Result = GenericResult.Success, HelperPaper = Paper("Helper", paper.PageNo) };
             case MailReadReq read:
