@@ -128,7 +128,13 @@ public class FriendWidget : PopupBaseSlideH
 		FriendPaperItem friend = slot.GetComponent<FriendSlot>().cellData.Data;
 		if (friend.AvatarId != -1)
 		{
-			ManagerBase<UIManager>.Instance.ShowAvatarInfo(friend.AvatarId);
+			// The profile reopens the friend list when it closes.
+			ManagerBase<UIManager>.Instance.ChangeToGUIView<MySocialInfoWidget>("SocialInfo Widget", GUIViewOption.Default, widget =>
+			{
+				widget.avatarID = friend.AvatarId;
+				widget.isConnectFromFriend = true;
+				widget.isExistBackWidget = false;
+			});
 		}
 	}
 

@@ -647,13 +647,15 @@ public static partial class Jobs
     }
 
     /// <summary>
-    /// 아바타 프로필을 캐시합니다.
+    /// 아바타 프로필을 캐시합니다. A profile widget waiting for it shows it.
     /// </summary>
     public static IEnumerator ApplyAvatarSocialInfo(long avatarId, AvatarPreview preview)
     {
         SocialData social = DataManager.Instance.GetAvatarSocialInfo(avatarId) ?? new SocialData();
         social.SetAvatarPreview(avatarId, preview, 0, 0, 0);
         DataManager.Instance.SetAvatarSocialInfo(avatarId, social);
+        if (WidgetManager.Instance.IsWidgetActive("SocialInfo Widget"))
+            WidgetManager.Instance.GetWidget<MySocialInfoWidget>("SocialInfo Widget").FetchData(avatarId);
         yield break;
     }
 

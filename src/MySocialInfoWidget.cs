@@ -217,8 +217,9 @@ public class MySocialInfoWidget : PopupBaseType1
 		userGreeting.selectAllTextOnFocus = false;
 		
 		// A greeting typed earlier in this widget wins over the stored one, so reopening the popup
-		// before the server echoes the change still shows the edit.
-		if (lastGreeting != null)
+		// before the server echoes the change still shows the edit; it is the player's own, so not
+		// over another player's.
+		if (lastGreeting != null && socialData.AvatarId == ManagerBase<DataManager>.Instance.GetMyAvatarID())
 		{
 			userGreeting.value = lastGreeting;
 		}

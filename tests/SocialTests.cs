@@ -107,4 +107,31 @@ public class SocialTests
         Assert.DoesNotContain("DelFriend", home);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task MyProfileTakesANewGreetingAndNameButNoEmptyNameAndAFriendsProfileLoads()
+    {
+        const string Info = "UI Root/SocialInfo Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "LT/H/Profile\nframes 60\n" +
+            "type " + Info + "BaseInfo/GreetingInput Nice to meet you\n" +
+            "click " + Info + "BaseInfo/Edit\nclick " + Info + "EditNameTooltip/Button\nframes 10\nshow\n" +
+            "type " + Info + "EditNameTooltip/NameInput Hero\nclick " + Info + "EditNameTooltip/Button\nframes 30\n" +
+            "click UI Root/Question Widget/Child/Buttons/Yes\nframes 30\n" +
+            "click " + Info + "Close\nframes 60\nclick " + Hud + "LT/H/Profile\nframes 60\nshow\n" +
+            "click " + Info + "Close\nframes 60\n" +
+            "click " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/Frame\nframes 60\nshow\nquit\n");
+
+        Assert.Contains("Label \"Enter a new name.\"", After(game.Output, "click " + Info + "EditNameTooltip/Button"));
+        string mine = After(game.Output, "click " + Hud + "LT/H/Profile\n> frames 60\n> show");
+        Assert.Contains("Name \"Hero\"", mine);
+        Assert.Contains("GreetingInput [input \"Nice to meet you\"]", mine);
+        Assert.Contains("AvatarGreetingChangeReq", game.ServerLog);
+        string anns = After(game.Output, "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/Frame");
+        Assert.Contains("Name \"Ann\"", anns);
+        Assert.Contains("Level \"12\"", anns);
+        Assert.Contains("GreetingInput [input \"Welcome to my town\"]", anns);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -95,6 +95,56 @@ public static partial class Replies
                 }
                 return null;
             }
+            case AvatarGreetingChangeReq greeting:
+                avatar.Greeting = greeting.NewGreeting;
+                town.Resident.Greeting = greeting.NewGreeting;
+                return new AvatarGreetingChangeAck { Result = AvatarGreetingChangeResult.Ok };
+            case AvatarNicknameChangeReq name:
+            {
+                // Two changes are free, then each costs the constant's crystals.
+                AvatarNicknameChangeAck ack = new AvatarNicknameChangeAck { Result = NicknameResult.Success };
+                if (avatar.NicknameChangeCount >= 2)
+                {
+                    int cost = int.Parse(tables.Constant[QuavaRix.Blueprint.ConstantType.NicknameChangeCrystal].Value);
+                    if (avatar.Money.Crystal < cost)
+                    {
+                        return new AvatarNicknameChangeAck { Result = NicknameResult.UnderflowCrystal };
+                    }
+                    ack.MoneyChangeList = Money(0, -cost, 0);
+                }
+                avatar.Nickname = name.NewNickname;
+                avatar.NicknameChangeCount++;
+                town.Resident.Nickname = name.NewNickname;
+                ack.NicknameChangeList = new List<AvatarNicknameChangeBase> { new AvatarNicknameChangeBase { AvatarNicknameChangeSet = new AvatarNicknameChangeSet { Nickname = name.NewNickname, NicknameChangeCount = avatar.NicknameChangeCount } } };
+                return ack;
+            }
+            case AvatarPreviewReq preview:
+            {
+                // The resident of a town here, or the avatar itself; any other id has no
+                // profile (no Preview: the client says the player is unknown).
+                LoadSocial();
+                Resident r = null;
+                if (otherTowns.TryGetValue(preview.AvatarId, out TownBag theirs))
+                {
+                    r = theirs.Resident;
+                }
+                else if (preview.AvatarId == avatarID)
+                {
+                    r = town.Resident;
+                }
+                AvatarPreviewAck ack = new AvatarPreviewAck { Result = PreviewResult.Ok };
+                if (r != null)
+                {
+                    FriendPaperItem friend = socialLists["Friend"].Find(f => f.AvatarId == preview.AvatarId);
+                    ack.Preview = new AvatarPreview
+                    {
+                        LevelPoint = r.LevelPoint, Nickname = r.Nickname, Gender = r.Gender, Outfit = r.Outfit, Greeting = r.Greeting ?? string.Empty,
+                        TownId = preview.AvatarId, GameFriendCount = r.GameFriendCount, FollowerCount = r.FollowerCount,
+                        Relation = friend != null ? AvatarRelation.Friend : 0, FameRef = r.FameRef, ShardName = r.ShardName,
+                    };
+                }
+                return ack;
+            }
             case FriendPaperReq paper:
                 return new FriendPaperAck { Result = GenericResult.Success, FriendPaper = Paper("Friend", paper.PageNo) };
             case FriendFollowerPaperReq paper:
