@@ -134,4 +134,23 @@ public class SocialTests
         Assert.Contains("GreetingInput [input \"Welcome to my town\"]", anns);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AChatLineIsSentAndLocksSendingAndTheChannelSwitches()
+    {
+        const string Chat = "UI Root/Chat Widget/Child/Chat/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RSafe/H/Chatting\nframes 60\nshow\n" +
+            "type " + Chat + "Input Hello town\nclick " + Chat + "Send\nframes 30\nshow\n" +
+            "click " + Chat + "Channel\nframes 10\nclick " + Chat + "ChannelTooltip/Grid/2/BG\nframes 30\nshow\nquit\n");
+
+        string before = After(game.Output, "click " + Hud + "RSafe/H/Chatting");
+        Assert.Contains("Label \"Channel 1\"", before);
+        Assert.Contains("Send [button]\n", before);
+        string sent = After(game.Output, "click " + Chat + "Send");
+        Assert.Matches("Name \"Player\"\n( +.*\n)*? +Text \"Hello town\"", sent);
+        Assert.Contains("Send [button, disabled]", sent);
+        Assert.Contains("Label \"Channel 2\"", After(game.Output, "click " + Chat + "ChannelTooltip/Grid/2/BG"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

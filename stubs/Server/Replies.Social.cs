@@ -145,6 +145,12 @@ public static partial class Replies
                 }
                 return ack;
             }
+            case ChatChannelSendReq _:
+                // The next line may go ten seconds on.
+                return new ChatChannelSendAck { Result = ChatResult.OK, CanSendAt = DateTime.Now.AddSeconds(10) };
+            case ChatChannelSwitchReq channel:
+                avatar.ChatChannelRef = channel.ChannelRef;
+                return new ChatChannelSwitchAck { Result = ChatResult.OK };
             case FriendPaperReq paper:
                 return new FriendPaperAck { Result = GenericResult.Success, FriendPaper = Paper("Friend", paper.PageNo) };
             case FriendFollowerPaperReq paper:
