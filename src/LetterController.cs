@@ -32,6 +32,7 @@ public class LetterController : OutdoorGridObjectController
 	{
 		LoadObject<FieldObject>(E_BUNDLE_TYPE.Prop, -1, "Letter", 0);
 		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
+		GOHelper.GetComponent<LetterActionSelect>(physicalObject.gameObject);
 		UpdateLetterStatus();
 	}
 

@@ -153,4 +153,35 @@ public class SocialTests
         Assert.Contains("Label \"Channel 2\"", After(game.Output, "click " + Chat + "ChannelTooltip/Grid/2/BG"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ALetterIsWrittenInAFriendsTownButNotEmpty()
+    {
+        const string Write = "UI Root/Letter Widget/Child/Write/";
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn + "click " + Hud + "L/H/Grid/Letter\nframes 30\nclick UI Root/Hudtip Letter/Child/Frame/WriteButton\nframes 30\n" +
+            "click " + Write + "WriteButton\nframes 10\nshow\n" +
+            "type " + Write + "Input Hi Ann\nclick " + Write + "WriteButton\nframes 60\nshow\nquit\n");
+
+        string empty = After(game.Output, "click " + Write + "WriteButton");
+        Assert.Contains("Label \"Write something first.\"", empty);
+        Assert.DoesNotContain("Letter [tap]", empty);
+        Assert.Contains("Letter [tap]", After(game.Output, "type " + Write + "Input Hi Ann"));
+        Assert.Contains("LetterAddReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ALetterInMyTownIsReadAndThrownAway()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\ntap World/WildGroup/Letter\nclick UI Root/Target Action Widget/Child/Buttons/LetterSelect\nframes 60\nshow\n" +
+            "click UI Root/Letter Widget/Child/Read/Remove\nframes 60\nshow\nquit\n");
+
+        string read = After(game.Output, "click UI Root/Target Action Widget/Child/Buttons/LetterSelect");
+        Assert.Matches("Letter Widget\n( +.*\n)*? +Sender \"Ann\"\n +Text \"Lovely town!\"", read);
+        Assert.Contains("Letter [tap]", read);
+        Assert.DoesNotContain("Letter [tap]", After(game.Output, "click UI Root/Letter Widget/Child/Read/Remove"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

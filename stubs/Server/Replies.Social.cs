@@ -14,6 +14,11 @@ public static partial class Replies
     // players' towns by their id ("Towns"), read at the first request that needs them.
     private static Dictionary<string, List<FriendPaperItem>> socialLists;
     private static Dictionary<long, TownBag> otherTowns;
+    // The other town visited last, where letters are left (only there can one be written); the letters' texts
+    // and senders by number ("Letters"), and the next number a new letter takes.
+    private static TownBag visitedTown;
+    private static Dictionary<int, LetterDetail> letterDetails;
+    private static int nextLetterNo = 16500;
 
     private static void LoadSocial()
     {
@@ -23,6 +28,7 @@ public static partial class Replies
         }
         socialLists = new Dictionary<string, List<FriendPaperItem>>();
         otherTowns = new Dictionary<long, TownBag>();
+        letterDetails = new Dictionary<int, LetterDetail>();
         string file = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataPath)), Path.GetFileNameWithoutExtension(dataPath) + ".social.json");
         if (!File.Exists(file))
         {
@@ -35,6 +41,13 @@ public static partial class Replies
                 foreach (JsonProperty list in friends.EnumerateObject())
                 {
                     socialLists[list.Name] = (List<FriendPaperItem>)FromJson(list.Value, typeof(List<FriendPaperItem>));
+                }
+            }
+            if (doc.RootElement.TryGetProperty("Letters", out JsonElement letters))
+            {
+                foreach (JsonProperty letter in letters.EnumerateObject())
+                {
+                    letterDetails[int.Parse(letter.Name)] = (LetterDetail)FromJson(letter.Value, typeof(LetterDetail));
                 }
             }
             if (doc.RootElement.TryGetProperty("Towns", out JsonElement towns))
@@ -91,6 +104,7 @@ public static partial class Replies
                 TownBag other;
                 if (otherTowns.TryGetValue(visit.TownId, out other))
                 {
+                    visitedTown = other;
                     return new AvatarTownLoginVisitAck { Result = AvatarTownLoginVisitResult.Success, AvatarBag = avatar, TownBag = other };
                 }
                 return null;
@@ -151,6 +165,34 @@ public static partial class Replies
             case ChatChannelSwitchReq channel:
                 avatar.ChatChannelRef = channel.ChannelRef;
                 return new ChatChannelSwitchAck { Result = ChatResult.OK };
+            case LetterAddReq add:
+            {
+                // A paper spent; the letter lies on the cell in the town visited.
+                LoadSocial();
+                TownBag at = visitedTown ?? town;
+                LetterPaperInfo paper = avatar.LetterPaperInfo;
+                paper.LetterPaperCount = (short)Math.Max(0, paper.LetterPaperCount - 1);
+                Letter letter = new Letter { LetterNo = nextLetterNo++, State = LetterState.Undefined, WillRemoveAt = DateTime.Now.AddDays(3), Pos = add.Pos };
+                if (at.LetterList == null)
+                {
+                    at.LetterList = new List<Letter>();
+                }
+                at.LetterList.Add(letter);
+                letterDetails[letter.LetterNo] = new LetterDetail { Text = add.Text, SenderNickname = avatar.Nickname };
+                return new LetterAddAck { Result = LetterResult.Ok, LetterPaperInfo = paper, LetterChangeList = new List<LetterChangeBase> { new LetterChangeBase { LetterChangeAdd = new LetterChangeAdd { NewLetter = letter } } } };
+            }
+            case LetterReadReq read:
+            {
+                LoadSocial();
+                letterDetails.TryGetValue(read.LetterNo, out LetterDetail detail);
+                return new LetterReadAck { Result = LetterResult.Ok, LetterDetail = detail ?? new LetterDetail { Text = string.Empty, SenderNickname = string.Empty } };
+            }
+            case LetterRemoveReq remove:
+                if (town.LetterList != null)
+                {
+                    town.LetterList.RemoveAll(l => l.LetterNo == remove.LetterNo);
+                }
+                return new LetterRemoveAck { Result = LetterResult.Ok, LetterChangeList = new List<LetterChangeBase> { new LetterChangeBase { LetterChangeRemove = new LetterChangeRemove { LetterNo = remove.LetterNo } } } };
             case FriendPaperReq paper:
                 return new FriendPaperAck { Result = GenericResult.Success, FriendPaper = Paper("Friend", paper.PageNo) };
             case FriendFollowerPaperReq paper:
