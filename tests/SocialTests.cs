@@ -184,4 +184,21 @@ public class SocialTests
         Assert.DoesNotContain("Letter [tap]", After(game.Output, "click UI Root/Letter Widget/Child/Read/Remove"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task RosesGivenInAFriendsTownLieThereAndAreAnnounced()
+    {
+        const string Write = "UI Root/Rose Gift Widget/Child/Write/";
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn + "click " + Hud + "L/H/Grid/Rose\nframes 30\nclick UI Root/Hudtip Rose/Child/Frame/Button\nframes 30\n" +
+            "click " + Write + "Plus\nclick " + Write + "Plus\nframes 5\nshow\n" +
+            "click " + Write + "SendButton\nframes 60\nshow\nquit\n");
+
+        Assert.Contains("Count \"3/5\"", After(game.Output, "click " + Write + "Plus\n> frames 5"));
+        string sent = After(game.Output, "click " + Write + "SendButton");
+        Assert.Contains("Posy [tap]", sent);
+        Assert.Contains("Label \"Player gave Ann 3 roses.\"", sent);
+        Assert.Contains("PosyAddReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -193,6 +193,34 @@ public static partial class Replies
                     town.LetterList.RemoveAll(l => l.LetterNo == remove.LetterNo);
                 }
                 return new LetterRemoveAck { Result = LetterResult.Ok, LetterChangeList = new List<LetterChangeBase> { new LetterChangeBase { LetterChangeRemove = new LetterChangeRemove { LetterNo = remove.LetterNo } } } };
+            case PosyAddReq posy:
+            {
+                // The roses leave the avatar's tickets and lie as a bouquet on the cell of the
+                // town visited; the resident gains as much fame, and the town hears of it.
+                LoadSocial();
+                TownBag at = visitedTown ?? town;
+                TicketItem tickets = avatar.TicketList != null ? avatar.TicketList.Find(t => t.TicketRef == posy.TicketRef) : null;
+                if (tickets != null)
+                {
+                    tickets.Count -= posy.TicketCount;
+                }
+                Posy bouquet = new Posy { PosyNo = nextLetterNo++, PosyRef = 1, Pos = posy.Pos };
+                if (at.PosyList == null)
+                {
+                    at.PosyList = new List<Posy>();
+                }
+                at.PosyList.Add(bouquet);
+                return new PosyAddAck
+                {
+                    Result = PosyResult.Ok,
+                    TicketChangeList = new List<TicketChangeBase> { new TicketChangeBase { TicketItemChangeCount = new TicketItemChangeCount { TicketRef = posy.TicketRef, DeltaCount = -posy.TicketCount } } },
+                    PosyChangeList = new List<PosyChangeBase>
+                    {
+                        new PosyChangeBase { PosyChangeAdd = new PosyChangeAdd { PosyNo = bouquet.PosyNo, PosyRef = bouquet.PosyRef, Pos = bouquet.Pos } },
+                        new PosyChangeBase { PosyChangeNotice = new PosyChangeNotice { SenderNickname = avatar.Nickname, ReceiverNickname = at.Resident != null ? at.Resident.Nickname : string.Empty, TicketRef = posy.TicketRef, TicketCount = posy.TicketCount } },
+                    },
+                };
+            }
             case FriendPaperReq paper:
                 return new FriendPaperAck { Result = GenericResult.Success, FriendPaper = Paper("Friend", paper.PageNo) };
             case FriendFollowerPaperReq paper:
