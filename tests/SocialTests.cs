@@ -201,4 +201,13 @@ public class SocialTests
         Assert.Contains("PosyAddReq", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task PlugOpensTheCommunityHomeThroughGLink()
+    {
+        PlayerSession game = await PlayerSession.Play("frames 300\nclick " + Hud + "RBSafe/H/H/Socials/Plug\nframes 10\nquit\n");
+
+        Assert.Contains("[GLink] executeHome", game.Log);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the community SDK's GLink (the in-game community pages): there is no community service here, so
-// opening its home does nothing.
+// Stand-in for the community SDK's GLink (the in-game community pages): there is no community
+// service here, so opening its home only says so in the log.
 public class GLink
 {
     private static readonly GLink instance = new GLink();
@@ -11,5 +11,6 @@ public class GLink
 
     public void executeHome()
     {
+        UnityEngine.Debug.Log("[GLink] executeHome: the community home would open here");
     }
 }
