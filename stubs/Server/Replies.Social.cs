@@ -1,0 +1,320 @@
+// Stand-in replies of the social part (mail, friends, visits, profiles, chat, letters, packages,
+// roses): built from the request's values and the avatar and town kept in memory, which they
+// change so that the next request and the next town visit see it. The other players' towns (an
+// avatar whose town id is its avatar id) stand in town.social.json under "Towns".
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using QuavaRix;
+
+public static partial class Replies
+{
+    // The avatar's friends, followers and helpers (town.social.json "Friends"), and the other
+    // players' towns by their id ("Towns"), read at the first request that needs them.
+    private static Dictionary<string, List<FriendPaperItem>> socialLists;
+    private static Dictionary<long, TownBag> otherTowns;
+    // The other town visited last, where letters are left (only there can one be written); the letters' texts
+    // and senders by number ("Letters"), and the next number a new letter takes.
+    private static TownBag visitedTown;
+    private static Dictionary<int, LetterDetail> letterDetails;
+    private static int nextLetterNo = 16500;
+
+    private static void LoadSocial()
+    {
+        if (socialLists != null)
+        {
+            return;
+        }
+        socialLists = new Dictionary<string, List<FriendPaperItem>>();
+        otherTowns = new Dictionary<long, TownBag>();
+        letterDetails = new Dictionary<int, LetterDetail>();
+        string file = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataPath)), Path.GetFileNameWithoutExtension(dataPath) + ".social.json");
+        if (!File.Exists(file))
+        {
+            return;
+        }
+        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), JsonOptions))
+        {
+            if (doc.RootElement.TryGetProperty("Friends", out JsonElement friends))
+            {
+                foreach (JsonProperty list in friends.EnumerateObject())
+                {
+                    socialLists[list.Name] = (List<FriendPaperItem>)FromJson(list.Value, typeof(List<FriendPaperItem>));
+                }
+            }
+            if (doc.RootElement.TryGetProperty("Letters", out JsonElement letters))
+            {
+                foreach (JsonProperty letter in letters.EnumerateObject())
+                {
+                    letterDetails[int.Parse(letter.Name)] = (LetterDetail)FromJson(letter.Value, typeof(LetterDetail));
+                }
+            }
+            if (doc.RootElement.TryGetProperty("Towns", out JsonElement towns))
+            {
+                foreach (JsonProperty other in towns.EnumerateObject())
+                {
+                    otherTowns[long.Parse(other.Name)] = (TownBag)FromJson(other.Value, typeof(TownBag));
+                }
+            }
+        }
+    }
+
+    /// <summary>One of the avatar's lists, all on the first page.</summary>
+    private static FriendPaper Paper(string list, short pageNo)
+    {
+        LoadSocial();
+        List<FriendPaperItem> items;
+        if (!socialLists.TryGetValue(list, out items))
+        {
+            items = new List<FriendPaperItem>();
+            socialLists[list] = items;
+        }
+        return new FriendPaper { ItemList = pageNo <= 1 ? new List<FriendPaperItem>(items) : new List<FriendPaperItem>(), ExpireAt = DateTime.Now.AddMinutes(10) };
+    }
+
+    /// <summary>A player named in one of the lists (a copy), or the resident of a town here; null if none.</summary>
+    private static FriendPaperItem FindAvatar(long avatarId)
+    {
+        LoadSocial();
+        foreach (List<FriendPaperItem> list in socialLists.Values)
+        {
+            FriendPaperItem found = list.Find(f => f.AvatarId == avatarId);
+            if (found != null)
+            {
+                return new FriendPaperItem { AvatarId = found.AvatarId, Nickname = found.Nickname, LevelPoint = found.LevelPoint, State = found.State, LoginAt = found.LoginAt, FameRef = found.FameRef, Relation = found.Relation };
+            }
+        }
+        if (otherTowns.TryGetValue(avatarId, out TownBag town) && town.Resident != null)
+        {
+            Resident r = town.Resident;
+            return new FriendPaperItem { AvatarId = avatarId, Nickname = r.Nickname, LevelPoint = r.LevelPoint, State = FriendState.None, LoginAt = DateTime.Now, FameRef = r.FameRef };
+        }
+        return null;
+    }
+
+    private static object AnswerSocial(ReqBase req)
+    {
+        switch (req)
+        {
+            case AvatarTownLoginVisitReq visit:
+            {
+                // Another player's town, with the visitor's own avatar.
+                LoadSocial();
+                TownBag other;
+                if (otherTowns.TryGetValue(visit.TownId, out other))
+                {
+                    visitedTown = other;
+                    return new AvatarTownLoginVisitAck { Result = AvatarTownLoginVisitResult.Success, AvatarBag = avatar, TownBag = other };
+                }
+                return null;
+            }
+            case AvatarGreetingChangeReq greeting:
+                avatar.Greeting = greeting.NewGreeting;
+                town.Resident.Greeting = greeting.NewGreeting;
+                return new AvatarGreetingChangeAck { Result = AvatarGreetingChangeResult.Ok };
+            case AvatarNicknameChangeReq name:
+            {
+                // Two changes are free, then each costs the constant's crystals.
+                AvatarNicknameChangeAck ack = new AvatarNicknameChangeAck { Result = NicknameResult.Success };
+                if (avatar.NicknameChangeCount >= 2)
+                {
+                    int cost = int.Parse(tables.Constant[QuavaRix.Blueprint.ConstantType.NicknameChangeCrystal].Value);
+                    if (avatar.Money.Crystal < cost)
+                    {
+                        return new AvatarNicknameChangeAck { Result = NicknameResult.UnderflowCrystal };
+                    }
+                    ack.MoneyChangeList = Money(0, -cost, 0);
+                }
+                avatar.Nickname = name.NewNickname;
+                avatar.NicknameChangeCount++;
+                town.Resident.Nickname = name.NewNickname;
+                ack.NicknameChangeList = new List<AvatarNicknameChangeBase> { new AvatarNicknameChangeBase { AvatarNicknameChangeSet = new AvatarNicknameChangeSet { Nickname = name.NewNickname, NicknameChangeCount = avatar.NicknameChangeCount } } };
+                return ack;
+            }
+            case AvatarPreviewReq preview:
+            {
+                // The resident of a town here, or the avatar itself; any other id has no
+                // profile (no Preview: the client says the player is unknown).
+                LoadSocial();
+                Resident r = null;
+                if (otherTowns.TryGetValue(preview.AvatarId, out TownBag theirs))
+                {
+                    r = theirs.Resident;
+                }
+                else if (preview.AvatarId == avatarID)
+                {
+                    r = town.Resident;
+                }
+                AvatarPreviewAck ack = new AvatarPreviewAck { Result = PreviewResult.Ok };
+                if (r != null)
+                {
+                    FriendPaperItem friend = socialLists["Friend"].Find(f => f.AvatarId == preview.AvatarId);
+                    ack.Preview = new AvatarPreview
+                    {
+                        LevelPoint = r.LevelPoint, Nickname = r.Nickname, Gender = r.Gender, Outfit = r.Outfit, Greeting = r.Greeting ?? string.Empty,
+                        TownId = preview.AvatarId, GameFriendCount = r.GameFriendCount, FollowerCount = r.FollowerCount,
+                        Relation = friend != null ? AvatarRelation.Friend : 0, FameRef = r.FameRef, ShardName = r.ShardName,
+                    };
+                }
+                return ack;
+            }
+            case ChatChannelSendReq _:
+                // The next line may go ten seconds on.
+                return new ChatChannelSendAck { Result = ChatResult.OK, CanSendAt = DateTime.Now.AddSeconds(10) };
+            case ChatChannelSwitchReq channel:
+                avatar.ChatChannelRef = channel.ChannelRef;
+                return new ChatChannelSwitchAck { Result = ChatResult.OK };
+            case LetterAddReq add:
+            {
+                // A paper spent; the letter lies on the cell in the town visited.
+                LoadSocial();
+                TownBag at = visitedTown ?? town;
+                LetterPaperInfo paper = avatar.LetterPaperInfo;
+                paper.LetterPaperCount = (short)Math.Max(0, paper.LetterPaperCount - 1);
+                Letter letter = new Letter { LetterNo = nextLetterNo++, State = LetterState.Undefined, WillRemoveAt = DateTime.Now.AddDays(3), Pos = add.Pos };
+                if (at.LetterList == null)
+                {
+                    at.LetterList = new List<Letter>();
+                }
+                at.LetterList.Add(letter);
+                letterDetails[letter.LetterNo] = new LetterDetail { Text = add.Text, SenderNickname = avatar.Nickname };
+                return new LetterAddAck { Result = LetterResult.Ok, LetterPaperInfo = paper, LetterChangeList = new List<LetterChangeBase> { new LetterChangeBase { LetterChangeAdd = new LetterChangeAdd { NewLetter = letter } } } };
+            }
+            case LetterReadReq read:
+            {
+                LoadSocial();
+                letterDetails.TryGetValue(read.LetterNo, out LetterDetail detail);
+                return new LetterReadAck { Result = LetterResult.Ok, LetterDetail = detail ?? new LetterDetail { Text = string.Empty, SenderNickname = string.Empty } };
+            }
+            case LetterRemoveReq remove:
+                if (town.LetterList != null)
+                {
+                    town.LetterList.RemoveAll(l => l.LetterNo == remove.LetterNo);
+                }
+                return new LetterRemoveAck { Result = LetterResult.Ok, LetterChangeList = new List<LetterChangeBase> { new LetterChangeBase { LetterChangeRemove = new LetterChangeRemove { LetterNo = remove.LetterNo } } } };
+            case PosyAddReq posy:
+            {
+                // The roses leave the avatar's tickets and lie as a bouquet on the cell of the
+                // town visited; the resident gains as much fame, and the town hears of it.
+                LoadSocial();
+                TownBag at = visitedTown ?? town;
+                TicketItem tickets = avatar.TicketList != null ? avatar.TicketList.Find(t => t.TicketRef == posy.TicketRef) : null;
+                if (tickets != null)
+                {
+                    tickets.Count -= posy.TicketCount;
+                }
+                Posy bouquet = new Posy { PosyNo = nextLetterNo++, PosyRef = 1, Pos = posy.Pos };
+                if (at.PosyList == null)
+                {
+                    at.PosyList = new List<Posy>();
+                }
+                at.PosyList.Add(bouquet);
+                return new PosyAddAck
+                {
+                    Result = PosyResult.Ok,
+                    TicketChangeList = new List<TicketChangeBase> { new TicketChangeBase { TicketItemChangeCount = new TicketItemChangeCount { TicketRef = posy.TicketRef, DeltaCount = -posy.TicketCount } } },
+                    PosyChangeList = new List<PosyChangeBase>
+                    {
+                        new PosyChangeBase { PosyChangeAdd = new PosyChangeAdd { PosyNo = bouquet.PosyNo, PosyRef = bouquet.PosyRef, Pos = bouquet.Pos } },
+                        new PosyChangeBase { PosyChangeNotice = new PosyChangeNotice { SenderNickname = avatar.Nickname, ReceiverNickname = at.Resident != null ? at.Resident.Nickname : string.Empty, TicketRef = posy.TicketRef, TicketCount = posy.TicketCount } },
+                    },
+                };
+            }
+            case FriendPaperReq paper:
+                return new FriendPaperAck { Result = GenericResult.Success, FriendPaper = Paper("Friend", paper.PageNo) };
+            case FriendFollowerPaperReq paper:
+                return new FriendFollowerPaperAck { Result = GenericResult.Success, FollowerPaper = Paper("Follower", paper.PageNo), FollowerLastPageNo = 1 };
+            case FriendAddReq add:
+            {
+                // The friend's row from the other lists, or a bare one; a town of theirs now
+                // counts the avatar a friend.
+                Paper("Friend", 1);
+                FriendPaperItem friend = FindAvatar(add.AvatarId) ?? new FriendPaperItem { AvatarId = add.AvatarId, State = FriendState.None, LoginAt = DateTime.Now };
+                friend.Relation |= AvatarRelation.Friend;
+                socialLists["Friend"].RemoveAll(f => f.AvatarId == add.AvatarId);
+                socialLists["Friend"].Add(friend);
+                avatar.GameFriendCount++;
+                if (otherTowns.TryGetValue(add.AvatarId, out TownBag theirs))
+                {
+                    theirs.AvatarRelation |= AvatarRelation.Friend;
+                }
+                return new FriendAddAck { Result = GenericResult.Success, FriendChangeList = new List<FriendChangeBase> { new FriendChangeBase { FriendChangeAdd = new FriendChangeAdd { NewFriend = friend } } } };
+            }
+            case FriendRemoveReq remove:
+            {
+                Paper("Friend", 1);
+                socialLists["Friend"].RemoveAll(f => f.AvatarId == remove.AvatarId);
+                avatar.GameFriendCount--;
+                if (otherTowns.TryGetValue(remove.AvatarId, out TownBag theirs))
+                {
+                    theirs.AvatarRelation &= ~AvatarRelation.Friend;
+                }
+                return new FriendRemoveAck { Result = GenericResult.Success, FriendChangeList = new List<FriendChangeBase> { new FriendChangeBase { FriendChangeRemove = new FriendChangeRemove { AvatarId = remove.AvatarId } } } };
+            }
+            case FriendHelperPaperReq paper:
+                return new FriendHelperPaperAck { Result = GenericResult.Success, HelperPaper = Paper("Helper", paper.PageNo) };
+            case MailReadReq read:
+            {
+                MailReadAck ack = new MailReadAck { Result = MailResult.Success };
+                TakeMail(new List<int> { read.MailNo }, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail);
+                ack.MoneyChangeList = money;
+                ack.SiloChangeList = silo;
+                ack.BarnChangeList = barn;
+                ack.MailChangeList = mail;
+                return ack;
+            }
+            case MailReadAllReq readAll:
+            {
+                MailReadAllAck ack = new MailReadAllAck { Result = MailAllResult.Success };
+                TakeMail(readAll.MailNoList, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail);
+                ack.MoneyChangeList = money;
+                ack.SiloChangeList = silo;
+                ack.BarnChangeList = barn;
+                ack.MailChangeList = mail;
+                return ack;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Takes the mails out of the avatar's mailbox and their gifts (money, silo or barn stuff) into
+    /// its money and storage; the changes that say so, one removal for all the mails.
+    /// </summary>
+    private static void TakeMail(List<int> mailNos, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail)
+    {
+        int coin = 0, crystal = 0, heart = 0;
+        silo = new List<SiloChangeBase>();
+        barn = new List<BarnChangeBase>();
+        List<Mail> mails = avatar.AvatarMail != null && avatar.AvatarMail.MailList != null ? avatar.AvatarMail.MailList : new List<Mail>();
+        List<int> removed = new List<int>();
+        foreach (int mailNo in mailNos)
+        {
+            Mail m = mails.Find(x => x.MailNo == mailNo);
+            if (m == null)
+            {
+                continue;
+            }
+            mails.Remove(m);
+            removed.Add(mailNo);
+            coin += m.Coin;
+            crystal += m.Crystal;
+            heart += m.Heart;
+            foreach (RewardItem item in m.Stuff ?? new List<RewardItem>())
+            {
+                QuavaRix.Blueprint.Stuff stuff = tables.Stuff[item.ItemRef];
+                if (stuff != null && stuff.Type == QuavaRix.Blueprint.StuffType.Barn)
+                {
+                    barn.Add(Barn(item.ItemRef, item.Count));
+                }
+                else
+                {
+                    silo.Add(Silo(item.ItemRef, item.Count));
+                }
+            }
+        }
+        money = coin != 0 || crystal != 0 || heart != 0 ? Money(coin, crystal, heart) : null;
+        mail = new List<MailChangeBase> { new MailChangeBase { MailChangeRemove = new MailChangeRemove { RemovedMailNoList = removed } } };
+    }
+}

@@ -1,0 +1,213 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+// The social jobs as a person plays them, on the data of stubs/Server/town.social.json: five
+// mails (100 coins; wheat 3 and corn 2; a message with 5 crystals; 3 hearts; 50 wheat, more than
+// the silo holds), the friend lists, and Ann's town (1600).
+public class SocialTests
+{
+    const string Mails = "UI Root/MailBox Widget/Child/Panel/Scroll/Grid";
+    const string OpenMailBox = "frames 300\nclick UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/4-MailBox\nframes 60\n";
+
+    // The output of the show after the command.
+    static string After(string output, string command)
+    {
+        string rest = output.Substring(output.IndexOf("> " + command));
+        int next = rest.IndexOf("\n> show", 1);
+        rest = rest.Substring(next + 1);
+        int end = rest.IndexOf("\n> ", 1);
+        return end < 0 ? rest : rest.Substring(0, end);
+    }
+
+    // The mail titles listed, in order.
+    static string MailTitles(string shown)
+    {
+        return string.Join(",", Regex.Matches(shown, "\n +Slot \\d+\n +Child\n( +.*\n)*? +Text \"(.*)\"").Select(m => m.Groups[2].Value));
+    }
+
+    [Fact]
+    public async Task MailGiftsAreTakenOneByOneAndAllAtOnceAndAFullSiloRefuses()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenMailBox +
+            "show\n" +
+            "click " + Mails + "/Slot 1/Child/View\n" +
+            "show\n" +
+            "click UI Root/MailBox Multi Widget/Child/Collect\n" +
+            "frames 60\n" +
+            "click UI Root/MailBox Widget/Child/Button\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click " + Mails + "/Slot 1/Child/Collect\n" +
+            "frames 10\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Equal("Welcome gift,Seeds from Ann,Hello,Hearts,Big harvest", MailTitles(After(game.Output, "frames 60")));
+        // The two seeds of a mail show in its own popup.
+        string multi = After(game.Output, "click " + Mails + "/Slot 1/Child/View");
+        Assert.Matches("MailBox Multi Widget\n( +.*\n)*? +Count \"3\"\n( +.*\n)*? +Count \"2\"", multi);
+        // Taken: the seeds, then all the single gifts (coins and hearts); the message and the
+        // wheat that does not fit stay.
+        string afterAll = After(game.Output, "click UI Root/MailBox Widget/Child/Button");
+        Assert.Equal("Hello,Big harvest", MailTitles(afterAll));
+        Assert.Matches("Coin \\[button\\]\n +Value \"1,100\"", afterAll);
+        Assert.Matches("Heart \\[button\\]\n +Value \"13\"", afterAll);
+        Assert.Contains("Label \"The storage is full.\"", After(game.Output, "click " + Mails + "/Slot 1/Child/Collect"));
+        Assert.Contains("MailReadAllReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    const string OpenFriends = "frames 300\nclick UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\n";
+    const string VisitAnn = OpenFriends + "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\nframes 400\n";
+    const string Hud = "UI Root/Main HUD Widget/";
+
+    // The names on the rows of the friend widget, a Zzz after a dormant one.
+    static string FriendRows(string shown)
+    {
+        string widget = shown.Substring(shown.IndexOf("\n  Friend Widget"));
+        return string.Join(",", Regex.Matches(widget, "UserName \"(.*)\"\n +Level \"(\\d+)\"\n( +Zzz\n)?").Select(m => m.Groups[1].Value + " " + m.Groups[2].Value + (m.Groups[3].Success ? " Zzz" : "")));
+    }
+
+    [Fact]
+    public async Task TheFriendListShowsFriendsAndFollowersByTab()
+    {
+        PlayerSession game = await PlayerSession.Play(OpenFriends + "show\nclick UI Root/Friend Widget/Child/Tabs/1/Off/Bt\nframes 60\nshow\nquit\n");
+
+        Assert.Equal("Ann 12,Bob 8 Zzz", FriendRows(After(game.Output, "frames 60")));
+        Assert.Equal("Cid 5", FriendRows(After(game.Output, "click UI Root/Friend Widget/Child/Tabs/1/Off/Bt")));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AVisitedFriendIsRemovedAndAddedAgainAndMyTownBringsThePlayerHome()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn + "show\n" +
+            "click " + Hud + "LT/H/DelFriend\nframes 30\nclick UI Root/Question Widget/Child/Buttons/Yes\nframes 60\nshow\n" +
+            "click " + Hud + "LT/H/AddFriend\nframes 30\nclick UI Root/Question Widget/Child/Buttons/Yes\nframes 60\nshow\n" +
+            "click " + Hud + "LB/H/MyTown\nframes 400\nshow\nquit\n");
+
+        string visit = After(game.Output, "frames 400");
+        Assert.Contains("TownName \"Ann\"", visit);
+        Assert.Contains("MyTown [button]", visit);
+        Assert.Contains("DelFriend [button]", visit);
+        Assert.DoesNotContain("AddFriend", visit);
+        string removed = After(game.Output, "click UI Root/Question Widget/Child/Buttons/Yes");
+        Assert.Contains("AddFriend [button]", removed);
+        Assert.DoesNotContain("DelFriend", removed);
+        Assert.Contains("FriendRemoveReq AvatarId=1600", game.ServerLog);
+        Assert.Contains("FriendAddReq AvatarId=1600", game.ServerLog);
+        string home = After(game.Output, "click " + Hud + "LB/H/MyTown");
+        Assert.DoesNotContain("MyTown", home);
+        Assert.DoesNotContain("TownName \"Ann\"", home);
+        Assert.DoesNotContain("AddFriend", home);
+        Assert.DoesNotContain("DelFriend", home);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task MyProfileTakesANewGreetingAndNameButNoEmptyNameAndAFriendsProfileLoads()
+    {
+        const string Info = "UI Root/SocialInfo Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "LT/H/Profile\nframes 60\n" +
+            "type " + Info + "BaseInfo/GreetingInput Nice to meet you\n" +
+            "click " + Info + "BaseInfo/Edit\nclick " + Info + "EditNameTooltip/Button\nframes 10\nshow\n" +
+            "type " + Info + "EditNameTooltip/NameInput Hero\nclick " + Info + "EditNameTooltip/Button\nframes 30\n" +
+            "click UI Root/Question Widget/Child/Buttons/Yes\nframes 30\n" +
+            "click " + Info + "Close\nframes 60\nclick " + Hud + "LT/H/Profile\nframes 60\nshow\n" +
+            "click " + Info + "Close\nframes 60\n" +
+            "click " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/Frame\nframes 60\nshow\nquit\n");
+
+        Assert.Contains("Label \"Enter a new name.\"", After(game.Output, "click " + Info + "EditNameTooltip/Button"));
+        string mine = After(game.Output, "click " + Hud + "LT/H/Profile\n> frames 60\n> show");
+        Assert.Contains("Name \"Hero\"", mine);
+        Assert.Contains("GreetingInput [input \"Nice to meet you\"]", mine);
+        Assert.Contains("AvatarGreetingChangeReq", game.ServerLog);
+        string anns = After(game.Output, "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/Frame");
+        Assert.Contains("Name \"Ann\"", anns);
+        Assert.Contains("Level \"12\"", anns);
+        Assert.Contains("GreetingInput [input \"Welcome to my town\"]", anns);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AChatLineIsSentAndLocksSendingAndTheChannelSwitches()
+    {
+        const string Chat = "UI Root/Chat Widget/Child/Chat/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RSafe/H/Chatting\nframes 60\nshow\n" +
+            "type " + Chat + "Input Hello town\nclick " + Chat + "Send\nframes 30\nshow\n" +
+            "click " + Chat + "Channel\nframes 10\nclick " + Chat + "ChannelTooltip/Grid/2/BG\nframes 30\nshow\nquit\n");
+
+        string before = After(game.Output, "click " + Hud + "RSafe/H/Chatting");
+        Assert.Contains("Label \"Channel 1\"", before);
+        Assert.Contains("Send [button]\n", before);
+        string sent = After(game.Output, "click " + Chat + "Send");
+        Assert.Matches("Name \"Player\"\n( +.*\n)*? +Text \"Hello town\"", sent);
+        Assert.Contains("Send [button, disabled]", sent);
+        Assert.Contains("Label \"Channel 2\"", After(game.Output, "click " + Chat + "ChannelTooltip/Grid/2/BG"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ALetterIsWrittenInAFriendsTownButNotEmpty()
+    {
+        const string Write = "UI Root/Letter Widget/Child/Write/";
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn + "click " + Hud + "L/H/Grid/Letter\nframes 30\nclick UI Root/Hudtip Letter/Child/Frame/WriteButton\nframes 30\n" +
+            "click " + Write + "WriteButton\nframes 10\nshow\n" +
+            "type " + Write + "Input Hi Ann\nclick " + Write + "WriteButton\nframes 60\nshow\nquit\n");
+
+        string empty = After(game.Output, "click " + Write + "WriteButton");
+        Assert.Contains("Label \"Write something first.\"", empty);
+        Assert.DoesNotContain("Letter [tap]", empty);
+        Assert.Contains("Letter [tap]", After(game.Output, "type " + Write + "Input Hi Ann"));
+        Assert.Contains("LetterAddReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ALetterInMyTownIsReadAndThrownAway()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\ntap World/WildGroup/Letter\nclick UI Root/Target Action Widget/Child/Buttons/LetterSelect\nframes 60\nshow\n" +
+            "click UI Root/Letter Widget/Child/Read/Remove\nframes 60\nshow\nquit\n");
+
+        string read = After(game.Output, "click UI Root/Target Action Widget/Child/Buttons/LetterSelect");
+        Assert.Matches("Letter Widget\n( +.*\n)*? +Sender \"Ann\"\n +Text \"Lovely town!\"", read);
+        Assert.Contains("Letter [tap]", read);
+        Assert.DoesNotContain("Letter [tap]", After(game.Output, "click UI Root/Letter Widget/Child/Read/Remove"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task RosesGivenInAFriendsTownLieThereAndAreAnnounced()
+    {
+        const string Write = "UI Root/Rose Gift Widget/Child/Write/";
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn + "click " + Hud + "L/H/Grid/Rose\nframes 30\nclick UI Root/Hudtip Rose/Child/Frame/Button\nframes 30\n" +
+            "click " + Write + "Plus\nclick " + Write + "Plus\nframes 5\nshow\n" +
+            "click " + Write + "SendButton\nframes 60\nshow\nquit\n");
+
+        Assert.Contains("Count \"3/5\"", After(game.Output, "click " + Write + "Plus\n> frames 5"));
+        string sent = After(game.Output, "click " + Write + "SendButton");
+        Assert.Contains("Posy [tap]", sent);
+        Assert.Contains("Label \"Player gave Ann 3 roses.\"", sent);
+        Assert.Contains("PosyAddReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task PlugOpensTheCommunityHomeThroughGLink()
+    {
+        PlayerSession game = await PlayerSession.Play("frames 300\nclick " + Hud + "RBSafe/H/H/Socials/Plug\nframes 10\nquit\n");
+
+        Assert.Contains("[GLink] executeHome", game.Log);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
