@@ -44,6 +44,7 @@ public class InputManager : ManagerBase<InputManager>, IUpdatable
 	private int touchLayerMask = ~0;
 
 	private bool touching;
+	private bool uiTouch;
 	private Vector3 touchBeginPos;
 	private GameObject selectedObject;
 
@@ -180,9 +181,15 @@ public class InputManager : ManagerBase<InputManager>, IUpdatable
 
 	public void Update()
 	{
+		// A touch that began on the UI is no world touch, unless what it drags out makes it one
+		// (SetTouchBeginValid).
 		if (this.device.pressed && !this.touching)
 		{
-			this.BeginTouch(this.device.position);
+			this.uiTouch = this.uiTouch || UICamera.isOverUI;
+			if (!this.uiTouch)
+			{
+				this.BeginTouch(this.device.position);
+			}
 		}
 		else if (this.device.pressed && this.touching)
 		{
@@ -201,6 +208,10 @@ public class InputManager : ManagerBase<InputManager>, IUpdatable
 			this.Dispatch(l => l.OnTouchEnd(this.ScreenRay(screenPos), screenPos));
 			this.selectedObject = null;
 		}
+		if (!this.device.pressed)
+		{
+			this.uiTouch = false;
+		}
 	}
 
 	private void BeginTouch(Vector3 screenPos)
@@ -212,7 +223,8 @@ public class InputManager : ManagerBase<InputManager>, IUpdatable
 
 		Ray ray = this.ScreenRay(screenPos);
 		RaycastHit hit;
-		this.selectedObject = this.Raycast(ray, this.maxTouchDistance, out hit) ? hit.collider.gameObject : null;
+		// A touch on the touch target or a part of it (its touch box) selects the target.
+		this.selectedObject = this.Raycast(ray, this.maxTouchDistance, out hit) ? (this.touchTarget ?? hit.collider.gameObject) : null;
 		if (this.selectedObject != null)
 		{
 			foreach (InputListener listener in this.listeners.ToArray())

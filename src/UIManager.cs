@@ -375,6 +375,7 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 		}
 		Vector3 screenPos = ManagerBase<WidgetManager>.Instance.GetCamera().WorldToScreenPoint(item.position);
 		ManagerBase<InputManager>.Instance.GetCurrentDeveice().Touch(true, screenPos);
+		ManagerBase<InputManager>.Instance.SetTouchBeginValid();
 	}
 
 	public void ItemDragRelease()

@@ -5,12 +5,14 @@ using UnityEngine;
 /// The base of the modes that place or move things in the town and in the house: the HUD shrinks
 /// while they run, a drag beside the target pans the camera, the move widget ("MoveOutdoor Widget"
 /// or "MoveIndoor Widget") offers its buttons over the target and follows it while needUpdate is
-/// set, and a placement plays its dust effect. ExitMode goes back to the plain town mode.
+/// set, and a placement plays its dust effect. ExitMode (the exit button, ExitPlaceModeButton) goes
+/// back to the plain town mode.
 /// </summary>
 public class UIStatePlaceBase : UIStateBase
 {
 	public const string MoveOutdoorWidgetID = "MoveOutdoor Widget";
 	public const string MoveIndoorWidgetID = "MoveIndoor Widget";
+	public const string ExitPlaceModeButtonID = "Exit Place Mode Button";
 
 	private const float PlaceFxSeconds = 1.5f;
 
@@ -56,10 +58,12 @@ public class UIStatePlaceBase : UIStateBase
 		{
 			hud.ShrinkAll();
 		}
+		ManagerBase<WidgetManager>.Instance.ShowWidget(ExitPlaceModeButtonID);
 	}
 
 	public override void Leave()
 	{
+		ManagerBase<WidgetManager>.Instance.HideWidget(ExitPlaceModeButtonID);
 		this.HideMoveWidget();
 		base.Leave();
 	}

@@ -33,6 +33,12 @@ public class UICamera : MonoBehaviour
     static MouseOrTouch mHeld;
     static bool mDragStarted;
 
+    // Whether the held touch is over a UI object now (a touch on the UI is no world touch).
+    public static bool isOverUI
+    {
+        get { return mHeld != null && mHeld.current != null; }
+    }
+
     Camera mCam;
 
     public Camera cachedCamera

@@ -9,8 +9,8 @@
 //   tap <path>          a touch pressed and let go on a world object, at the screen point of its
 //                       collider's centre (Camera.main), given to the game's InputManager
 //   drag <path> <path>  a touch pressed on the first object, moved in steps to the second and let
-//                       go there: from a UI object as NGUI's drag (UICamera.Press/Move/Release),
-//                       from a world object through InputManager
+//                       go there: from a UI object as NGUI's drag (UICamera.Press/Move/Release)
+//                       as well; the touch goes to the game's InputManager either way
 //   frames <n>          runs n frames
 //   quit
 // A path is object names from a root, separated by '/'; "Name#2" is the second active sibling of
@@ -229,14 +229,14 @@ public static class Program
         }
         bool ui = IsUI(from);
         InputManager.TouchDevice device = ManagerBase<InputManager>.Instance.GetCurrentDeveice();
+        // The game's touch device follows the finger on the UI too (InputManager leaves a touch
+        // over the UI alone).
+        device.Touch(true, start);
         if (ui && !UICamera.Press(from, start))
         {
+            device.Touch(false, start);
             Console.WriteLine("not touchable: " + from.name);
             return;
-        }
-        if (!ui)
-        {
-            device.Touch(true, start);
         }
         Run(TouchFrames);
         // The touch first moves a few pixels, as a finger does before a drag begins (NGUI starts
@@ -250,14 +250,11 @@ public static class Program
             // The end is taken again at each step: the camera may move under the drag.
             ScreenPoint(to, out end);
             Vector3 at = i == 0 ? first : first + (end - first) * ((float)i / DragSteps);
+            device.Touch(true, at);
             if (ui)
             {
                 // Over the UI object at the end; over the world (no UI object) on the way.
                 UICamera.Move(at, i == DragSteps && IsUI(to) ? to : null);
-            }
-            else
-            {
-                device.Touch(true, at);
             }
             Run(TouchFrames);
         }
@@ -265,10 +262,7 @@ public static class Program
         {
             UICamera.Release();
         }
-        else
-        {
-            device.Touch(false, end);
-        }
+        device.Touch(false, end);
     }
 
     static bool IsUI(GameObject go)

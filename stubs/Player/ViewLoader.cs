@@ -270,7 +270,7 @@ public static class ViewLoader
         {
             return System.Convert.ChangeType(v.GetDouble(), type);
         }
-        if (type == typeof(Vector3) || type == typeof(Vector2) || type == typeof(Color))
+        if (type == typeof(Vector3) || type == typeof(Vector2) || type == typeof(Vector4) || type == typeof(Color))
         {
             float[] a = v.EnumerateArray().Select(x => (float)x.GetDouble()).ToArray();
             float At(int i, float d) => i < a.Length ? a[i] : d;
@@ -281,6 +281,10 @@ public static class ViewLoader
             if (type == typeof(Vector2))
             {
                 return new Vector2(At(0, 0), At(1, 0));
+            }
+            if (type == typeof(Vector4))
+            {
+                return new Vector4(At(0, 0), At(1, 0), At(2, 0), At(3, 0));
             }
             return new Color(At(0, 0), At(1, 0), At(2, 0), At(3, 1));
         }

@@ -394,7 +394,7 @@ public static partial class Replies
     public static string Describe(object message)
     {
         string text = message.GetType().Name;
-        foreach (string field in new[] { "Result", "AvatarId", "TownId", "MyTownId", "DispatchServerPort", "TownServerPort", "SaleItemRef", "CropRef", "FarmNo", "FarmNoList", "CostCrystalSum", "FarmWaterBucketInfo" })
+        foreach (string field in new[] { "Result", "AvatarId", "TownId", "MyTownId", "DispatchServerPort", "TownServerPort", "SaleItemRef", "CropRef", "FarmNo", "FarmNoList", "CostCrystalSum", "FarmWaterBucketInfo", "Pos" })
         {
             PropertyInfo p = message.GetType().GetProperty(field);
             object value = p != null ? p.GetValue(message) : null;

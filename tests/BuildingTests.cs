@@ -1,0 +1,41 @@
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+// The building jobs as a person plays them, on the town of stubs/Server/town.json (three Farm_01
+// fields at (10,10), (12,10) and (14,10), the house at (20,20), 1000 coins) and town.building.json.
+public class BuildingTests
+{
+    // The farms that the town shows in the show that starts at that command.
+    static int Farms(string output, string command)
+    {
+        string shown = output.Substring(output.LastIndexOf(command));
+        Match group = Regex.Match(shown, "\n  WildGroup\n((    .*\n)*)");
+        return Regex.Matches(group.Groups[1].Value, "\n?    Farm_01 \\[tap\\]\n").Count;
+    }
+
+    [Fact]
+    public async Task AFieldFromTheBuildMenuStandsWhereItIsLetGoAndCostsItsPrice()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
+            // Let go on a field: the cell is taken, and the place button stays off.
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/WildGroup/Farm_01#1\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "drag World/WildGroup/Farm_01#4/TouchBox World/Waypoints/fixed_2001/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 60\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("not clickable: UI Root/MoveOutdoor Widget/Buttons/00_Place", game.Output);
+        Assert.Single(Regex.Matches(game.ServerLog, "FarmAddReq"));
+        Assert.Contains("FarmAddReq Pos(X=4 Y=2)", game.ServerLog);
+        Assert.Equal(4, Farms(game.Output, "> show"));
+        Assert.Matches("\n    T\n      V\n( +.*\n)*? +Value \"990\"", game.Output.Substring(game.Output.LastIndexOf("> show")));
+        Assert.Contains("UIState Normal", game.Output.Substring(game.Output.LastIndexOf("> show")));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
