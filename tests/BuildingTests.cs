@@ -38,4 +38,31 @@ public class BuildingTests
         Assert.Contains("UIState Normal", game.Output.Substring(game.Output.LastIndexOf("> show")));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheEditModeMovesAFieldToAFreeCellAndItsExitBringsTheHudBack()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/Edit\n" +
+            "tap World/WildGroup/Farm_01#1\n" +
+            // Onto the third field: taken, the place button stays off.
+            "drag World/WildGroup/Farm_01#1 World/WildGroup/Farm_01#3\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "drag World/WildGroup/Farm_01#1 World/Waypoints/fixed_2001/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 30\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("not clickable: UI Root/MoveOutdoor Widget/Buttons/00_Place", game.Output);
+        Assert.Single(Regex.Matches(game.ServerLog, "FarmMoveReq"));
+        Assert.Contains("FarmMoveReq FarmNo=1 Pos(X=4 Y=2)", game.ServerLog);
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("UIState Normal", shown);
+        Assert.Contains("\n        FieldPoint [button]\n", shown);
+        Assert.DoesNotContain("Exit Place Mode Button\n", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
