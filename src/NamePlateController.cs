@@ -25,5 +25,6 @@ public class NamePlateController : OutdoorGridObjectController
 	{
 		LoadObject<FieldObject>(E_BUNDLE_TYPE.FieldDeco, data.ArtifactRef.BundleNumber, data.ArtifactRef.Exterior, data.ArtifactRef.ID);
 		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
+		GOHelper.GetComponent<NamePlateActionSelect>(physicalObject.gameObject);
 	}
 }

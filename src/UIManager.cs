@@ -715,6 +715,8 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 
 	public InputResult OnTouchEnd(Ray ray, Vector3 screenPos)
 	{
+		// A slot dragged out into the world (SetTouchBegin) is let go with the touch.
+		this.itemDragging = false;
 		return this.currentState != null ? this.currentState.OnTouchEnd(ray, screenPos) : InputResult.Fallback;
 	}
 

@@ -65,4 +65,52 @@ public class BuildingTests
         Assert.DoesNotContain("Exit Place Mode Button\n", shown);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheHudsFieldPointsButtonShowsItsTip()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LT/H/FieldPoint\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("\n  Hudtip Field Point\n    Child\n      Label \"Field points:", game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ANamePlateBoughtAndPlacedRaisesFieldPointsAndShowsTheTextWrittenOnIt()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/5/Off/Back\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_2001/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 60\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "tap World/WildGroup/NamePlate_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/NamePlateSelect\n" +
+            // Nothing written yet: OK stays off.
+            "click UI Root/NamePlate Widget/Child/OK\n" +
+            "type UI Root/NamePlate Widget/Child/Input Our farm\n" +
+            "click UI Root/NamePlate Widget/Child/OK\n" +
+            "frames 30\n" +
+            "tap World/WildGroup/NamePlate_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/NamePlateSelect\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("ArtifactItemBuyReq -> ArtifactItemBuyAck Result=Success", game.ServerLog);
+        Assert.Contains("NamePlateAddReq Pos(X=4 Y=2)", game.ServerLog);
+        Assert.Contains("not clickable: UI Root/NamePlate Widget/Child/OK", game.Output);
+        Assert.Contains("NamePlateChangeText(NamePlateNo=1 Text=Our farm)", game.ServerLog);
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("\n    NamePlate_01 [tap]\n", shown);
+        Assert.Contains("\n        FieldPoint [button]\n          Rate \"1\"\n", shown);
+        Assert.Matches("\n    T\n      V\n( +.*\n)*? +Value \"970\"", shown);
+        Assert.Contains("\n        Label \"Our farm\"\n        Count \"8/12\"\n", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

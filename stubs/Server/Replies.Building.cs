@@ -1,5 +1,7 @@
 // Stand-in for the game's servers' logic, the building part: a farm placed from the build menu
-// (its price spent), a placed farm or the house moved in the edit mode. The town kept in memory
+// (its price spent), a field decoration or name plate bought and placed (one field point more
+// each: the tables name no field points of an artifact), a plate's text written, a placed farm or
+// the house moved in the edit mode. The town kept in memory
 // follows, so the next town visit shows the change. No game rule is checked beyond what a reply
 // needs.
 using System.Collections.Generic;
@@ -46,6 +48,61 @@ public static partial class Replies
                     FarmChangeList = new List<FarmChangeBase> { new FarmChangeBase { FarmChangeMove = new FarmChangeMove { FarmNo = move.FarmNo, Pos = move.Pos } } },
                 };
             }
+            case ArtifactItemBuyReq buy:
+            {
+                Blueprint.Artifact row = tables.Artifact[buy.ArtifactRef];
+                return new ArtifactItemBuyAck
+                {
+                    Result = GenericResult.Success,
+                    MoneyChangeList = Money(-row.PriceCoin, -row.PriceCrystal, -row.PriceHeart),
+                    ArtifactChangeList = Artifact(buy.ArtifactRef, 1),
+                };
+            }
+            case FieldDecoAddReq decoAdd:
+            {
+                if (town.FieldDecoList == null)
+                {
+                    town.FieldDecoList = new List<FieldDeco>();
+                }
+                FieldDeco deco = new FieldDeco { FieldDecoNo = town.FieldDecoList.Count + 1, ArtifactRef = decoAdd.ArtifactRef, Pos = decoAdd.Pos, Direction = decoAdd.Direction };
+                town.FieldDecoList.Add(deco);
+                return new FieldDecoAddAck
+                {
+                    Result = GenericResult.Success,
+                    ArtifactChangeList = Artifact(decoAdd.ArtifactRef, -1),
+                    FieldPointChangeList = FieldPoint(1),
+                    FieldDecoChangeList = new List<FieldDecoChangeBase> { new FieldDecoChangeBase { FieldDecoChangeAdd = new FieldDecoChangeAdd { NewFieldDeco = deco } } },
+                };
+            }
+            case NamePlateAddReq plateAdd:
+            {
+                if (town.NamePlateList == null)
+                {
+                    town.NamePlateList = new List<NamePlate>();
+                }
+                NamePlate plate = new NamePlate { NamePlateNo = town.NamePlateList.Count + 1, ArtifactRef = plateAdd.ArtifactRef, Pos = plateAdd.Pos, Direction = plateAdd.Direction, Text = "" };
+                town.NamePlateList.Add(plate);
+                return new NamePlateAddAck
+                {
+                    Result = GenericResult.Success,
+                    ArtifactChangeList = Artifact(plateAdd.ArtifactRef, -1),
+                    FieldPointChangeList = FieldPoint(1),
+                    NamePlateChangeList = new List<NamePlateChangeBase> { new NamePlateChangeBase { NamePlateChangeAdd = new NamePlateChangeAdd { NewNamePlate = plate } } },
+                };
+            }
+            case NamePlateTextChangeReq text:
+            {
+                NamePlate plate = town.NamePlateList == null ? null : town.NamePlateList.Find(p => p.NamePlateNo == text.NamePlateNo);
+                if (plate != null)
+                {
+                    plate.Text = text.Text;
+                }
+                return new NamePlateTextChangeAck
+                {
+                    Result = GenericResult.Success,
+                    NamePlateChangeList = new List<NamePlateChangeBase> { new NamePlateChangeBase { NamePlateChangeText = new NamePlateChangeText { NamePlateNo = text.NamePlateNo, Text = text.Text } } },
+                };
+            }
             case HouseMoveReq houseMove:
                 town.House.Pos = houseMove.Pos;
                 town.House.Direction = houseMove.Direction;
@@ -56,5 +113,29 @@ public static partial class Replies
                 };
         }
         return null;
+    }
+
+    /// <summary>Adds delta of an artifact to the avatar's unplaced ones; the change that says so.</summary>
+    private static List<ArtifactChangeBase> Artifact(int artifactRef, int delta)
+    {
+        if (avatar.ArtifactInfo.ArtifactItemList == null)
+        {
+            avatar.ArtifactInfo.ArtifactItemList = new List<ArtifactItem>();
+        }
+        ArtifactItem item = avatar.ArtifactInfo.ArtifactItemList.Find(i => i.ArtifactRef == artifactRef);
+        if (item == null)
+        {
+            item = new ArtifactItem { ArtifactRef = artifactRef, ItemCount = 0 };
+            avatar.ArtifactInfo.ArtifactItemList.Add(item);
+        }
+        item.ItemCount = System.Math.Max(0, item.ItemCount + delta);
+        return new List<ArtifactChangeBase> { new ArtifactChangeBase { ArtifactItemChangeCount = new ArtifactItemChangeCount { ArtifactRef = artifactRef, DeltaItemCount = delta } } };
+    }
+
+    /// <summary>Adds delta to the town's field points; the change gives the points after it.</summary>
+    private static List<FieldPointChangeBase> FieldPoint(int delta)
+    {
+        town.FieldPoint += delta;
+        return new List<FieldPointChangeBase> { new FieldPointChangeBase { FieldPointChangeSet = new FieldPointChangeSet { FieldPoint = town.FieldPoint } } };
     }
 }
