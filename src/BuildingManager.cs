@@ -109,14 +109,15 @@ public class BuildingManager : ManagerBase<BuildingManager>
 	}
 
 	/// <summary>
-	/// The first placed (id not 0) controller of type T that passes the test.
+	/// The first placed (id not 0: 0 is a preview being placed) controller of type T that passes
+	/// the test; the town's one house has the id 0.
 	/// </summary>
 	T Find<T>(System.Predicate<T> match) where T : BuildingController
 	{
 		foreach (BuildingController ctrl in ctrls.Values)
 		{
 			T typed = ctrl as T;
-			if (typed != null && ctrl.ID.id != 0 && match(typed))
+			if (typed != null && (ctrl.ID.id != 0 || ctrl.ID.idType == IdentifierType.House) && match(typed))
 			{
 				return typed;
 			}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's house on the field. Items sent home fly to its holder point over the roof, and
-/// the house locator points at it while it is off screen.
+/// the house locator points at it while it is off screen. Its action upgrades it.
 /// </summary>
 public class HouseController : BuildingController
 {
@@ -24,6 +24,12 @@ public class HouseController : BuildingController
 	public Vector3 GetHolderPos()
 	{
 		return GetGameObject().transform.position + Vector3.up * HolderHeight;
+	}
+
+	protected override void OnLoad()
+	{
+		base.OnLoad();
+		GOHelper.GetComponent<HouseActionUpgrade>(physicalObject.gameObject);
 	}
 
 	public void ShowHouseLocator()

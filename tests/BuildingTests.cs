@@ -113,4 +113,32 @@ public class BuildingTests
         Assert.Contains("\n        Label \"Our farm\"\n        Count \"8/12\"\n", shown);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheHouseUpgradesWithTheTwoMaterialsOfItsNextGrade()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            // The house stands off the first view: the camera is dragged over to it.
+            "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/HouseUpgrade\n" +
+            "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
+            "show\n" +
+            "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
+            "frames 30\n" +
+            "tap World/WildGroup/House_01\n" +
+            "show\n" +
+            "quit\n");
+
+        string before = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.Contains("Grade \"House\"\n        After\n          Icon\n          Grade \"Big house\"\n", before);
+        Assert.Matches("Items\n          1\n            Icon\n            Count \"2/2\"\n          2\n            Icon\n            Count \"2/2\"\n", before);
+        Assert.Contains("HouseUpgradeReq -> HouseUpgradeAck Result=Ok BarnChangeList=[BarnItemChangeCount(BarnItemRef=13101 DeltaItemCount=-2), BarnItemChangeCount(BarnItemRef=13102 DeltaItemCount=-2)] HouseChangeList=[HouseChangeUpgrade(HouseRef=13001)]", game.ServerLog);
+        // The house is at its last grade now: no upgrade button.
+        string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.DoesNotContain("HouseUpgrade [button]", after);
+        Assert.Contains("UIState Normal", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

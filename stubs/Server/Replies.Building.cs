@@ -1,7 +1,7 @@
 // Stand-in for the game's servers' logic, the building part: a farm placed from the build menu
 // (its price spent), a field decoration or name plate bought and placed (one field point more
-// each: the tables name no field points of an artifact), a plate's text written, a placed farm or
-// the house moved in the edit mode. The town kept in memory
+// each: the tables name no field points of an artifact), a plate's text written, the house
+// upgraded (its materials taken from the barn), a placed farm or the house moved in the edit mode. The town kept in memory
 // follows, so the next town visit shows the change. No game rule is checked beyond what a reply
 // needs.
 using System.Collections.Generic;
@@ -101,6 +101,26 @@ public static partial class Replies
                 {
                     Result = GenericResult.Success,
                     NamePlateChangeList = new List<NamePlateChangeBase> { new NamePlateChangeBase { NamePlateChangeText = new NamePlateChangeText { NamePlateNo = text.NamePlateNo, Text = text.Text } } },
+                };
+            }
+            case HouseUpgradeReq upgrade:
+            {
+                // The materials of the house's next grade are taken from the barn.
+                Blueprint.House row = tables.House[upgrade.HouseRef];
+                List<BarnChangeBase> barn = new List<BarnChangeBase>();
+                foreach (MaterialItem material in new[] { row.Material1, row.Material2, row.Material3 })
+                {
+                    if (material != null && material.ItemRef != 0)
+                    {
+                        barn.Add(Barn(material.ItemRef, -material.Count));
+                    }
+                }
+                town.House.HouseRef = upgrade.HouseRef;
+                return new HouseUpgradeAck
+                {
+                    Result = HouseResult.Ok,
+                    BarnChangeList = barn,
+                    HouseChangeList = new List<HouseChangeBase> { new HouseChangeBase { HouseChangeUpgrade = new HouseChangeUpgrade { HouseRef = upgrade.HouseRef } } },
                 };
             }
             case HouseMoveReq houseMove:
