@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's house on the field. Items sent home fly to its holder point over the roof, and
-/// the house locator points at it while it is off screen. Its action upgrades it.
+/// the house locator points at it while it is off screen. Its actions go in and upgrade it.
 /// </summary>
 public class HouseController : BuildingController
 {
@@ -29,6 +29,7 @@ public class HouseController : BuildingController
 	protected override void OnLoad()
 	{
 		base.OnLoad();
+		GOHelper.GetComponent<HouseActionEnter>(physicalObject.gameObject);
 		GOHelper.GetComponent<HouseActionUpgrade>(physicalObject.gameObject);
 	}
 

@@ -19,7 +19,11 @@ public static partial class Jobs
     public static IEnumerator ApplyHouseInfo(House house)
     {
         HouseData houseData = new HouseData().Set(house.HouseRef, house.Pos, house.Direction);
+        // The room inside, as the shops and the aquarium have theirs.
+        HouseInteriorData interiorData = new HouseInteriorData();
+        houseData.SetInteriorData(interiorData);
         DataManager.Instance.AddBuilding(houseData);
+        DataManager.Instance.AddInterior(houseData.InteriorId, interiorData);
         BuildingManager.Instance.CreateController(houseData).Spawn();
         yield break;
     }

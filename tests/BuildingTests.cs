@@ -141,4 +141,28 @@ public class BuildingTests
         Assert.Contains("UIState Normal", after);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheHousesEnterButtonLeadsIntoItsInteriorWithTheIndoorHud()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
+            "frames 120\n" +
+            "tap HouseInterior_01/Exit\n" +
+            "show\n" +
+            "quit\n");
+
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        // The town's objects are gone, the room and its exit are there, the HUD is the indoor one.
+        Assert.Contains("\n  WildGroup\n  AnimalGroup\n", shown);
+        Assert.Contains("\nHouseInterior_01\n", shown);
+        Assert.Contains("WarpSelect [button]", shown);
+        Assert.Contains("\n        InteriorPoint [button]\n", shown);
+        Assert.Contains("\n        HomeDeco [button]\n", shown);
+        Assert.Contains("UIState Normal", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
