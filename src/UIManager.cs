@@ -375,6 +375,7 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 		}
 		Vector3 screenPos = ManagerBase<WidgetManager>.Instance.GetCamera().WorldToScreenPoint(item.position);
 		ManagerBase<InputManager>.Instance.GetCurrentDeveice().Touch(true, screenPos);
+		ManagerBase<InputManager>.Instance.SetTouchBeginValid();
 	}
 
 	public void ItemDragRelease()
@@ -718,6 +719,8 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 
 	public InputResult OnTouchEnd(Ray ray, Vector3 screenPos)
 	{
+		// A slot dragged out into the world (SetTouchBegin) is let go with the touch.
+		this.itemDragging = false;
 		return this.currentState != null ? this.currentState.OnTouchEnd(ray, screenPos) : InputResult.Fallback;
 	}
 

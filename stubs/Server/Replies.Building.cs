@@ -1,0 +1,161 @@
+// Stand-in for the game's servers' logic, the building part: a farm placed from the build menu
+// (its price spent), a field decoration or name plate bought and placed (one field point more
+// each: the tables name no field points of an artifact), a plate's text written, the house
+// upgraded (its materials taken from the barn), a placed farm or the house moved in the edit mode. The town kept in memory
+// follows, so the next town visit shows the change. No game rule is checked beyond what a reply
+// needs.
+using System.Collections.Generic;
+using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
+
+public static partial class Replies
+{
+    private static object AnswerBuilding(ReqBase req)
+    {
+        switch (req)
+        {
+            case FarmAddReq add:
+            {
+                // A new farm gets the next free number; its coin price comes from its Farm row.
+                Blueprint.Farm row = tables.Farm[add.FarmRef];
+                if (town.FarmList == null)
+                {
+                    town.FarmList = new List<Farm>();
+                }
+                int farmNo = 1;
+                foreach (Farm f in town.FarmList)
+                {
+                    farmNo = System.Math.Max(farmNo, f.FarmNo + 1);
+                }
+                town.FarmList.Add(new Farm { FarmNo = farmNo, FarmRef = add.FarmRef, Pos = add.Pos });
+                return new FarmAddAck
+                {
+                    Result = FarmResult.Success,
+                    MoneyChangeList = Money(row != null ? -row.Price : 0, 0, 0),
+                    FarmChangeList = new List<FarmChangeBase> { new FarmChangeBase { FarmChangeAdd = new FarmChangeAdd { FarmNo = farmNo, FarmRef = add.FarmRef, Pos = add.Pos } } },
+                };
+            }
+            case FarmMoveReq move:
+            {
+                Farm farm = FindFarm(move.FarmNo);
+                if (farm != null)
+                {
+                    farm.Pos = move.Pos;
+                }
+                return new FarmMoveAck
+                {
+                    Result = FarmResult.Success,
+                    FarmChangeList = new List<FarmChangeBase> { new FarmChangeBase { FarmChangeMove = new FarmChangeMove { FarmNo = move.FarmNo, Pos = move.Pos } } },
+                };
+            }
+            case ArtifactItemBuyReq buy:
+            {
+                Blueprint.Artifact row = tables.Artifact[buy.ArtifactRef];
+                return new ArtifactItemBuyAck
+                {
+                    Result = GenericResult.Success,
+                    MoneyChangeList = Money(-row.PriceCoin, -row.PriceCrystal, -row.PriceHeart),
+                    ArtifactChangeList = Artifact(buy.ArtifactRef, 1),
+                };
+            }
+            case FieldDecoAddReq decoAdd:
+            {
+                if (town.FieldDecoList == null)
+                {
+                    town.FieldDecoList = new List<FieldDeco>();
+                }
+                FieldDeco deco = new FieldDeco { FieldDecoNo = town.FieldDecoList.Count + 1, ArtifactRef = decoAdd.ArtifactRef, Pos = decoAdd.Pos, Direction = decoAdd.Direction };
+                town.FieldDecoList.Add(deco);
+                return new FieldDecoAddAck
+                {
+                    Result = GenericResult.Success,
+                    ArtifactChangeList = Artifact(decoAdd.ArtifactRef, -1),
+                    FieldPointChangeList = FieldPoint(1),
+                    FieldDecoChangeList = new List<FieldDecoChangeBase> { new FieldDecoChangeBase { FieldDecoChangeAdd = new FieldDecoChangeAdd { NewFieldDeco = deco } } },
+                };
+            }
+            case NamePlateAddReq plateAdd:
+            {
+                if (town.NamePlateList == null)
+                {
+                    town.NamePlateList = new List<NamePlate>();
+                }
+                NamePlate plate = new NamePlate { NamePlateNo = town.NamePlateList.Count + 1, ArtifactRef = plateAdd.ArtifactRef, Pos = plateAdd.Pos, Direction = plateAdd.Direction, Text = "" };
+                town.NamePlateList.Add(plate);
+                return new NamePlateAddAck
+                {
+                    Result = GenericResult.Success,
+                    ArtifactChangeList = Artifact(plateAdd.ArtifactRef, -1),
+                    FieldPointChangeList = FieldPoint(1),
+                    NamePlateChangeList = new List<NamePlateChangeBase> { new NamePlateChangeBase { NamePlateChangeAdd = new NamePlateChangeAdd { NewNamePlate = plate } } },
+                };
+            }
+            case NamePlateTextChangeReq text:
+            {
+                NamePlate plate = town.NamePlateList == null ? null : town.NamePlateList.Find(p => p.NamePlateNo == text.NamePlateNo);
+                if (plate != null)
+                {
+                    plate.Text = text.Text;
+                }
+                return new NamePlateTextChangeAck
+                {
+                    Result = GenericResult.Success,
+                    NamePlateChangeList = new List<NamePlateChangeBase> { new NamePlateChangeBase { NamePlateChangeText = new NamePlateChangeText { NamePlateNo = text.NamePlateNo, Text = text.Text } } },
+                };
+            }
+            case HouseUpgradeReq upgrade:
+            {
+                // The materials of the house's next grade are taken from the barn.
+                Blueprint.House row = tables.House[upgrade.HouseRef];
+                List<BarnChangeBase> barn = new List<BarnChangeBase>();
+                foreach (MaterialItem material in new[] { row.Material1, row.Material2, row.Material3 })
+                {
+                    if (material != null && material.ItemRef != 0)
+                    {
+                        barn.Add(Barn(material.ItemRef, -material.Count));
+                    }
+                }
+                town.House.HouseRef = upgrade.HouseRef;
+                return new HouseUpgradeAck
+                {
+                    Result = HouseResult.Ok,
+                    BarnChangeList = barn,
+                    HouseChangeList = new List<HouseChangeBase> { new HouseChangeBase { HouseChangeUpgrade = new HouseChangeUpgrade { HouseRef = upgrade.HouseRef } } },
+                };
+            }
+            case HouseMoveReq houseMove:
+                town.House.Pos = houseMove.Pos;
+                town.House.Direction = houseMove.Direction;
+                return new HouseMoveAck
+                {
+                    Result = HouseResult.Ok,
+                    HouseChangeList = new List<HouseChangeBase> { new HouseChangeBase { HouseChangeMove = new HouseChangeMove { Pos = houseMove.Pos, Direction = houseMove.Direction } } },
+                };
+        }
+        return null;
+    }
+
+    /// <summary>Adds delta of an artifact to the avatar's unplaced ones; the change that says so.</summary>
+    private static List<ArtifactChangeBase> Artifact(int artifactRef, int delta)
+    {
+        if (avatar.ArtifactInfo.ArtifactItemList == null)
+        {
+            avatar.ArtifactInfo.ArtifactItemList = new List<ArtifactItem>();
+        }
+        ArtifactItem item = avatar.ArtifactInfo.ArtifactItemList.Find(i => i.ArtifactRef == artifactRef);
+        if (item == null)
+        {
+            item = new ArtifactItem { ArtifactRef = artifactRef, ItemCount = 0 };
+            avatar.ArtifactInfo.ArtifactItemList.Add(item);
+        }
+        item.ItemCount = System.Math.Max(0, item.ItemCount + delta);
+        return new List<ArtifactChangeBase> { new ArtifactChangeBase { ArtifactItemChangeCount = new ArtifactItemChangeCount { ArtifactRef = artifactRef, DeltaItemCount = delta } } };
+    }
+
+    /// <summary>Adds delta to the town's field points; the change gives the points after it.</summary>
+    private static List<FieldPointChangeBase> FieldPoint(int delta)
+    {
+        town.FieldPoint += delta;
+        return new List<FieldPointChangeBase> { new FieldPointChangeBase { FieldPointChangeSet = new FieldPointChangeSet { FieldPoint = town.FieldPoint } } };
+    }
+}

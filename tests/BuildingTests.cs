@@ -1,0 +1,168 @@
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+// The building jobs as a person plays them, on the town of stubs/Server/town.json (three Farm_01
+// fields at (10,10), (12,10) and (14,10), the house at (20,20), 1000 coins) and town.building.json.
+public class BuildingTests
+{
+    // The farms that the town shows in the show that starts at that command.
+    static int Farms(string output, string command)
+    {
+        string shown = output.Substring(output.LastIndexOf(command));
+        Match group = Regex.Match(shown, "\n  WildGroup\n((    .*\n)*)");
+        return Regex.Matches(group.Groups[1].Value, "\n?    Farm_01 \\[tap\\]\n").Count;
+    }
+
+    [Fact]
+    public async Task AFieldFromTheBuildMenuStandsWhereItIsLetGoAndCostsItsPrice()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
+            // Let go on a field: the cell is taken, and the place button stays off.
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/WildGroup/Farm_01#1\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "drag World/WildGroup/Farm_01#4/TouchBox World/Waypoints/fixed_2001/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 60\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("not clickable: UI Root/MoveOutdoor Widget/Buttons/00_Place", game.Output);
+        Assert.Single(Regex.Matches(game.ServerLog, "FarmAddReq"));
+        Assert.Contains("FarmAddReq Pos(X=4 Y=2)", game.ServerLog);
+        Assert.Equal(4, Farms(game.Output, "> show"));
+        Assert.Matches("\n    T\n      V\n( +.*\n)*? +Value \"990\"", game.Output.Substring(game.Output.LastIndexOf("> show")));
+        Assert.Contains("UIState Normal", game.Output.Substring(game.Output.LastIndexOf("> show")));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheEditModeMovesAFieldToAFreeCellAndItsExitBringsTheHudBack()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/Edit\n" +
+            "tap World/WildGroup/Farm_01#1\n" +
+            // Onto the third field: taken, the place button stays off.
+            "drag World/WildGroup/Farm_01#1 World/WildGroup/Farm_01#3\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "drag World/WildGroup/Farm_01#1 World/Waypoints/fixed_2001/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 30\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("not clickable: UI Root/MoveOutdoor Widget/Buttons/00_Place", game.Output);
+        Assert.Single(Regex.Matches(game.ServerLog, "FarmMoveReq"));
+        Assert.Contains("FarmMoveReq FarmNo=1 Pos(X=4 Y=2)", game.ServerLog);
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("UIState Normal", shown);
+        Assert.Contains("\n        FieldPoint [button]\n", shown);
+        Assert.DoesNotContain("Exit Place Mode Button\n", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheHudsFieldPointsButtonShowsItsTip()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LT/H/FieldPoint\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("\n  Hudtip Field Point\n    Child\n      Label \"Field points:", game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ANamePlateBoughtAndPlacedRaisesFieldPointsAndShowsTheTextWrittenOnIt()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/5/Off/Back\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_2001/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 60\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "tap World/WildGroup/NamePlate_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/NamePlateSelect\n" +
+            // Nothing written yet: OK stays off.
+            "click UI Root/NamePlate Widget/Child/OK\n" +
+            "type UI Root/NamePlate Widget/Child/Input Our farm\n" +
+            "click UI Root/NamePlate Widget/Child/OK\n" +
+            "frames 30\n" +
+            "tap World/WildGroup/NamePlate_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/NamePlateSelect\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("ArtifactItemBuyReq -> ArtifactItemBuyAck Result=Success", game.ServerLog);
+        Assert.Contains("NamePlateAddReq Pos(X=4 Y=2)", game.ServerLog);
+        Assert.Contains("not clickable: UI Root/NamePlate Widget/Child/OK", game.Output);
+        Assert.Contains("NamePlateChangeText(NamePlateNo=1 Text=Our farm)", game.ServerLog);
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("\n    NamePlate_01 [tap]\n", shown);
+        Assert.Contains("\n        FieldPoint [button]\n          Rate \"1\"\n", shown);
+        Assert.Matches("\n    T\n      V\n( +.*\n)*? +Value \"970\"", shown);
+        Assert.Contains("\n        Label \"Our farm\"\n        Count \"8/12\"\n", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheHouseUpgradesWithTheTwoMaterialsOfItsNextGrade()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            // The house stands off the first view: the camera is dragged over to it.
+            "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/HouseUpgrade\n" +
+            "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
+            "show\n" +
+            "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
+            "frames 30\n" +
+            "tap World/WildGroup/House_01\n" +
+            "show\n" +
+            "quit\n");
+
+        string before = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.Contains("Grade \"House\"\n        After\n          Icon\n          Grade \"Big house\"\n", before);
+        Assert.Matches("Items\n          1\n            Icon\n            Count \"2/2\"\n          2\n            Icon\n            Count \"2/2\"\n", before);
+        Assert.Contains("HouseUpgradeReq -> HouseUpgradeAck Result=Ok BarnChangeList=[BarnItemChangeCount(BarnItemRef=13101 DeltaItemCount=-2), BarnItemChangeCount(BarnItemRef=13102 DeltaItemCount=-2)] HouseChangeList=[HouseChangeUpgrade(HouseRef=13001)]", game.ServerLog);
+        // The house is at its last grade now: no upgrade button.
+        string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.DoesNotContain("HouseUpgrade [button]", after);
+        Assert.Contains("UIState Normal", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheHousesEnterButtonLeadsIntoItsInteriorWithTheIndoorHud()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
+            "frames 120\n" +
+            "tap HouseInterior_01/Exit\n" +
+            "show\n" +
+            "quit\n");
+
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        // The town's objects are gone, the room and its exit are there, the HUD is the indoor one.
+        Assert.Contains("\n  WildGroup\n  AnimalGroup\n", shown);
+        Assert.Contains("\nHouseInterior_01\n", shown);
+        Assert.Contains("WarpSelect [button]", shown);
+        Assert.Contains("\n        InteriorPoint [button]\n", shown);
+        Assert.Contains("\n        HomeDeco [button]\n", shown);
+        Assert.Contains("UIState Normal", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
