@@ -123,7 +123,7 @@ public class SocialTests
             "click " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\n" +
             "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/Frame\nframes 60\nshow\nquit\n");
 
-        Assert.Contains("Label \"Enter a new name.\"", After(game.Output, "click " + Info + "EditNameTooltip/Button"));
+        Assert.Contains("Label \"Type a name of at least two letters.\"", After(game.Output, "click " + Info + "EditNameTooltip/Button"));
         string mine = After(game.Output, "click " + Hud + "LT/H/Profile\n> frames 60\n> show");
         Assert.Contains("Name \"Hero\"", mine);
         Assert.Contains("GreetingInput [input \"Nice to meet you\"]", mine);
