@@ -40,5 +40,7 @@ public class RanchController : OutdoorGridObjectController
 	{
 		LoadObject<FieldObject>(E_BUNDLE_TYPE.FieldDeco, data.RanchRef.BundleNumber, data.RanchRef.Exterior, data.RanchRef.ID);
 		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
+		GOHelper.GetComponent<RanchActionFeed>(physicalObject.gameObject);
+		GOHelper.GetComponent<RanchActionGather>(physicalObject.gameObject);
 	}
 }

@@ -686,6 +686,10 @@ struct Livestock {
   3: string Name
   4: i16 LevLimit
   5: RewardItem Product
+  /// Minutes from feeding to the product (the stand-in server's data).
+  6: i32 CoolTime
+  /// The barn stuff that a feeding takes (the stand-in server's data).
+  7: RewardItem Feed
 }
 
 struct LocalPushTable (cs.base = "TBase, TAbstractBase") {
