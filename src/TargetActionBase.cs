@@ -26,7 +26,8 @@ public abstract class TargetActionBase : MonoBehaviour, ITargetAction
 	public void UpdateState()
 	{
 		bool levelOk = ManagerBase<DataManager>.Instance.GetMyAvatar().Level >= LevLimit;
-		if (!IsAvailable())
+		// An object destroyed while its menu hides (a cut tree) offers nothing.
+		if (this == null || !IsAvailable())
 		{
 			State = ActionState.Unavailable;
 		}

@@ -36,6 +36,8 @@ public class TreeController : OutdoorGridObjectController
 	{
 		LoadObject<FieldObject>(E_BUNDLE_TYPE.FieldDeco, data.TreeBlueprint.BundleNumber, data.TreeBlueprint.Name, data.TreeRef.ID);
 		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
+		GOHelper.GetComponent<TreeActionHarvest>(physicalObject.gameObject);
+		GOHelper.GetComponent<TreeActionCut>(physicalObject.gameObject);
 		ChangeTreeState();
 	}
 

@@ -350,6 +350,8 @@ struct TreeFruitCollectAck (cs.base = "AckBase") {
     6: list<BarnChangeBase> BarnChangeList
     7: list<SkillChangeBase> SkillChangeList
     8: list<MainQuestChangeBase> MainQuestChangeList
+    /// The picked trees' fruit count and next fruit time, which the caller applies.
+    9: list<TreeChangeBase> TreeChangeList
 }
 
 struct TreeMoveReq (cs.base = "ReqBase") {

@@ -1,7 +1,7 @@
 // Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting
-// and finishing now. They change the avatar and town kept in memory and answer with the changes
-// that the client code reads (NetworkHelper.9.cs), from the request's values and the Livestock
-// rows of the blueprint tables.
+// and finishing now; the trees' picking, fruiting now and cutting. They change the avatar and
+// town kept in memory and answer with the changes that the client code reads (NetworkHelper.9.cs,
+// .14.cs), from the request's values and the Livestock and Tree rows of the blueprint tables.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -74,16 +74,80 @@ public static partial class Replies
                 {
                     return new LivestockProductFinishNowAck { Result = LivestockResult.UnderflowCrystal };
                 }
+                // Ready a minute back: the client's clock (the server time at login plus the time
+                // since it came) lags this one by the login reply's way.
                 RanchAnimal animal = FindLivestock(finishNow.RanchNo, finishNow.LivestockNo);
                 return new LivestockProductFinishNowAck
                 {
                     Result = LivestockResult.Ok,
-                    LivestockChangeList = new List<LivestockChangeBase> { Produce(finishNow.RanchNo, animal, DateTime.Now) },
+                    LivestockChangeList = new List<LivestockChangeBase> { Produce(finishNow.RanchNo, animal, DateTime.Now.AddMinutes(-1)) },
                     MoneyChangeList = Money(0, -finishNow.CostCrystalSum, 0),
                 };
             }
+            case TreeFruitCollectReq pick:
+            {
+                // A picked tree gives one fruit (into the barn for a barn stuff, else the silo) and
+                // bears again after its CoolTime, one harvest of its life less.
+                TreeFruitCollectAck ack = new TreeFruitCollectAck
+                {
+                    Result = TreeResult.Success_0,
+                    SiloChangeList = new List<SiloChangeBase>(),
+                    BarnChangeList = new List<BarnChangeBase>(),
+                    TreeChangeList = new List<TreeChangeBase>(),
+                };
+                foreach (int treeNo in pick.TreeNoList)
+                {
+                    Tree tree = FindTree(treeNo);
+                    if (tree == null)
+                    {
+                        continue;
+                    }
+                    Blueprint.Tree row = tables.Tree[tree.TreeRef];
+                    if (tables.Stuff[row.FruitID].Type == Blueprint.StuffType.Barn)
+                    {
+                        ack.BarnChangeList.Add(Barn(row.FruitID, 1));
+                    }
+                    else
+                    {
+                        ack.SiloChangeList.Add(Silo(row.FruitID, 1));
+                    }
+                    ack.TreeChangeList.Add(TreeState(tree, QuavaRix.TreeState.Growing, DateTime.Now.AddMinutes(row.CoolTime), tree.RemainCount - 1));
+                }
+                return ack;
+            }
+            case TreeFruitBearNowReq bearNow:
+            {
+                if (avatar.Money.Crystal < bearNow.CostCrystalSum)
+                {
+                    return new TreeFruitBearNowAck { Result = TreeResult.UnderflowCrystal };
+                }
+                Tree tree = FindTree(bearNow.TreeNo);
+                return new TreeFruitBearNowAck
+                {
+                    Result = TreeResult.Success_0,
+                    TreeChangeList = new List<TreeChangeBase> { TreeState(tree, QuavaRix.TreeState.HasFruit, DateTime.Now.AddMinutes(-1), tree.RemainCount) },
+                    MoneyChangeList = Money(0, -bearNow.CostCrystalSum, 0),
+                };
+            }
+            case TreeRemoveReq remove:
+                town.TreeList.RemoveAll(t => remove.TreeNoList.Contains(t.TreeNo));
+                return new TreeRemoveAck { Result = TreeResult.Success_0 };
         }
         return null;
+    }
+
+    private static Tree FindTree(int treeNo)
+    {
+        return town.TreeList == null ? null : town.TreeList.Find(t => t.TreeNo == treeNo);
+    }
+
+    /// <summary>Sets a tree's fruit state in the town kept; the change that says so.</summary>
+    private static TreeChangeBase TreeState(Tree tree, QuavaRix.TreeState state, DateTime fruitAt, int remainCount)
+    {
+        tree.State = state;
+        tree.FruitAt = fruitAt;
+        tree.RemainCount = remainCount;
+        return new TreeChangeBase { TreeChangeState = new TreeChangeState { TreeNo = tree.TreeNo, State = state, FruitAt = fruitAt, RemainCount = remainCount } };
     }
 
     /// <summary>An animal of a ranch of the town kept in memory; null when there is none.</summary>

@@ -425,6 +425,8 @@ struct Tree {
   6: i32 FruitID
   /// How many times the fruit can be collected.
   7: i32 Life
+  /// Minutes from a pick to the next fruit (the stand-in server's data).
+  8: i32 CoolTime
 }
 
 struct TutorialTable (cs.base = "TBase, TAbstractBase") {
