@@ -27,7 +27,7 @@ public class StorageFullWidget : PopupBaseType1
 			return;
 		}
 		Hide();
-		ManagerBase<UIManager>.Instance.StorageFull(storageType);
+		ManagerBase<UIManager>.Instance.ChangeToGUIView<StorageUpgradeWidget>("StorageUpgrade Widget", GUIViewOption.Default, widget => widget.isSeed = storageType == StuffType.Silo);
 	}
 
 	public void OnClickClose()

@@ -547,11 +547,11 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 	}
 
 	/// <summary>
-	/// The barn or silo is full: the player is offered its upgrade.
+	/// The barn or silo is full: the player is told so and offered its upgrade (StorageFullWidget).
 	/// </summary>
 	public void StorageFull(StuffType storageType)
 	{
-		this.ChangeToGUIView<StorageUpgradeWidget>("StorageUpgrade Widget", GUIViewOption.Default, widget => widget.isSeed = storageType == StuffType.Silo);
+		this.ChangeToGUIView<StorageFullWidget>("Storage Full Widget", GUIViewOption.Default, widget => widget.storageType = storageType);
 	}
 
 	/// <summary>

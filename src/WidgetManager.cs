@@ -483,7 +483,7 @@ public class WidgetManager : ManagerBase<WidgetManager>
 	/// </summary>
 	public void CropSeedConfirm(Transform attachTarget, List<int> items, GOAction okHandler, GOAction cancelHandler = null, int depth = 0)
 	{
-		CropSeedConfirmWidget widget = this.GetWidget<CropSeedConfirmWidget>("CropSeedConfirm Widget");
+		CropSeedConfirmWidget widget = this.GetWidget<CropSeedConfirmWidget>("Crop Seed Confirm Widget");
 		widget.items = items;
 		widget.okHandler = okHandler;
 		widget.cancelHandler = cancelHandler;

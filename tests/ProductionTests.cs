@@ -5,7 +5,8 @@ using Xunit;
 
 // The town's production as a person plays it, on stubs/Server/town.production.json: a chicken
 // coop (Ranch_01) with two hungry chickens, one with its egg ready and one laying till 2099, and
-// two chicken feeds in the barn; two apple trees, the first ripe with three harvests left.
+// two chicken feeds in the barn; two apple trees, the first ripe with three harvests left; a ripe
+// beanstalk whose sixty beans the barn cannot take; the silo and the barn at their first grade.
 public class ProductionTests
 {
     // The target action menus of the shows, in order: the button names (of that kind) and the
@@ -82,6 +83,73 @@ public class ProductionTests
         // The second tree is cut: one tree stands.
         string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
         Assert.Single(Regex.Matches(last, "\n    AppleTree"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheStorageShowsItsTabsAndTheSiloUpgradeTakesTwoFeeds()
+    {
+        const string storage = "UI Root/Storage Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/6-Storage\n" +
+            "frames 30\n" +
+            "click " + storage + "Panel/Grid/Slot 0\n" +
+            "show\n" +
+            "click " + storage + "Tabs/1\n" +
+            "show\n" +
+            "click " + storage + "Tabs/0\n" +
+            "click " + storage + "Expand\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Storage Widget/Expand View/Child/UpgradeView/UpgradeBtn\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        // The silo's tab: five wheat, its tooltip; used/capacity of both.
+        Assert.Contains("Name \"Wheat\"\n            Count \"5\"", shows[1]);
+        Assert.Contains("Tooltip Storage Item\n    Child\n      Name \"Wheat\"", shows[1]);
+        Assert.Contains("Seed \"5 / 50\"\n        Stuff \"2 / 50\"", shows[1]);
+        // The barn's tab: the two feeds.
+        Assert.Contains("Name \"Chicken Feed\"\n            Count \"2\"", shows[2]);
+        // The silo's upgrade asks the two feeds, which the barn holds.
+        Assert.Contains("From \"50\"\n            To \"75\"", shows[3]);
+        Assert.Contains("Qtys \"2/2\"", shows[3]);
+        // Upgraded: the silo holds 75, the feeds are gone.
+        Assert.Contains("Seed \"5 / 75\"\n        Stuff \"0 / 50\"", shows[4]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task BeansIntoAFullBarnShowTheFullScreenAndItsUpgrade()
+    {
+        const string upgrade = "UI Root/StorageUpgrade Widget/Child/UpgradeView/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Beanstalk\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/TreeHarvest\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/Storage Full Widget/Child/Upgrade\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click " + upgrade + "Req/0/Crystal/Crystal\n" +
+            "click " + upgrade + "Req/0/Crystal/Crystal\n" +
+            "frames 60\n" +
+            "click " + upgrade + "UpgradeBtn\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Contains("Storage Full Widget\n    BG\n    Child\n      Message \"The barn is full.\"", shows[1]);
+        // The barn's upgrade lacks five eggs, five crystals.
+        Assert.Contains("Qtys \"[FC321D]0[-]/5\"\n            Crystal\n              Crystal [button]\n                Qtys \"5\"", shows[2]);
+        // Bought and upgraded.
+        Assert.Contains("Crystal [button]\n          Value \"5\"", shows[3]);
+        Assert.Contains("BarnCapacityIncreaseAck Result=Success", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting
-// and finishing now; the trees' picking, fruiting now and cutting. They change the avatar and
+// and finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades. They change the avatar and
 // town kept in memory and answer with the changes that the client code reads (NetworkHelper.9.cs,
 // .14.cs), from the request's values and the Livestock and Tree rows of the blueprint tables.
 using System;
@@ -86,8 +86,9 @@ public static partial class Replies
             }
             case TreeFruitCollectReq pick:
             {
-                // A picked tree gives one fruit (into the barn for a barn stuff, else the silo) and
-                // bears again after its CoolTime, one harvest of its life less.
+                // A picked tree gives its FruitQty (into the barn for a barn stuff, else the silo)
+                // and bears again after its CoolTime, one harvest of its life less; fruit that the
+                // storage cannot take answers OverflowStorage.
                 TreeFruitCollectAck ack = new TreeFruitCollectAck
                 {
                     Result = TreeResult.Success_0,
@@ -105,11 +106,19 @@ public static partial class Replies
                     Blueprint.Tree row = tables.Tree[tree.TreeRef];
                     if (tables.Stuff[row.FruitID].Type == Blueprint.StuffType.Barn)
                     {
-                        ack.BarnChangeList.Add(Barn(row.FruitID, 1));
+                        if (avatar.BarnInfo.TypeCount + row.FruitQty > avatar.BarnInfo.BarnCapacity)
+                        {
+                            return new TreeFruitCollectAck { Result = TreeResult.OverflowStorage };
+                        }
+                        ack.BarnChangeList.Add(Barn(row.FruitID, row.FruitQty));
                     }
                     else
                     {
-                        ack.SiloChangeList.Add(Silo(row.FruitID, 1));
+                        if (avatar.SiloInfo.TypeCount + row.FruitQty > avatar.SiloInfo.SiloCapacity)
+                        {
+                            return new TreeFruitCollectAck { Result = TreeResult.OverflowStorage };
+                        }
+                        ack.SiloChangeList.Add(Silo(row.FruitID, row.FruitQty));
                     }
                     ack.TreeChangeList.Add(TreeState(tree, QuavaRix.TreeState.Growing, DateTime.Now.AddMinutes(row.CoolTime), tree.RemainCount - 1));
                 }
@@ -129,11 +138,59 @@ public static partial class Replies
                     MoneyChangeList = Money(0, -bearNow.CostCrystalSum, 0),
                 };
             }
+            case SiloCapacityIncreaseReq silo:
+            {
+                // The next grade's materials leave the barn; the silo takes its capacity.
+                Blueprint.WareHouse row = tables.WareHouse[silo.WareHouseRef];
+                avatar.SiloInfo.SiloWareHouseRef = row.ID;
+                avatar.SiloInfo.SiloCapacity = row.Capacity;
+                return new SiloCapacityIncreaseAck { Result = WareHouseResult.Ok, BarnChangeList = Materials(row), WareHouseChangeList = WareHouseState(row) };
+            }
+            case BarnCapacityIncreaseReq barn:
+            {
+                Blueprint.WareHouse row = tables.WareHouse[barn.WareHouseRef];
+                avatar.BarnInfo.BarnWareHouseRef = row.ID;
+                avatar.BarnInfo.BarnCapacity = row.Capacity;
+                return new BarnCapacityIncreaseAck { Result = BarnResult.Success, BarnChangeList = Materials(row), WareHouseChangeList = WareHouseState(row) };
+            }
+            case BarnItemBuyNowReq buyNow:
+            {
+                // The missing materials bought with crystals go to the barn.
+                if (avatar.Money.Crystal < buyNow.CostCrystal)
+                {
+                    return new BarnItemBuyNowAck { Result = BarnResult.UnderflowCrystal };
+                }
+                List<BarnChangeBase> barn = new List<BarnChangeBase>();
+                foreach (MaterialItem item in buyNow.ItemList)
+                {
+                    barn.Add(Barn(item.ItemRef, item.Count));
+                }
+                return new BarnItemBuyNowAck { Result = BarnResult.Success, BarnChangeList = barn, MoneyChangeList = Money(0, -buyNow.CostCrystal, 0) };
+            }
             case TreeRemoveReq remove:
                 town.TreeList.RemoveAll(t => remove.TreeNoList.Contains(t.TreeNo));
                 return new TreeRemoveAck { Result = TreeResult.Success_0 };
         }
         return null;
+    }
+
+    /// <summary>A storage grade's materials taken from the barn.</summary>
+    private static List<BarnChangeBase> Materials(Blueprint.WareHouse row)
+    {
+        List<BarnChangeBase> changes = new List<BarnChangeBase>();
+        foreach (MaterialItem material in new[] { row.Material1, row.Material2, row.Material3 })
+        {
+            if (material != null && material.ItemRef != 0)
+            {
+                changes.Add(Barn(material.ItemRef, -material.Count));
+            }
+        }
+        return changes;
+    }
+
+    private static List<WareHouseChangeBase> WareHouseState(Blueprint.WareHouse row)
+    {
+        return new List<WareHouseChangeBase> { new WareHouseChangeBase { WareHouseChangeState = new WareHouseChangeState { WareHouseRef = row.ID, BuildAt = DateTime.Now } } };
     }
 
     private static Tree FindTree(int treeNo)

@@ -427,6 +427,8 @@ struct Tree {
   7: i32 Life
   /// Minutes from a pick to the next fruit (the stand-in server's data).
   8: i32 CoolTime
+  /// Fruit a pick gives (the stand-in server's data).
+  9: i32 FruitQty
 }
 
 struct TutorialTable (cs.base = "TBase, TAbstractBase") {
