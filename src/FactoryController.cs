@@ -34,6 +34,7 @@ public class FactoryController : OutdoorGridObjectController
 	{
 		LoadObject<FieldObject>(E_BUNDLE_TYPE.Factory, data.FactoryRef.BundleNumber, data.FactoryRef.Name, data.FactoryRef.ID);
 		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
+		GOHelper.GetComponent<FactoryActionSelect>(physicalObject.gameObject);
 		ResetProductState();
 	}
 

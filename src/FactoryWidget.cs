@@ -264,6 +264,34 @@ public class FactoryWidget : PopupBaseType1
 	}
 
 	/// <summary>
+	/// A finished product's slot clicked: every finished product goes to storage.
+	/// </summary>
+	public void OnClickProductSlot(GameObject slot)
+	{
+		if (!IsExpanded() || isRecipeDragging)
+		{
+			return;
+		}
+		int index = int.Parse(slot.name);
+		if (index >= productInfos.Count || productInfos[index].state != E_PRODUCT_STATE.COMPLETE)
+		{
+			return;
+		}
+		FactoryData factory = ManagerBase<DataManager>.Instance.GetFactory(factoryId);
+		List<long> productNos = new List<long>();
+		Dictionary<int, int> qtys = new Dictionary<int, int>();
+		foreach (FactoryProductInfo info in productInfos.FindAll(a => a.state == E_PRODUCT_STATE.COMPLETE))
+		{
+			productNos.Add(info.product.ProductNo);
+			int count;
+			qtys.TryGetValue(info.product.ItemRef, out count);
+			qtys[info.product.ItemRef] = count + 1;
+		}
+		factory.Lock(true);
+		NetworkHelper.SendFactoryProductCollect(new AssetBasketData(), factoryId, factory.FactoryRef.ID, productNos, qtys);
+	}
+
+	/// <summary>
 	/// Buys one more product slot; short of crystals, the crystal shop opens.
 	/// </summary>
 	public void OnClickExpandSlot()

@@ -85,7 +85,17 @@ public static partial class Jobs
         FactoryController controller = FactoryManager.Instance.FindController(factoryId);
         if (controller != null)
             controller.ResetProductState();
+        RefreshFactoryWidget(factoryId);
         yield break;
+    }
+
+    /// <summary>
+    /// The open factory widget shows the factory's new products and slots.
+    /// </summary>
+    static void RefreshFactoryWidget(long factoryId)
+    {
+        if (WidgetManager.Instance.IsWidgetActive("Factory Widget"))
+            WidgetManager.Instance.GetWidget<FactoryWidget>("Factory Widget").ChangeFactoryStatus(factoryId);
     }
 
     /// <summary>
@@ -338,6 +348,7 @@ public static partial class Jobs
         FactoryData factoryData = DataManager.Instance.GetFactory(factoryId);
         if (factoryData != null)
             factoryData.SetCapacity(capacity);
+        RefreshFactoryWidget(factoryId);
         yield break;
     }
 

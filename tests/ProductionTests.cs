@@ -6,7 +6,8 @@ using Xunit;
 // The town's production as a person plays it, on stubs/Server/town.production.json: a chicken
 // coop (Ranch_01) with two hungry chickens, one with its egg ready and one laying till 2099, and
 // two chicken feeds in the barn; two apple trees, the first ripe with three harvests left; a ripe
-// beanstalk whose sixty beans the barn cannot take; the silo and the barn at their first grade.
+// beanstalk whose sixty beans the barn cannot take; the silo and the barn at their first grade; a
+// food dryer (FoodDryer_01) of two slots, a cracker done in the first.
 public class ProductionTests
 {
     // The target action menus of the shows, in order: the button names (of that kind) and the
@@ -150,6 +151,39 @@ public class ProductionTests
         // Bought and upgraded.
         Assert.Contains("Crystal [button]\n          Value \"5\"", shows[3]);
         Assert.Contains("BarnCapacityIncreaseAck Result=Success", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFactoryGivesItsCrackerMakesOneOfTwoWheatAndBuysASlot()
+    {
+        const string factory = "UI Root/Factory Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/FoodDryer_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FactorySelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + factory + "Products/0\n" +
+            "frames 30\n" +
+            "drag " + factory + "Recipes/Grid/0 " + factory + "Products/1\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + factory + "Products/2/Expand\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        // The done cracker in the first slot, the second empty, the third buys a slot.
+        Assert.Contains("Products\n        0 [button]\n          Icon\n          Complete\n        1 [button]\n        2 [button]\n          Expand [button]", shows[1]);
+        // Collected into the barn; the recipe dragged down took two wheat and counts down.
+        Assert.Contains("Mine \"1\"", shows[2]);
+        Assert.Matches("Products\n        0 \\[button\\]\n          Icon\n          Time \"00:00:\\d\\d\"\n        1 \\[button\\]\n        2 \\[button\\]\n          Expand", shows[2]);
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
+        // A third slot for two crystals.
+        Assert.Contains("2 [button]\n        3 [button]\n          Expand [button]", shows[3]);
+        Assert.Contains("Crystal [button]\n          Value \"8\"", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting
-// and finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades. They change the avatar and
+// and finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
+// factory's products and slots. They change the avatar and
 // town kept in memory and answer with the changes that the client code reads (NetworkHelper.9.cs,
 // .14.cs), from the request's values and the Livestock and Tree rows of the blueprint tables.
 using System;
@@ -9,6 +10,8 @@ using Blueprint = QuavaRix.Blueprint;
 
 public static partial class Replies
 {
+    private const int FactorySlotCrystal = 2;
+
     private static object AnswerProduction(ReqBase req)
     {
         switch (req)
@@ -166,6 +169,80 @@ public static partial class Replies
                     barn.Add(Barn(item.ItemRef, item.Count));
                 }
                 return new BarnItemBuyNowAck { Result = BarnResult.Success, BarnChangeList = barn, MoneyChangeList = Money(0, -buyNow.CostCrystal, 0) };
+            }
+            case FactoryProductAddReq add:
+            {
+                // The recipe's materials leave storage; the product is made after the last one
+                // queued, in its ProcessTime seconds.
+                Factory factory = town.FactoryList.Find(f => f.FactoryNo == add.FactoryNo);
+                Blueprint.FactoryRecipe recipe = tables.FactoryRecipe[add.ItemRef];
+                FactoryProductAddAck ack = new FactoryProductAddAck { Result = FactoryResult.Success, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                foreach (MaterialItem material in new[] { recipe.Material1, recipe.Material2, recipe.Material3 })
+                {
+                    if (material == null || material.ItemRef == 0)
+                    {
+                        continue;
+                    }
+                    if (tables.Stuff[material.ItemRef].Type == Blueprint.StuffType.Barn)
+                    {
+                        ack.BarnChangeList.Add(Barn(material.ItemRef, -material.Count));
+                    }
+                    else
+                    {
+                        ack.SiloChangeList.Add(Silo(material.ItemRef, -material.Count));
+                    }
+                }
+                if (factory.ProductList == null)
+                {
+                    factory.ProductList = new List<FactoryProduct>();
+                }
+                DateTime start = DateTime.Now;
+                int productNo = 1;
+                foreach (FactoryProduct queued in factory.ProductList)
+                {
+                    start = queued.FinishAt > start ? queued.FinishAt : start;
+                    productNo = Math.Max(productNo, queued.ProductNo + 1);
+                }
+                FactoryProduct product = new FactoryProduct { ProductNo = productNo, ItemRef = add.ItemRef, FinishAt = start.AddSeconds(recipe.ProcessTime) };
+                factory.ProductList.Add(product);
+                ack.ProductNo = product.ProductNo;
+                ack.FinishAt = product.FinishAt;
+                return ack;
+            }
+            case FactoryCapacityUpgradeReq capacity:
+            {
+                // A slot costs FactorySlotCrystal crystals (nothing in the client names its price).
+                if (avatar.Money.Crystal < FactorySlotCrystal)
+                {
+                    return new FactoryCapacityUpgradeAck { Result = FactoryResult.UnderflowCrystal };
+                }
+                town.FactoryList.Find(f => f.FactoryNo == capacity.FactoryNo).Capacity = capacity.Capacity;
+                return new FactoryCapacityUpgradeAck { Result = FactoryResult.Success, Capacity = capacity.Capacity, MoneyChangeList = Money(0, -FactorySlotCrystal, 0) };
+            }
+            case FactoryProductCollectReq collect:
+            {
+                // Each product's Quantity goes to the barn (a barn stuff) or the silo.
+                Factory factory = town.FactoryList.Find(f => f.FactoryNo == collect.FactoryNo);
+                FactoryProductCollectAck ack = new FactoryProductCollectAck { Result = FactoryResult.Success, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                foreach (long productNo in collect.ProductNoList)
+                {
+                    FactoryProduct product = factory.ProductList.Find(p => p.ProductNo == productNo);
+                    if (product == null)
+                    {
+                        continue;
+                    }
+                    factory.ProductList.Remove(product);
+                    int quantity = tables.FactoryRecipe[product.ItemRef].Quantity;
+                    if (tables.Stuff[product.ItemRef].Type == Blueprint.StuffType.Barn)
+                    {
+                        ack.BarnChangeList.Add(Barn(product.ItemRef, quantity));
+                    }
+                    else
+                    {
+                        ack.SiloChangeList.Add(Silo(product.ItemRef, quantity));
+                    }
+                }
+                return ack;
             }
             case TreeRemoveReq remove:
                 town.TreeList.RemoveAll(t => remove.TreeNoList.Contains(t.TreeNo));
