@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A built factory of the player's own town: the button opens its production (Factory Widget).
+/// A factory of the player's own town: the button opens its production (Factory Widget), or while
+/// it is being built the time left and the crystals that finish it (UnderConstruction Widget).
 /// </summary>
 public class FactoryActionSelect : TargetActionBase
 {
@@ -19,6 +20,15 @@ public class FactoryActionSelect : TargetActionBase
 	public override void Run()
 	{
 		long factoryId = GetComponent<Identity>().instanceID.id;
+		FactoryData data = ManagerBase<DataManager>.Instance.GetFactory(factoryId);
+		if (data.IsWaitForBuild())
+		{
+			ManagerBase<UIManager>.Instance.ActionCtrl.HideActionMenu();
+			UnderconstructionWidget widget = ManagerBase<WidgetManager>.Instance.GetWidget<UnderconstructionWidget>("UnderConstruction Widget");
+			widget.SetBuildTimeData(GetComponent<Identity>(), data.BuildAt);
+			ManagerBase<WidgetManager>.Instance.ShowWidget("UnderConstruction Widget", transform);
+			return;
+		}
 		ManagerBase<UIManager>.Instance.DeselectObject();
 		ManagerBase<UIManager>.Instance.ChangeToGUIView<FactoryWidget>("Factory Widget", GUIViewOption.Default, widget => widget.ChangeFactoryStatus(factoryId));
 	}

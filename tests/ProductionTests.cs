@@ -7,7 +7,8 @@ using Xunit;
 // coop (Ranch_01) with two hungry chickens, one with its egg ready and one laying till 2099, and
 // two chicken feeds in the barn; two apple trees, the first ripe with three harvests left; a ripe
 // beanstalk whose sixty beans the barn cannot take; the silo and the barn at their first grade; a
-// food dryer (FoodDryer_01) of two slots, a cracker done in the first.
+// food dryer (FoodDryer_01) of two slots, a cracker done in the first, and a second one being built
+// for 45 minutes.
 public class ProductionTests
 {
     // The target action menus of the shows, in order: the button names (of that kind) and the
@@ -201,6 +202,31 @@ public class ProductionTests
         // a friend's town).
         Assert.Contains("Hudtip Watering\n    Child\n      Frame\n        Inner1\n          Button\n            Label\n", game.Output);
         Assert.DoesNotContain("No widget prefab: Hudtip Watering", game.Log);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFactoryBeingBuiltShowsItsTimeAndIsFinishedForTwoCrystals()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/FoodDryer_01#2\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FactorySelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/UnderConstruction Widget/Child/Crystal/Button\n" +
+            "frames 60\n" +
+            "tap World/WildGroup/FoodDryer_01#2\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FactorySelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Matches("UnderConstruction Widget\n    Child\n      Name \"Food Dryer\"\n      Time \"4\\dm \\d+s\"\n      Crystal\n        Button \\[button\\]\n          Count \"2\"", shows[1]);
+        // Built: the crystals are paid and the factory opens its production.
+        Assert.Contains("Crystal [button]\n          Value \"8\"", shows[2]);
+        Assert.Contains("  Factory Widget\n", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

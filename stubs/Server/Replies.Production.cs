@@ -1,6 +1,6 @@
 // Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting
 // and finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
-// factory's products and slots. They change the avatar and
+// factory's products and slots, and its building finished now. They change the avatar and
 // town kept in memory and answer with the changes that the client code reads (NetworkHelper.9.cs,
 // .14.cs), from the request's values and the Livestock and Tree rows of the blueprint tables.
 using System;
@@ -243,6 +243,22 @@ public static partial class Replies
                     }
                 }
                 return ack;
+            }
+            case FactoryCompleteNowReq completeNow:
+            {
+                if (avatar.Money.Crystal < completeNow.CostCrystalSum)
+                {
+                    return new FactoryCompleteNowAck { Result = FactoryResult.UnderflowCrystal };
+                }
+                Factory factory = town.FactoryList.Find(f => f.FactoryNo == completeNow.FactoryNo);
+                factory.State = FactoryState.Normal;
+                factory.BuildAt = DateTime.Now.AddMinutes(-1);
+                return new FactoryCompleteNowAck
+                {
+                    Result = FactoryResult.Success,
+                    MoneyChangeList = Money(0, -completeNow.CostCrystalSum, 0),
+                    FactoryChangeList = new List<FactoryChangeBase> { new FactoryChangeBase { FactoryChangeState = new FactoryChangeState { FactoryNo = factory.FactoryNo, State = factory.State, BuildAt = factory.BuildAt } } },
+                };
             }
             case TreeRemoveReq remove:
                 town.TreeList.RemoveAll(t => remove.TreeNoList.Contains(t.TreeNo));

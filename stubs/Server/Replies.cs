@@ -452,7 +452,7 @@ public static partial class Replies
 
     /// <summary>
     /// Builds a protocol object from JSON by its property names: numbers, strings, booleans, enums
-    /// (by name or value), DateTime ("now" or a date), TimeSpan, lists and nested structs. The
+    /// (by name or value), DateTime ("now", "now+minutes" or a date), TimeSpan, lists and nested structs. The
     /// properties' setters mark the fields as set, so exactly what the file names is sent.
     /// </summary>
     public static object FromJson(JsonElement e, Type t)
@@ -471,7 +471,13 @@ public static partial class Replies
         }
         if (t == typeof(DateTime))
         {
-            return e.GetString() == "now" ? DateTime.Now : DateTime.Parse(e.GetString(), CultureInfo.InvariantCulture);
+            // "now+30": thirty minutes from the server's start.
+            string text = e.GetString();
+            if (text.StartsWith("now+"))
+            {
+                return DateTime.Now.AddMinutes(double.Parse(text.Substring(4), CultureInfo.InvariantCulture));
+            }
+            return text == "now" ? DateTime.Now : DateTime.Parse(text, CultureInfo.InvariantCulture);
         }
         if (t == typeof(TimeSpan))
         {
