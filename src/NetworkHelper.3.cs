@@ -359,9 +359,8 @@ public static partial class NetworkHelper
 			{
 				JobHelper.PushIf(_.BingoChangeList, Jobs.ApplyBingoChange(_.BingoChangeList));
 				JobHelper.PushIf(_.AchievementChangeList, Jobs.ApplyAchievementChange(_.AchievementChangeList));
-				// The barn and silo changes here are passed only to the log. No apply job is
-				// pushed for them in this method.
 				AssetArgs assetArgs = AssetArgs.New().Set(_.BarnChangeList).Set(_.SiloChangeList);
+				JobHelper.PushIf(!assetArgs.IsEmpty(), Jobs.ApplyAssets(assetArgs));
 				NonAssetArgs nonAssetArgs = NonAssetArgs.New().Set(_.MainQuestChangeList);
 				JobHelper.Push(Jobs.ApplyNonAssets(nonAssetArgs));
 				JobHelper.Push(delegate

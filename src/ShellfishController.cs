@@ -36,6 +36,7 @@ public class ShellfishController : OutdoorGridObjectController
 	{
 		GameObject go = ResourceHelper.CreateWildObject(-1, "+Beach", GameManager.Scene.WildGroup.transform);
 		selfObject = GOHelper.GetComponent<ShellfishObject>(go);
+		GOHelper.GetComponent<ShellfishActionGather>(go);
 		selfObject.SetResourceInfo(selfData.ShellfishRef.BundleNumber, selfData.ShellfishRef.Name);
 		Loaded = true;
 	}

@@ -8,7 +8,7 @@ using Xunit;
 // two chicken feeds in the barn; two apple trees, the first ripe with three harvests left; a ripe
 // beanstalk whose sixty beans the barn cannot take; the silo and the barn at their first grade; a
 // food dryer (FoodDryer_01) of two slots, a cracker done in the first, and a second one being built
-// for 45 minutes.
+// for 45 minutes; two clams on beach slots (+Beach).
 public class ProductionTests
 {
     // The target action menus of the shows, in order: the button names (of that kind) and the
@@ -227,6 +227,30 @@ public class ProductionTests
         // Built: the crystals are paid and the factory opens its production.
         Assert.Contains("Crystal [button]\n          Value \"8\"", shows[2]);
         Assert.Contains("  Factory Widget\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AGatheredClamLeavesItsShellInTheBarn()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/+Beach\n" +
+            "show\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/WildShellfishGather\n" +
+            "frames 60\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/6-Storage\n" +
+            "frames 30\n" +
+            "click UI Root/Storage Widget/Child/Tabs/1\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Contains("WildShellfishGather [button]", shows[1]);
+        Assert.Contains("Title \"Clam\"", shows[1]);
+        // The shell is in the barn, beside the two feeds.
+        Assert.Contains("Name \"Shell\"\n            Count \"1\"", shows[2]);
+        Assert.Contains("Stuff \"3 / 50\"", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting
 // and finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
-// factory's products and slots, and its building finished now. They change the avatar and
+// factory's products and slots, and its building finished now; the shellfish gathered. They change the avatar and
 // town kept in memory and answer with the changes that the client code reads (NetworkHelper.9.cs,
 // .14.cs), from the request's values and the Livestock and Tree rows of the blueprint tables.
 using System;
@@ -259,6 +259,21 @@ public static partial class Replies
                     MoneyChangeList = Money(0, -completeNow.CostCrystalSum, 0),
                     FactoryChangeList = new List<FactoryChangeBase> { new FactoryChangeBase { FactoryChangeState = new FactoryChangeState { FactoryNo = factory.FactoryNo, State = factory.State, BuildAt = factory.BuildAt } } },
                 };
+            }
+            case ShellfishCollectReq shellfish:
+            {
+                // Each gathered shellfish leaves the town; its reward goes to the barn.
+                ShellfishCollectAck ack = new ShellfishCollectAck { Result = ShellfishResult.Success, BarnChangeList = new List<BarnChangeBase>() };
+                foreach (int slotNo in shellfish.ShellfishNoList)
+                {
+                    Shellfish gathered = town.ShellfishList.Find(s => s.SlotNo == slotNo);
+                    if (gathered != null)
+                    {
+                        town.ShellfishList.Remove(gathered);
+                        ack.BarnChangeList.Add(Barn(tables.Shellfish[gathered.ShellfishRef].Reward, 1));
+                    }
+                }
+                return ack;
             }
             case TreeRemoveReq remove:
                 town.TreeList.RemoveAll(t => remove.TreeNoList.Contains(t.TreeNo));
