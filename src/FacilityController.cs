@@ -29,5 +29,6 @@ public class FacilityController : OutdoorGridObjectController
 	{
 		LoadObject<FieldObject>(E_BUNDLE_TYPE.FieldDeco, data.FacilityRef.BundleNumber, data.FacilityRef.Exterior, data.FacilityRef.ID);
 		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
+		GOHelper.GetComponent<FacilityActionSelect>(physicalObject.gameObject);
 	}
 }

@@ -8,7 +8,8 @@ using Xunit;
 // two chicken feeds in the barn; two apple trees, the first ripe with three harvests left; a ripe
 // beanstalk whose sixty beans the barn cannot take; the silo and the barn at their first grade; a
 // food dryer (FoodDryer_01) of two slots, a cracker done in the first, and a second one being built
-// for 45 minutes; two clams on beach slots (+Beach).
+// for 45 minutes; two clams on beach slots (+Beach); a new fruit stand (Stand_01) of two feeds, an
+// egg and a shell.
 public class ProductionTests
 {
     // The target action menus of the shows, in order: the button names (of that kind) and the
@@ -251,6 +252,40 @@ public class ProductionTests
         // The shell is in the barn, beside the two feeds.
         Assert.Contains("Name \"Shell\"\n            Count \"1\"", shows[2]);
         Assert.Contains("Stuff \"3 / 50\"", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFruitStandIsCompletedWithTwoMaterialsBoughtAndRaisesTheFieldPoints()
+    {
+        const string facility = "UI Root/Facility Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Stand_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FacilitySelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + facility + "Needs/1/Crystal/Crystal\n" +
+            "frames 30\n" +
+            "click " + facility + "Needs/2/Crystal/Crystal\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + facility + "Button\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        // Owned/needed: the feeds are there, the egg and the shell are a crystal each; no completing yet.
+        Assert.Contains("Qtys \"2/2\"", shows[1]);
+        Assert.Contains("2\n          Icon\n          Qtys \"[FC321D]0[-]/1\"\n          Crystal\n            Crystal [button]\n              Qtys \"1\"", shows[1]);
+        Assert.Contains("Button [button, disabled]", shows[1]);
+        // Bought: all three at hand.
+        Assert.Contains("2\n          Icon\n          Qtys \"1/1\"", shows[2]);
+        Assert.Contains("      Button [button]\n", shows[2]);
+        // Completed: the materials are gone and the field points are up.
+        Assert.Contains("FieldPoint [button]\n          Rate \"10\"", shows[3]);
+        Assert.Contains("FacilityChangeState(FacilityNo=1 State=Normal", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting
 // and finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
-// factory's products and slots, and its building finished now; the shellfish gathered. They change the avatar and
+// factory's products and slots, and its building finished now; the shellfish gathered; a
+// facility completed. They change the avatar and
 // town kept in memory and answer with the changes that the client code reads (NetworkHelper.9.cs,
 // .14.cs), from the request's values and the Livestock and Tree rows of the blueprint tables.
 using System;
@@ -274,6 +275,29 @@ public static partial class Replies
                     }
                 }
                 return ack;
+            }
+            case FacilityCompleteReq complete:
+            {
+                // The materials leave the barn, the facility stands, the town gains its field points.
+                Facility facility = town.FacilityList.Find(f => f.FacilityNo == complete.FacilityNo);
+                Blueprint.Facility row = tables.Facility[facility.FacilityRef];
+                List<BarnChangeBase> barn = new List<BarnChangeBase>();
+                foreach (MaterialItem material in new[] { row.Material1, row.Material2, row.Material3 })
+                {
+                    if (material != null && material.ItemRef != 0)
+                    {
+                        barn.Add(Barn(material.ItemRef, -material.Count));
+                    }
+                }
+                facility.State = FacilityState.Normal;
+                town.FieldPoint += row.FieldPoint;
+                return new FacilityCompleteAck
+                {
+                    Result = FacilityResult.Success,
+                    BarnChangeList = barn,
+                    FieldPointChangeList = new List<FieldPointChangeBase> { new FieldPointChangeBase { FieldPointChangeSet = new FieldPointChangeSet { FieldPoint = town.FieldPoint } } },
+                    FacilityChangeList = new List<FacilityChangeBase> { new FacilityChangeBase { FacilityChangeState = new FacilityChangeState { FacilityNo = facility.FacilityNo, State = facility.State, BuildAt = facility.BuildAt } } },
+                };
             }
             case TreeRemoveReq remove:
                 town.TreeList.RemoveAll(t => remove.TreeNoList.Contains(t.TreeNo));

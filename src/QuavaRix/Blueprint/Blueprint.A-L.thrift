@@ -437,6 +437,8 @@ struct Facility {
   10: MaterialItem Material1
   11: MaterialItem Material2
   12: MaterialItem Material3
+  /// The town's field points that its completion adds (the stand-in server's data).
+  13: i32 FieldPoint
 }
 
 struct FactoryTable (cs.base = "TBase, TAbstractBase") {
