@@ -42,5 +42,6 @@ public class RanchController : OutdoorGridObjectController
 		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
 		GOHelper.GetComponent<RanchActionFeed>(physicalObject.gameObject);
 		GOHelper.GetComponent<RanchActionGather>(physicalObject.gameObject);
+		GOHelper.GetComponent<RanchActionSelect>(physicalObject.gameObject);
 	}
 }

@@ -288,4 +288,27 @@ public class ProductionTests
         Assert.Contains("FacilityChangeState(FacilityNo=1 State=Normal", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ARanchBeingBuiltIsFinishedForACrystal()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Ranch_01#2\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/RanchSelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/UnderConstruction Widget/Child/Crystal/Button\n" +
+            "frames 60\n" +
+            "tap World/WildGroup/Ranch_01#2\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Matches("UnderConstruction Widget\n    Child\n      Name \"Chicken Coop\"\n      Time \"1\\dm \\d+s\"\n      Crystal\n        Button \\[button\\]\n          Count \"1\"", shows[1]);
+        // Built: a crystal paid, and the coop offers no more finishing.
+        Assert.Contains("Crystal [button]\n          Value \"9\"", shows[2]);
+        Assert.DoesNotContain("RanchSelect [button]", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

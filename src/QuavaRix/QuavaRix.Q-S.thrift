@@ -8,7 +8,7 @@ enum RaftState { None = 0, Playing = 1 }
 enum RaftBoxState { Closed = 0, Open = 1 }
 enum RaftBoxHelpState { Active = 0, NeedHelp = 1 }
 enum RanchResult { Success = 0, UnderflowCrystal = 1 }
-enum RanchState { Normal = 0 }
+enum RanchState { Normal = 0, WaitForBuild = 1 }
 /// Lifecycle order: closed, opening (cooling down, can be skipped), open (reward ready).
 enum RandomBoxState { Closed = 0, Opening = 1, Open = 2 }
 enum RandomBoxOpenResult { Success = 0 }

@@ -1,6 +1,6 @@
 // Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting
 // and finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
-// factory's products and slots, and its building finished now; the shellfish gathered; a
+// factory's products and slots, its and a ranch's building finished now; the shellfish gathered; a
 // facility completed. They change the avatar and
 // town kept in memory and answer with the changes that the client code reads (NetworkHelper.9.cs,
 // .14.cs), from the request's values and the Livestock and Tree rows of the blueprint tables.
@@ -297,6 +297,22 @@ public static partial class Replies
                     BarnChangeList = barn,
                     FieldPointChangeList = new List<FieldPointChangeBase> { new FieldPointChangeBase { FieldPointChangeSet = new FieldPointChangeSet { FieldPoint = town.FieldPoint } } },
                     FacilityChangeList = new List<FacilityChangeBase> { new FacilityChangeBase { FacilityChangeState = new FacilityChangeState { FacilityNo = facility.FacilityNo, State = facility.State, BuildAt = facility.BuildAt } } },
+                };
+            }
+            case RanchCompleteNowReq ranchNow:
+            {
+                if (avatar.Money.Crystal < ranchNow.CostCrystalSum)
+                {
+                    return new RanchCompleteNowAck { Result = RanchResult.UnderflowCrystal };
+                }
+                Ranch ranch = town.RanchList.Find(r => r.RanchNo == ranchNow.RanchNo);
+                ranch.State = RanchState.Normal;
+                ranch.BuildAt = DateTime.Now.AddMinutes(-1);
+                return new RanchCompleteNowAck
+                {
+                    Result = RanchResult.Success,
+                    MoneyChangeList = Money(0, -ranchNow.CostCrystalSum, 0),
+                    RanchChangeList = new List<RanchChangeBase> { new RanchChangeBase { RanchChangeState = new RanchChangeState { RanchNo = ranch.RanchNo, State = ranch.State, BuildAt = ranch.BuildAt } } },
                 };
             }
             case TreeRemoveReq remove:
