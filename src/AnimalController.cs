@@ -102,6 +102,7 @@ public class AnimalController : ObjectController
         // SetResourceInfo.
         var animalGO = ResourceHelper.CreateAnimal (-1, 0, "+Animal", GameManager.Scene.AnimalGroup.transform);
         animalObject = GOHelper.GetComponent<AnimalObject> (animalGO);
+        GOHelper.GetComponent<AnimalActionKick> (animalGO);
         animalObject.SetResourceInfo (lData.AnimalRef.BundleNumber, lData.AnimalRef.ID, lData.AnimalRef.Name, lData.AnimalRef.BoneName,
                                   lData.AnimalRef.WalkSpeed, lData.AnimalRef.RunSpeed, lData.SlotID);
     }

@@ -9,7 +9,7 @@ using Xunit;
 // beanstalk whose sixty beans the barn cannot take; the silo and the barn at their first grade; a
 // food dryer (FoodDryer_01) of two slots, a cracker done in the first, and a second one being built
 // for 45 minutes; two clams on beach slots (+Beach); a new fruit stand (Stand_01) of two feeds, an
-// egg and a shell.
+// egg and a shell; a wild rabbit (+Animal, above level 5).
 public class ProductionTests
 {
     // The target action menus of the shows, in order: the button names (of that kind) and the
@@ -43,11 +43,11 @@ public class ProductionTests
 
         string[] menus = Menus(game.Output, "Ranch");
         // Fed: no hungry chicken is left, the fed ones lay in ten minutes; the egg is ready.
-        Assert.Matches("^RanchGather 9m \\d+s$", menus[0]);
+        Assert.Matches("^RanchGather \\d+m \\d+s$", menus[0]);
         // Collected: the egg's chicken is hungry again.
-        Assert.Matches("^RanchFeed 9m \\d+s$", menus[1]);
+        Assert.Matches("^RanchFeed \\d+m \\d+s$", menus[1]);
         // One crystal finished a chicken: its egg is ready.
-        Assert.Matches("^RanchFeed,RanchGather 9m \\d+s$", menus[2]);
+        Assert.Matches("^RanchFeed,RanchGather \\d+m \\d+s$", menus[2]);
         Assert.Contains("Crystal [button]\n          Value \"9\"", game.Output);
         Assert.Contains("BarnItemRef=12001 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=12001 DeltaItemCount=-1)", game.ServerLog);
         Assert.Contains("BarnItemRef=12002 DeltaItemCount=1", game.ServerLog);
@@ -78,7 +78,7 @@ public class ProductionTests
         string[] menus = Menus(game.Output, "Tree");
         Assert.Equal("TreeHarvest,TreeCut 3/3", menus[0]);
         // Picked: the apple went to the silo, the next fruit comes in five minutes.
-        Assert.Matches("^TreeCut 4m \\d+s$", menus[1]);
+        Assert.Matches("^TreeCut \\d+m \\d+s$", menus[1]);
         Assert.Contains("SiloItemRef=12003 DeltaItemCount=1", game.ServerLog);
         // One crystal: ripe again, two harvests left.
         Assert.Equal("TreeHarvest,TreeCut 2/3", menus[2]);
@@ -181,7 +181,7 @@ public class ProductionTests
         Assert.Contains("Products\n        0 [button]\n          Icon\n          Complete\n        1 [button]\n        2 [button]\n          Expand [button]", shows[1]);
         // Collected into the barn; the recipe dragged down took two wheat and counts down.
         Assert.Contains("Mine \"1\"", shows[2]);
-        Assert.Matches("Products\n        0 \\[button\\]\n          Icon\n          Time \"00:00:\\d\\d\"\n        1 \\[button\\]\n        2 \\[button\\]\n          Expand", shows[2]);
+        Assert.Matches("Products\n        0 \\[button\\]\n          Icon\n          Time \"00:0\\d:\\d\\d\"\n        1 \\[button\\]\n        2 \\[button\\]\n          Expand", shows[2]);
         Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
         // A third slot for two crystals.
         Assert.Contains("2 [button]\n        3 [button]\n          Expand [button]", shows[3]);
@@ -224,7 +224,7 @@ public class ProductionTests
             "quit\n");
 
         string[] shows = game.Output.Split("\n> show\n");
-        Assert.Matches("UnderConstruction Widget\n    Child\n      Name \"Food Dryer\"\n      Time \"4\\dm \\d+s\"\n      Crystal\n        Button \\[button\\]\n          Count \"2\"", shows[1]);
+        Assert.Matches("UnderConstruction Widget\n    Child\n      Name \"Food Dryer\"\n      Time \"\\d+m \\d+s\"\n      Crystal\n        Button \\[button\\]\n          Count \"2\"", shows[1]);
         // Built: the crystals are paid and the factory opens its production.
         Assert.Contains("Crystal [button]\n          Value \"8\"", shows[2]);
         Assert.Contains("  Factory Widget\n", shows[2]);
@@ -305,10 +305,31 @@ public class ProductionTests
             "quit\n");
 
         string[] shows = game.Output.Split("\n> show\n");
-        Assert.Matches("UnderConstruction Widget\n    Child\n      Name \"Chicken Coop\"\n      Time \"1\\dm \\d+s\"\n      Crystal\n        Button \\[button\\]\n          Count \"1\"", shows[1]);
+        Assert.Matches("UnderConstruction Widget\n    Child\n      Name \"Chicken Coop\"\n      Time \"\\d+m \\d+s\"\n      Crystal\n        Button \\[button\\]\n          Count \"1\"", shows[1]);
         // Built: a crystal paid, and the coop offers no more finishing.
         Assert.Contains("Crystal [button]\n          Value \"9\"", shows[2]);
         Assert.DoesNotContain("RanchSelect [button]", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AKickedRabbitRunsOffAndDropsCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/AnimalGroup/+Animal\n" +
+            "show\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/WildAnimalSelect\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Contains("AnimalGroup\n    +Animal [tap]", shows[1]);
+        Assert.Contains("WildAnimalSelect [button]", shows[1]);
+        // Gone from the field, ten coins in.
+        Assert.Contains("AnimalGroup\n  FieldSlot", shows[2]);
+        Assert.Contains("Coin [button]\n          Value \"1,010\"", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting
 // and finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
 // factory's products and slots, its and a ranch's building finished now; the shellfish gathered; a
-// facility completed. They change the avatar and
+// facility completed; a wild animal kicked. They change the avatar and
 // town kept in memory and answer with the changes that the client code reads (NetworkHelper.9.cs,
 // .14.cs), from the request's values and the Livestock and Tree rows of the blueprint tables.
 using System;
@@ -12,6 +12,7 @@ using Blueprint = QuavaRix.Blueprint;
 public static partial class Replies
 {
     private const int FactorySlotCrystal = 2;
+    private const int AnimalCoin = 10;
 
     private static object AnswerProduction(ReqBase req)
     {
@@ -313,6 +314,18 @@ public static partial class Replies
                     Result = RanchResult.Success,
                     MoneyChangeList = Money(0, -ranchNow.CostCrystalSum, 0),
                     RanchChangeList = new List<RanchChangeBase> { new RanchChangeBase { RanchChangeState = new RanchChangeState { RanchNo = ranch.RanchNo, State = ranch.State, BuildAt = ranch.BuildAt } } },
+                };
+            }
+            case AnimalCollectReq animal:
+            {
+                // The kicked animal leaves the town and drops AnimalCoin coins (nothing in the
+                // client names its reward).
+                town.AnimalList.RemoveAll(a => a.AnimalNo == animal.AnimalNo);
+                return new AnimalCollectAck
+                {
+                    Result = AnimalResult.Success,
+                    MoneyChangeList = Money(AnimalCoin, 0, 0),
+                    AnimalChangeList = new List<AnimalChangeBase> { new AnimalChangeBase { AnimalChangeRemove = new AnimalChangeRemove { AnimalNo = animal.AnimalNo } } },
                 };
             }
             case TreeRemoveReq remove:
