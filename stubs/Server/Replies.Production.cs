@@ -1,9 +1,9 @@
-// Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting
-// and finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
+// Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting and
+// finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
 // factory's products and slots, its and a ranch's building finished now; the shellfish gathered; a
-// facility completed; a wild animal kicked. They change the avatar and
-// town kept in memory and answer with the changes that the client code reads (NetworkHelper.9.cs,
-// .14.cs), from the request's values and the Livestock and Tree rows of the blueprint tables.
+// facility completed; a wild animal kicked. They change the avatar and town kept in memory and
+// answer with the changes that the client code reads (NetworkHelper*.cs, Jobs*.cs), from the
+// request's values and the rows of the blueprint tables (Production.source.json).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
