@@ -465,7 +465,7 @@ public static partial class Replies
 
     /// <summary>
     /// Builds a protocol object from JSON by its property names: numbers, strings, booleans, enums
-    /// (by name or value), DateTime ("now", "now+hh:mm:ss" or a date), TimeSpan, lists and nested structs. The
+    /// (by name or value), DateTime ("now", "now+minutes", "now+hh:mm:ss" or a date), TimeSpan, lists and nested structs. The
     /// properties' setters mark the fields as set, so exactly what the file names is sent.
     /// </summary>
     public static object FromJson(JsonElement e, Type t)
@@ -484,11 +484,14 @@ public static partial class Replies
         }
         if (t == typeof(DateTime))
         {
-            if (e.GetString().StartsWith("now+"))
+            // "now+30": thirty minutes from the server's start; "now+01:30:00" a time span.
+            string text = e.GetString();
+            if (text.StartsWith("now+"))
             {
-                return DateTime.Now + TimeSpan.Parse(e.GetString().Substring(4), CultureInfo.InvariantCulture);
+                string span = text.Substring(4);
+                return span.Contains(":") ? DateTime.Now + TimeSpan.Parse(span, CultureInfo.InvariantCulture) : DateTime.Now.AddMinutes(double.Parse(span, CultureInfo.InvariantCulture));
             }
-            return e.GetString() == "now" ? DateTime.Now : DateTime.Parse(e.GetString(), CultureInfo.InvariantCulture);
+            return text == "now" ? DateTime.Now : DateTime.Parse(text, CultureInfo.InvariantCulture);
         }
         if (t == typeof(TimeSpan))
         {

@@ -437,6 +437,8 @@ struct Facility {
   10: MaterialItem Material1
   11: MaterialItem Material2
   12: MaterialItem Material3
+  /// The town's field points that its completion adds (the stand-in server's data).
+  13: i32 FieldPoint
 }
 
 struct FactoryTable (cs.base = "TBase, TAbstractBase") {
@@ -686,6 +688,10 @@ struct Livestock {
   3: string Name
   4: i16 LevLimit
   5: RewardItem Product
+  /// Minutes from feeding to the product (the stand-in server's data).
+  6: i32 CoolTime
+  /// The barn stuff that a feeding takes (the stand-in server's data).
+  7: RewardItem Feed
 }
 
 struct LocalPushTable (cs.base = "TBase, TAbstractBase") {

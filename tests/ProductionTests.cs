@@ -1,0 +1,335 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+// The town's production as a person plays it, on stubs/Server/town.production.json: a chicken
+// coop (Ranch_01) with two hungry chickens, one with its egg ready and one laying till 2099, and
+// two chicken feeds in the barn; two apple trees, the first ripe with three harvests left; a ripe
+// beanstalk whose sixty beans the barn cannot take; the silo and the barn at their first grade; a
+// food dryer (FoodDryer_01) of two slots, a cracker done in the first, and a second one being built
+// for 45 minutes; two clams on beach slots (+Beach); a new fruit stand (Stand_01) of two feeds, an
+// egg and a shell; a wild rabbit (+Animal, above level 5).
+public class ProductionTests
+{
+    // The target action menus of the shows, in order: the button names (of that kind) and the
+    // info's time.
+    static string[] Menus(string output, string kind)
+    {
+        return Regex.Matches(output, "\n  Target Action Widget\n((    .*\n)*)").Select(m =>
+            string.Join(",", Regex.Matches(m.Groups[1].Value, "\n        (" + kind + "\\w+) \\[button\\]").Select(b => b.Groups[1].Value))
+            + " " + Regex.Match(m.Groups[1].Value, "Time \"([^\"]*)\"").Groups[1].Value).ToArray();
+    }
+
+    [Fact]
+    public async Task FeedingTwoChickensCollectingAnEggAndFinishingNow()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Ranch_01\n" +
+            "drag UI Root/Target Action Widget/Child/Buttons/RanchFeed World/WildGroup/Ranch_01\n" +
+            "frames 60\n" +
+            "tap World/WildGroup/Ranch_01\n" +
+            "show\n" +
+            "drag UI Root/Target Action Widget/Child/Buttons/RanchGather World/WildGroup/Ranch_01\n" +
+            "frames 60\n" +
+            "tap World/WildGroup/Ranch_01\n" +
+            "show\n" +
+            "click UI Root/Target Action Widget/Info/Crystal/Button\n" +
+            "frames 60\n" +
+            "tap World/WildGroup/Ranch_01\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] menus = Menus(game.Output, "Ranch");
+        // Fed: no hungry chicken is left, the fed ones lay in ten minutes; the egg is ready.
+        Assert.Matches("^RanchGather \\d+m \\d+s$", menus[0]);
+        // Collected: the egg's chicken is hungry again.
+        Assert.Matches("^RanchFeed \\d+m \\d+s$", menus[1]);
+        // One crystal finished a chicken: its egg is ready.
+        Assert.Matches("^RanchFeed,RanchGather \\d+m \\d+s$", menus[2]);
+        Assert.Contains("Crystal [button]\n          Value \"9\"", game.Output);
+        Assert.Contains("BarnItemRef=12001 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=12001 DeltaItemCount=-1)", game.ServerLog);
+        Assert.Contains("BarnItemRef=12002 DeltaItemCount=1", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task PickingAnAppleFruitingNowAndCuttingATree()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/AppleTree\n" +
+            "show\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/TreeHarvest\n" +
+            "frames 60\n" +
+            "tap World/WildGroup/AppleTree\n" +
+            "show\n" +
+            "click UI Root/Target Action Widget/Info/Crystal/Button\n" +
+            "frames 60\n" +
+            "tap World/WildGroup/AppleTree\n" +
+            "show\n" +
+            "tap World/WildGroup/AppleTree#2\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/TreeCut\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] menus = Menus(game.Output, "Tree");
+        Assert.Equal("TreeHarvest,TreeCut 3/3", menus[0]);
+        // Picked: the apple went to the silo, the next fruit comes in five minutes.
+        Assert.Matches("^TreeCut \\d+m \\d+s$", menus[1]);
+        Assert.Contains("SiloItemRef=12003 DeltaItemCount=1", game.ServerLog);
+        // One crystal: ripe again, two harvests left.
+        Assert.Equal("TreeHarvest,TreeCut 2/3", menus[2]);
+        Assert.Contains("Crystal [button]\n          Value \"9\"", game.Output);
+        // The second tree is cut: one tree stands.
+        string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Single(Regex.Matches(last, "\n    AppleTree"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheStorageShowsItsTabsAndTheSiloUpgradeTakesTwoFeeds()
+    {
+        const string storage = "UI Root/Storage Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/6-Storage\n" +
+            "frames 30\n" +
+            "click " + storage + "Panel/Grid/Slot 0\n" +
+            "show\n" +
+            "click " + storage + "Tabs/1\n" +
+            "show\n" +
+            "click " + storage + "Tabs/0\n" +
+            "click " + storage + "Expand\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Storage Widget/Expand View/Child/UpgradeView/UpgradeBtn\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        // The silo's tab: five wheat, its tooltip; used/capacity of both.
+        Assert.Contains("Name \"Wheat\"\n            Count \"5\"", shows[1]);
+        Assert.Contains("Tooltip Storage Item\n    Child\n      Name \"Wheat\"", shows[1]);
+        Assert.Contains("Seed \"5 / 50\"\n        Stuff \"2 / 50\"", shows[1]);
+        // The barn's tab: the two feeds.
+        Assert.Contains("Name \"Chicken Feed\"\n            Count \"2\"", shows[2]);
+        // The silo's upgrade asks the two feeds, which the barn holds.
+        Assert.Contains("From \"50\"\n            To \"75\"", shows[3]);
+        Assert.Contains("Qtys \"2/2\"", shows[3]);
+        // Upgraded: the silo holds 75, the feeds are gone.
+        Assert.Contains("Seed \"5 / 75\"\n        Stuff \"0 / 50\"", shows[4]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task BeansIntoAFullBarnShowTheFullScreenAndItsUpgrade()
+    {
+        const string upgrade = "UI Root/StorageUpgrade Widget/Child/UpgradeView/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Beanstalk\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/TreeHarvest\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/Storage Full Widget/Child/Upgrade\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click " + upgrade + "Req/0/Crystal/Crystal\n" +
+            "click " + upgrade + "Req/0/Crystal/Crystal\n" +
+            "frames 60\n" +
+            "click " + upgrade + "UpgradeBtn\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Contains("Storage Full Widget\n    BG\n    Child\n      Message \"The barn is full.\"", shows[1]);
+        // The barn's upgrade lacks five eggs, five crystals.
+        Assert.Contains("Qtys \"[FC321D]0[-]/5\"\n            Crystal\n              Crystal [button]\n                Qtys \"5\"", shows[2]);
+        // Bought and upgraded.
+        Assert.Contains("Crystal [button]\n          Value \"5\"", shows[3]);
+        Assert.Contains("BarnCapacityIncreaseAck Result=Success", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFactoryGivesItsCrackerMakesOneOfTwoWheatAndBuysASlot()
+    {
+        const string factory = "UI Root/Factory Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/FoodDryer_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FactorySelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + factory + "Products/0\n" +
+            "frames 30\n" +
+            "drag " + factory + "Recipes/Grid/0 " + factory + "Products/1\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + factory + "Products/2/Expand\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        // The done cracker in the first slot, the second empty, the third buys a slot.
+        Assert.Contains("Products\n        0 [button]\n          Icon\n          Complete\n        1 [button]\n        2 [button]\n          Expand [button]", shows[1]);
+        // Collected into the barn; the recipe dragged down took two wheat and counts down.
+        Assert.Contains("Mine \"1\"", shows[2]);
+        Assert.Matches("Products\n        0 \\[button\\]\n          Icon\n          Time \"00:0\\d:\\d\\d\"\n        1 \\[button\\]\n        2 \\[button\\]\n          Expand", shows[2]);
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
+        // A third slot for two crystals.
+        Assert.Contains("2 [button]\n        3 [button]\n          Expand [button]", shows[3]);
+        Assert.Contains("Crystal [button]\n          Value \"8\"", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheWateringTipOpensFromTheHUD()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/L/H/Grid/Watering\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // In the player's own town the tip shows no refill time (HudtipWatering fills it only in
+        // a friend's town).
+        Assert.Contains("Hudtip Watering\n    Child\n      Frame\n        Inner1\n          Button\n            Label\n", game.Output);
+        Assert.DoesNotContain("No widget prefab: Hudtip Watering", game.Log);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFactoryBeingBuiltShowsItsTimeAndIsFinishedForTwoCrystals()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/FoodDryer_01#2\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FactorySelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/UnderConstruction Widget/Child/Crystal/Button\n" +
+            "frames 60\n" +
+            "tap World/WildGroup/FoodDryer_01#2\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FactorySelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Matches("UnderConstruction Widget\n    Child\n      Name \"Food Dryer\"\n      Time \"\\d+m \\d+s\"\n      Crystal\n        Button \\[button\\]\n          Count \"2\"", shows[1]);
+        // Built: the crystals are paid and the factory opens its production.
+        Assert.Contains("Crystal [button]\n          Value \"8\"", shows[2]);
+        Assert.Contains("  Factory Widget\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AGatheredClamLeavesItsShellInTheBarn()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/+Beach\n" +
+            "show\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/WildShellfishGather\n" +
+            "frames 60\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/6-Storage\n" +
+            "frames 30\n" +
+            "click UI Root/Storage Widget/Child/Tabs/1\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Contains("WildShellfishGather [button]", shows[1]);
+        Assert.Contains("Title \"Clam\"", shows[1]);
+        // The shell is in the barn, beside the two feeds.
+        Assert.Contains("Name \"Shell\"\n            Count \"1\"", shows[2]);
+        Assert.Contains("Stuff \"3 / 50\"", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFruitStandIsCompletedWithTwoMaterialsBoughtAndRaisesTheFieldPoints()
+    {
+        const string facility = "UI Root/Facility Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Stand_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FacilitySelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + facility + "Needs/1/Crystal/Crystal\n" +
+            "frames 30\n" +
+            "click " + facility + "Needs/2/Crystal/Crystal\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + facility + "Button\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        // Owned/needed: the feeds are there, the egg and the shell are a crystal each; no completing yet.
+        Assert.Contains("Qtys \"2/2\"", shows[1]);
+        Assert.Contains("2\n          Icon\n          Qtys \"[FC321D]0[-]/1\"\n          Crystal\n            Crystal [button]\n              Qtys \"1\"", shows[1]);
+        Assert.Contains("Button [button, disabled]", shows[1]);
+        // Bought: all three at hand.
+        Assert.Contains("2\n          Icon\n          Qtys \"1/1\"", shows[2]);
+        Assert.Contains("      Button [button]\n", shows[2]);
+        // Completed: the materials are gone and the field points are up.
+        Assert.Contains("FieldPoint [button]\n          Rate \"10\"", shows[3]);
+        Assert.Contains("FacilityChangeState(FacilityNo=1 State=Normal", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ARanchBeingBuiltIsFinishedForACrystal()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Ranch_01#2\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/RanchSelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/UnderConstruction Widget/Child/Crystal/Button\n" +
+            "frames 60\n" +
+            "tap World/WildGroup/Ranch_01#2\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Matches("UnderConstruction Widget\n    Child\n      Name \"Chicken Coop\"\n      Time \"\\d+m \\d+s\"\n      Crystal\n        Button \\[button\\]\n          Count \"1\"", shows[1]);
+        // Built: a crystal paid, and the coop offers no more finishing.
+        Assert.Contains("Crystal [button]\n          Value \"9\"", shows[2]);
+        Assert.DoesNotContain("RanchSelect [button]", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AKickedRabbitRunsOffAndDropsCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/AnimalGroup/+Animal\n" +
+            "show\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/WildAnimalSelect\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Contains("AnimalGroup\n    +Animal [tap]", shows[1]);
+        Assert.Contains("WildAnimalSelect [button]", shows[1]);
+        // Gone from the field, ten coins in.
+        Assert.Contains("AnimalGroup\n  FieldSlot", shows[2]);
+        Assert.Contains("Coin [button]\n          Value \"1,010\"", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
