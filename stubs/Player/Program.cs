@@ -1,8 +1,8 @@
 // Not an engine API: the host's player program. It does what the engine does at start-up (builds
 // the first scene, runs the frames) and lets a person drive the screens from typed commands, one
 // per line on standard input, since nothing is drawn:
-//   show                the active objects as a tree, with UILabel texts and [button]/[trigger],
-//                       and [tap] on the world objects that a tap hits
+//   show                the active objects as a tree, with UILabel texts, [on]/[off] toggles,
+//                       [button]/[trigger], and [tap] on the world objects that a tap hits
 //   show all            every object, the inactive ones marked
 //   click <path>        a tap on the UI object at that path (UICamera.Click)
 //   type <path> <text>  sets the UIInput's value, then submits it
@@ -12,6 +12,7 @@
 //                       go there: from a UI object as NGUI's drag (UICamera.Press/Move/Release),
 //                       from a world object through InputManager
 //   frames <n>          runs n frames
+//   back                the device's back key (Escape) in the next frame
 //   quit
 // A path is object names from a root, separated by '/'; "Name#2" is the second active sibling of
 // that name.
@@ -131,6 +132,10 @@ public static class Program
                 return true;
             case "frames":
                 Run(int.Parse(rest));
+                return true;
+            case "back":
+                Input.PressKey(KeyCode.Escape);
+                Run(step);
                 return true;
             case "click":
             {
@@ -417,6 +422,11 @@ public static class Program
         if (input != null)
         {
             sb.Append(" [input \"").Append(input.value).Append("\"]");
+        }
+        UIToggle toggle = go.GetComponent<UIToggle>();
+        if (toggle != null)
+        {
+            sb.Append(toggle.value ? " [on]" : " [off]");
         }
         UIButton button = go.GetComponent<UIButton>();
         if (button != null)

@@ -9,7 +9,8 @@
 //                                      view's root, "" for the root; "component" picks a type),
 //   { "asset": "Resources/Path" }      an asset loaded through Resources,
 //   { "target": "Path", "method": "M" } an EventDelegate calling M on a script of that object
-//                                      ("args": ["Path", ...] passes those objects to M).
+//                                      ("args": ["Path", ...] passes those objects to M;
+//                                      {"ref": "Path", "field": "name"} passes a member of one).
 // The loaded view is a prefab (outside the scene); the game makes live copies with Instantiate.
 // Missing art (textures, materials, sprites, sounds...) is a blank placeholder.
 using System;
@@ -306,8 +307,15 @@ public static class ViewLoader
                     if (v.TryGetProperty("args", out JsonElement args))
                     {
                         int i = 0;
-                        foreach (JsonElement a in args.EnumerateArray())
+                        foreach (JsonElement arg in args.EnumerateArray())
                         {
+                            JsonElement a = arg;
+                            if (a.ValueKind == JsonValueKind.Object)
+                            {
+                                // { "ref": "Path", "field": "name" } passes that member of the object.
+                                ed.parameters[i].field = a.GetProperty("field").GetString();
+                                a = a.GetProperty("ref");
+                            }
                             ed.parameters[i++].obj = Find(root, a.GetString(), file);
                         }
                     }

@@ -35,10 +35,10 @@ namespace UnityEngine
     {
         static readonly Dictionary<KeyCode, int> pressedInFrame = new Dictionary<KeyCode, int>();
 
-        // The host presses a key: GetKeyDown answers true for it during the current frame (Time.frameCount).
+        // The host presses a key between frames: GetKeyDown answers true for it during the next frame.
         public static void PressKey(KeyCode key)
         {
-            pressedInFrame[key] = Time.frameCount;
+            pressedInFrame[key] = Time.frameCount + 1;
         }
 
         public static bool GetKeyDown(KeyCode key)

@@ -1,0 +1,55 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+// The system screens as a person plays them: options, alerts and questions, notices, level up,
+// the HUD's tips, from the town of stubs/Server/town.json (with town.system.json merged in).
+public class SystemTests
+{
+    const string Hud = "UI Root/Main HUD Widget/";
+    const string Setting = "UI Root/Setting Widget/View/";
+
+    // What the show after the last command of that text printed, up to the next command.
+    static string ShownAfter(string output, string command)
+    {
+        string rest = output.Substring(output.LastIndexOf("> " + command));
+        int show = rest.IndexOf("> show\n");
+        rest = rest.Substring(show + 7);
+        int next = rest.IndexOf("\n> ");
+        return next < 0 ? rest : rest.Substring(0, next);
+    }
+
+    // The on/off of the toggle boxes under a settings group ("Sound", "Other"), in order.
+    static string Boxes(string shown, string group)
+    {
+        Match m = Regex.Match(shown, "\n( +)" + group + "\n +Grid\n((\\1    .*\n)*)");
+        return string.Join(",", Regex.Matches(m.Groups[2].Value, "Box \\[(on|off)\\]").Select(x => x.Groups[1].Value));
+    }
+
+    [Fact]
+    public async Task OptionsSwitchTheMusicAndKeepTheChatAndDaylightChoices()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Views/1/Sound/Grid/1/Box\n" +
+            "click " + Setting + "Views/1/Other/Grid/2/Box\n" +
+            "click " + Setting + "Views/1/Other/Grid/4/Box\n" +
+            "click " + Setting + "Close\n" +
+            "frames 60\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "show\n" +
+            "quit\n");
+
+        // The music stopped at once; the chat proposal and the day-always box were sent on close
+        // and show so at the next opening.
+        Assert.Contains("[Sound] BGM off", game.Log);
+        Assert.Contains("AvatarPreferenceUpdateReq", game.ServerLog);
+        Assert.Contains("TownDayNightStateChangeReq", game.ServerLog);
+        string shown = ShownAfter(game.Output, "click " + Hud + "RBSafe/H/H/Setting");
+        Assert.Equal("off,on", Boxes(shown, "Sound"));
+        Assert.Equal("on,off,on,off", Boxes(shown, "Other"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
