@@ -112,6 +112,9 @@ public static class GameManager
 		}
 	}
 
+	// The managers woken at least once (their Awake made what they hold).
+	private static readonly HashSet<ManagerBase> wokenManagers = new HashSet<ManagerBase>();
+
 	/// <summary>
 	/// Registers a manager for a mask of scene kinds; it is woken, started and updated only while
 	/// the current scene is one of them. A manager is registered once.
@@ -144,6 +147,7 @@ public static class GameManager
 		foreach (ManagerBase manager in ActiveManagers())
 		{
 			manager.Awake();
+			wokenManagers.Add(manager);
 		}
 	}
 
@@ -245,19 +249,26 @@ public static class GameManager
 			SetCurrentTownScenePhase(TownScenePhase.Unactivated);
 		}
 
-		if (sceneName == SceneHelper.FrontendMenuScene)
-		{
-			foreach (Registration r in managers)
-			{
-				r.manager.UnloadGame();
-			}
-		}
-
 		townConfigured = false;
 		currentScene = SceneType.None;
 		scene = null;
 		JobHelper.Pause();
-		SceneManager.LoadScene(sceneName);
+		AsyncOperation load = SceneManager.LoadSceneAsync(sceneName);
+		if (sceneName == SceneHelper.FrontendMenuScene)
+		{
+			// The game's data goes when the town's objects have gone (the HUD reads it each frame).
+			load.completed += (op) =>
+			{
+				foreach (Registration r in managers)
+				{
+					// A manager never woken (no town yet) has no game to unload.
+					if (wokenManagers.Contains(r.manager))
+					{
+						r.manager.UnloadGame();
+					}
+				}
+			};
+		}
 	}
 
 	#region Town scene
@@ -399,6 +410,8 @@ public static class GameManager
 		{
 			GameObject go = new GameObject("GameMain");
 			UnityEngine.Object.DontDestroyOnLoad(go);
+			// The back key goes to GameMain when no screen above it takes it.
+			go.AddComponent<TBackNavigation>();
 			gameMain = go.AddComponent<GameMain>();
 		}
 	}

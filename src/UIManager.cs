@@ -493,7 +493,12 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 		if (this.pendingEventPopups > 0 && this.IsBasicState())
 		{
 			this.pendingEventPopups = 0;
-			ManagerBase<WidgetManager>.Instance.ShowWidget("Notice2 Widget");
+			// The line tells of the events going on; with none there is nothing to tell.
+			if (ManagerBase<DataManager>.Instance.GetMyAvatar().EventData.EventList.Count > 0)
+			{
+				Notice2Widget notice = ManagerBase<WidgetManager>.Instance.ShowWidget("Notice2 Widget") as Notice2Widget;
+				notice.SetNoticeString(StringUtil.GetUIString("Notice_EventUpdated"));
+			}
 		}
 	}
 
@@ -587,7 +592,8 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 	}
 
 	/// <summary>
-	/// Tells the player what became of a step of the start-up and connection flow.
+	/// Tells the player what became of a step of the start-up and connection flow; closing the
+	/// message of a failed step tries again from the front end (a failed purchase only tells).
 	/// </summary>
 	public void ProcessSystemResult(SystemResult result)
 	{
@@ -602,7 +608,12 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 		SystemMessageWidget.MessageType type = result.resultCode == SystemResultCode.EntryPoint_UnderMaintenance
 			? SystemMessageWidget.MessageType.Maintenence
 			: SystemMessageWidget.MessageType.Error;
-		ManagerBase<WidgetManager>.Instance.SysMessagePopup(type, message);
+		Core.Action<GameObject> retry = null;
+		if (result.resultCode < SystemResultCode.AppleAppStore_PurchaseProductItemFailed)
+		{
+			retry = (go) => SceneHelper.BackToFrontendMenu();
+		}
+		ManagerBase<WidgetManager>.Instance.SysMessagePopup(type, message, closeHandler: retry);
 	}
 
 	#endregion

@@ -49,9 +49,9 @@ public class PlayerSession
 
     /// <summary>
     /// Plays the commands (or, with null, runs 600 frames and shows the tree); serverArgs are
-    /// added to the server's command line.
+    /// added to the server's command line, playerArgs to the player's.
     /// </summary>
-    public static async Task<PlayerSession> Play(string commands, string serverArgs = "")
+    public static async Task<PlayerSession> Play(string commands, string serverArgs = "", string playerArgs = "--asset-bundles None")
     {
         int http = FreePort(), ds = FreePort(), ts = FreePort();
         Process server = Start(BuiltDll("stubs/Server", "Server.dll"), "--http " + http + " --ds " + ds + " --ts " + ts + " " + serverArgs);
@@ -67,7 +67,7 @@ public class PlayerSession
             Task<string> serverLog = server.StandardError.ReadToEndAsync();
             _ = server.StandardOutput.ReadToEndAsync();
 
-            string args = commands == null ? "--frames 600 --sleep 5 --asset-bundles None" : "--sleep 5 --asset-bundles None";
+            string args = (commands == null ? "--frames 600 --sleep 5 " : "--sleep 5 ") + playerArgs;
             Process player = Start(BuiltDll("stubs/Player", "Player.dll"), args, "http://127.0.0.1:" + http);
             Task<string> errors = player.StandardError.ReadToEndAsync();
             Task<string> tree = player.StandardOutput.ReadToEndAsync();

@@ -52,4 +52,48 @@ public class SystemTests
         Assert.Equal("on,off,on,off", Boxes(shown, "Other"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AFailedStartShowsItsMessageAndItsYesTriesAgain()
+    {
+        // With downloads from the server, which has no asset meta, the start fails.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 200\n" +
+            "show\n" +
+            "click UI Root/System Message Widget/Child/B1/Yes\n" +
+            "frames 200\n" +
+            "quit\n", "", "--asset-bundles WWW");
+
+        Assert.Contains("Message \"404 HttpError=404\"", game.Output);
+        Assert.Equal(2, Regex.Matches(game.ServerLog, "GET /Assets/MetaV0002.json").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheBackKeyInTownAsksToQuitAndYesQuits()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "back\n" +
+            "click UI Root/Question Widget/Child/Buttons/No\n" +
+            "back\n" +
+            "show\n" +
+            "click UI Root/Question Widget/Child/Buttons/Yes\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Text \"Quit the game?\"", ShownAfter(game.Output, "back"));
+        // Yes ended the program: the show after it never ran.
+        Assert.Single(Regex.Matches(game.Output, "> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheTownsLiveNoticeShowsAtEntry()
+    {
+        PlayerSession game = await PlayerSession.Play("frames 300\nshow\nquit\n");
+
+        Assert.Matches("Notice Widget\n +Child\n +Title \"Maintenance\"\n +Info \"The servers rest", game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -452,7 +452,7 @@ public static partial class Replies
 
     /// <summary>
     /// Builds a protocol object from JSON by its property names: numbers, strings, booleans, enums
-    /// (by name or value), DateTime ("now" or a date), TimeSpan, lists and nested structs. The
+    /// (by name or value), DateTime ("now" or a date), TimeSpan, lists, maps and nested structs. The
     /// properties' setters mark the fields as set, so exactly what the file names is sent.
     /// </summary>
     public static object FromJson(JsonElement e, Type t)
@@ -493,6 +493,18 @@ public static partial class Replies
                 list.Add(FromJson(item, t.GetGenericArguments()[0]));
             }
             return list;
+        }
+        if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+        {
+            // A map is a JSON object: its names are the keys (strings, enum names or numbers).
+            IDictionary map = (IDictionary)Activator.CreateInstance(t);
+            Type keyType = t.GetGenericArguments()[0];
+            foreach (JsonProperty p in e.EnumerateObject())
+            {
+                object key = keyType == typeof(string) ? p.Name : keyType.IsEnum ? Enum.Parse(keyType, p.Name) : Convert.ChangeType(p.Name, keyType, CultureInfo.InvariantCulture);
+                map[key] = FromJson(p.Value, t.GetGenericArguments()[1]);
+            }
+            return map;
         }
         object o = Activator.CreateInstance(t);
         Merge(o, e);
