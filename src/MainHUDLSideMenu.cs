@@ -1,15 +1,17 @@
 using UnityEngine;
 
 /// <summary>
-/// Left-side buttons of the HUD: watering and specialty in my town, letter, package and rose for a
-/// resident's town outdoors, fish feed in a resident's aquarium. The dropping buttons work only
-/// where the player stands on a free droppable cell.
+/// Left-side buttons of the HUD: watering, specialty, letter, package and rose for a resident's
+/// town outdoors, fish feed in a resident's aquarium; none in my own town. The dropping buttons
+/// work only where the player stands on a free droppable cell.
 /// </summary>
 public class MainHUDLSideMenu : MonoBehaviour {
 
 	public void ShowInMyTown(bool isHouseInterior) {
-		GetWateringTarget().gameObject.SetActive(!isHouseInterior);
-		GetSpecialtyTarget().gameObject.SetActive(!isHouseInterior);
+		// The water bucket and the specialty hands count and refill for visits (their tips run
+		// their timers only outside the player's own town).
+		GetWateringTarget().gameObject.SetActive(false);
+		GetSpecialtyTarget().gameObject.SetActive(false);
 		GetLetterTarget().gameObject.SetActive(false);
 		GetPackageTarget().gameObject.SetActive(false);
 		GetRoseTarget().gameObject.SetActive(false);
@@ -19,7 +21,7 @@ public class MainHUDLSideMenu : MonoBehaviour {
 
 	public void ShowInResidentTown(bool isOutdoor, bool isAquarium) {
 		GetWateringTarget().gameObject.SetActive(isOutdoor);
-		GetSpecialtyTarget().gameObject.SetActive(false);
+		GetSpecialtyTarget().gameObject.SetActive(isOutdoor);
 		GetLetterTarget().gameObject.SetActive(isOutdoor);
 		GetPackageTarget().gameObject.SetActive(isOutdoor);
 		GetRoseTarget().gameObject.SetActive(isOutdoor);

@@ -96,4 +96,70 @@ public class SystemTests
         Assert.Matches("Notice Widget\n +Child\n +Title \"Maintenance\"\n +Info \"The servers rest", game.Output);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheHudsFieldPointAndHeartTipsShowAndABackscreenTapClosesOne()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "LT/H/FieldPoint\n" +
+            "show\n" +
+            "click UI Root/Backscreen\n" +
+            "click " + Hud + "T/V/Heart\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Desc \"Field points grow", ShownAfter(game.Output, "click " + Hud + "LT/H/FieldPoint"));
+        string shown = ShownAfter(game.Output, "click " + Hud + "T/V/Heart");
+        Assert.Contains("Desc \"Hearts come from", shown);
+        Assert.DoesNotContain("Field points grow", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheHudsSurveyButtonOpensTheSurveyWithItsLinks()
+    {
+        // town.system.json holds a running feedback and a running survey.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Survey\n" +
+            "show\n" +
+            "click UI Root/Survey Widget/Child/Close\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Matches("Survey Widget\n +Child\n +Join \\[button\\]\n +OK \\[button\\]", ShownAfter(game.Output, "click " + Hud + "RBSafe/H/H/Survey"));
+        Assert.EndsWith("UIState Normal", ShownAfter(game.Output, "click UI Root/Survey Widget/Child/Close").TrimEnd());
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // Opens the coupon screen from the options' support tab and sends the code.
+    static string Coupon(string code)
+    {
+        return "click " + Setting + "Views/4/Support/Coupon\n" +
+            "type UI Root/Coupon Widget/Child/Input " + code + "\n" +
+            "click UI Root/Coupon Widget/Child/BtnOK\n" +
+            "frames 10\n" +
+            "show\n";
+    }
+
+    [Fact]
+    public async Task ACouponsGiftGoesToTheMailboxOnceAndABadCodeAlerts()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/4\n" +
+            Coupon("NOPE") + "frames 60\n" +
+            Coupon("GIFT2026") + "frames 100\n" +
+            Coupon("GIFT2026") +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Contains("Alert Widget\n    Label \"This code is not valid.\"", shows[1]);
+        Assert.Contains("Magnet MailBox", shows[2]);
+        Assert.Contains("Alert Widget\n    Label \"This coupon was already used.\"", shows[3]);
+        Assert.Contains("CouponRewardCollectAck Result=Success MailChangeList=[MailChangeAdd(NewMail(MailNo=1", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

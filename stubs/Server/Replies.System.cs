@@ -1,5 +1,8 @@
 // Stand-in for the game's servers' logic, the system part: the options' saved choices (the town's
-// day/night state, the avatar's preferences), kept in the avatar and town in memory.
+// day/night state, the avatar's preferences), kept in the avatar and town in memory, and the
+// coupons: GIFT2026 puts a gift (coins and two wheat) in the mailbox once, OLD2025 has expired,
+// any other code is bad.
+using System;
 using System.Collections.Generic;
 using QuavaRix;
 
@@ -27,7 +30,48 @@ public static partial class Replies
                     avatar.AvatarPreferenceList.Add(pref);
                 }
                 return new AvatarPreferenceUpdateAck { Result = AvatarPreferenceResult.Success };
+            case CouponRewardCollectReq coupon:
+            {
+                if (coupon.Code == "OLD2025")
+                {
+                    return new CouponRewardCollectAck { Result = CouponResult.ExpiredCode };
+                }
+                if (coupon.Code != "GIFT2026")
+                {
+                    return new CouponRewardCollectAck { Result = CouponResult.BadCode };
+                }
+                if (usedCoupons.Contains(coupon.Code))
+                {
+                    return new CouponRewardCollectAck { Result = CouponResult.AlreadyRewardedPack };
+                }
+                usedCoupons.Add(coupon.Code);
+                if (avatar.AvatarMail == null)
+                {
+                    avatar.AvatarMail = new AvatarMail();
+                }
+                if (avatar.AvatarMail.MailList == null)
+                {
+                    avatar.AvatarMail.MailList = new List<Mail>();
+                }
+                Mail gift = new Mail
+                {
+                    MailNo = avatar.AvatarMail.MailList.Count + 1,
+                    Title = "Coupon",
+                    Message = coupon.Code,
+                    ExpireAt = DateTime.Now.AddDays(30),
+                    Coin = 100,
+                    Stuff = new List<RewardItem> { new RewardItem { ItemRef = 101, Count = 2 } },
+                };
+                avatar.AvatarMail.MailList.Add(gift);
+                return new CouponRewardCollectAck
+                {
+                    Result = CouponResult.Success,
+                    MailChangeList = new List<MailChangeBase> { new MailChangeBase { MailChangeAdd = new MailChangeAdd { NewMail = gift } } },
+                };
+            }
         }
         return null;
     }
+
+    private static readonly HashSet<string> usedCoupons = new HashSet<string>();
 }
