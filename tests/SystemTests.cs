@@ -162,4 +162,33 @@ public class SystemTests
         Assert.Contains("CouponRewardCollectAck Result=Success MailChangeList=[MailChangeAdd(NewMail(MailNo=1", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheHudsLevelGaugePreviewsTheNextLevel()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "LT/H/Profile/Gauge\n" +
+            "show\n" +
+            "click UI Root/Level Up Widget/Child/Close\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Matches("Level Up Widget\n +Child\n +Title \"Next level\"\n +Level \"Lv.11\"", ShownAfter(game.Output, "click " + Hud + "LT/H/Profile/Gauge"));
+        Assert.EndsWith("UIState Normal", ShownAfter(game.Output, "click UI Root/Level Up Widget/Child/Close").TrimEnd());
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheHudsFameIconOpensTheFameInfo()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "LT/V/TGrid/Ranking/Icon\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Matches("Fame Info Widget\n +Child\n +Desc \"Fame grows", ShownAfter(game.Output, "click " + Hud + "LT/V/TGrid/Ranking/Icon"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the game's servers' logic, the system part: the options' saved choices (the town's
-// day/night state, the avatar's preferences), kept in the avatar and town in memory, and the
-// coupons: GIFT2026 puts a gift (coins and two wheat) in the mailbox once, OLD2025 has expired,
-// any other code is bad.
+// day/night state, the avatar's preferences) and a level's reward taken (the avatar's
+// RewardLevel), kept in the avatar and town in memory; the coupons: GIFT2026 puts a gift (coins
+// and two wheat) in the mailbox once, OLD2025 has expired, any other code is bad.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -30,6 +30,10 @@ public static partial class Replies
                     avatar.AvatarPreferenceList.Add(pref);
                 }
                 return new AvatarPreferenceUpdateAck { Result = AvatarPreferenceResult.Success };
+            case LevelRewardCollectReq levelReward:
+                // The level's reward is taken: the next request asks for the level after it.
+                avatar.RewardLevel = levelReward.Level;
+                return new LevelRewardCollectAck { Result = LevelRewardCollectResult.Ok };
             case CouponRewardCollectReq coupon:
             {
                 if (coupon.Code == "OLD2025")
