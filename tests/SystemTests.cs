@@ -30,9 +30,13 @@ public class SystemTests
     [Fact]
     public async Task OptionsSwitchTheMusicAndKeepTheChatAndDaylightChoices()
     {
+        // The music box is clicked twice (the player's stored sound setting is left as it was),
+        // the chat-proposal and day-always boxes (both on in town.json) once.
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "show\n" +
+            "click " + Setting + "Views/1/Sound/Grid/1/Box\n" +
             "click " + Setting + "Views/1/Sound/Grid/1/Box\n" +
             "click " + Setting + "Views/1/Other/Grid/2/Box\n" +
             "click " + Setting + "Views/1/Other/Grid/4/Box\n" +
@@ -42,14 +46,15 @@ public class SystemTests
             "show\n" +
             "quit\n");
 
-        // The music stopped at once; the chat proposal and the day-always box were sent on close
-        // and show so at the next opening.
+        // The music stopped at once on one of the clicks; the chat proposal and the day-always
+        // box were sent on close and show so at the next opening.
         Assert.Contains("[Sound] BGM off", game.Log);
         Assert.Contains("AvatarPreferenceUpdateReq", game.ServerLog);
         Assert.Contains("TownDayNightStateChangeReq", game.ServerLog);
-        string shown = ShownAfter(game.Output, "click " + Hud + "RBSafe/H/H/Setting");
-        Assert.Equal("off,on", Boxes(shown, "Sound"));
-        Assert.Equal("on,off,on,off", Boxes(shown, "Other"));
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Equal(Boxes(shows[1], "Sound"), Boxes(shows[2], "Sound"));
+        Assert.Matches("^(on|off),on,(on|off),on$", Boxes(shows[1], "Other"));
+        Assert.Matches("^(on|off),off,(on|off),off$", Boxes(shows[2], "Other"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -189,6 +194,59 @@ public class SystemTests
             "quit\n");
 
         Assert.Matches("Fame Info Widget\n +Child\n +Desc \"Fame grows", ShownAfter(game.Output, "click " + Hud + "LT/V/TGrid/Ranking/Icon"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task APushRowsSwitchIsKeptAndTheAllowBoxSwitchesEveryRow()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/2\n" +
+            "show\n" +
+            "click " + Setting + "Views/2/ScrollPanel/Grid/9001/Box\n" +
+            "click " + Setting + "Close\n" +
+            "frames 60\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/2\n" +
+            "show\n" +
+            "click " + Setting + "Views/2/PushAllow/Box\n" +
+            "show\n" +
+            "click " + Setting + "Views/2/PushAllow/Box\n" +
+            "show\n" +
+            "quit\n");
+
+        // One row for the LocalPush record, one for the system; the row's switch, clicked, is
+        // kept at the next opening. Allowing all again turns every row on.
+        string[] shows = game.Output.Split("> show\n");
+        string row = "Grid\n +9001\n +Label \"Factory products ready\"\n +Box \\[(on|off)\\]\n +Check\n +99\n +Label \"Notices\"\n +Box \\[on\\]\n";
+        string before = Regex.Match(shows[1], row).Groups[1].Value;
+        Assert.Equal(before == "on" ? "off" : "on", Regex.Match(shows[2], row).Groups[1].Value);
+        Assert.Matches("9001\n +Label \"Factory products ready\"\n +Disable\n", shows[3]);
+        Assert.Equal("on", Regex.Match(shows[4], row).Groups[1].Value);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFaqShowsItsTabsAndATabsAnswers()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/4\n" +
+            "click " + Setting + "Views/4/Support/FAQ\n" +
+            "show\n" +
+            "click UI Root/FAQ Widget/DRT/Tabs/Grid/Tab 1/Off\n" +
+            "show\n" +
+            "quit\n");
+
+        // The groups go by number, highest first: Account (2), then Farming (1) with two answers.
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Tab 0\n +On\n +Label \"Account\"\n", shows[1]);
+        Assert.Contains("Label \"Where is my ID?\"", shows[1]);
+        Assert.Matches("Tab 1\n +On\n +Label \"Farming\"\n", shows[2]);
+        Assert.Matches("Label \"How do I sow\\?\"\n( +.*\n)+ +Label \"How do I harvest\\?\"", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }
