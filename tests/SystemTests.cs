@@ -249,4 +249,27 @@ public class SystemTests
         Assert.Matches("Label \"How do I sow\\?\"\n( +.*\n)+ +Label \"How do I harvest\\?\"", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheAccountTabShowsTheLinksAndTheTransferIdInputWantsAValue()
+    {
+        const string account = "UI Root/Account Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/3\n" +
+            "show\n" +
+            "click " + Setting + "Views/3/InputID\n" +
+            "click " + account + "Buttons/Submit\n" +
+            "click " + account + "Buttons/Submit\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Google \\[button\\]\n +Label \"Not connected\"", shows[1]);
+        Assert.Matches("AvatarReset \\[button\\]\n +Crystal\n +Label \"Free\"", shows[1]);
+        // The second Submit, with the field empty, leaves the input step open.
+        Assert.Matches("Account Widget\n( +.*\n)+? +InputDesc \"Transfer ID and password:\"\n +Input \\[input \"\"\\]", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
