@@ -272,4 +272,25 @@ public class SystemTests
         Assert.Matches("Account Widget\n( +.*\n)+? +InputDesc \"Transfer ID and password:\"\n +Input \\[input \"\"\\]", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheFreeLookRemakeOpensTheAvatarChangeScreenAndItsCloseGoesBack()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/3\n" +
+            "click " + Setting + "Views/3/AvatarReset\n" +
+            "click UI Root/Account Widget/Child/Buttons/Submit\n" +
+            "show\n" +
+            "click UI Root/Avatar Change Widget/Child/Close\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Avatar Change Widget\n +Child\n +Parts\n +Face\n", shows[1]);
+        Assert.EndsWith("UIState ChangeAvatar", shows[1].TrimEnd().Split("\n> ")[0]);
+        Assert.EndsWith("UIState Normal", shows[2].TrimEnd().Split("\n> ")[0]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -182,7 +182,7 @@ public static class Scenes
         ws.MainCamera = mainCamera.GetComponent<Camera>();
         ws.CameraController = mainCamera.AddComponent<CameraController>();
         ViewLoader.InitSerialized(ws.CameraController);
-        ws.TownCamera = Obj("Town Camera", world, typeof(Camera)).GetComponent<Camera>();
+        ws.TownCamera = Obj("Town Camera", world, typeof(Camera), typeof(PlayerCamera)).GetComponent<Camera>();
         ws.Ground = BuildGround(world);
         ws.GroundDeco = Obj("GroundDeco", world, typeof(GroundDeco));
         ws.FXGroup = Obj("FXGroup", world);
