@@ -1,0 +1,296 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+// The system screens as a person plays them: options, alerts and questions, notices, level up,
+// the HUD's tips, from the town of stubs/Server/town.json (with town.system.json merged in).
+public class SystemTests
+{
+    const string Hud = "UI Root/Main HUD Widget/";
+    const string Setting = "UI Root/Setting Widget/View/";
+
+    // What the show after the last command of that text printed, up to the next command.
+    static string ShownAfter(string output, string command)
+    {
+        string rest = output.Substring(output.LastIndexOf("> " + command));
+        int show = rest.IndexOf("> show\n");
+        rest = rest.Substring(show + 7);
+        int next = rest.IndexOf("\n> ");
+        return next < 0 ? rest : rest.Substring(0, next);
+    }
+
+    // The on/off of the toggle boxes under a settings group ("Sound", "Other"), in order.
+    static string Boxes(string shown, string group)
+    {
+        Match m = Regex.Match(shown, "\n( +)" + group + "\n +Grid\n((\\1    .*\n)*)");
+        return string.Join(",", Regex.Matches(m.Groups[2].Value, "Box \\[(on|off)\\]").Select(x => x.Groups[1].Value));
+    }
+
+    [Fact]
+    public async Task OptionsSwitchTheMusicAndKeepTheChatAndDaylightChoices()
+    {
+        // The music box is clicked twice (the player's stored sound setting is left as it was),
+        // the chat-proposal and day-always boxes (both on in town.json) once.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "show\n" +
+            "click " + Setting + "Views/1/Sound/Grid/1/Box\n" +
+            "click " + Setting + "Views/1/Sound/Grid/1/Box\n" +
+            "click " + Setting + "Views/1/Other/Grid/2/Box\n" +
+            "click " + Setting + "Views/1/Other/Grid/4/Box\n" +
+            "click " + Setting + "Close\n" +
+            "frames 60\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "show\n" +
+            "quit\n");
+
+        // The music stopped at once on one of the clicks; the chat proposal and the day-always
+        // box were sent on close and show so at the next opening.
+        Assert.Contains("[Sound] BGM off", game.Log);
+        Assert.Contains("AvatarPreferenceUpdateReq", game.ServerLog);
+        Assert.Contains("TownDayNightStateChangeReq", game.ServerLog);
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Equal(Boxes(shows[1], "Sound"), Boxes(shows[2], "Sound"));
+        Assert.Matches("^(on|off),on,(on|off),on$", Boxes(shows[1], "Other"));
+        Assert.Matches("^(on|off),off,(on|off),off$", Boxes(shows[2], "Other"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFailedStartShowsItsMessageAndItsYesTriesAgain()
+    {
+        // With downloads from the server, which has no asset meta, the start fails.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 200\n" +
+            "show\n" +
+            "click UI Root/System Message Widget/Child/B1/Yes\n" +
+            "frames 200\n" +
+            "quit\n", "", "--asset-bundles WWW");
+
+        Assert.Contains("Message \"404 HttpError=404\"", game.Output);
+        Assert.Equal(2, Regex.Matches(game.ServerLog, "GET /Assets/MetaV0002.json").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheBackKeyInTownAsksToQuitAndYesQuits()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "back\n" +
+            "click UI Root/Question Widget/Child/Buttons/No\n" +
+            "back\n" +
+            "show\n" +
+            "click UI Root/Question Widget/Child/Buttons/Yes\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Text \"Quit the game?\"", ShownAfter(game.Output, "back"));
+        // Yes ended the program: the show after it never ran.
+        Assert.Single(Regex.Matches(game.Output, "> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheTownsLiveNoticeShowsAtEntry()
+    {
+        PlayerSession game = await PlayerSession.Play("frames 300\nshow\nquit\n");
+
+        Assert.Matches("Notice Widget\n +Child\n +Title \"Maintenance\"\n +Info \"The servers rest", game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheHudsFieldPointAndHeartTipsShowAndABackscreenTapClosesOne()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "LT/H/FieldPoint\n" +
+            "show\n" +
+            "click UI Root/Backscreen\n" +
+            "click " + Hud + "T/V/Heart\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Desc \"Field points grow", ShownAfter(game.Output, "click " + Hud + "LT/H/FieldPoint"));
+        string shown = ShownAfter(game.Output, "click " + Hud + "T/V/Heart");
+        Assert.Contains("Desc \"Hearts come from", shown);
+        Assert.DoesNotContain("Field points grow", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheHudsSurveyButtonOpensTheSurveyWithItsLinks()
+    {
+        // town.system.json holds a running feedback and a running survey.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Survey\n" +
+            "show\n" +
+            "click UI Root/Survey Widget/Child/Close\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Matches("Survey Widget\n +Child\n +Join \\[button\\]\n +OK \\[button\\]", ShownAfter(game.Output, "click " + Hud + "RBSafe/H/H/Survey"));
+        Assert.EndsWith("UIState Normal", ShownAfter(game.Output, "click UI Root/Survey Widget/Child/Close").TrimEnd());
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // Opens the coupon screen from the options' support tab and sends the code.
+    static string Coupon(string code)
+    {
+        return "click " + Setting + "Views/4/Support/Coupon\n" +
+            "type UI Root/Coupon Widget/Child/Input " + code + "\n" +
+            "click UI Root/Coupon Widget/Child/BtnOK\n" +
+            "frames 10\n" +
+            "show\n";
+    }
+
+    [Fact]
+    public async Task ACouponsGiftGoesToTheMailboxOnceAndABadCodeAlerts()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/4\n" +
+            Coupon("NOPE") + "frames 60\n" +
+            Coupon("GIFT2026") + "frames 100\n" +
+            Coupon("GIFT2026") +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Contains("Alert Widget\n    Label \"This code is not valid.\"", shows[1]);
+        Assert.Contains("Magnet MailBox", shows[2]);
+        Assert.Contains("Alert Widget\n    Label \"This coupon was already used.\"", shows[3]);
+        Assert.Contains("CouponRewardCollectAck Result=Success MailChangeList=[MailChangeAdd(NewMail(MailNo=1", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheHudsLevelGaugePreviewsTheNextLevel()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "LT/H/Profile/Gauge\n" +
+            "show\n" +
+            "click UI Root/Level Up Widget/Child/Close\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Matches("Level Up Widget\n +Child\n +Title \"Next level\"\n +Level \"Lv.11\"", ShownAfter(game.Output, "click " + Hud + "LT/H/Profile/Gauge"));
+        Assert.EndsWith("UIState Normal", ShownAfter(game.Output, "click UI Root/Level Up Widget/Child/Close").TrimEnd());
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheHudsFameIconOpensTheFameInfo()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "LT/V/TGrid/Ranking/Icon\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Matches("Fame Info Widget\n +Child\n +Desc \"Fame grows", ShownAfter(game.Output, "click " + Hud + "LT/V/TGrid/Ranking/Icon"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task APushRowsSwitchIsKeptAndTheAllowBoxSwitchesEveryRow()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/2\n" +
+            "show\n" +
+            "click " + Setting + "Views/2/ScrollPanel/Grid/9001/Box\n" +
+            "click " + Setting + "Close\n" +
+            "frames 60\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/2\n" +
+            "show\n" +
+            "click " + Setting + "Views/2/PushAllow/Box\n" +
+            "show\n" +
+            "click " + Setting + "Views/2/PushAllow/Box\n" +
+            "show\n" +
+            "quit\n");
+
+        // One row for the LocalPush record, one for the system; the row's switch, clicked, is
+        // kept at the next opening. Allowing all again turns every row on.
+        string[] shows = game.Output.Split("> show\n");
+        string row = "Grid\n +9001\n +Label \"Factory products ready\"\n +Box \\[(on|off)\\]\n +Check\n +99\n +Label \"Notices\"\n +Box \\[on\\]\n";
+        string before = Regex.Match(shows[1], row).Groups[1].Value;
+        Assert.Equal(before == "on" ? "off" : "on", Regex.Match(shows[2], row).Groups[1].Value);
+        Assert.Matches("9001\n +Label \"Factory products ready\"\n +Disable\n", shows[3]);
+        Assert.Equal("on", Regex.Match(shows[4], row).Groups[1].Value);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFaqShowsItsTabsAndATabsAnswers()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/4\n" +
+            "click " + Setting + "Views/4/Support/FAQ\n" +
+            "show\n" +
+            "click UI Root/FAQ Widget/DRT/Tabs/Grid/Tab 1/Off\n" +
+            "show\n" +
+            "quit\n");
+
+        // The groups go by number, highest first: Account (2), then Farming (1) with two answers.
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Tab 0\n +On\n +Label \"Account\"\n", shows[1]);
+        Assert.Contains("Label \"Where is my ID?\"", shows[1]);
+        Assert.Matches("Tab 1\n +On\n +Label \"Farming\"\n", shows[2]);
+        Assert.Matches("Label \"How do I sow\\?\"\n( +.*\n)+ +Label \"How do I harvest\\?\"", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheAccountTabShowsTheLinksAndTheTransferIdInputWantsAValue()
+    {
+        const string account = "UI Root/Account Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/3\n" +
+            "show\n" +
+            "click " + Setting + "Views/3/InputID\n" +
+            "click " + account + "Buttons/Submit\n" +
+            "click " + account + "Buttons/Submit\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Google \\[button\\]\n +Label \"Not connected\"", shows[1]);
+        Assert.Matches("AvatarReset \\[button\\]\n +Crystal\n +Label \"Free\"", shows[1]);
+        // The second Submit, with the field empty, leaves the input step open.
+        Assert.Matches("Account Widget\n( +.*\n)+? +InputDesc \"Transfer ID and password:\"\n +Input \\[input \"\"\\]", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFreeLookRemakeOpensTheAvatarChangeScreenAndItsCloseGoesBack()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/3\n" +
+            "click " + Setting + "Views/3/AvatarReset\n" +
+            "click UI Root/Account Widget/Child/Buttons/Submit\n" +
+            "show\n" +
+            "click UI Root/Avatar Change Widget/Child/Close\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Avatar Change Widget\n +Child\n +Parts\n +Face\n", shows[1]);
+        Assert.EndsWith("UIState ChangeAvatar", shows[1].TrimEnd().Split("\n> ")[0]);
+        Assert.EndsWith("UIState Normal", shows[2].TrimEnd().Split("\n> ")[0]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
