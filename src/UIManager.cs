@@ -437,8 +437,16 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 		this.ChangeToGUIView("Coin Shop Widget");
 	}
 
+	/// <summary>
+	/// From the town the crystal shop is a screen of its own; asked for by an open screen or popup
+	/// (a shop, a payment) it opens over that one, which stays.
+	/// </summary>
 	public WidgetBase ShowDiamondShopWidget()
 	{
+		if (!this.IsBasicState())
+		{
+			return ManagerBase<WidgetManager>.Instance.ShowWidget("Diamond Shop Widget");
+		}
 		this.ChangeToGUIView("Diamond Shop Widget");
 		return ManagerBase<WidgetManager>.Instance.GetWidget<WidgetBase>("Diamond Shop Widget");
 	}

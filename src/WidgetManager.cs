@@ -450,7 +450,7 @@ public class WidgetManager : ManagerBase<WidgetManager>
 	/// </summary>
 	public void CrystalPayment(string textKey, MaterialItem needItem, int needCoin, int overrideCrystalCost, GOAction okHandler, GOAction cancelHandler = null, int depth = 0)
 	{
-		CrystalPaymentWidget widget = this.GetWidget<CrystalPaymentWidget>("CrystalPayment Widget");
+		CrystalPaymentWidget widget = this.NewCrystalPayment();
 		widget.text = StringUtil.GetUIString(textKey);
 		widget.skipBuyMaterial = false;
 		widget.overrideCrystalCost = overrideCrystalCost;
@@ -467,7 +467,7 @@ public class WidgetManager : ManagerBase<WidgetManager>
 	/// </summary>
 	public void CrystalPaymentForCrop(string textKey, MaterialItem seed, int crystalCost, GOAction okHandler, GOAction cancelHandler, int depth = 0)
 	{
-		CrystalPaymentWidget widget = this.GetWidget<CrystalPaymentWidget>("CrystalPayment Widget");
+		CrystalPaymentWidget widget = this.NewCrystalPayment();
 		widget.text = StringUtil.GetUIString(textKey);
 		widget.skipBuyMaterial = true;
 		widget.overrideCrystalCost = crystalCost;
@@ -476,6 +476,21 @@ public class WidgetManager : ManagerBase<WidgetManager>
 		this.SetDepth(widget, depth);
 		widget.Show();
 		widget.SetNeedGoods(new List<MaterialItem> { seed }, 0);
+	}
+
+	/// <summary>
+	/// A payment popup adds up the goods it is given only once (SetNeedGoods), so each payment gets
+	/// a new one; an earlier one still open goes.
+	/// </summary>
+	private CrystalPaymentWidget NewCrystalPayment()
+	{
+		GameObject old;
+		if (this.widgets.TryGetValue("CrystalPayment Widget", out old) && old != null)
+		{
+			this.ReleaseWidget("CrystalPayment Widget", old);
+			UnityEngine.Object.Destroy(old);
+		}
+		return this.GetWidget<CrystalPaymentWidget>("CrystalPayment Widget");
 	}
 
 	/// <summary>

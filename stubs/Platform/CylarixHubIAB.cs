@@ -67,6 +67,17 @@ public class CylarixHubIABHelper
                     }
                 }
             }
+            // The game's hub (CylarixHubMain, a plain object, no scene object) takes the answer too,
+            // so that its purchase in progress ends.
+            foreach (System.Reflection.Assembly assembly in System.AppDomain.CurrentDomain.GetAssemblies())
+            {
+                System.Type hub = assembly.GetType("CylarixHubMain");
+                System.Reflection.MethodInfo m = hub != null ? hub.GetMethod(method, new[] { typeof(string) }) : null;
+                if (m != null && !typeof(MonoBehaviour).IsAssignableFrom(hub))
+                {
+                    m.Invoke(hub.GetProperty("Instance").GetValue(null), new object[] { "billing is not available" });
+                }
+            }
         }
 
         private void Note(string message)

@@ -252,8 +252,9 @@ public static class Program
             Vector3 at = i == 0 ? first : first + (end - first) * ((float)i / DragSteps);
             if (ui)
             {
-                // Over the UI object at the end; over the world (no UI object) on the way.
-                UICamera.Move(at, i == DragSteps && IsUI(to) ? to : null);
+                // Over the UI object at the end; on the way over the world (no UI object), or
+                // over the screen of the first object when both are UI objects.
+                UICamera.Move(at, IsUI(to) ? (i == DragSteps ? to : from) : null);
             }
             else
             {

@@ -182,7 +182,7 @@ public static class Scenes
         ws.MainCamera = mainCamera.GetComponent<Camera>();
         ws.CameraController = mainCamera.AddComponent<CameraController>();
         ViewLoader.InitSerialized(ws.CameraController);
-        ws.TownCamera = Obj("Town Camera", world, typeof(Camera)).GetComponent<Camera>();
+        ws.TownCamera = Obj("Town Camera", world, typeof(Camera), typeof(PlayerCamera)).GetComponent<Camera>();
         ws.Ground = BuildGround(world);
         ws.GroundDeco = Obj("GroundDeco", world, typeof(GroundDeco));
         ws.FXGroup = Obj("FXGroup", world);
@@ -201,6 +201,8 @@ public static class Scenes
 
         GameObject root = UIRootObject(out GameObject camera);
         Obj("TownSceneMain", root, typeof(TownSceneMain));
+        // The scene's objects wake in the town scene (Gacha and FameStatue stay enabled only there).
+        GameManager.SetCurrentSceneType(SceneType.TownIdle);
         world.SetActive(true);
         root.SetActive(true);
     }
@@ -262,8 +264,8 @@ public static class Scenes
         ground.deliveryPot.unbroken = Obj("Unbroken", ground.deliveryPot.gameObject, typeof(DeliveryPotUnbroken)).transform;
 
         ground.fishguideBook = Touchable("FishGuidebook", go, -4, 9, small, typeof(FishGuidebook)).GetComponent<FishGuidebook>();
-        // The gacha's bird appears on its child "NestSocket".
-        ground.gacha = Touchable("Gacha", go, -10, -6, small, typeof(Gacha), typeof(CueBirdNest)).GetComponent<Gacha>();
+        // The gacha's bird appears on its child "NestSocket"; its action opens the gacha board.
+        ground.gacha = Touchable("Gacha", go, -10, -6, small, typeof(Gacha), typeof(CueBirdNest), typeof(GachaActionSelect)).GetComponent<Gacha>();
         Obj("NestSocket", ground.gacha.gameObject);
         ground.callDweller = Touchable("CallDweller", go, 3, -8, small, typeof(CallDweller)).GetComponent<CallDweller>();
         // The statue's model is its first child, replaced as the fame rank changes.

@@ -1,0 +1,233 @@
+// Stand-in for the game's servers' logic: the shops' replies (the prop store's decorations and
+// theme sets, buying missing coins or goods with crystals, the gacha's pick, clothes moved
+// between the cloth bag and the closet). Prices come from the blueprint rows;
+// crystals too few for a crystal price answer UnderflowCrystal. Real money is never taken here.
+using System;
+using System.Collections.Generic;
+using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
+
+public static partial class Replies
+{
+    private static object AnswerShops(ReqBase req)
+    {
+        switch (req)
+        {
+            case ArtifactItemBuyReq buy:
+            {
+                Blueprint.Artifact artifact = tables.Artifact[buy.ArtifactRef];
+                return new ArtifactItemBuyAck
+                {
+                    Result = GenericResult.Success,
+                    MoneyChangeList = Money(-artifact.PriceCoin, -artifact.PriceCrystal, -artifact.PriceHeart),
+                    ArtifactChangeList = new List<ArtifactChangeBase> { Artifact(buy.ArtifactRef, 1) },
+                };
+            }
+            case CoinBuyNowReq coinBuy:
+                if (avatar.Money.Crystal < coinBuy.CostCrystal)
+                {
+                    return new CoinBuyNowAck { Result = MoneyResult.UnderflowCrystal };
+                }
+                return new CoinBuyNowAck { Result = MoneyResult.Success, MoneyChangeList = Money(coinBuy.Coin, -coinBuy.CostCrystal, 0) };
+            case SiloItemBuyNowReq siloBuy:
+            {
+                if (avatar.Money.Crystal < siloBuy.CostCrystal)
+                {
+                    return new SiloItemBuyNowAck { Result = SiloResult.UnderflowCrystal };
+                }
+                SiloItemBuyNowAck ack = new SiloItemBuyNowAck { Result = SiloResult.Success, MoneyChangeList = Money(0, -siloBuy.CostCrystal, 0), SiloChangeList = new List<SiloChangeBase>() };
+                foreach (MaterialItem item in siloBuy.ItemList)
+                {
+                    ack.SiloChangeList.Add(Silo(item.ItemRef, item.Count));
+                }
+                return ack;
+            }
+            case BarnItemBuyNowReq barnBuy:
+            {
+                if (avatar.Money.Crystal < barnBuy.CostCrystal)
+                {
+                    return new BarnItemBuyNowAck { Result = BarnResult.UnderflowCrystal };
+                }
+                BarnItemBuyNowAck ack = new BarnItemBuyNowAck { Result = BarnResult.Success, MoneyChangeList = Money(0, -barnBuy.CostCrystal, 0), BarnChangeList = new List<BarnChangeBase>() };
+                foreach (MaterialItem item in barnBuy.ItemList)
+                {
+                    ack.BarnChangeList.Add(Barn(item.ItemRef, item.Count));
+                }
+                return ack;
+            }
+            case ThemeShopExchangeReq exchange:
+            {
+                // The exchange's items go, its reward comes.
+                Blueprint.ThemeShopExchange row = tables.ThemeShopExchange[exchange.ThemeShopExchangeRef];
+                return new ThemeShopExchangeAck
+                {
+                    Result = ThemeShopResult.Ok,
+                    ArtifactChangeList = new List<ArtifactChangeBase> { Artifact(row.ItemID, -row.ItemQty), Artifact(row.RewardItemID, 1) },
+                };
+            }
+            case ThemeShopEventBuyReq pickBuy:
+            {
+                // The event's ticket price of the pick is spent; the pick's RewardQty set items of its
+                // group (the first ones, one each) are drawn.
+                Blueprint.ThemeShopPick pick = tables.ThemeShopPick[pickBuy.ThemeShopPickRef];
+                ThemeShopEvent shopEvent = avatar.ThemeShopEventList.Find(e => e.ThemeShopEventRef == pickBuy.ThemeShopEventRef);
+                Blueprint.ThemeShop shop = tables.ThemeShop[shopEvent.ThemeShopRef];
+                int cost = pick.ID == shop.Pick1 ? shopEvent.CostTicketQtyPick1 : shopEvent.CostTicketQtyPick2;
+                ThemeShopEventBuyAck ack = new ThemeShopEventBuyAck
+                {
+                    Result = ThemeShopResult.Ok,
+                    ArtifactChangeList = new List<ArtifactChangeBase>(),
+                    TicketChangeList = new List<TicketChangeBase> { Ticket(pick.CostTicketID, -cost) },
+                    PickedSetItemRefList = new List<int>(),
+                };
+                foreach (Blueprint.ThemeShopPickSet set in tables.ThemeShopPickSet.Records.Values)
+                {
+                    if (set.Group == pick.Group && ack.PickedSetItemRefList.Count < pick.RewardQty && set.RewardType == Blueprint.ThemeShopItemType.Artifact)
+                    {
+                        ack.PickedSetItemRefList.Add(set.ID);
+                        ack.ArtifactChangeList.Add(Artifact(set.RewardID, 1));
+                    }
+                }
+                return ack;
+            }
+            case GachaPickReq _:
+            {
+                // The pick's ticket cost (GachaCost of the next pick) is spent; the first box still on
+                // the board is won and closed, and its item comes in.
+                QuavaRix.Gacha gacha = avatar.Gacha;
+                int cost = tables.GachaCost[gacha.PickCount + 1].TicketCount;
+                TicketItem held = avatar.TicketList.Find(t => tables.Ticket[t.TicketRef] != null && tables.Ticket[t.TicketRef].Type == Blueprint.TicketType.Gacha);
+                GachaBox box = gacha.BoxList.Find(b => b.BoxState == GachaBoxState.NotClosed);
+                gacha.PickCount++;
+                box.BoxState = GachaBoxState.Closed;
+                GachaPickAck ack = new GachaPickAck
+                {
+                    Result = GachaPickResult.Success,
+                    PickCount = gacha.PickCount,
+                    BoxNo = box.BoxNo,
+                    BoxState = box.BoxState,
+                    TicketChangeList = new List<TicketChangeBase> { Ticket(held.TicketRef, -cost) },
+                };
+                switch (box.ItemType)
+                {
+                    case Blueprint.GachaItemType.Coin:
+                        ack.MoneyChangeList = Money(box.ItemCount, 0, 0);
+                        break;
+                    case Blueprint.GachaItemType.Crystal:
+                        ack.MoneyChangeList = Money(0, box.ItemCount, 0);
+                        break;
+                    case Blueprint.GachaItemType.Heart:
+                        ack.MoneyChangeList = Money(0, 0, box.ItemCount);
+                        break;
+                    case Blueprint.GachaItemType.Ticket:
+                        ack.TicketChangeList.Add(Ticket(box.ItemRef, box.ItemCount));
+                        break;
+                    case Blueprint.GachaItemType.Artifact:
+                        ack.ArtifactChangeList = new List<ArtifactChangeBase> { Artifact(box.ItemRef, box.ItemCount) };
+                        break;
+                }
+                return ack;
+            }
+            case ClothCabinetItemAddReq toCabinet:
+                // One of the item leaves its bag for the closet.
+                return new ClothCabinetItemAddAck
+                {
+                    Result = ClothCabinetItemAddResult.Success,
+                    ClothBagChangeList = new List<ClothBagChangeBase> { ClothBagItem(toCabinet.EquipmentRef, -1) },
+                    ClothCabinetChangeList = new List<ClothCabinetChangeBase> { ClothCabinetItem(toCabinet.EquipmentRef, 1) },
+                };
+            case ClothCabinetItemRemoveReq toBag:
+                // One of the item leaves the closet for its bag.
+                return new ClothCabinetItemRemoveAck
+                {
+                    Result = ClothCabinetItemRemoveResult.Success,
+                    ClothBagChangeList = new List<ClothBagChangeBase> { ClothBagItem(toBag.EquipmentRef, 1) },
+                    ClothCabinetChangeList = new List<ClothCabinetChangeBase> { ClothCabinetItem(toBag.EquipmentRef, -1) },
+                };
+        }
+        return null;
+    }
+
+    /// <summary>Adds delta of an item to the bag of its socket's type.</summary>
+    private static ClothBagChangeBase ClothBagItem(int equipmentRef, int delta)
+    {
+        Blueprint.Socket socket = tables.Equipment[equipmentRef].Socket;
+        ClothBagType type = socket == Blueprint.Socket.HeadAcc ? ClothBagType.HeadAcc : socket == Blueprint.Socket.BodyAcc ? ClothBagType.BodyAcc : ClothBagType.Body;
+        ClothBag bag = avatar.ClothBagList.Find(b => b.ClothBagType == type);
+        if (bag.ItemList == null)
+        {
+            bag.ItemList = new List<ClothBagItem>();
+        }
+        ClothBagItem item = bag.ItemList.Find(i => i.EquipmentRef == equipmentRef);
+        if (item == null)
+        {
+            item = new ClothBagItem { EquipmentRef = equipmentRef };
+            bag.ItemList.Add(item);
+        }
+        item.ItemCount = (short)Math.Max(0, item.ItemCount + delta);
+        if (item.ItemCount == 0)
+        {
+            bag.ItemList.Remove(item);
+        }
+        return new ClothBagChangeBase { ClothBagChangeItemCount = new ClothBagChangeItemCount { EquipmentRef = equipmentRef, DeltaItemCount = (short)delta } };
+    }
+
+    /// <summary>Adds delta of an item to the closet.</summary>
+    private static ClothCabinetChangeBase ClothCabinetItem(int equipmentRef, int delta)
+    {
+        if (avatar.ClothCabinetItemList == null)
+        {
+            avatar.ClothCabinetItemList = new List<ClothCabinetItem>();
+        }
+        ClothCabinetItem item = avatar.ClothCabinetItemList.Find(i => i.EquipmentRef == equipmentRef);
+        if (item == null)
+        {
+            item = new ClothCabinetItem { EquipmentRef = equipmentRef };
+            avatar.ClothCabinetItemList.Add(item);
+        }
+        item.ItemCount = (short)Math.Max(0, item.ItemCount + delta);
+        if (item.ItemCount == 0)
+        {
+            avatar.ClothCabinetItemList.Remove(item);
+        }
+        return new ClothCabinetChangeBase { ClothCabinetChangeItemCount = new ClothCabinetChangeItemCount { EquipmentRef = equipmentRef, NewItemCount = item.ItemCount, DeltaItemCount = (short)delta } };
+    }
+
+    /// <summary>Adds delta of an unused decoration to the avatar's artifacts.</summary>
+    private static ArtifactChangeBase Artifact(int artifactRef, int delta)
+    {
+        if (avatar.ArtifactInfo == null)
+        {
+            avatar.ArtifactInfo = new ArtifactInfo();
+        }
+        if (avatar.ArtifactInfo.ArtifactItemList == null)
+        {
+            avatar.ArtifactInfo.ArtifactItemList = new List<ArtifactItem>();
+        }
+        ArtifactItem item = avatar.ArtifactInfo.ArtifactItemList.Find(i => i.ArtifactRef == artifactRef);
+        if (item == null)
+        {
+            item = new ArtifactItem { ArtifactRef = artifactRef };
+            avatar.ArtifactInfo.ArtifactItemList.Add(item);
+        }
+        item.ItemCount = Math.Max(0, item.ItemCount + delta);
+        return new ArtifactChangeBase { ArtifactItemChangeCount = new ArtifactItemChangeCount { ArtifactRef = artifactRef, DeltaItemCount = delta } };
+    }
+
+    /// <summary>Adds delta of a ticket to the avatar's tickets.</summary>
+    private static TicketChangeBase Ticket(int ticketRef, int delta)
+    {
+        if (avatar.TicketList == null)
+        {
+            avatar.TicketList = new List<TicketItem>();
+        }
+        TicketItem item = avatar.TicketList.Find(i => i.TicketRef == ticketRef);
+        if (item == null)
+        {
+            item = new TicketItem { TicketRef = ticketRef };
+            avatar.TicketList.Add(item);
+        }
+        item.Count = Math.Max(0, item.Count + delta);
+        return new TicketChangeBase { TicketItemChangeCount = new TicketItemChangeCount { TicketRef = ticketRef, DeltaCount = delta } };
+    }
+}

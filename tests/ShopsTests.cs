@@ -1,0 +1,147 @@
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+// The shops' jobs as a person plays them, on stubs/Server/town.json and town.shops.json: 1,000
+// coins and 10 crystals, two coin packs and two crystal packs (real money: billing answers
+// unpaid), and the prop store's garden set (a bench for 100 coins, a lamp for 50 crystals, a
+// fountain for 1,050 coins, a statue for 5,000 coins).
+public class ShopsTests
+{
+    const string Store = "UI Root/Prop Store Widget/Child";
+
+    // The HUD's count of a money ("Coin", "Crystal") in the show that follows the command.
+    static string Money(string output, string command, string money)
+    {
+        string shown = output.Substring(output.IndexOf(command));
+        return Regex.Match(shown, "\n +" + money + " \\[button\\]\n +Value \"([^\"]*)\"").Groups[1].Value;
+    }
+
+    static string OpenGardenSet()
+    {
+        return "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/Detail\n";
+    }
+
+    [Fact]
+    public async Task CoinAndCrystalPacksGoToBillingAndStayUnpaid()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/T/V/Coin\n" +
+            "click UI Root/Coin Shop Widget/Child/Panel/Slots/1\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/Coin Shop Widget/Child/Close\n" +
+            "click UI Root/Main HUD Widget/T/V/Crystal\n" +
+            "click UI Root/Diamond Shop Widget/Child/Panel/Slots/1\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Name \"Coin 3,000\"", game.Output);
+        Assert.Contains("Name \"Crystal 120\"", game.Output);
+        Assert.Contains("purchaseProductEx coin_02: billing is not available", game.Log);
+        Assert.Contains("purchaseProductEx crystal_02: billing is not available", game.Log);
+        Assert.Equal("1,000", Money(game.Output, "> show", "Coin"));
+        Assert.Equal("10", Money(game.Output, "Slots/1\n> frames 60\n> show", "Crystal"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task PropStoreSellsADecorationForCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(OpenGardenSet() +
+            "click " + Store + "/R/Buttons/Buy\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Label \"Bench\"", game.Output);
+        Assert.Equal("900", Money(game.Output, "> show", "Coin"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task MissingCoinsArePaidWithCrystalsElseTheCrystalShopOpensOverTheStore()
+    {
+        PlayerSession game = await PlayerSession.Play(OpenGardenSet() +
+            "click " + Store + "/L/ItemList/Grid/Item 2\n" +
+            "click " + Store + "/R/Buttons/Buy\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + Store + "/L/ItemList/Grid/Item 3\n" +
+            "click " + Store + "/R/Buttons/Buy\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\n" +
+            "show\n" +
+            "quit\n");
+
+        // The fountain lacked 50 coins: 5 crystals bought them, then the fountain took 1,050.
+        Assert.Equal("0", Money(game.Output, "> show", "Coin"));
+        Assert.Equal("5", Money(game.Output, "> show", "Crystal"));
+        // The statue lacks 5,000 coins, 500 crystals: the crystal shop opens over the store.
+        string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("  Prop Store Widget\n", last);
+        Assert.Contains("  Diamond Shop Widget\n", last);
+        Assert.Contains("UIState GUIView", last);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TwoGachaPicksSpendTicketsAndBringTheWonBoxes()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/Gacha\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n" +
+            "click UI Root/Gacha Widget/Panel/Left/BtnStart\n" +
+            "frames 400\n" +
+            "show\n" +
+            "click UI Root/Gacha Widget/Panel/Left/BtnStart\n" +
+            "frames 400\n" +
+            "show\n" +
+            "quit\n");
+
+        // The first pick (1 ticket of 3) won box 1, 200 coins; the second (2 tickets) box 2, a
+        // gacha ticket: one left, and the third pick would cost 3.
+        string first = game.Output.Substring(0, game.Output.LastIndexOf("> click UI Root/Gacha Widget"));
+        string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Equal("1,200", Money(first, "> show", "Coin"));
+        Assert.Matches("\n +1\n +Back \"Coin\"\n +Mark\n", last);
+        Assert.Matches("\n +2\n +Back \"Gacha ticket\"\n +Mark\n", last);
+        Assert.Matches("\n +Ticket\n +Number \"1\"\n", last);
+        Assert.Matches("BtnStart \\[button\\]\n +Ticket\n +Qty \"3\"", last);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ClothesMoveBetweenTheBagAndTheClosetButNotIntoAFullBag()
+    {
+        const string Closet = "UI Root/Closet Cabinet Widget/Child";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/7-ClothBag\n" +
+            "drag " + Closet + "/Cabinet/Grid/Item 0 " + Closet + "/Bag/Grid/Item 2\n" +
+            "show\n" +
+            "drag " + Closet + "/Bag/Grid/Item 1 " + Closet + "/Cabinet/Grid/Item 1\n" +
+            "frames 30\n" +
+            "drag " + Closet + "/Cabinet/Grid/Item 0 " + Closet + "/Bag/Grid/Item 2\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The bag held three of capacity three (a shirt, two coats): the dress stays in the closet.
+        string full = game.Output.Substring(0, game.Output.LastIndexOf("> show"));
+        Assert.Contains("Label \"The cloth bag is full.\"", full);
+        // A coat went to the closet, then the dress came into the bag.
+        string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("UIState MyCostume", last);
+        Assert.Equal(3, Regex.Matches(Regex.Match(last, "\n +Bag\n( {8,}.*\n)*").Value, "Item \\d+\n +Frame\n +Deco").Count);
+        Assert.Equal(1, Regex.Matches(Regex.Match(last, "\n +Cabinet\n( {8,}.*\n)*").Value, "Item \\d+\n +Frame\n +Deco").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
