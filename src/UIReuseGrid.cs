@@ -185,8 +185,11 @@ public class UIReuseGrid : MonoBehaviour
 		UIReuseScrollViewCell cell = this.GetComponentInChildren<UIReuseScrollViewCell>(true);
 		if (cell != null)
 		{
+			// The template leaves the grid, so that the grid's children are the cells that show
+			// items (callers walk them and read each one's data).
 			this.cellTemplate = cell.gameObject;
 			this.cellTemplate.SetActive(false);
+			this.cellTemplate.transform.SetParent(this.transform.parent, false);
 		}
 	}
 

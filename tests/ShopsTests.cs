@@ -104,17 +104,32 @@ public class ShopsTests
             "click UI Root/Gacha Widget/Panel/Left/BtnStart\n" +
             "frames 400\n" +
             "show\n" +
+            "click UI Root/Gacha Widget/Panel/Left/BtnStart\n" +
+            "click UI Root/Ticket Shop Widget/Child/Slots/1/Child/Button\n" +
+            "click UI Root/Ticket Shop Widget/Child/Slots/1/Child/Button\n" +
+            "click UI Root/Ticket Shop Widget/Child/Slots/2/Child/Button\n" +
+            "frames 300\n" +
+            "show\n" +
+            "click UI Root/Ticket Shop Widget/Child/Close\n" +
+            "tap World/Ground/Gacha\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n" +
+            "show\n" +
             "quit\n");
 
         // The first pick (1 ticket of 3) won box 1, 200 coins; the second (2 tickets) box 2, a
         // gacha ticket: one left, and the third pick would cost 3.
-        string first = game.Output.Substring(0, game.Output.LastIndexOf("> click UI Root/Gacha Widget"));
-        string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
-        Assert.Equal("1,200", Money(first, "> show", "Coin"));
+        string[] shows = game.Output.Split("> show");
+        string last = shows[2];
+        Assert.Equal("1,200", Money(shows[1], "", "Coin"));
         Assert.Matches("\n +1\n +Back \"Coin\"\n +Mark\n", last);
         Assert.Matches("\n +2\n +Back \"Gacha ticket\"\n +Mark\n", last);
         Assert.Matches("\n +Ticket\n +Number \"1\"\n", last);
         Assert.Matches("BtnStart \\[button\\]\n +Ticket\n +Qty \"3\"", last);
+        // Too few for the third: the ticket shop, where a ticket costs 5 crystals and two cost a
+        // theme ticket; back at the gacha, four tickets.
+        Assert.Contains("Title \"Gacha tickets\"", shows[3]);
+        Assert.Equal("5", Money(shows[3], "", "Crystal"));
+        Assert.Matches("\n +Ticket\n +Number \"4\"\n", shows[4]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -142,6 +157,45 @@ public class ShopsTests
         Assert.Contains("UIState MyCostume", last);
         Assert.Equal(3, Regex.Matches(Regex.Match(last, "\n +Bag\n( {8,}.*\n)*").Value, "Item \\d+\n +Frame\n +Deco").Count);
         Assert.Equal(1, Regex.Matches(Regex.Match(last, "\n +Cabinet\n( {8,}.*\n)*").Value, "Item \\d+\n +Frame\n +Deco").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task RoadShopPutsGoodsOnSaleAndAddsASlotForCrystals()
+    {
+        const string Shop = "UI Root/RoadShop Widget/Child/Slots/Grid";
+        const string Sell = "UI Root/RoadShopSell Widget/Child";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/RoadShop\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/RoadShopSelect\n" +
+            "click " + Shop + "/1/Child/Frame\n" +
+            "click " + Sell + "/Items/Grid/0\n" +
+            "click " + Sell + "/Right/Count/Plus\n" +
+            "click " + Sell + "/Right/Sell\n" +
+            "frames 30\n" +
+            "click " + Shop + "/2/Child/Frame\n" +
+            "show\n" +
+            "click " + Sell + "/Close\n" +
+            "click " + Shop + "/5/Child/Frame\n" +
+            "click " + Shop + "/5/Child/Frame\n" +
+            "frames 30\n" +
+            "click " + Shop + "/6/Child/Frame\n" +
+            "click " + Shop + "/6/Child/Frame\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // Two of the silo's five wheat went on sale in slot 1: three are left to sell.
+        string sold = game.Output.Substring(0, game.Output.LastIndexOf("> show"));
+        sold = sold.Substring(sold.LastIndexOf("> show"));
+        Assert.Matches("\n +1\n +Child\n +Frame \\[button\\]\n +SALE\n +Icon\n +Count \"2\"\n", sold);
+        Assert.Matches("\n +0\n +Icon\n +Count \"3\"\n", sold);
+        // The fifth slot took 5 crystals; the sixth costs 15 of the 5 left: the crystal shop opens.
+        string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Equal("5", Money(last, "> show", "Crystal"));
+        Assert.Matches("\n +6\n +Child\n +Frame \\[button\\]\n +ADDSLOT\n +PriceButton\n +Label \"15\"\n", last);
+        Assert.Contains("  Diamond Shop Widget\n", last);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

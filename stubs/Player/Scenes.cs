@@ -273,7 +273,8 @@ public static class Scenes
         // The station (also the spawn point "TrainStation") lays its child "Railroad" at a level.
         ground.trainStation = Touchable("TrainStation", go, 4, -14, large, typeof(TrainStation)).GetComponent<TrainStation>();
         Obj("Railroad", ground.trainStation.gameObject);
-        ground.roadShop = Touchable("RoadShop", go, 12, 4, large);
+        // The road shop's action opens its stall.
+        ground.roadShop = Touchable("RoadShop", go, 12, 4, large, typeof(Identity), typeof(RoadShopActionSelect));
         ground.dock = Touchable("Dock", go, -14, 0, large);
         return go;
     }

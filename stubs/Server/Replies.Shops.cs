@@ -1,6 +1,7 @@
 // Stand-in for the game's servers' logic: the shops' replies (the prop store's decorations and
 // theme sets, buying missing coins or goods with crystals, the gacha's pick, clothes moved
-// between the cloth bag and the closet). Prices come from the blueprint rows;
+// between the cloth bag and the closet, the road shop's
+// sales and slots, the ticket shop). Prices come from the blueprint rows;
 // crystals too few for a crystal price answer UnderflowCrystal. Real money is never taken here.
 using System;
 using System.Collections.Generic;
@@ -144,8 +145,73 @@ public static partial class Replies
                     ClothBagChangeList = new List<ClothBagChangeBase> { ClothBagItem(toBag.EquipmentRef, 1) },
                     ClothCabinetChangeList = new List<ClothCabinetChangeBase> { ClothCabinetItem(toBag.EquipmentRef, -1) },
                 };
+            case RoadShopItemSellReq sell:
+            {
+                // The goods leave the silo or barn for the slot, for sale at the asked price.
+                RoadShopItem item = new RoadShopItem { SlotNo = sell.SlotNo, StuffRef = sell.StuffItemRef, Count = sell.Count, Price = sell.Price, AdvertState = sell.AdvertState };
+                RoadShop shop = town.RoadShop;
+                if (shop.RoadShopItemList == null)
+                {
+                    shop.RoadShopItemList = new List<RoadShopItem>();
+                }
+                shop.RoadShopItemList.RemoveAll(i => i.SlotNo == sell.SlotNo);
+                shop.RoadShopItemList.Add(item);
+                RoadShopItemSellAck ack = new RoadShopItemSellAck
+                {
+                    Result = RoadShopResult.Ok,
+                    CanAdvertAt = DateTime.Now,
+                    RoadShopChangeList = new List<RoadShopChangeBase> { new RoadShopChangeBase { RoadShopChangeItemAdd = new RoadShopChangeItemAdd { NewItem = item } } },
+                };
+                if (tables.Stuff[sell.StuffItemRef].Type == Blueprint.StuffType.Barn)
+                {
+                    ack.BarnChangeList = new List<BarnChangeBase> { Barn(sell.StuffItemRef, -sell.Count) };
+                }
+                else
+                {
+                    ack.SiloChangeList = new List<SiloChangeBase> { Silo(sell.StuffItemRef, -sell.Count) };
+                }
+                return ack;
+            }
+            case RoadShopCapacityIncreaseReq _:
+            {
+                // A slot more, at the constants' crystal price (as RoadShopSlot shows it).
+                RoadShop shop = town.RoadShop;
+                int cost = Constant(Blueprint.ConstantType.RoadShopCapacityIncrementFirstCostCrystal) + (shop.Capacity - Constant(Blueprint.ConstantType.RoadShopCapacityDefault)) * Constant(Blueprint.ConstantType.RoadShopCapacityIncrementCostCrystal);
+                if (avatar.Money.Crystal < cost)
+                {
+                    return new RoadShopCapacityIncreaseAck { Result = RoadShopResult.UnderflowCrystal };
+                }
+                shop.Capacity++;
+                return new RoadShopCapacityIncreaseAck
+                {
+                    Result = RoadShopResult.Ok,
+                    MoneyChangeList = Money(0, -cost, 0),
+                    RoadShopChangeList = new List<RoadShopChangeBase> { new RoadShopChangeBase { RoadShopChangeCapacity = new RoadShopChangeCapacity { Capacity = shop.Capacity } } },
+                };
+            }
+            case TicketShopItemBuyReq ticketBuy:
+            {
+                // The item's crystals or cost tickets are spent and its tickets come in.
+                Blueprint.TicketShopItem row = tables.TicketShopItem[ticketBuy.ItemRef];
+                TicketShopItemBuyAck ack = new TicketShopItemBuyAck { Result = TicketShopItemBuyResult.Success, TicketChangeList = new List<TicketChangeBase>() };
+                if (row.CostCrystal > 0)
+                {
+                    ack.MoneyChangeList = Money(0, -row.CostCrystal, 0);
+                }
+                else
+                {
+                    ack.TicketChangeList.Add(Ticket(row.CostTicket, -row.CostTicketQty));
+                }
+                ack.TicketChangeList.Add(Ticket(row.Ticket.ItemRef, row.Ticket.Count));
+                return ack;
+            }
         }
         return null;
+    }
+
+    private static int Constant(Blueprint.ConstantType key)
+    {
+        return int.Parse(tables.Constant[key].Value);
     }
 
     /// <summary>Adds delta of an item to the bag of its socket's type.</summary>
