@@ -198,4 +198,43 @@ public class ShopsTests
         Assert.Contains("  Diamond Shop Widget\n", last);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ATicketDrawsASetItemAndTwoBenchesExchangeForAGoldOne()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/SelectPick/2\n" +
+            "show\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/SelectPick/1\n" +
+            "frames 300\n" +
+            "show\n" +
+            "click UI Root/Prop Theme Pick Widget/Child/Skip\n" +
+            "frames 30\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/Detail\n" +
+            "click " + Store + "/R/Buttons/Buy\n" +
+            "frames 30\n" +
+            "click " + Store + "/L/Back\n" +
+            "show\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/Detail\n" +
+            "click " + Store + "/L/ItemList/Grid/Item 0/Child/Exchange\n" +
+            "frames 30\n" +
+            "click " + Store + "/L/Back\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Three tickets for the second pick, two held: its tooltip, nothing drawn.
+        Assert.Contains("      Tooltip\n", shows[1]);
+        // The first pick (one ticket) drew a bench: one ticket left.
+        Assert.Matches("\n +00\n +Artifact\n +Icon\n +Label \"1\"\n", shows[2]);
+        // A bench bought makes two, enough for the exchange: the set shows complete, and no more
+        // once they are exchanged for the gold bench.
+        Assert.Contains("            Complete\n", shows[3]);
+        Assert.Matches("\n +Ticket\n +Number \"1\"\n", shows[3]);
+        Assert.DoesNotContain("            Complete\n", shows[4]);
+        Assert.Contains("ThemeShopExchangeReq -> ThemeShopExchangeAck Result=Ok", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
