@@ -237,4 +237,30 @@ public class ShopsTests
         Assert.Contains("ThemeShopExchangeReq -> ThemeShopExchangeAck Result=Ok", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ARandomBoxTicketStartsItsWaitAndCrystalsSkipIt()
+    {
+        const string Box = "UI Root/RandomBox Widget/Child";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/2-RandomBox\n" +
+            "drag " + Box + "/Boxes/Scroll/Grid/0 " + Box + "/Working\n" +
+            "click " + Box + "/Working/Open\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + Box + "/Working/Skip\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // One of the two tickets opened a box of an hour's wait; three crystals skip it.
+        Assert.Contains("Qtys \"1\"", shows[1]);
+        Assert.Matches("\n +Skip \\[button\\]\n +Qty \"3\"\n", shows[1]);
+        Assert.Contains("Label \"Small box\"", shows[1]);
+        Assert.Equal("7", Money(shows[2], "", "Crystal"));
+        Assert.Contains("        Reward [button]\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the game's servers' logic: the shops' replies (the prop store's decorations and
 // theme sets, buying missing coins or goods with crystals, the gacha's pick, clothes moved
 // between the cloth bag and the closet, the road shop's
-// sales and slots, the ticket shop). Prices come from the blueprint rows;
+// sales and slots, the ticket shop, the random box's opening). Prices come from the blueprint rows;
 // crystals too few for a crystal price answer UnderflowCrystal. Real money is never taken here.
 using System;
 using System.Collections.Generic;
@@ -205,6 +205,26 @@ public static partial class Replies
                 ack.TicketChangeList.Add(Ticket(row.Ticket.ItemRef, row.Ticket.Count));
                 return ack;
             }
+            case RandomBoxOpenReq boxOpen:
+            {
+                // The box's ticket is spent and its wait starts.
+                avatar.RandomBox = new RandomBox { RandomBoxRef = boxOpen.RandomBoxRef, State = RandomBoxState.Opening, ExpireAt = DateTime.Now.AddMinutes(tables.RandomBox[boxOpen.RandomBoxRef].CoolTime) };
+                return new RandomBoxOpenAck
+                {
+                    Result = RandomBoxOpenResult.Success,
+                    TicketChangeList = new List<TicketChangeBase> { Ticket(boxOpen.RandomBoxRef, -1) },
+                    RandomBoxChangeList = new List<RandomBoxChangeBase> { new RandomBoxChangeBase { RandomBoxChangeSet = new RandomBoxChangeSet { NewRandomBox = avatar.RandomBox } } },
+                };
+            }
+            case RandomBoxCoolTimeSkipReq skip:
+                // The crystals end the wait now.
+                avatar.RandomBox.ExpireAt = DateTime.Now;
+                return new RandomBoxCoolTimeSkipAck
+                {
+                    Result = RandomBoxCoolTimeSkipResult.Success,
+                    MoneyChangeList = Money(0, -skip.CostCrystal, 0),
+                    RandomBoxChangeList = new List<RandomBoxChangeBase> { new RandomBoxChangeBase { RandomBoxChangeSet = new RandomBoxChangeSet { NewRandomBox = avatar.RandomBox } } },
+                };
         }
         return null;
     }
