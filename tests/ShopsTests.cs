@@ -239,7 +239,7 @@ public class ShopsTests
     }
 
     [Fact]
-    public async Task ARandomBoxTicketStartsItsWaitAndCrystalsSkipIt()
+    public async Task ARandomBoxTicketStartsItsWaitCrystalsSkipItAndItsRewardComesIn()
     {
         const string Box = "UI Root/RandomBox Widget/Child";
         PlayerSession game = await PlayerSession.Play(
@@ -252,6 +252,12 @@ public class ShopsTests
             "click " + Box + "/Working/Skip\n" +
             "frames 60\n" +
             "show\n" +
+            "click " + Box + "/Working/Reward\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/RandomBox Reward Widget/Child/Close\n" +
+            "frames 300\n" +
+            "show\n" +
             "quit\n");
 
         string[] shows = game.Output.Split("> show");
@@ -261,6 +267,10 @@ public class ShopsTests
         Assert.Contains("Label \"Small box\"", shows[1]);
         Assert.Equal("7", Money(shows[2], "", "Crystal"));
         Assert.Contains("        Reward [button]\n", shows[2]);
+        // The reward: 150 coins and a gacha ticket, in when the reward screen closes.
+        Assert.Contains("Title \"Small box\"", shows[3]);
+        Assert.Matches("\n +0\n +Icon\n +Qtys \"150\"\n +1\n +Icon\n +Qtys \"1\"\n", shows[3]);
+        Assert.Equal("1,150", Money(shows[4], "", "Coin"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers' logic: the shops' replies (the prop store's decorations and
 // theme sets, buying missing coins or goods with crystals, the gacha's pick, clothes moved
 // between the cloth bag and the closet, the road shop's
-// sales and slots, the ticket shop, the random box's opening). Prices come from the blueprint rows;
+// sales and slots, the ticket shop, the random box's opening and
+// reward). Prices come from the blueprint rows;
 // crystals too few for a crystal price answer UnderflowCrystal. Real money is never taken here.
 using System;
 using System.Collections.Generic;
@@ -225,6 +226,19 @@ public static partial class Replies
                     MoneyChangeList = Money(0, -skip.CostCrystal, 0),
                     RandomBoxChangeList = new List<RandomBoxChangeBase> { new RandomBoxChangeBase { RandomBoxChangeSet = new RandomBoxChangeSet { NewRandomBox = avatar.RandomBox } } },
                 };
+            case RandomBoxRewardCollectReq _:
+            {
+                // The box gives 150 coins and a gacha ticket, and closes.
+                avatar.RandomBox.State = RandomBoxState.Closed;
+                return new RandomBoxRewardCollectAck
+                {
+                    Result = RandomBoxRewardCollectResult.Success,
+                    RandomBoxReward = new RandomBoxReward { Coin = new List<int> { 150 }, TicketReward = new List<RewardItem> { new RewardItem { ItemRef = 11002, Count = 1 } } },
+                    MoneyChangeList = Money(150, 0, 0),
+                    TicketChangeList = new List<TicketChangeBase> { Ticket(11002, 1) },
+                    RandomBoxChangeList = new List<RandomBoxChangeBase> { new RandomBoxChangeBase { RandomBoxChangeSet = new RandomBoxChangeSet { NewRandomBox = avatar.RandomBox } } },
+                };
+            }
         }
         return null;
     }
