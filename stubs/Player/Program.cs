@@ -258,8 +258,9 @@ public static class Program
             device.Touch(true, at);
             if (ui)
             {
-                // Over the UI object at the end; over the world (no UI object) on the way.
-                UICamera.Move(at, i == DragSteps && IsUI(to) ? to : null);
+                // Over the UI object at the end; on the way over the world (no UI object), or
+                // over the screen of the first object when both are UI objects.
+                UICamera.Move(at, IsUI(to) ? (i == DragSteps ? to : from) : null);
             }
             Run(TouchFrames);
         }

@@ -217,6 +217,8 @@ public static class Scenes
 
         GameObject root = UIRootObject(out GameObject camera);
         Obj("TownSceneMain", root, typeof(TownSceneMain));
+        // The scene's objects wake in the town scene (Gacha and FameStatue stay enabled only there).
+        GameManager.SetCurrentSceneType(SceneType.TownIdle);
         world.SetActive(true);
         root.SetActive(true);
     }
@@ -286,8 +288,8 @@ public static class Scenes
         }
 
         ground.fishguideBook = Touchable("FishGuidebook", go, -4, 9, small, typeof(FishGuidebook), typeof(FishGuidebookActionSelect), typeof(Identity)).GetComponent<FishGuidebook>();
-        // The gacha's bird appears on its child "NestSocket".
-        ground.gacha = Touchable("Gacha", go, -10, -6, small, typeof(Gacha), typeof(CueBirdNest)).GetComponent<Gacha>();
+        // The gacha's bird appears on its child "NestSocket"; its action opens the gacha board.
+        ground.gacha = Touchable("Gacha", go, -10, -6, small, typeof(Gacha), typeof(CueBirdNest), typeof(GachaActionSelect)).GetComponent<Gacha>();
         Obj("NestSocket", ground.gacha.gameObject);
         ground.callDweller = Touchable("CallDweller", go, 3, -8, small, typeof(CallDweller)).GetComponent<CallDweller>();
         // The statue's model is its first child, replaced as the fame rank changes.
@@ -295,7 +297,8 @@ public static class Scenes
         // The station (also the spawn point "TrainStation") lays its child "Railroad" at a level.
         ground.trainStation = Touchable("TrainStation", go, 4, -14, large, typeof(TrainStation)).GetComponent<TrainStation>();
         Obj("Railroad", ground.trainStation.gameObject);
-        ground.roadShop = Touchable("RoadShop", go, 12, 4, large);
+        // The road shop's action opens its stall.
+        ground.roadShop = Touchable("RoadShop", go, 12, 4, large, typeof(Identity), typeof(RoadShopActionSelect));
         ground.dock = Touchable("Dock", go, -14, 0, large, typeof(RaftActionSelect), typeof(Identity));
         // The sea and the river, where a float is cast (the action FloatThrow with its habitat).
         Touchable("Sea", go, -14, 8, small, typeof(FishingActionFloatThrow), typeof(Identity)).GetComponent<FishingActionFloatThrow>().habitat = QuavaRix.Blueprint.FishHabitat.Sea;

@@ -1,0 +1,276 @@
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+// The shops' jobs as a person plays them, on stubs/Server/town.json and town.shops.json: 1,000
+// coins and 10 crystals, two coin packs and two crystal packs (real money: billing answers
+// unpaid), and the prop store's garden set (a bench for 100 coins, a lamp for 50 crystals, a
+// fountain for 1,050 coins, a statue for 5,000 coins).
+public class ShopsTests
+{
+    const string Store = "UI Root/Prop Store Widget/Child";
+
+    // The HUD's count of a money ("Coin", "Crystal") in the show that follows the command.
+    static string Money(string output, string command, string money)
+    {
+        string shown = output.Substring(output.IndexOf(command));
+        return Regex.Match(shown, "\n +" + money + " \\[button\\]\n +Value \"([^\"]*)\"").Groups[1].Value;
+    }
+
+    static string OpenGardenSet()
+    {
+        return "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/Detail\n";
+    }
+
+    [Fact]
+    public async Task CoinAndCrystalPacksGoToBillingAndStayUnpaid()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/T/V/Coin\n" +
+            "click UI Root/Coin Shop Widget/Child/Panel/Slots/1\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/Coin Shop Widget/Child/Close\n" +
+            "click UI Root/Main HUD Widget/T/V/Crystal\n" +
+            "click UI Root/Diamond Shop Widget/Child/Panel/Slots/1\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Name \"Coin 3,000\"", game.Output);
+        Assert.Contains("Name \"Crystal 120\"", game.Output);
+        Assert.Contains("purchaseProductEx coin_02: billing is not available", game.Log);
+        Assert.Contains("purchaseProductEx crystal_02: billing is not available", game.Log);
+        Assert.Equal("1,000", Money(game.Output, "> show", "Coin"));
+        Assert.Equal("10", Money(game.Output, "Slots/1\n> frames 60\n> show", "Crystal"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task PropStoreSellsADecorationForCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(OpenGardenSet() +
+            "click " + Store + "/R/Buttons/Buy\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Label \"Bench\"", game.Output);
+        Assert.Equal("900", Money(game.Output, "> show", "Coin"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task MissingCoinsArePaidWithCrystalsElseTheCrystalShopOpensOverTheStore()
+    {
+        PlayerSession game = await PlayerSession.Play(OpenGardenSet() +
+            "click " + Store + "/L/ItemList/Grid/Item 2\n" +
+            "click " + Store + "/R/Buttons/Buy\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + Store + "/L/ItemList/Grid/Item 3\n" +
+            "click " + Store + "/R/Buttons/Buy\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\n" +
+            "show\n" +
+            "quit\n");
+
+        // The fountain lacked 50 coins: 5 crystals bought them, then the fountain took 1,050.
+        Assert.Equal("0", Money(game.Output, "> show", "Coin"));
+        Assert.Equal("5", Money(game.Output, "> show", "Crystal"));
+        // The statue lacks 5,000 coins, 500 crystals: the crystal shop opens over the store.
+        string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("  Prop Store Widget\n", last);
+        Assert.Contains("  Diamond Shop Widget\n", last);
+        Assert.Contains("UIState GUIView", last);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TwoGachaPicksSpendTicketsAndBringTheWonBoxes()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/Gacha\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n" +
+            "click UI Root/Gacha Widget/Panel/Left/BtnStart\n" +
+            "frames 400\n" +
+            "show\n" +
+            "click UI Root/Gacha Widget/Panel/Left/BtnStart\n" +
+            "frames 400\n" +
+            "show\n" +
+            "click UI Root/Gacha Widget/Panel/Left/BtnStart\n" +
+            "click UI Root/Ticket Shop Widget/Child/Slots/1/Child/Button\n" +
+            "click UI Root/Ticket Shop Widget/Child/Slots/1/Child/Button\n" +
+            "click UI Root/Ticket Shop Widget/Child/Slots/2/Child/Button\n" +
+            "frames 300\n" +
+            "show\n" +
+            "click UI Root/Ticket Shop Widget/Child/Close\n" +
+            "tap World/Ground/Gacha\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n" +
+            "show\n" +
+            "quit\n");
+
+        // The first pick (1 ticket of 3) won box 1, 200 coins; the second (2 tickets) box 2, a
+        // gacha ticket: one left, and the third pick would cost 3.
+        string[] shows = game.Output.Split("> show");
+        string last = shows[2];
+        Assert.Equal("1,200", Money(shows[1], "", "Coin"));
+        Assert.Matches("\n +1\n +Back \"Coin\"\n +Mark\n", last);
+        Assert.Matches("\n +2\n +Back \"Gacha ticket\"\n +Mark\n", last);
+        Assert.Matches("\n +Ticket\n +Number \"1\"\n", last);
+        Assert.Matches("BtnStart \\[button\\]\n +Ticket\n +Qty \"3\"", last);
+        // Too few for the third: the ticket shop, where a ticket costs 5 crystals and two cost a
+        // theme ticket; back at the gacha, four tickets.
+        Assert.Contains("Title \"Gacha tickets\"", shows[3]);
+        Assert.Equal("5", Money(shows[3], "", "Crystal"));
+        Assert.Matches("\n +Ticket\n +Number \"4\"\n", shows[4]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ClothesMoveBetweenTheBagAndTheClosetButNotIntoAFullBag()
+    {
+        const string Closet = "UI Root/Closet Cabinet Widget/Child";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/7-ClothBag\n" +
+            "drag " + Closet + "/Cabinet/Grid/Item 0 " + Closet + "/Bag/Grid/Item 2\n" +
+            "show\n" +
+            "drag " + Closet + "/Bag/Grid/Item 1 " + Closet + "/Cabinet/Grid/Item 1\n" +
+            "frames 30\n" +
+            "drag " + Closet + "/Cabinet/Grid/Item 0 " + Closet + "/Bag/Grid/Item 2\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The bag held three of capacity three (a shirt, two coats): the dress stays in the closet.
+        string full = game.Output.Substring(0, game.Output.LastIndexOf("> show"));
+        Assert.Contains("Label \"The cloth bag is full.\"", full);
+        // A coat went to the closet, then the dress came into the bag.
+        string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("UIState MyCostume", last);
+        Assert.Equal(3, Regex.Matches(Regex.Match(last, "\n +Bag\n( {8,}.*\n)*").Value, "Item \\d+\n +Frame\n +Deco").Count);
+        Assert.Equal(1, Regex.Matches(Regex.Match(last, "\n +Cabinet\n( {8,}.*\n)*").Value, "Item \\d+\n +Frame\n +Deco").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task RoadShopPutsGoodsOnSaleAndAddsASlotForCrystals()
+    {
+        const string Shop = "UI Root/RoadShop Widget/Child/Slots/Grid";
+        const string Sell = "UI Root/RoadShopSell Widget/Child";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/RoadShop\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/RoadShopSelect\n" +
+            "click " + Shop + "/1/Child/Frame\n" +
+            "click " + Sell + "/Items/Grid/0\n" +
+            "click " + Sell + "/Right/Count/Plus\n" +
+            "click " + Sell + "/Right/Sell\n" +
+            "frames 30\n" +
+            "click " + Shop + "/2/Child/Frame\n" +
+            "show\n" +
+            "click " + Sell + "/Close\n" +
+            "click " + Shop + "/5/Child/Frame\n" +
+            "click " + Shop + "/5/Child/Frame\n" +
+            "frames 30\n" +
+            "click " + Shop + "/6/Child/Frame\n" +
+            "click " + Shop + "/6/Child/Frame\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // Two of the silo's five wheat went on sale in slot 1: three are left to sell.
+        string sold = game.Output.Substring(0, game.Output.LastIndexOf("> show"));
+        sold = sold.Substring(sold.LastIndexOf("> show"));
+        Assert.Matches("\n +1\n +Child\n +Frame \\[button\\]\n +SALE\n +Icon\n +Count \"2\"\n", sold);
+        Assert.Matches("\n +0\n +Icon\n +Count \"3\"\n", sold);
+        // The fifth slot took 5 crystals; the sixth costs 15 of the 5 left: the crystal shop opens.
+        string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Equal("5", Money(last, "> show", "Crystal"));
+        Assert.Matches("\n +6\n +Child\n +Frame \\[button\\]\n +ADDSLOT\n +PriceButton\n +Label \"15\"\n", last);
+        Assert.Contains("  Diamond Shop Widget\n", last);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ATicketDrawsASetItemAndTwoBenchesExchangeForAGoldOne()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/SelectPick/2\n" +
+            "show\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/SelectPick/1\n" +
+            "frames 300\n" +
+            "show\n" +
+            "click UI Root/Prop Theme Pick Widget/Child/Skip\n" +
+            "frames 30\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/Detail\n" +
+            "click " + Store + "/R/Buttons/Buy\n" +
+            "frames 30\n" +
+            "click " + Store + "/L/Back\n" +
+            "show\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/Detail\n" +
+            "click " + Store + "/L/ItemList/Grid/Item 0/Child/Exchange\n" +
+            "frames 30\n" +
+            "click " + Store + "/L/Back\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Three tickets for the second pick, two held: its tooltip, nothing drawn.
+        Assert.Contains("      Tooltip\n", shows[1]);
+        // The first pick (one ticket) drew a bench: one ticket left.
+        Assert.Matches("\n +00\n +Artifact\n +Icon\n +Label \"1\"\n", shows[2]);
+        // A bench bought makes two, enough for the exchange: the set shows complete, and no more
+        // once they are exchanged for the gold bench.
+        Assert.Contains("            Complete\n", shows[3]);
+        Assert.Matches("\n +Ticket\n +Number \"1\"\n", shows[3]);
+        Assert.DoesNotContain("            Complete\n", shows[4]);
+        Assert.Contains("ThemeShopExchangeReq -> ThemeShopExchangeAck Result=Ok", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ARandomBoxTicketStartsItsWaitCrystalsSkipItAndItsRewardComesIn()
+    {
+        const string Box = "UI Root/RandomBox Widget/Child";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/2-RandomBox\n" +
+            "drag " + Box + "/Boxes/Scroll/Grid/0 " + Box + "/Working\n" +
+            "click " + Box + "/Working/Open\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + Box + "/Working/Skip\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click " + Box + "/Working/Reward\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/RandomBox Reward Widget/Child/Close\n" +
+            "frames 300\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // One of the two tickets opened a box of an hour's wait; three crystals skip it.
+        Assert.Contains("Qtys \"1\"", shows[1]);
+        Assert.Matches("\n +Skip \\[button\\]\n +Qty \"3\"\n", shows[1]);
+        Assert.Contains("Label \"Small box\"", shows[1]);
+        Assert.Equal("7", Money(shows[2], "", "Crystal"));
+        Assert.Contains("        Reward [button]\n", shows[2]);
+        // The reward: 150 coins and a gacha ticket, in when the reward screen closes.
+        Assert.Contains("Title \"Small box\"", shows[3]);
+        Assert.Matches("\n +0\n +Icon\n +Qtys \"150\"\n +1\n +Icon\n +Qtys \"1\"\n", shows[3]);
+        Assert.Equal("1,150", Money(shows[4], "", "Coin"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+}
