@@ -48,16 +48,6 @@ public static partial class Replies
                     FarmChangeList = new List<FarmChangeBase> { new FarmChangeBase { FarmChangeMove = new FarmChangeMove { FarmNo = move.FarmNo, Pos = move.Pos } } },
                 };
             }
-            case ArtifactItemBuyReq buy:
-            {
-                Blueprint.Artifact row = tables.Artifact[buy.ArtifactRef];
-                return new ArtifactItemBuyAck
-                {
-                    Result = GenericResult.Success,
-                    MoneyChangeList = Money(-row.PriceCoin, -row.PriceCrystal, -row.PriceHeart),
-                    ArtifactChangeList = Artifact(buy.ArtifactRef, 1),
-                };
-            }
             case FieldDecoAddReq decoAdd:
             {
                 if (town.FieldDecoList == null)
@@ -69,7 +59,7 @@ public static partial class Replies
                 return new FieldDecoAddAck
                 {
                     Result = GenericResult.Success,
-                    ArtifactChangeList = Artifact(decoAdd.ArtifactRef, -1),
+                    ArtifactChangeList = new List<ArtifactChangeBase> { Artifact(decoAdd.ArtifactRef, -1) },
                     FieldPointChangeList = FieldPoint(1),
                     FieldDecoChangeList = new List<FieldDecoChangeBase> { new FieldDecoChangeBase { FieldDecoChangeAdd = new FieldDecoChangeAdd { NewFieldDeco = deco } } },
                 };
@@ -85,7 +75,7 @@ public static partial class Replies
                 return new NamePlateAddAck
                 {
                     Result = GenericResult.Success,
-                    ArtifactChangeList = Artifact(plateAdd.ArtifactRef, -1),
+                    ArtifactChangeList = new List<ArtifactChangeBase> { Artifact(plateAdd.ArtifactRef, -1) },
                     FieldPointChangeList = FieldPoint(1),
                     NamePlateChangeList = new List<NamePlateChangeBase> { new NamePlateChangeBase { NamePlateChangeAdd = new NamePlateChangeAdd { NewNamePlate = plate } } },
                 };
@@ -133,23 +123,6 @@ public static partial class Replies
                 };
         }
         return null;
-    }
-
-    /// <summary>Adds delta of an artifact to the avatar's unplaced ones; the change that says so.</summary>
-    private static List<ArtifactChangeBase> Artifact(int artifactRef, int delta)
-    {
-        if (avatar.ArtifactInfo.ArtifactItemList == null)
-        {
-            avatar.ArtifactInfo.ArtifactItemList = new List<ArtifactItem>();
-        }
-        ArtifactItem item = avatar.ArtifactInfo.ArtifactItemList.Find(i => i.ArtifactRef == artifactRef);
-        if (item == null)
-        {
-            item = new ArtifactItem { ArtifactRef = artifactRef, ItemCount = 0 };
-            avatar.ArtifactInfo.ArtifactItemList.Add(item);
-        }
-        item.ItemCount = System.Math.Max(0, item.ItemCount + delta);
-        return new List<ArtifactChangeBase> { new ArtifactChangeBase { ArtifactItemChangeCount = new ArtifactItemChangeCount { ArtifactRef = artifactRef, DeltaItemCount = delta } } };
     }
 
     /// <summary>Adds delta to the town's field points; the change gives the points after it.</summary>

@@ -20,22 +20,6 @@ public static partial class Replies
                 }
                 Program.Log("TS", "tutorial " + save.TutorialRef + " " + save.State + ", next " + (avatar.Tutorial != null ? avatar.Tutorial.TutorialRef : 0));
                 return new TutorialSaveAck { Result = TutorialSaveResult.Success };
-            case AvatarNicknameChangeReq nickname:
-                avatar.Nickname = nickname.NewNickname;
-                avatar.NicknameChangeCount++;
-                if (town.Resident != null)
-                {
-                    town.Resident.Nickname = nickname.NewNickname;
-                }
-                Program.Log("TS", "nickname " + nickname.NewNickname);
-                return new AvatarNicknameChangeAck
-                {
-                    Result = NicknameResult.Success,
-                    NicknameChangeList = new List<AvatarNicknameChangeBase>
-                    {
-                        new AvatarNicknameChangeBase { AvatarNicknameChangeSet = new AvatarNicknameChangeSet { Nickname = avatar.Nickname, NicknameChangeCount = avatar.NicknameChangeCount } },
-                    },
-                };
         }
         return null;
     }

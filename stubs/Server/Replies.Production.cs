@@ -158,20 +158,6 @@ public static partial class Replies
                 avatar.BarnInfo.BarnCapacity = row.Capacity;
                 return new BarnCapacityIncreaseAck { Result = BarnResult.Success, BarnChangeList = Materials(row), WareHouseChangeList = WareHouseState(row) };
             }
-            case BarnItemBuyNowReq buyNow:
-            {
-                // The missing materials bought with crystals go to the barn.
-                if (avatar.Money.Crystal < buyNow.CostCrystal)
-                {
-                    return new BarnItemBuyNowAck { Result = BarnResult.UnderflowCrystal };
-                }
-                List<BarnChangeBase> barn = new List<BarnChangeBase>();
-                foreach (MaterialItem item in buyNow.ItemList)
-                {
-                    barn.Add(Barn(item.ItemRef, item.Count));
-                }
-                return new BarnItemBuyNowAck { Result = BarnResult.Success, BarnChangeList = barn, MoneyChangeList = Money(0, -buyNow.CostCrystal, 0) };
-            }
             case FactoryProductAddReq add:
             {
                 // The recipe's materials leave storage; the product is made after the last one

@@ -201,19 +201,6 @@ public static partial class Replies
         return new List<MainQuestChangeBase> { new MainQuestChangeBase { MainQuestChangeSet = new MainQuestChangeSet { NewMainQuest = quest } } };
     }
 
-    // Adds delta tickets of a kind to the avatar's; the change that says so.
-    private static TicketChangeBase Ticket(int ticketRef, int delta)
-    {
-        TicketItem item = avatar.TicketList.Find(t => t.TicketRef == ticketRef);
-        if (item == null)
-        {
-            item = new TicketItem { TicketRef = ticketRef };
-            avatar.TicketList.Add(item);
-        }
-        item.Count += delta;
-        return new TicketChangeBase { TicketItemChangeCount = new TicketItemChangeCount { TicketRef = ticketRef, DeltaCount = delta } };
-    }
-
     private static List<BoardOrderChangeBase> BoardOrderChange(BoardOrderItem order)
     {
         return new List<BoardOrderChangeBase> { new BoardOrderChangeBase { BoardOrderChangeItem = new BoardOrderChangeItem { NewItem = order } } };

@@ -128,7 +128,11 @@ public static partial class Replies
                 }
                 avatar.Nickname = name.NewNickname;
                 avatar.NicknameChangeCount++;
-                town.Resident.Nickname = name.NewNickname;
+                if (town.Resident != null)
+                {
+                    town.Resident.Nickname = name.NewNickname;
+                }
+                Program.Log("TS", "nickname " + name.NewNickname);
                 ack.NicknameChangeList = new List<AvatarNicknameChangeBase> { new AvatarNicknameChangeBase { AvatarNicknameChangeSet = new AvatarNicknameChangeSet { Nickname = name.NewNickname, NicknameChangeCount = avatar.NicknameChangeCount } } };
                 return ack;
             }
