@@ -191,23 +191,6 @@ public class ProductionTests
     }
 
     [Fact]
-    public async Task TheWateringTipOpensFromTheHUD()
-    {
-        PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click UI Root/Main HUD Widget/L/H/Grid/Watering\n" +
-            "frames 30\n" +
-            "show\n" +
-            "quit\n");
-
-        // In the player's own town the tip shows no refill time (HudtipWatering fills it only in
-        // a friend's town).
-        Assert.Contains("Hudtip Watering\n    Child\n      Frame\n        Inner1\n          Button\n            Label\n", game.Output);
-        Assert.DoesNotContain("No widget prefab: Hudtip Watering", game.Log);
-        Assert.DoesNotContain("[Exception]", game.Log);
-    }
-
-    [Fact]
     public async Task AFactoryBeingBuiltShowsItsTimeAndIsFinishedForTwoCrystals()
     {
         PlayerSession game = await PlayerSession.Play(

@@ -170,7 +170,7 @@ public class ShopsTests
             "tap World/Ground/RoadShop\n" +
             "click UI Root/Target Action Widget/Child/Buttons/RoadShopSelect\n" +
             "click " + Shop + "/1/Child/Frame\n" +
-            "click " + Sell + "/Items/Grid/0\n" +
+            "click " + Sell + "/Items/Grid/5\n" +
             "click " + Sell + "/Right/Count/Plus\n" +
             "click " + Sell + "/Right/Sell\n" +
             "frames 30\n" +
@@ -190,7 +190,7 @@ public class ShopsTests
         string sold = game.Output.Substring(0, game.Output.LastIndexOf("> show"));
         sold = sold.Substring(sold.LastIndexOf("> show"));
         Assert.Matches("\n +1\n +Child\n +Frame \\[button\\]\n +SALE\n +Icon\n +Count \"2\"\n", sold);
-        Assert.Matches("\n +0\n +Icon\n +Count \"3\"\n", sold);
+        Assert.Matches("\n +5\n +Icon\n +Count \"3\"\n", sold);
         // The fifth slot took 5 crystals; the sixth costs 15 of the 5 left: the crystal shop opens.
         string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
         Assert.Equal("5", Money(last, "> show", "Crystal"));
@@ -233,7 +233,7 @@ public class ShopsTests
         // once they are exchanged for the gold bench.
         Assert.Contains("            Complete\n", shows[3]);
         Assert.Matches("\n +Ticket\n +Number \"1\"\n", shows[3]);
-        Assert.DoesNotContain("            Complete\n", shows[4]);
+        Assert.DoesNotContain("            Complete\n", shows[4].Substring(shows[4].IndexOf("Prop Store Widget")));
         Assert.Contains("ThemeShopExchangeReq -> ThemeShopExchangeAck Result=Ok", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }

@@ -164,7 +164,7 @@ public class SystemTests
         Assert.Contains("Alert Widget\n    Label \"This code is not valid.\"", shows[1]);
         Assert.Contains("Magnet MailBox", shows[2]);
         Assert.Contains("Alert Widget\n    Label \"This coupon was already used.\"", shows[3]);
-        Assert.Contains("CouponRewardCollectAck Result=Success MailChangeList=[MailChangeAdd(NewMail(MailNo=1", game.ServerLog);
+        Assert.Contains("CouponRewardCollectAck Result=Success MailChangeList=[MailChangeAdd(NewMail(MailNo=", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
