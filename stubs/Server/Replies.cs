@@ -88,12 +88,12 @@ public static partial class Replies
             }
         }
         // The silo's and the barn's TypeCount is the count of all their items, whichever files
-        // hold them.
-        if (parts.Length > 0 && avatar.SiloInfo != null && avatar.SiloInfo.SiloItemList != null)
+        // hold them: the data files leave it to this count.
+        if (avatar.SiloInfo != null && avatar.SiloInfo.SiloItemList != null)
         {
             avatar.SiloInfo.TypeCount = avatar.SiloInfo.SiloItemList.Sum(item => item.SiloItemCount);
         }
-        if (parts.Length > 0 && avatar.BarnInfo != null && avatar.BarnInfo.BarnItemList != null)
+        if (avatar.BarnInfo != null && avatar.BarnInfo.BarnItemList != null)
         {
             avatar.BarnInfo.TypeCount = avatar.BarnInfo.BarnItemList.Sum(item => item.BarnItemCount);
         }
