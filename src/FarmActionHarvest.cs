@@ -36,8 +36,7 @@ public class FarmActionHarvest : TargetActionBase, ITargetActionDraggable
 	/// </summary>
 	public void DragMove(Transform item)
 	{
-		Vector3 screenPos = ManagerBase<WidgetManager>.Instance.GetCamera().WorldToScreenPoint(item.position);
-		state.OnTouchMove(GameManager.Scene.MainCamera.ScreenPointToRay(screenPos), screenPos);
+		state.OnItemDragMove(item);
 	}
 
 	public void DragRelease(GameObject surface)

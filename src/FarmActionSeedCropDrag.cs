@@ -70,9 +70,7 @@ public class FarmActionSeedCropDrag : ITargetAction, ITargetActionDraggable
 	/// </summary>
 	public void DragMove(Transform item)
 	{
-		Vector3 screenPos = ManagerBase<WidgetManager>.Instance.GetCamera().WorldToScreenPoint(item.position);
-		Ray ray = GameManager.Scene.MainCamera.ScreenPointToRay(screenPos);
-		state.OnTouchMove(ray, screenPos);
+		state.OnItemDragMove(item);
 	}
 
 	public void DragRelease(GameObject surface)

@@ -99,6 +99,16 @@ public abstract class WorkStateBase : UIStateBase
 	}
 
 	/// <summary>
+	/// A button dragged out of a screen (a seed, a harvest button) picks what lies under it, as a
+	/// touch moving there would.
+	/// </summary>
+	public void OnItemDragMove(Transform item)
+	{
+		Vector3 screenPos = ManagerBase<WidgetManager>.Instance.GetCamera().WorldToScreenPoint(item.position);
+		OnTouchMove(GameManager.Scene.MainCamera.ScreenPointToRay(screenPos), screenPos);
+	}
+
+	/// <summary>
 	/// Sends the picks; the mode ends when the reply is handled.
 	/// </summary>
 	public abstract void TryAllTargets();
