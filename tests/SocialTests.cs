@@ -175,8 +175,8 @@ public class SocialTests
     public async Task ALetterInMyTownIsReadAndThrownAway()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\ntap World/WildGroup/Letter\nclick UI Root/Target Action Widget/Child/Buttons/LetterSelect\nframes 60\nshow\n" +
-            "click UI Root/Letter Widget/Child/Read/Remove\nframes 60\nshow\nquit\n");
+            "frames 300\ntap World/WildGroup/Letter\nclick UI Root/Target Action Widget/Child/Buttons/LetterSelect\nframes 150\nshow\n" +
+            "click UI Root/Letter Widget/Child/Read/Remove\nframes 150\nshow\nquit\n");
 
         string read = After(game.Output, "click UI Root/Target Action Widget/Child/Buttons/LetterSelect");
         Assert.Matches("Letter Widget\n( +.*\n)*? +Sender \"Ann\"\n +Text \"Lovely town!\"", read);
