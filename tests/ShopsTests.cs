@@ -273,4 +273,36 @@ public class ShopsTests
         Assert.Equal("1,150", Money(shows[4], "", "Coin"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheBillingBoxHandsOutItsTwoPacksAndItsButtonGoes()
+    {
+        const string Slot = "UI Root/Billing Box Widget/Child/Panel/Scroll/Grid/Slot 0/Child/Collect";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LT/V/BillingBox\n" +
+            "show\n" +
+            "click " + Slot + "\n" +
+            "frames 200\n" +
+            "click " + Slot + "\n" +
+            "frames 200\n" +
+            "show\n" +
+            "click UI Root/Billing Box Widget/Child/Close\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // A coin pack (3,000 coins at level 10) and a crystal pack (120) wait in the box.
+        Assert.Contains("Title \"Coin 3000\"", shows[1]);
+        Assert.Contains("Title \"Crystal 120\"", shows[1]);
+        Assert.Contains("BillingBox [button]", shows[1]);
+        // Both collected: the money is in, the box is empty and the HUD's button has gone.
+        Assert.Equal("4,000", Money(shows[2], "", "Coin"));
+        Assert.Equal("130", Money(shows[2], "", "Crystal"));
+        Assert.Contains("Empty \"Nothing to collect\"", shows[2]);
+        Assert.DoesNotContain("BillingBox [button]", shows[3]);
+        Assert.Contains("UIState Normal", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

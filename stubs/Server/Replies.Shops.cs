@@ -2,7 +2,7 @@
 // theme sets, buying missing coins or goods with crystals, the gacha's pick, clothes moved
 // between the cloth bag and the closet, the road shop's
 // sales and slots, the ticket shop, the random box's opening and
-// reward). Prices come from the blueprint rows;
+// reward, the billing box's deliveries). Prices come from the blueprint rows;
 // crystals too few for a crystal price answer UnderflowCrystal. Real money is never taken here.
 using System;
 using System.Collections.Generic;
@@ -237,6 +237,21 @@ public static partial class Replies
                     MoneyChangeList = Money(150, 0, 0),
                     TicketChangeList = new List<TicketChangeBase> { Ticket(11002, 1) },
                     RandomBoxChangeList = new List<RandomBoxChangeBase> { new RandomBoxChangeBase { RandomBoxChangeSet = new RandomBoxChangeSet { NewRandomBox = avatar.RandomBox } } },
+                };
+            }
+            case BillingCollectReq collect:
+            {
+                // The box's row leaves it and its coins (the level's pack) or crystals come in.
+                Billing billing = avatar.BillingBox.BillingList.Find(b => b.BillingNo == collect.BillingNo);
+                avatar.BillingBox.BillingList.Remove(billing);
+                Blueprint.SaleItem sale = tables.SaleItem[billing.SaleItemRef];
+                Blueprint.CoinPack pack = tables.CoinPack[avatar.LevelPoint];
+                return new BillingCollectAck
+                {
+                    Result = BillingCollectResult.Success,
+                    MoneyChangeList = sale.Category == Blueprint.SaleItemCategory.Crystal ? Money(0, tables.Crystal[sale.ID].CrystalQty, 0)
+                        : Money(tables.Coin[sale.ID].CoinPack == 1 ? pack.CoinPack1 : pack.CoinPack2, 0, 0),
+                    BillingChangeList = new List<BillingChangeBase> { new BillingChangeBase { BillingChangeRemove = new BillingChangeRemove { BillingNo = billing.BillingNo } } },
                 };
             }
         }
