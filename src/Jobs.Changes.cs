@@ -779,6 +779,9 @@ public static partial class Jobs
                 myAvatar.AvatarChanceShopList.RemoveAll(a => a.SaleItemRef == change.ChanceShopChangeRemove.SaleItemRef);
             }
         }
+        // An open offer's popup follows the change (a bought offer's popup closes).
+        if (ManagerBase<WidgetManager>.Instance.IsWidgetActive("ChanceShop Widget"))
+            ManagerBase<WidgetManager>.Instance.GetWidget<ChanceShopWidget>("ChanceShop Widget").ChangeState();
         yield break;
     }
 

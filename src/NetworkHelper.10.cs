@@ -569,6 +569,8 @@ public static partial class NetworkHelper
 				JobHelper.Push(delegate
 				{
 					ManagerBase<EventLogManager>.Instance.OnChanceShopOpen(chanceShopRef);
+					// The opened offer shows in its popup.
+					ManagerBase<UIManager>.Instance.ChangeToGUIView<ChanceShopWidget>("ChanceShop Widget", GUIViewOption.Default, widget => widget.chanceShopRef = chanceShopRef);
 				});
 			}
 			else if (chanceShopOpenAck.Result == ChanceShopResult.AlreadyOpenChanceShop || chanceShopOpenAck.Result == ChanceShopResult.AlreadyExpired || chanceShopOpenAck.Result == ChanceShopResult.AlreadyBuyChanceShop || chanceShopOpenAck.Result == ChanceShopResult.AlreadyOpenOtherChanceShop)

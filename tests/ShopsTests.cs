@@ -305,4 +305,32 @@ public class ShopsTests
         Assert.Contains("UIState Normal", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AFacilityClosedUnfinishedOpensAChanceOfferBoughtForCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Stand_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FacilitySelect\n" +
+            "frames 30\n" +
+            "click UI Root/Facility Widget/Child/Close\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click UI Root/ChanceShop Widget/Child/Button\n" +
+            "frames 200\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The offer: 5 crystals and a gacha ticket for 300 coins, for an hour.
+        Assert.Contains("Label \"Chance offer\"", shows[1]);
+        Assert.Matches("Time \"00:59:5\\d\"\n +Button \\[button\\]\n +Label \"300\"", shows[1]);
+        // Bought: the coins are spent, the crystals in, and the offer's popup has closed.
+        Assert.Equal("700", Money(shows[2], "", "Coin"));
+        Assert.Equal("15", Money(shows[2], "", "Crystal"));
+        Assert.DoesNotContain("Label \"Chance offer\"", shows[2]);
+        Assert.Contains("UIState Normal", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

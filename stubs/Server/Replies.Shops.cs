@@ -2,7 +2,7 @@
 // theme sets, buying missing coins or goods with crystals, the gacha's pick, clothes moved
 // between the cloth bag and the closet, the road shop's
 // sales and slots, the ticket shop, the random box's opening and
-// reward, the billing box's deliveries). Prices come from the blueprint rows;
+// reward, the billing box's deliveries, the chance shop's offer). Prices come from the blueprint rows;
 // crystals too few for a crystal price answer UnderflowCrystal. Real money is never taken here.
 using System;
 using System.Collections.Generic;
@@ -252,6 +252,31 @@ public static partial class Replies
                     MoneyChangeList = sale.Category == Blueprint.SaleItemCategory.Crystal ? Money(0, tables.Crystal[sale.ID].CrystalQty, 0)
                         : Money(tables.Coin[sale.ID].CoinPack == 1 ? pack.CoinPack1 : pack.CoinPack2, 0, 0),
                     BillingChangeList = new List<BillingChangeBase> { new BillingChangeBase { BillingChangeRemove = new BillingChangeRemove { BillingNo = billing.BillingNo } } },
+                };
+            }
+            case ChanceShopOpenReq chanceOpen:
+            {
+                // The offer opens for an hour.
+                AvatarChanceShop offer = new AvatarChanceShop { SaleItemRef = chanceOpen.SaleItemRef, ExpireAt = DateTime.Now.AddHours(1) };
+                avatar.AvatarChanceShopList = new List<AvatarChanceShop> { offer };
+                return new ChanceShopOpenAck
+                {
+                    Result = ChanceShopResult.Success,
+                    ChanceShopChangeList = new List<ChanceShopChangeBase> { new ChanceShopChangeBase { ChanceShopChangeAdd = new ChanceShopChangeAdd { NewChanceShop = offer } } },
+                };
+            }
+            case ChanceShopBuyReq chanceBuy:
+            {
+                // The offer's coin, heart or crystal price is spent; it gives 5 crystals and a gacha
+                // ticket, and closes.
+                Blueprint.SaleItem sale = avatar.PaymentEventList.Find(e => e.Category == Blueprint.SaleItemCategory.ChanceShop && e.ID == chanceBuy.SaleItemRef);
+                avatar.AvatarChanceShopList.RemoveAll(o => o.SaleItemRef == chanceBuy.SaleItemRef);
+                return new ChanceShopBuyAck
+                {
+                    Result = ChanceShopResult.Success,
+                    MoneyChangeList = Money(-sale.CostCoin, 5 - sale.CostCrystal, -sale.CostHeart),
+                    TicketChangeList = new List<TicketChangeBase> { Ticket(11002, 1) },
+                    ChanceShopChangeList = new List<ChanceShopChangeBase> { new ChanceShopChangeBase { ChanceShopChangeRemove = new ChanceShopChangeRemove { SaleItemRef = chanceBuy.SaleItemRef } } },
                 };
             }
         }
