@@ -507,11 +507,13 @@ public static partial class Jobs
     }
 
     /// <summary>
-    /// 내 도로상점 변경 정보를 반영합니다.
+    /// Applies road shop changes to the shop of the town shown: my own, or the visited town's
+    /// whose goods I bought.
     /// </summary>
     public static IEnumerator ApplyRoadShopChange(List<RoadShopChangeBase> changes)
     {
-        RoadShop roadShop = GetMyRoadShop();
+        TownData town = DataManager.Instance.GetTown();
+        RoadShop roadShop = town != null ? town.RoadShop : null;
         if (roadShop == null)
             yield break;
         if (roadShop.RoadShopItemList == null)

@@ -65,7 +65,7 @@ public class RoadShopWidget : PopupBaseType1
 				slots.Add(addSlot);
 			}
 			shownShop = shop;
-			shownItemCount = shop.RoadShopItemList != null ? shop.RoadShopItemList.Count : 0;
+			shownItemCount = GoodsState(shop);
 		}
 
 		foreach (Transform child in uiGrid.transform)
@@ -93,6 +93,18 @@ public class RoadShopWidget : PopupBaseType1
 	}
 
 	/// <summary>
+	/// The shop's goods as one number that changes when a slot fills, empties or sells.
+	/// </summary>
+	private static int GoodsState(RoadShop shop)
+	{
+		if (shop.RoadShopItemList == null)
+		{
+			return 0;
+		}
+		return shop.RoadShopItemList.Count + 100 * shop.RoadShopItemList.FindAll(a => a.SellingState == RoadShopItemState.SoldOut).Count;
+	}
+
+	/// <summary>
 	/// Redraws when the shop's capacity or goods change while it is open.
 	/// </summary>
 	protected override void OnUpdateState()
@@ -102,7 +114,7 @@ public class RoadShopWidget : PopupBaseType1
 		{
 			return;
 		}
-		int itemCount = shop.RoadShopItemList != null ? shop.RoadShopItemList.Count : 0;
+		int itemCount = GoodsState(shop);
 		if (shop != shownShop || shop.Capacity != shopSlotCapacity || itemCount != shownItemCount)
 		{
 			OnUpdateView();

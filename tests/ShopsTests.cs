@@ -333,4 +333,76 @@ public class ShopsTests
         Assert.Contains("UIState Normal", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task RoadShopSlotsPayTheirIncomeAdvertiseAfterASkippedWaitAndGiveGoodsBack()
+    {
+        const string Shop = "UI Root/RoadShop Widget/Child/Slots/Grid";
+        const string Item = "UI Root/RoadShopItem Widget/Child/Sell";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/RoadShop\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/RoadShopSelect\n" +
+            "click " + Shop + "/4/Child/Frame\n" +
+            "frames 150\n" +
+            "click " + Shop + "/3/Child/Frame\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + Item + "/ADTime\n" +
+            "frames 150\n" +
+            "click " + Shop + "/3/Child/Frame\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + Item + "/Trash\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Ann's 25 coins for the sold slot 4 came in; slot 3's two wheat wait half an hour to be
+        // advertised, or 5 crystals.
+        Assert.Equal("1,025", Money(shows[1], "", "Coin"));
+        Assert.Matches("\n +4\n +Child\n +Frame \\[button\\]\n +ADDITEM\n", shows[1]);
+        Assert.Matches("Count \"2\"\n +Price\n +Label \"40\"\n", shows[1]);
+        Assert.Matches("ADTime \\[button\\]\n +Time \"29m \\d+s\"\n +Label \"5\"\n", shows[1]);
+        // Skipped and advertised: the slot shows its advert's check.
+        Assert.Equal("5", Money(shows[2], "", "Crystal"));
+        Assert.Matches("AD \\[button\\]\n +Check\n", shows[2]);
+        // Taken back for 2 crystals: slot 3 is empty.
+        Assert.Equal("3", Money(shows[3], "", "Crystal"));
+        Assert.Matches("\n +3\n +Child\n +Frame \\[button\\]\n +ADDITEM\n", shows[3]);
+        Assert.Contains("RoadShopItemRemoveReq -> RoadShopItemRemoveAck Result=Ok", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task InAnnsTownHerWheatIsBoughtAndTooFewCoinsAskForCrystals()
+    {
+        const string Shop = "UI Root/RoadShop Widget/Child/Slots/Grid";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 60\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 400\n" +
+            "tap World/Ground/RoadShop\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/RoadShopSelect\n" +
+            "click " + Shop + "/1/Child/SALE/Buy\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + Shop + "/2/Child/SALE/Buy\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Ann's three wheat for 30 coins: the coins went, and the slot is sold out to the player.
+        Assert.Equal("970", Money(shows[1], "", "Coin"));
+        Assert.Matches("Label \"30\"\n +Icon\n +SoldOut\n +Texture\n +BG\n +ActorName \"Player\"\n", shows[1]);
+        Assert.Contains("RoadShopItemBuyReq -> RoadShopItemBuyAck Result=Ok", game.ServerLog);
+        Assert.Contains("SiloChangeList=[SiloItemChangeCount(SiloItemRef=101", game.ServerLog);
+        // Her corn costs 1,500: the missing coins are asked for in crystals.
+        Assert.Contains("Value \"[FC321D]970[-]/1,500\"", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers' logic: the shops' replies (the prop store's decorations and
 // theme sets, buying missing coins or goods with crystals, the gacha's pick, clothes moved
 // between the cloth bag and the closet, the road shop's
-// sales and slots, the ticket shop, the random box's opening and
+// sales, slots, take-backs, income and adverts, a buy in a
+// visited town's, the ticket shop, the random box's opening and
 // reward, the billing box's deliveries, the chance shop's offer). Prices come from the blueprint rows;
 // crystals too few for a crystal price answer UnderflowCrystal. Real money is never taken here.
 using System;
@@ -279,8 +280,84 @@ public static partial class Replies
                     ChanceShopChangeList = new List<ChanceShopChangeBase> { new ChanceShopChangeBase { ChanceShopChangeRemove = new ChanceShopChangeRemove { SaleItemRef = chanceBuy.SaleItemRef } } },
                 };
             }
+            case RoadShopItemRemoveReq remove:
+            {
+                // The goods come back from the slot to the silo or barn, for the constants' crystals.
+                int cost = Constant(Blueprint.ConstantType.RoadShopItemDeleteCostCrystal);
+                if (avatar.Money.Crystal < cost)
+                {
+                    return new RoadShopItemRemoveAck { Result = RoadShopResult.UnderflowCrystal };
+                }
+                RoadShopItem item = town.RoadShop.RoadShopItemList.Find(i => i.SlotNo == remove.SlotNo);
+                town.RoadShop.RoadShopItemList.Remove(item);
+                RoadShopItemRemoveAck ack = new RoadShopItemRemoveAck { Result = RoadShopResult.Ok, MoneyChangeList = Money(0, -cost, 0), RoadShopChangeList = SlotEmptied(item.SlotNo) };
+                if (tables.Stuff[item.StuffRef].Type == Blueprint.StuffType.Barn)
+                {
+                    ack.BarnChangeList = new List<BarnChangeBase> { Barn(item.StuffRef, item.Count) };
+                }
+                else
+                {
+                    ack.SiloChangeList = new List<SiloChangeBase> { Silo(item.StuffRef, item.Count) };
+                }
+                return ack;
+            }
+            case RoadShopItemIncomeCollectReq income:
+            {
+                // A sold slot's price comes in and the slot empties.
+                RoadShopItem item = town.RoadShop.RoadShopItemList.Find(i => i.SlotNo == income.SlotNo);
+                town.RoadShop.RoadShopItemList.Remove(item);
+                return new RoadShopItemIncomeCollectAck { Result = RoadShopResult.Ok, MoneyChangeList = Money(item.Price, 0, 0), RoadShopChangeList = SlotEmptied(item.SlotNo) };
+            }
+            case RoadShopAdvertCoolTimeSkipReq _:
+            {
+                // The constants' crystals end the advert's wait now.
+                int cost = Constant(Blueprint.ConstantType.RoadShopAdvertCoolTimeSkipCostCrystal);
+                if (avatar.Money.Crystal < cost)
+                {
+                    return new RoadShopAdvertCoolTimeSkipAck { Result = RoadShopResult.UnderflowCrystal };
+                }
+                town.RoadShop.CanAdvertAt = DateTime.Now;
+                return new RoadShopAdvertCoolTimeSkipAck { Result = RoadShopResult.Ok, MoneyChangeList = Money(0, -cost, 0), CanAdvertAt = town.RoadShop.CanAdvertAt };
+            }
+            case RoadShopItemAdvertReq advert:
+            {
+                // The slot is advertised; the next advert waits half an hour.
+                town.RoadShop.RoadShopItemList.Find(i => i.SlotNo == advert.SlotNo).AdvertState = RoadShopItemAdvertState.Advert;
+                town.RoadShop.CanAdvertAt = DateTime.Now.AddMinutes(30);
+                return new RoadShopItemAdvertAck { Result = RoadShopResult.Ok, AdvertState = RoadShopItemAdvertState.Advert, CanAdvertAt = town.RoadShop.CanAdvertAt };
+            }
+            case RoadShopItemBuyReq buy:
+            {
+                // The visited town's slot sells to the avatar: its coins go, the goods come into
+                // the silo or barn, and the slot shows sold out.
+                RoadShopItem item = visitedTown.RoadShop.RoadShopItemList.Find(i => i.SlotNo == buy.SlotNo);
+                item.SellingState = RoadShopItemState.SoldOut;
+                item.BuyerId = avatar.AvatarId;
+                item.Nickname = avatar.Nickname;
+                RoadShopItemBuyAck ack = new RoadShopItemBuyAck
+                {
+                    Result = RoadShopResult.Ok,
+                    MoneyChangeList = Money(-item.Price, 0, 0),
+                    RoadShopChangeList = new List<RoadShopChangeBase> { new RoadShopChangeBase { RoadShopChangeItemSellingState = new RoadShopChangeItemSellingState { SlotNo = item.SlotNo, SellingState = item.SellingState, BuyerId = item.BuyerId, Nickname = item.Nickname } } },
+                };
+                if (tables.Stuff[item.StuffRef].Type == Blueprint.StuffType.Barn)
+                {
+                    ack.BarnChangeList = new List<BarnChangeBase> { Barn(item.StuffRef, item.Count) };
+                }
+                else
+                {
+                    ack.SiloChangeList = new List<SiloChangeBase> { Silo(item.StuffRef, item.Count) };
+                }
+                return ack;
+            }
         }
         return null;
+    }
+
+    /// <summary>The road shop's change that empties a slot.</summary>
+    private static List<RoadShopChangeBase> SlotEmptied(short slotNo)
+    {
+        return new List<RoadShopChangeBase> { new RoadShopChangeBase { RoadShopChangeItemRemove = new RoadShopChangeItemRemove { SlotNo = slotNo } } };
     }
 
     private static int Constant(Blueprint.ConstantType key)
