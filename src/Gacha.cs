@@ -74,6 +74,8 @@ public class Gacha : MonoBehaviour, EventListener
         }
 
         UpdateBird(canShowBird);
+        // The locator arrow points to the gacha whenever the bird shows that a pick is affordable.
+        UpdateActionMark(canShowBird);
     }
 
     void DestroyLevelLock()

@@ -405,4 +405,29 @@ public class ShopsTests
         Assert.Contains("Value \"[FC321D]970[-]/1,500\"", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheGachaLocatorIsHeldWhileAPickIsAffordable()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "show\n" +
+            "tap World/Ground/Gacha\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n" +
+            "click UI Root/Gacha Widget/Panel/Left/BtnStart\n" +
+            "frames 400\n" +
+            "click UI Root/Gacha Widget/Panel/Left/BtnStart\n" +
+            "frames 400\n" +
+            "click UI Root/Gacha Widget/Panel/Close\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Three gacha tickets cover the first pick: the locator waits to point at the machine.
+        Assert.Contains("\n  Gacha Locator Widget\n", shows[1]);
+        // Two picks later one ticket is left for a pick of three: the locator is gone.
+        Assert.DoesNotContain("Gacha Locator Widget", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
