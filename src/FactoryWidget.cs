@@ -197,20 +197,29 @@ public class FactoryWidget : PopupBaseType1
 		return index < 0 ? null : productGrid.transform.Find(index.ToString());
 	}
 
+	/// <summary>
+	/// A held recipe shows its tooltip (FactoryTooltipWidget): name, materials held/needed, time.
+	/// </summary>
 	public void OnPressRecipe(GameObject slot)
 	{
 		slot.GetComponent<FactoryRecipeSlot>().PressSlot();
+		FactoryTooltipWidget tooltip = recipeTooltip.GetComponent<FactoryTooltipWidget>();
+		tooltip.selectedSlot = slot.GetComponent<FactoryRecipeSlot>();
+		tooltip.Show();
 	}
 
 	public void OnReleaseRecipe(GameObject slot)
 	{
 		slot.GetComponent<FactoryRecipeSlot>().ReleaseSlot();
+		if (!isRecipeDragging)
+		{
+			recipeTooltip.GetComponent<FactoryTooltipWidget>().Hide();
+		}
 	}
 
 	public void OnDragStartFactorySlot()
 	{
 		isRecipeDragging = true;
-		recipeTooltip.gameObject.SetActive(true);
 	}
 
 	/// <summary>
@@ -218,14 +227,13 @@ public class FactoryWidget : PopupBaseType1
 	/// </summary>
 	public void UpdateTooltipPos(Transform dragged)
 	{
-		recipeTooltip.position = dragged.position;
-		recipeTooltip.localPosition += new Vector3(0f, 100f, 0f);
+		recipeTooltip.GetComponent<FactoryTooltipWidget>().UpdateTooltipPos(dragged);
 	}
 
 	public void OnDragReleaseFactorySlot()
 	{
 		isRecipeDragging = false;
-		recipeTooltip.gameObject.SetActive(false);
+		recipeTooltip.GetComponent<FactoryTooltipWidget>().Hide();
 	}
 
 	public void ShowPossibleSlot(GameObject source)

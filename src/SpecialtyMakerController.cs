@@ -30,5 +30,6 @@ public class SpecialtyMakerController : OutdoorGridObjectController
 	{
 		LoadObject<FieldObject>(E_BUNDLE_TYPE.FieldDeco, data.SpecialtyMakerRef.BundleNumber, data.SpecialtyMakerRef.Exterior, data.SpecialtyMakerRef.ID);
 		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
+		GOHelper.GetComponent<SpecialtyMakerActionSelect>(physicalObject.gameObject);
 	}
 }

@@ -9,9 +9,16 @@ using Xunit;
 // beanstalk whose sixty beans the barn cannot take; the silo and the barn at their first grade; a
 // food dryer (FoodDryer_01) of two slots, a cracker done in the first, and a second one being built
 // for 45 minutes; two clams on beach slots (+Beach); a new fruit stand (Stand_01) of two feeds, an
-// egg and a shell; a wild rabbit (+Animal, above level 5).
+// egg and a shell; a wild rabbit (+Animal, above level 5); two jam workshops (Workshop_01), the
+// first with its jam done, the second with Ann's hand waiting; in Ann's town a growing wheat
+// and a jam workshop.
 public class ProductionTests
 {
+    // A visit to Ann's town through the friend list (README "Jobs: Social").
+    const string VisitAnn = "frames 300\n" +
+        "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 150\n" +
+        "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\nframes 400\n";
+
     // The target action menus of the shows, in order: the button names (of that kind) and the
     // info's time.
     static string[] Menus(string output, string kind)
@@ -167,6 +174,8 @@ public class ProductionTests
             "click UI Root/Target Action Widget/Child/Buttons/FactorySelect\n" +
             "frames 30\n" +
             "show\n" +
+            "click " + factory + "Recipes/Grid/0\n" +
+            "show all\n" +
             "click " + factory + "Products/0\n" +
             "frames 30\n" +
             "drag " + factory + "Recipes/Grid/0 " + factory + "Products/1\n" +
@@ -180,6 +189,9 @@ public class ProductionTests
         string[] shows = game.Output.Split("\n> show\n");
         // The done cracker in the first slot, the second empty, the third buys a slot.
         Assert.Contains("Products\n        0 [button]\n          Icon\n          Complete\n        1 [button]\n        2 [button]\n          Expand [button]", shows[1]);
+        // The recipe pressed filled its tooltip (hidden again on release): name, time, wheat held/needed.
+        Assert.Contains("RecipeTooltip\n        Child (inactive)\n          Frame\n          Name \"Cracker\"\n          Time \"1m\"", game.Output);
+        Assert.Contains("Name \"Wheat\"\n              Count \"5/2\"", game.Output);
         // Collected into the barn; the recipe dragged down took two wheat and counts down.
         Assert.Contains("Mine \"1\"", shows[2]);
         Assert.Matches("Products\n        0 \\[button\\]\n          Icon\n          Time \"00:0\\d:\\d\\d\"\n        1 \\[button\\]\n        2 \\[button\\]\n          Expand", shows[2]);
@@ -313,6 +325,108 @@ public class ProductionTests
         // Gone from the field, ten coins in.
         Assert.Contains("AnimalGroup\n  FieldSlot", shows[2]);
         Assert.Contains("Coin [button]\n          Value \"1,010\"", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task WateringAFriendsGrowingWheatSpendsABucket()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn +
+            "tap World/WildGroup/Farm_01\n" +
+            "show\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FarmWater\nframes 200\n" +
+            "click UI Root/Main HUD Widget/L/H/Grid/Watering\nframes 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        // Ann's wheat asks for help; watered, it shows the helped mark, and the tip the next refill.
+        Assert.Contains("FarmWater [button]", shows[1]);
+        Assert.Contains("ICON_3D_NeedHelp", shows[1]);
+        Assert.Contains("Crop_101\n        Model\n      ICON_3D_Helped", shows[2]);
+        Assert.Matches("Hudtip Watering\n( +.*\n)*? +Label \"\\d+m\"", shows[2]);
+        Assert.Contains("FarmWaterBucketCount=4", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AHandLentInAFriendsWorkshopAndTheNextHandBoughtWithCrystals()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn +
+            "tap World/WildGroup/Workshop_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/SpecialtyMakerSelect\nframes 60\n" +
+            "click UI Root/Specialty Widget/Child/Inner/Tip/Hand\nframes 150\n" +
+            "show\n" +
+            "click UI Root/Specialty Widget/Child/Close\nframes 30\n" +
+            "click UI Root/Main HUD Widget/L/H/Grid/Specialty\nframes 30\n" +
+            "show\n" +
+            "click UI Root/Hudtip Specialty/Child/Frame/Inner1/Crystal\nframes 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        // Ann's jam workshop: the hand lent waits for her yes; no hand is left, so the tip offers
+        // the next one for crystals; bought, the tip shows only the refill time.
+        Assert.Contains("Title \"Jam Workshop\"", shows[1]);
+        Assert.Contains("Label \"Your hand waits for the owner.\"", shows[1]);
+        Assert.Matches("Label \"\\d+m\"\n +Crystal \\[button\\]\n +Value \"\\d+\"", shows[2]);
+        Assert.Matches("Label \"\\d+m\"\n[A-Z]", shows[3]);
+        Assert.Contains("SpecialtyMakerChangeHander(SpecialtyMakerNo=12001 HanderId=1001 HanderAccept=False", game.ServerLog);
+        Assert.Contains("AvatarSpecialtyMakerHandCoolTimeSkipAck Result=Success_0", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheWorkshopsJamIsCollectedAndItsGradeRaisedWithAShellBought()
+    {
+        const string upgrade = "UI Root/Specialty Upgrade Widget/Child/UpgradeView/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Workshop_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/SpecialtyMakerSelect\nframes 150\n" +
+            "tap World/WildGroup/Workshop_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/SpecialtyMakerSelect\nframes 60\n" +
+            "show\n" +
+            "click UI Root/Specialty Widget/Child/Upgrade\nframes 60\n" +
+            "show\n" +
+            "click " + upgrade + "Req/1/Crystal/Crystal\nclick " + upgrade + "Req/1/Crystal/Crystal\nframes 150\n" +
+            "click " + upgrade + "UpgradeBtn\nframes 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        // Collected: the jam is in the barn and the next one takes an hour.
+        Assert.Contains("BarnItemRef=12007 DeltaItemCount=1", game.ServerLog);
+        Assert.Matches("Time\n +Label \"59m \\d+s\"", shows[1]);
+        Assert.Contains("Upgrade [button]", shows[1]);
+        // Grade 1 to 2: the feed is there, the shell is missing and bought for a crystal.
+        Assert.Contains("Star1\n            Label \"1\"\n          Star2\n            Label \"2\"", shows[2]);
+        Assert.Contains("Qtys \"2/1\"", shows[2]);
+        Assert.Contains("Qtys \"[FC321D]0[-]/1\"", shows[2]);
+        Assert.Contains("SpecialtyMakerUpgradeAck Result=Success_0", game.ServerLog);
+        Assert.Contains("SpecialtyRef=12002", game.ServerLog);
+        Assert.Contains("FieldPoint [button]\n          Rate \"3\"", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AnnsHandWaitingAtTheSecondWorkshopIsAccepted()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Workshop_01#2\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/SpecialtyMakerSelect\nframes 60\n" +
+            "show\n" +
+            "click UI Root/Specialty Widget/Child/Inner/Waiting/Accept\nframes 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Contains("Waiting\n          Icon [button]\n          Free\n          Accept [button]\n          Deny [button]", shows[1]);
+        Assert.Contains("Progress\n          Icon [button]\n          Label \"A helper is at work.\"", shows[2]);
+        Assert.Contains("HanderId=1600 HanderAccept=True", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

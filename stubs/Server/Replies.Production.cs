@@ -1,9 +1,11 @@
 // Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting and
 // finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
 // factory's products and slots, its and a ranch's building finished now; the shellfish gathered; a
-// facility completed; a wild animal kicked. They change the avatar and town kept in memory and
-// answer with the changes that the client code reads (NetworkHelper*.cs, Jobs*.cs), from the
-// request's values and the rows of the blueprint tables (Production.source.json).
+// facility completed; a wild animal kicked; a specialty maker's hand lent (in the town visited), its
+// hand cool time skipped, a helper accepted, its product collected and its grade raised. They
+// change the avatar and town kept in memory and answer with the changes that the client code reads
+// (NetworkHelper*.cs, Jobs*.cs), from the request's values and the rows of the blueprint tables
+// (Production.source.json).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -317,8 +319,103 @@ public static partial class Replies
             case TreeRemoveReq remove:
                 town.TreeList.RemoveAll(t => remove.TreeNoList.Contains(t.TreeNo));
                 return new TreeRemoveAck { Result = TreeResult.Success_0 };
+            case SpecialtyMakerHandReq hand:
+            {
+                // A friend's maker (in the town visited) gets the avatar as its helper, waiting for
+                // the owner's yes; a hand is spent (its refill time stays as it was).
+                SpecialtyMaker maker = FindSpecialtyMaker(visitedTown ?? town, hand.SpecialtyMakerNo);
+                maker.HanderId = avatar.AvatarId;
+                maker.HanderAccept = false;
+                AvatarSpecialtyMakerHandInfo handInfo = avatar.HandInfo;
+                handInfo.HandCount = (short)Math.Max(0, handInfo.HandCount - 1);
+                return new SpecialtyMakerHandAck { Result = SpecialtyResult.Success_0, HandInfo = handInfo, SpecialtyMakerChangeList = Hander(maker) };
+            }
+            case SpecialtyMakerHanderConfirmReq confirm:
+            {
+                // The owner's yes sets the helper to work; a no sends the helper away.
+                SpecialtyMaker maker = FindSpecialtyMaker(town, confirm.SpecialtyMakerNo);
+                maker.HanderAccept = confirm.HanderAccept;
+                if (!confirm.HanderAccept)
+                {
+                    maker.HanderId = 0;
+                }
+                return new SpecialtyMakerHanderConfirmAck { Result = SpecialtyResult.Success_0, SpecialtyMakerChangeList = Hander(maker) };
+            }
+            case AvatarSpecialtyMakerHandCoolTimeSkipReq skip:
+            {
+                // The crystals buy the next hand now.
+                AvatarSpecialtyMakerHandInfo handInfo = avatar.HandInfo;
+                handInfo.HandCount++;
+                handInfo.LastUpdateAt = DateTime.Now;
+                return new AvatarSpecialtyMakerHandCoolTimeSkipAck { Result = SpecialtyHandResult.Success_0, HandInfo = handInfo, MoneyChangeList = Money(0, -skip.CostCrystal, 0) };
+            }
+            case SpecialtyMakerCollectReq collect:
+            {
+                // The product goes to the barn (a barn that cannot take it answers OverflowStorage)
+                // and the next one is started.
+                SpecialtyMaker maker = FindSpecialtyMaker(town, collect.SpecialtyMakerNo);
+                Blueprint.Specialty row = tables.Specialty[maker.SpecialtyRef];
+                if (avatar.BarnInfo.TypeCount + row.Stuff.Count > avatar.BarnInfo.BarnCapacity)
+                {
+                    return new SpecialtyMakerCollectAck { Result = SpecialtyResult.OverflowStorage };
+                }
+                maker.FinishAt = DateTime.Now.AddMinutes(row.ProcessTime);
+                return new SpecialtyMakerCollectAck
+                {
+                    Result = SpecialtyResult.Success_0,
+                    BarnChangeList = new List<BarnChangeBase> { Barn(row.Stuff.ItemRef, row.Stuff.Count) },
+                    SpecialtyMakerChangeList = new List<SpecialtyMakerChangeBase> { new SpecialtyMakerChangeBase { SpecialtyMakerChangeProduct = new SpecialtyMakerChangeProduct { SpecialtyMakerNo = maker.SpecialtyMakerNo, ProductRef = maker.ProductRef, FinishAt = maker.FinishAt } } },
+                };
+            }
+            case SpecialtyMakerUpgradeReq upgrade:
+            {
+                // The next grade's materials leave the barn and the field points rise by the
+                // grades' difference; the maker is removed and added again at its new grade (no
+                // change names a new grade).
+                SpecialtyMaker maker = FindSpecialtyMaker(town, upgrade.SpecialtyMakerNo);
+                Blueprint.Specialty current = tables.Specialty[maker.SpecialtyRef];
+                Blueprint.Specialty next = null;
+                foreach (Blueprint.Specialty row in tables.Specialty.Records.Values)
+                {
+                    if (row.GroupID == current.GroupID && row.Grade == current.Grade + 1)
+                    {
+                        next = row;
+                    }
+                }
+                List<BarnChangeBase> barn = new List<BarnChangeBase>();
+                foreach (MaterialItem material in new[] { next.Material1, next.Material2, next.Material3 })
+                {
+                    if (material != null && material.ItemRef != 0)
+                    {
+                        barn.Add(Barn(material.ItemRef, -material.Count));
+                    }
+                }
+                maker.SpecialtyRef = next.ID;
+                town.FieldPoint += next.FieldPoint - current.FieldPoint;
+                return new SpecialtyMakerUpgradeAck
+                {
+                    Result = SpecialtyResult.Success_0,
+                    BarnChangeList = barn,
+                    FieldPointChangeList = new List<FieldPointChangeBase> { new FieldPointChangeBase { FieldPointChangeSet = new FieldPointChangeSet { FieldPoint = town.FieldPoint } } },
+                    SpecialtyMakerChangeList = new List<SpecialtyMakerChangeBase>
+                    {
+                        new SpecialtyMakerChangeBase { SpecialtyMakerChangeRemove = new SpecialtyMakerChangeRemove { SpecialtyMakerNo = maker.SpecialtyMakerNo } },
+                        new SpecialtyMakerChangeBase { SpecialtyMakerChangeAdd = new SpecialtyMakerChangeAdd { NewSpecialtyMaker = maker } },
+                    },
+                };
+            }
         }
         return null;
+    }
+
+    private static SpecialtyMaker FindSpecialtyMaker(TownBag at, int specialtyMakerNo)
+    {
+        return at.SpecialtyMakerList.Find(m => m.SpecialtyMakerNo == specialtyMakerNo);
+    }
+
+    private static List<SpecialtyMakerChangeBase> Hander(SpecialtyMaker maker)
+    {
+        return new List<SpecialtyMakerChangeBase> { new SpecialtyMakerChangeBase { SpecialtyMakerChangeHander = new SpecialtyMakerChangeHander { SpecialtyMakerNo = maker.SpecialtyMakerNo, HanderId = maker.HanderId, HanderAccept = maker.HanderAccept, HanderTargetType = maker.HanderTargetType } } };
     }
 
     /// <summary>A storage grade's materials taken from the barn.</summary>

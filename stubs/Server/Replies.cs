@@ -249,8 +249,9 @@ public static partial class Replies
             }
             case FarmCropWaterReq water:
             {
-                // A bucket spent; a growing crop has half its time left taken off (nothing in the
-                // client names how much water speeds it).
+                // A bucket spent; a growing crop (a friend's, in the town visited) has half its
+                // time left taken off (nothing in the client names how much water speeds it), and
+                // the waterer is its helper.
                 FarmWaterBucketInfo bucket = avatar.FarmWaterBucketInfo;
                 bucket.FarmWaterBucketCount = (short)Math.Max(0, bucket.FarmWaterBucketCount - 1);
                 FarmCropWaterAck ack = new FarmCropWaterAck { Result = FarmResult.Success, FarmWaterBucketInfo = bucket };
@@ -259,7 +260,7 @@ public static partial class Replies
                 if (farm != null && farm.CropRef != 0 && farm.GrowAt > now)
                 {
                     DateTime growAt = now + TimeSpan.FromTicks((farm.GrowAt - now).Ticks / 2);
-                    ack.FarmChangeList = new List<FarmChangeBase> { CropState(farm.FarmNo, farm.CropRef, growAt, farm.HelperId) };
+                    ack.FarmChangeList = new List<FarmChangeBase> { CropState(farm.FarmNo, farm.CropRef, growAt, avatar.AvatarId) };
                 }
                 return ack;
             }
@@ -301,10 +302,11 @@ public static partial class Replies
         return ack;
     }
 
-    /// <summary>A farm of the town kept in memory; null when it has none of that number.</summary>
+    /// <summary>A farm of the town kept in memory, else of the other town visited last; null when neither has that number.</summary>
     private static Farm FindFarm(int farmNo)
     {
-        return town.FarmList == null ? null : town.FarmList.Find(f => f.FarmNo == farmNo);
+        Farm farm = town.FarmList == null ? null : town.FarmList.Find(f => f.FarmNo == farmNo);
+        return farm ?? visitedTown?.FarmList?.Find(f => f.FarmNo == farmNo);
     }
 
     private static Blueprint.Crop CropRow(int cropRef)
