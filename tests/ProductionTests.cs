@@ -11,7 +11,7 @@ using Xunit;
 // for 45 minutes; two clams on beach slots (+Beach); a new fruit stand (Stand_01) of two feeds, an
 // egg and a shell; a wild rabbit (+Animal, above level 5); two jam workshops (Workshop_01), the
 // first with its jam done, the second with Ann's hand waiting; in Ann's town a growing wheat
-// and a jam workshop.
+// and two jam workshops.
 public class ProductionTests
 {
     // A visit to Ann's town through the friend list (README "Jobs: Social").
@@ -360,19 +360,23 @@ public class ProductionTests
             "click UI Root/Specialty Widget/Child/Inner/Tip/Hand\nframes 150\n" +
             "show\n" +
             "click UI Root/Specialty Widget/Child/Close\nframes 30\n" +
-            "click UI Root/Main HUD Widget/L/H/Grid/Specialty\nframes 30\n" +
+            "tap World/WildGroup/Workshop_01#2\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/SpecialtyMakerSelect\nframes 60\n" +
+            "click UI Root/Specialty Widget/Child/Inner/Tip/Hand\nframes 30\n" +
             "show\n" +
             "click UI Root/Hudtip Specialty/Child/Frame/Inner1/Crystal\nframes 150\n" +
             "show\n" +
             "quit\n");
 
         string[] shows = game.Output.Split("\n> show\n");
-        // Ann's jam workshop: the hand lent waits for her yes; no hand is left, so the tip offers
-        // the next one for crystals; bought, the tip shows only the refill time.
+        // Ann's jam workshop: the hand lent waits for her yes; with no hand left her second
+        // workshop's Hand opens the tip, which offers the next one for crystals; bought (three of
+        // ten crystals), the tip shows only the refill time.
         Assert.Contains("Title \"Jam Workshop\"", shows[1]);
         Assert.Contains("Label \"Your hand waits for the owner.\"", shows[1]);
         Assert.Matches("Label \"\\d+m\"\n +Crystal \\[button\\]\n +Value \"\\d+\"", shows[2]);
         Assert.Matches("Label \"\\d+m\"\n[A-Z]", shows[3]);
+        Assert.Contains("Crystal [button]\n          Value \"7\"", shows[3]);
         Assert.Contains("SpecialtyMakerChangeHander(SpecialtyMakerNo=12001 HanderId=1001 HanderAccept=False", game.ServerLog);
         Assert.Contains("AvatarSpecialtyMakerHandCoolTimeSkipAck Result=Success_0", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
