@@ -61,6 +61,7 @@ public class FactoryWidget : PopupBaseType1
 				return;
 			}
 			productGrid.transform.Find(i.ToString()).Find("Time").GetComponent<UILabel>().text = StringUtil.GetColonTimeSpanString(left);
+			productGrid.transform.Find(i.ToString()).Find("Crystal").GetComponent<UILabel>().text = DataHelper.CalcCrystalOnSkipProductionTime(productInfos[i].product.FinishAt).ToString();
 		}
 	}
 
@@ -165,6 +166,7 @@ public class FactoryWidget : PopupBaseType1
 		slot.Find("Expand").gameObject.SetActive(true);
 		slot.Find("Icon").gameObject.SetActive(false);
 		slot.Find("Time").gameObject.SetActive(false);
+		slot.Find("Crystal").gameObject.SetActive(false);
 		slot.Find("Complete").gameObject.SetActive(false);
 		slot.Find("Possible").gameObject.SetActive(false);
 	}
@@ -175,6 +177,7 @@ public class FactoryWidget : PopupBaseType1
 		slot.Find("Expand").gameObject.SetActive(false);
 		slot.Find("Icon").gameObject.SetActive(!empty);
 		slot.Find("Time").gameObject.SetActive(info.state == E_PRODUCT_STATE.MAKING);
+		slot.Find("Crystal").gameObject.SetActive(info.state == E_PRODUCT_STATE.MAKING);
 		slot.Find("Complete").gameObject.SetActive(info.state == E_PRODUCT_STATE.COMPLETE);
 		slot.Find("Possible").gameObject.SetActive(false);
 		if (empty)
@@ -272,7 +275,8 @@ public class FactoryWidget : PopupBaseType1
 	}
 
 	/// <summary>
-	/// A finished product's slot clicked: every finished product goes to storage.
+	/// A finished product's slot clicked: every finished product goes to storage. The slot of the
+	/// product being made finishes it now for its crystals (short of them, the crystal shop opens).
 	/// </summary>
 	public void OnClickProductSlot(GameObject slot)
 	{
@@ -281,11 +285,21 @@ public class FactoryWidget : PopupBaseType1
 			return;
 		}
 		int index = int.Parse(slot.name);
+		FactoryData factory = ManagerBase<DataManager>.Instance.GetFactory(factoryId);
+		if (index < productInfos.Count && productInfos[index].state == E_PRODUCT_STATE.MAKING)
+		{
+			factory.Lock(true);
+			NetworkHelper.SendFactoryProductFinishNow(factoryId, factory.FactoryRef.ID, productInfos[index].product.ProductNo,
+				DataHelper.CalcCrystalOnSkipProductionTime(productInfos[index].product.FinishAt), () =>
+			{
+				ManagerBase<UIManager>.Instance.ShowDiamondShopWidget();
+			});
+			return;
+		}
 		if (index >= productInfos.Count || productInfos[index].state != E_PRODUCT_STATE.COMPLETE)
 		{
 			return;
 		}
-		FactoryData factory = ManagerBase<DataManager>.Instance.GetFactory(factoryId);
 		List<long> productNos = new List<long>();
 		Dictionary<int, int> qtys = new Dictionary<int, int>();
 		foreach (FactoryProductInfo info in productInfos.FindAll(a => a.state == E_PRODUCT_STATE.COMPLETE))

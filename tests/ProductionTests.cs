@@ -194,11 +194,33 @@ public class ProductionTests
         Assert.Contains("Name \"Wheat\"\n              Count \"5/2\"", game.Output);
         // Collected into the barn; the recipe dragged down took two wheat and counts down.
         Assert.Contains("Mine \"1\"", shows[2]);
-        Assert.Matches("Products\n        0 \\[button\\]\n          Icon\n          Time \"00:0\\d:\\d\\d\"\n        1 \\[button\\]\n        2 \\[button\\]\n          Expand", shows[2]);
+        Assert.Matches("Products\n        0 \\[button\\]\n          Icon\n          Time \"00:0\\d:\\d\\d\"\n          Crystal \"\\d+\"\n        1 \\[button\\]\n        2 \\[button\\]\n          Expand", shows[2]);
         Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
         // A third slot for two crystals.
         Assert.Contains("2 [button]\n        3 [button]\n          Expand [button]", shows[3]);
         Assert.Contains("Crystal [button]\n          Value \"8\"", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ACrackerBeingMadeIsFinishedNowForACrystal()
+    {
+        const string factory = "UI Root/Factory Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/FoodDryer_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FactorySelect\nframes 60\n" +
+            "drag " + factory + "Recipes/Grid/0 " + factory + "Products/1\nframes 90\n" +
+            "show\n" +
+            "click " + factory + "Products/1\nframes 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        Assert.Matches("1 \\[button\\]\n +Icon\n +Time \"00:00:\\d\\d\"\n +Crystal \"1\"", shows[1]);
+        // Paid: the slot is done and the crystals are down by one.
+        Assert.Contains("1 [button]\n          Icon\n          Complete", shows[2]);
+        Assert.Contains("Crystal [button]\n          Value \"9\"", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

@@ -1,11 +1,11 @@
 // Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting and
 // finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
-// factory's products and slots, its and a ranch's building finished now; the shellfish gathered; a
-// facility completed; a wild animal kicked; a specialty maker's hand lent (in the town visited), its
-// hand cool time skipped, a helper accepted, its product collected and its grade raised. They
-// change the avatar and town kept in memory and answer with the changes that the client code reads
-// (NetworkHelper*.cs, Jobs*.cs), from the request's values and the rows of the blueprint tables
-// (Production.source.json).
+// factory's products (one finished now) and slots, its and a ranch's building finished now; the
+// shellfish gathered; a facility completed; a wild animal kicked; a specialty maker's hand lent (in
+// the town visited), its hand cool time skipped, a helper accepted, its product collected and its
+// grade raised. They change the avatar and town kept in memory and answer with the changes that the
+// client code reads (NetworkHelper*.cs, Jobs*.cs), from the request's values and the rows of the
+// blueprint tables (Production.source.json).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -208,6 +208,26 @@ public static partial class Replies
                 }
                 town.FactoryList.Find(f => f.FactoryNo == capacity.FactoryNo).Capacity = capacity.Capacity;
                 return new FactoryCapacityUpgradeAck { Result = FactoryResult.Success, Capacity = capacity.Capacity, MoneyChangeList = Money(0, -FactorySlotCrystal, 0) };
+            }
+            case FactoryProductFinishNowReq finishNow:
+            {
+                // The product is done now; those queued after it move up by the time skipped.
+                if (avatar.Money.Crystal < finishNow.CostCrystalSum)
+                {
+                    return new FactoryProductFinishNowAck { Result = FactoryResult.UnderflowCrystal };
+                }
+                Factory factory = town.FactoryList.Find(f => f.FactoryNo == finishNow.FactoryNo);
+                FactoryProduct product = factory.ProductList.Find(p => p.ProductNo == finishNow.ProductNo);
+                TimeSpan skipped = DateTime.Now - product.FinishAt;
+                foreach (FactoryProduct queued in factory.ProductList)
+                {
+                    if (queued.FinishAt > product.FinishAt)
+                    {
+                        queued.FinishAt += skipped;
+                    }
+                }
+                product.FinishAt = DateTime.Now;
+                return new FactoryProductFinishNowAck { Result = FactoryResult.Success, DeltaTime = skipped, MoneyChangeList = Money(0, -finishNow.CostCrystalSum, 0) };
             }
             case FactoryProductCollectReq collect:
             {
