@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A factory of the player's own town: the button opens its production (Factory Widget), or while
-/// it is being built the time left and the crystals that finish it (UnderConstruction Widget).
+/// it is being built the time left and the crystals that finish it (UnderConstruction Widget), or
+/// once its build time is over completes it.
 /// </summary>
 public class FactoryActionSelect : TargetActionBase
 {
@@ -30,6 +31,11 @@ public class FactoryActionSelect : TargetActionBase
 			return;
 		}
 		ManagerBase<UIManager>.Instance.DeselectObject();
+		if (data.IsWaitForBuildComplete())
+		{
+			NetworkHelper.SendFactoryComplete(factoryId, () => { });
+			return;
+		}
 		ManagerBase<UIManager>.Instance.ChangeToGUIView<FactoryWidget>("Factory Widget", GUIViewOption.Default, widget => widget.ChangeFactoryStatus(factoryId));
 	}
 }

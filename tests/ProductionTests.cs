@@ -7,11 +7,11 @@ using Xunit;
 // coop (Ranch_01) with two hungry chickens, one with its egg ready and one laying till 2099, and
 // two chicken feeds in the barn; two apple trees, the first ripe with three harvests left; a ripe
 // beanstalk whose sixty beans the barn cannot take; the silo and the barn at their first grade; a
-// food dryer (FoodDryer_01) of two slots, a cracker done in the first, and a second one being built
-// for 45 minutes; two clams on beach slots (+Beach); a new fruit stand (Stand_01) of two feeds, an
-// egg and a shell; a wild rabbit (+Animal, above level 5); two jam workshops (Workshop_01), the
-// first with its jam done, the second with Ann's hand waiting; in Ann's town a growing wheat
-// and two jam workshops.
+// food dryer (FoodDryer_01) of two slots, a cracker done in the first, a second one being built
+// for 45 minutes, a third whose build time is over (as a third coop's); two clams on beach slots
+// (+Beach); a new fruit stand (Stand_01) of two feeds, an egg and a shell; a wild rabbit (+Animal,
+// above level 5); two jam workshops (Workshop_01), the first with its jam done, the second with
+// Ann's hand waiting; in Ann's town a growing wheat and two jam workshops.
 public class ProductionTests
 {
     // A visit to Ann's town through the friend list (README "Jobs: Social").
@@ -221,6 +221,32 @@ public class ProductionTests
         // Paid: the slot is done and the crystals are down by one.
         Assert.Contains("1 [button]\n          Icon\n          Complete", shows[2]);
         Assert.Contains("Crystal [button]\n          Value \"9\"", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFactoryAndARanchWhoseBuildTimeIsOverAreCompletedByTheirButton()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/FoodDryer_01#3\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FactorySelect\nframes 150\n" +
+            "tap World/WildGroup/FoodDryer_01#3\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FactorySelect\nframes 60\n" +
+            "show\n" +
+            "click UI Root/Factory Widget/Child/Close\nframes 30\n" +
+            "tap World/WildGroup/Ranch_01#3\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/RanchSelect\nframes 150\n" +
+            "tap World/WildGroup/Ranch_01#3\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        // Completed, the factory opens its production, and the empty coop offers nothing more.
+        Assert.Contains("FactoryChangeState(FactoryNo=3 State=Normal", game.ServerLog);
+        Assert.Contains("  Factory Widget\n", shows[1]);
+        Assert.Contains("RanchChangeState(RanchNo=3 State=Normal", game.ServerLog);
+        Assert.Contains("  Target Action Widget\n    Info\n      Title \"Chicken Coop\"", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

@@ -1,6 +1,6 @@
 // Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting and
 // finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
-// factory's products (one finished now) and slots, its and a ranch's building finished now; the
+// factory's products (one finished now) and slots, its and a ranch's building finished (now); the
 // shellfish gathered; a facility completed; a wild animal kicked; a specialty maker's hand lent (in
 // the town visited), its hand cool time skipped, a helper accepted, its product collected and its
 // grade raised. They change the avatar and town kept in memory and answer with the changes that the
@@ -268,6 +268,27 @@ public static partial class Replies
                     Result = FactoryResult.Success,
                     MoneyChangeList = Money(0, -completeNow.CostCrystalSum, 0),
                     FactoryChangeList = new List<FactoryChangeBase> { new FactoryChangeBase { FactoryChangeState = new FactoryChangeState { FactoryNo = factory.FactoryNo, State = factory.State, BuildAt = factory.BuildAt } } },
+                };
+            }
+            case FactoryCompleteReq complete:
+            {
+                // Its build time is over: it stands.
+                Factory factory = town.FactoryList.Find(f => f.FactoryNo == complete.FactoryNo);
+                factory.State = FactoryState.Normal;
+                return new FactoryCompleteAck
+                {
+                    Result = FactoryResult.Success,
+                    FactoryChangeList = new List<FactoryChangeBase> { new FactoryChangeBase { FactoryChangeState = new FactoryChangeState { FactoryNo = factory.FactoryNo, State = factory.State, BuildAt = factory.BuildAt } } },
+                };
+            }
+            case RanchCompleteReq ranchDone:
+            {
+                Ranch ranch = town.RanchList.Find(r => r.RanchNo == ranchDone.RanchNo);
+                ranch.State = RanchState.Normal;
+                return new RanchCompleteAck
+                {
+                    Result = RanchResult.Success,
+                    RanchChangeList = new List<RanchChangeBase> { new RanchChangeBase { RanchChangeState = new RanchChangeState { RanchNo = ranch.RanchNo, State = ranch.State, BuildAt = ranch.BuildAt } } },
                 };
             }
             case ShellfishCollectReq shellfish:
