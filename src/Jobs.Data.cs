@@ -512,7 +512,19 @@ public static partial class Jobs
     /// </summary>
     public static IEnumerator ApplyRoadShopChange(List<RoadShopChangeBase> changes)
     {
-        TownData town = DataManager.Instance.GetTown();
+        return ApplyRoadShopChange(changes, DataManager.Instance.GetTown());
+    }
+
+    /// <summary>
+    /// Applies road shop changes that the server sends unasked: they are my own shop's, wherever I am.
+    /// </summary>
+    public static IEnumerator ApplyMyRoadShopChange(List<RoadShopChangeBase> changes)
+    {
+        return ApplyRoadShopChange(changes, DataManager.Instance.GetMyTown());
+    }
+
+    static IEnumerator ApplyRoadShopChange(List<RoadShopChangeBase> changes, TownData town)
+    {
         RoadShop roadShop = town != null ? town.RoadShop : null;
         if (roadShop == null)
             yield break;

@@ -16,7 +16,7 @@ public static class PayloadJobDispatcher
 		Register<DwellerActionChangeNoti>(noti => JobHelper.PushIf(noti.DwellerActionChangeList, Jobs.ApplyDwellerActionChanges(noti.DwellerActionChangeList)));
 		Register<FactoryChangeNoti>(noti => JobHelper.PushIf(noti.FactoryChangeList, Jobs.ApplyFactoryChange(noti.FactoryChangeList)));
 		Register<RealTimeNoticeChangeNoti>(noti => JobHelper.PushIf(noti.RealTimeNoticeChangeList, Jobs.ApplyRealTimeNoticeChanges(noti.RealTimeNoticeChangeList)));
-		Register<RoadShopChangeNoti>(noti => JobHelper.PushIf(noti.RoadShopChangeList, Jobs.ApplyRoadShopChange(noti.RoadShopChangeList)));
+		Register<RoadShopChangeNoti>(noti => JobHelper.PushIf(noti.RoadShopChangeList, Jobs.ApplyMyRoadShopChange(noti.RoadShopChangeList)));
 		Register<ErrorAck>(ack => JobHelper.Push(Jobs.WarningMessage(typeof(ErrorAck).Name, ack)));
 	}
 
