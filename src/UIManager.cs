@@ -462,11 +462,12 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 		});
 	}
 
+	/// <summary>
+	/// A quest's steps, as a screen of its own: its close (the change back to the town mode) hides it.
+	/// </summary>
 	public void ShowQuestInfo(QuestData data)
 	{
-		QuestInfoWidget widget = ManagerBase<WidgetManager>.Instance.GetWidget<QuestInfoWidget>("Quest Info Widget");
-		widget.data = data;
-		widget.Show();
+		this.ChangeToGUIView<QuestInfoWidget>("Quest Info Widget", GUIViewOption.CloseOnTouchBG, widget => widget.data = data);
 	}
 
 	/// <summary>

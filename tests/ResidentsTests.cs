@@ -250,4 +250,39 @@ public class ResidentsTests
         Assert.Matches("15003\n +Face\n +Name \"Farmer\"\n +Owned\n +B\n +Info \\[button\\]\n +Order \\[button\\]", shown);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AnEventQuestsStepsShowTheirCountsItsShortcutFindsTheFieldAndItIsDropped()
+    {
+        const string info = "UI Root/Quest Info Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Slots + "15201/Icon\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + info + "Actions/Grid/1/ShortCut\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + Slots + "15201/Icon\n" +
+            "frames 30\n" +
+            "click " + info + "Reward/Drop\n" +
+            "click UI Root/Question Widget/Child/Buttons/Yes\n" +
+            "frames 200\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The mayor offers the other event quest (its cue "!"); the baker's wants 9 wheat, 5 held.
+        Assert.Matches("\nMayor \\[tap\\]\n  Shadow\n  Bones\n  _Exclam\n", shows[1]);
+        Assert.Matches("Text \"Bring 9 Wheat.\"\n +Count \"5/9\"\n +ShortCut \\[button\\]", shows[1]);
+        Assert.Matches("Fame\n +Icon\n +Value \"3\"\n +Drop \\[button\\]", shows[1]);
+        // The shortcut closes the steps and selects a wheat field, the camera on it.
+        Assert.Matches("  Quest Info Widget\n  Target Action Widget\n(.*\n)+?.*FarmHarvest \\[button\\]", shows[2]);
+        Assert.Contains("\nMayor\n", shows[2]);
+        // Dropped: the slot is gone and the baker has run off.
+        Assert.Contains("EventQuestRemoveReq -> EventQuestRemoveAck Result=Ok", game.ServerLog);
+        Assert.DoesNotContain("15201", shows[3]);
+        Assert.DoesNotContain("\nBaker", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

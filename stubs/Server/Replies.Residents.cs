@@ -1,6 +1,6 @@
 // The stand-in server's replies for the residents, quests and orders: a time order when the town
-// asks for one, and a main quest's close (its coin and goods rewards, then the next main quest of
-// the table, opened with no step done). They change the avatar kept in memory.
+// asks for one, a main quest's close (its coin and goods rewards, then the next main quest of the
+// table, opened with no step done), a dropped event quest. They change the avatar kept in memory.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -146,6 +146,10 @@ public static partial class Replies
                     order.MaterialList = new List<MaterialItem> { new MaterialItem { ItemRef = 101, Count = 1 } };
                     return new BoardOrderItemCollectAck { Result = BoardOrderResult.OK, MoneyChangeList = Money(coin, 0, 0), BoardOrderChangeList = BoardOrderChange(order) };
                 }
+            case EventQuestRemoveReq remove:
+                // The dropped quest leaves the avatar; the client has taken it off its list already.
+                avatar.EventQuestList.RemoveAll(q => q.EventQuestRef == remove.EventQuestRef);
+                return new EventQuestRemoveAck { Result = EventQuestResult.Ok };
             case MainQuestNpcTalkReq talk:
                 return new MainQuestNpcTalkAck { Result = MainQuestResult.Ok, MainQuestChangeList = MainQuestStep() };
             case MainQuestFixedNpcOrderSupplyReq supply:
