@@ -226,21 +226,24 @@ public class ResidentsTests
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
+    // The farmer invited at the call-dweller post, back in the town.
+    const string InviteTheFarmer =
+        "tap World/Ground/CallDweller\n" +
+        "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+        "frames 30\n" +
+        "click UI Root/Dweller Widget/Child/List/Grid/15003\n" +
+        "frames 30\n" +
+        "click UI Root/Dweller Detail Widget/Child/Invite\n" +
+        "frames 60\n" +
+        "click UI Root/Dweller Detail Widget/Child/Close\n" +
+        "click UI Root/Dweller Widget/Child/Close\n" +
+        "frames 30\n";
+
     [Fact]
     public async Task TheQuestListsSpecialtySlotListsTheInvitedResidentReadyToOrder()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "tap World/Ground/CallDweller\n" +
-            "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
-            "frames 30\n" +
-            "click UI Root/Dweller Widget/Child/List/Grid/15003\n" +
-            "frames 30\n" +
-            "click UI Root/Dweller Detail Widget/Child/Invite\n" +
-            "frames 60\n" +
-            "click UI Root/Dweller Detail Widget/Child/Close\n" +
-            "click UI Root/Dweller Widget/Child/Close\n" +
-            "frames 30\n" +
+            "frames 300\n" + InviteTheFarmer +
             "click " + Slots + "0/Icon\n" +
             "frames 60\n" +
             "show\n" +
@@ -283,6 +286,58 @@ public class ResidentsTests
         Assert.Contains("EventQuestRemoveReq -> EventQuestRemoveAck Result=Ok", game.ServerLog);
         Assert.DoesNotContain("15201", shows[3]);
         Assert.DoesNotContain("\nBaker", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AResidentsOrderTakesTwoFlourItsWaitIsSkippedAndItsRewardsCollected()
+    {
+        const string row = "UI Root/Dweller Order Widget/Child/ScrollView/Grid/15003/";
+        const string supply = "UI Root/Dweller Order Supply Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + InviteTheFarmer +
+            "click " + Slots + "0/Icon\n" +
+            "frames 60\n" +
+            "click " + row + "Order\n" +
+            "frames 30\n" +
+            "show\n" +
+            "drag " + supply + "T/Scroll/Grid/00 " + supply + "B/Grid/1\n" +
+            "drag " + supply + "T/Scroll/Grid/00 " + supply + "B/Grid/2\n" +
+            "frames 10\n" +
+            "show\n" +
+            "click " + supply + "Button\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + row + "Skip\n" +
+            "frames 150\n" +
+            "click " + row + "Reward\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + supply + "Button\n" +
+            "frames 150\n" +
+            "click UI Root/Dweller Order Widget/Child/Reward\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Nothing ordered yet: the order button is off; the barn's three flour, no honey.
+        Assert.Matches("Storage \"3\"\n(.*\n)+? +Storage \"0\"\n", shows[1]);
+        Assert.Contains("Button [button, disabled]", shows[1]);
+        // Two flour dragged down into the farmer's two order cells; the third is locked.
+        Assert.Matches("Storage \"1\"\n(.*\n)+? +1 \\[trigger\\]\n +On\n +Item\n +Icon\n +Count \"1\"\n +2 \\[trigger\\]\n +On\n +Item\n", shows[2]);
+        Assert.Contains("Label \"Grade A\"\n      Button [button]\n", shows[2]);
+        // Ordered: the flour left the barn, the row waits with its crystal skip.
+        Assert.Contains("BarnItemRef=15001 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=15001 DeltaItemCount=-1)", game.ServerLog);
+        Assert.Matches("Skip \\[button\\]\n +Qty \"\\d+\"\n +Timer\n +Label \"\\d+m\"", shows[3]);
+        // Skipped for crystals: the rewards (3 wheat, a ticket) wait to be collected, and come in.
+        Assert.Contains("DeltaCrystal=-", game.ServerLog);
+        Assert.Matches("1 \\[trigger\\]\n +On\n +Item\n +Icon\n +Count \"3\"\n(.*\n)+? +LabelR \"Collect\"", shows[4]);
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=3", game.ServerLog);
+        Assert.Contains("TicketRef=15001 DeltaCount=1", game.ServerLog);
+        // The reward list: the grade B rewards and the grade A one.
+        Assert.Matches("Order rewards\"\n(.*\n)+? +B\n +Scroll\n +Grid\n +Cell 0 \\[trigger\\]\n(.*\n){3} +Cell 1(.*\n)+? +A\n", shows[5]);
+        Assert.Matches("Info \\[button\\]\n +Order \\[button\\]", shows[5]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

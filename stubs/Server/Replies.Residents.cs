@@ -1,6 +1,7 @@
 // The stand-in server's replies for the residents, quests and orders: a time order when the town
 // asks for one, a main quest's close (its coin and goods rewards, then the next main quest of the
-// table, opened with no step done), a dropped event quest. They change the avatar kept in memory.
+// table, opened with no step done), a dropped event quest, a resident's order (placed, its wait
+// skipped, its rewards collected). They change the avatar and town kept in memory.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -65,15 +66,8 @@ public static partial class Replies
                     TimeOrderBox box = avatar.TimeOrder.BoxList.Find(b => b.BoxNo == supply.BoxNo);
                     Blueprint.Stuff stuff = tables.Stuff[box.ItemRef];
                     box.BoxState = TimeOrderBoxState.Closed;
-                    TimeOrderSupplyAck ack = new TimeOrderSupplyAck { Result = TimeOrderResult.Success, MoneyChangeList = Money(stuff.TimeOrderCoin * box.ItemCount, 0, 0), TimeOrderChangeList = TimeOrderChange() };
-                    if (stuff.Type == Blueprint.StuffType.Barn)
-                    {
-                        ack.BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) };
-                    }
-                    else
-                    {
-                        ack.SiloChangeList = new List<SiloChangeBase> { Silo(box.ItemRef, -box.ItemCount) };
-                    }
+                    TimeOrderSupplyAck ack = new TimeOrderSupplyAck { Result = TimeOrderResult.Success, MoneyChangeList = Money(stuff.TimeOrderCoin * box.ItemCount, 0, 0), TimeOrderChangeList = TimeOrderChange(), SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    Store(box.ItemRef, -box.ItemCount, ack.SiloChangeList, ack.BarnChangeList);
                     return ack;
                 }
             case TimeOrderCloseReq _:
@@ -114,17 +108,7 @@ public static partial class Replies
                     // The order's materials leave storage; the balloon takes it, its reward waits.
                     BoardOrderItem order = avatar.BoardOrderItemList.Find(o => o.SlotNo == supply.SlotNo);
                     BoardOrderItemSupplyAck ack = new BoardOrderItemSupplyAck { Result = BoardOrderResult.OK, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
-                    foreach (MaterialItem material in order.MaterialList)
-                    {
-                        if (tables.Stuff[material.ItemRef].Type == Blueprint.StuffType.Barn)
-                        {
-                            ack.BarnChangeList.Add(Barn(material.ItemRef, -material.Count));
-                        }
-                        else
-                        {
-                            ack.SiloChangeList.Add(Silo(material.ItemRef, -material.Count));
-                        }
-                    }
+                    order.MaterialList.ForEach(m => Store(m.ItemRef, -m.Count, ack.SiloChangeList, ack.BarnChangeList));
                     order.State = BoardOrderItemState.WaitForCollectReward;
                     ack.BoardOrderChangeList = BoardOrderChange(order);
                     return ack;
@@ -146,6 +130,67 @@ public static partial class Replies
                     order.MaterialList = new List<MaterialItem> { new MaterialItem { ItemRef = 101, Count = 1 } };
                     return new BoardOrderItemCollectAck { Result = BoardOrderResult.OK, MoneyChangeList = Money(coin, 0, 0), BoardOrderChangeList = BoardOrderChange(order) };
                 }
+            case DwellerOrderSupplyReq supply:
+                {
+                    // The specialties leave the barn; the resident's order brings, in half an
+                    // hour, one reward of its grade's list for each item ordered.
+                    DwellerOrderSupplyAck ack = new DwellerOrderSupplyAck { Result = DwellerOrderResult.Success, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    supply.ItemList.ForEach(item => Store(item, -1, ack.SiloChangeList, ack.BarnChangeList));
+                    Blueprint.Dweller row = tables.Dweller[supply.DwellerGroupRef];
+                    List<int> rewards = new List<int>();
+                    foreach (Blueprint.DwellerOrderReward reward in tables.DwellerOrderReward.Records.Values)
+                    {
+                        if (reward.RewardGroup == 999 + (int)row.Grade && rewards.Count < supply.ItemList.Count)
+                        {
+                            rewards.Add(reward.ID);
+                        }
+                    }
+                    DwellerOrder order = new DwellerOrder { DwellerGroupRef = supply.DwellerGroupRef, RewardAt = DateTime.Now.AddMinutes(30), RewardList = rewards };
+                    town.DwellerOrderList = town.DwellerOrderList ?? new List<DwellerOrder>();
+                    town.DwellerOrderList.RemoveAll(o => o.DwellerGroupRef == order.DwellerGroupRef);
+                    town.DwellerOrderList.Add(order);
+                    ack.DwellerOrderChangeList = new List<DwellerOrderChangeBase> { new DwellerOrderChangeBase { DwellerOrderChangeSet = new DwellerOrderChangeSet { NewOrder = order } } };
+                    return ack;
+                }
+            case DwellerOrderTimeSkipReq skip:
+                {
+                    // The crystals asked pay the wait: the reward is due now.
+                    DwellerOrder order = town.DwellerOrderList.Find(o => o.DwellerGroupRef == skip.DwellerGroupRef);
+                    order.RewardAt = DateTime.Now;
+                    return new DwellerOrderTimeSkipAck
+                    {
+                        Result = DwellerOrderResult.Success,
+                        MoneyChangeList = Money(0, -skip.CostCrystal, 0),
+                        DwellerOrderChangeList = new List<DwellerOrderChangeBase> { new DwellerOrderChangeBase { DwellerOrderChangeSet = new DwellerOrderChangeSet { NewOrder = order } } },
+                    };
+                }
+            case DwellerOrderCollectReq collect:
+                {
+                    // The order's rewards come in (goods to storage, tickets to the ticket list).
+                    DwellerOrder order = town.DwellerOrderList.Find(o => o.DwellerGroupRef == collect.DwellerGroupRef);
+                    town.DwellerOrderList.Remove(order);
+                    DwellerOrderCollectAck ack = new DwellerOrderCollectAck
+                    {
+                        Result = DwellerOrderResult.Success,
+                        SiloChangeList = new List<SiloChangeBase>(),
+                        BarnChangeList = new List<BarnChangeBase>(),
+                        TicketChangeList = new List<TicketChangeBase>(),
+                        DwellerOrderChangeList = new List<DwellerOrderChangeBase> { new DwellerOrderChangeBase { DwellerOrderChangeRemove = new DwellerOrderChangeRemove { DwellerGroupRef = order.DwellerGroupRef } } },
+                    };
+                    foreach (int rewardRef in order.RewardList)
+                    {
+                        Blueprint.DwellerOrderReward reward = tables.DwellerOrderReward[rewardRef];
+                        if (reward.RewardItemType == Blueprint.DwellerOrderRewardType.Ticket)
+                        {
+                            ack.TicketChangeList.Add(Ticket(reward.RewardItemId, reward.Qty));
+                        }
+                        else
+                        {
+                            Store(reward.RewardItemId, reward.Qty, ack.SiloChangeList, ack.BarnChangeList);
+                        }
+                    }
+                    return ack;
+                }
             case EventQuestRemoveReq remove:
                 // The dropped quest leaves the avatar; the client has taken it off its list already.
                 avatar.EventQuestList.RemoveAll(q => q.EventQuestRef == remove.EventQuestRef);
@@ -159,15 +204,8 @@ public static partial class Replies
                     int step = !avatar.MainQuest.Cond1 ? 1 : !avatar.MainQuest.Cond2 ? 2 : 3;
                     int itemRef = step == 1 ? row.Action1Param1 : step == 2 ? row.Action2Param1 : row.Action3Param1;
                     int count = step == 1 ? row.Action1Param2 : step == 2 ? row.Action2Param2 : row.Action3Param2;
-                    MainQuestFixedNpcOrderSupplyAck ack = new MainQuestFixedNpcOrderSupplyAck { Result = MainQuestResult.Ok };
-                    if (tables.Stuff[itemRef].Type == Blueprint.StuffType.Barn)
-                    {
-                        ack.BarnChangeList = new List<BarnChangeBase> { Barn(itemRef, -count) };
-                    }
-                    else
-                    {
-                        ack.SiloChangeList = new List<SiloChangeBase> { Silo(itemRef, -count) };
-                    }
+                    MainQuestFixedNpcOrderSupplyAck ack = new MainQuestFixedNpcOrderSupplyAck { Result = MainQuestResult.Ok, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    Store(itemRef, -count, ack.SiloChangeList, ack.BarnChangeList);
                     ack.MainQuestChangeList = MainQuestStep();
                     return ack;
                 }
@@ -203,6 +241,19 @@ public static partial class Replies
             quest.Value2 = Math.Min(Held(row.Action2Param1), row.Action2Param2);
         }
         return new List<MainQuestChangeBase> { new MainQuestChangeBase { MainQuestChangeSet = new MainQuestChangeSet { NewMainQuest = quest } } };
+    }
+
+    // Adds delta of an item to the silo or the barn, as the stuff's type says, with its change.
+    private static void Store(int itemRef, int delta, List<SiloChangeBase> silo, List<BarnChangeBase> barn)
+    {
+        if (tables.Stuff[itemRef].Type == Blueprint.StuffType.Barn)
+        {
+            barn.Add(Barn(itemRef, delta));
+        }
+        else
+        {
+            silo.Add(Silo(itemRef, delta));
+        }
     }
 
     private static List<BoardOrderChangeBase> BoardOrderChange(BoardOrderItem order)
