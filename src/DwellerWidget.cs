@@ -5,8 +5,9 @@ using QuavaRix.Blueprint;
 /// <summary>
 /// The town's residents; the tab buttons are "Tabs/N/Off/Back". Tabs 1 and 2 list the residents
 /// (all groups, or only the invited ones); a resident not yet invited shows "Locked", and a touch
-/// opens its detail. Tab 3 shows the action slots of the town's capacity ("00", "01", ...; "Owned" while a resident runs in it) and
-/// the invited residents that wait; dragging a waiting one up onto the slots runs its action.
+/// opens its detail. Tab 3 shows the action slots of the town's capacity ("00", "01", ...; "Owned"
+/// while a resident runs in it, a touch stops it) and the invited residents that wait; dragging a
+/// waiting one down onto the slots runs its action.
 /// </summary>
 public class DwellerWidget : PopupBaseType1
 {
@@ -92,7 +93,12 @@ public class DwellerWidget : PopupBaseType1
 		slot.transform.Find("Locked").gameObject.SetActive(dweller == null);
 		slot.transform.Find("Running").gameObject.SetActive(dweller != null && dweller.ActionState == QuavaRix.DwellerActionState.Running);
 		// A touch on the slot opens its detail.
-		EventDelegate click = new EventDelegate(this, "OnClickDweller");
+		SetClick(slot, "OnClickDweller");
+	}
+
+	private void SetClick(GameObject slot, string method)
+	{
+		EventDelegate click = new EventDelegate(this, method);
 		click.parameters[0] = new EventDelegate.Parameter { obj = slot.transform, field = "gameObject" };
 		EventDelegate.Set(slot.GetComponent<UIEventTrigger>().onClick, click);
 	}
@@ -114,6 +120,8 @@ public class DwellerWidget : PopupBaseType1
 			if (owned)
 			{
 				slot.transform.Find("Owned/Face").GetComponent<UITexture>().mainTexture = ResourceHelper.GetDwellerIconTexture(running[i].NpcRef.Name);
+				// A touch on a working resident's slot stops its work.
+				SetClick(slot, "OnClickActionSlot");
 			}
 		}
 		actionGrid.Reposition();
@@ -177,6 +185,16 @@ public class DwellerWidget : PopupBaseType1
 		DwellerDetailWidget detail = ManagerBase<WidgetManager>.Instance.ShowWidget("Dweller Detail Widget") as DwellerDetailWidget;
 		detail.dwellerRef = dwellerRef;
 		detail.myDwellerData = ManagerBase<DataManager>.Instance.GetMyTown().Dwellers.Find(a => a.GroupID == dwellerRef.GroupID);
+	}
+
+	public void OnClickActionSlot(GameObject slot)
+	{
+		if (!IsExpanded() || slotDragging)
+		{
+			return;
+		}
+		DwellerData dweller = ManagerBase<DataManager>.Instance.GetMyTown().Dwellers.FindAll(a => a.ActionState == QuavaRix.DwellerActionState.Running)[int.Parse(slot.name)];
+		NetworkHelper.SendDwellerActionStop(dweller.GroupID, dweller.DwellerRef.ID, null, true);
 	}
 
 	public void OnClickAddActionSlot()

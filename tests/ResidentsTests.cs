@@ -340,4 +340,42 @@ public class ResidentsTests
         Assert.Matches("Info \\[button\\]\n +Order \\[button\\]", shows[5]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AnInvitedResidentIsSetToWorkInASlotAnotherSlotIsAddedAndTheWorkStopped()
+    {
+        const string action = "UI Root/Dweller Widget/Child/Action/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/CallDweller\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+            "frames 30\n" +
+            "click UI Root/Dweller Widget/Child/List/Grid/15003\n" +
+            "frames 30\n" +
+            "click UI Root/Dweller Detail Widget/Child/Invite\n" +
+            "frames 60\n" +
+            "click UI Root/Dweller Detail Widget/Child/Close\n" +
+            "click UI Root/Dweller Widget/Child/Tabs/3/Off/Back\n" +
+            "frames 10\n" +
+            "show\n" +
+            "drag " + action + "Wait/00 " + action + "Slots/00\n" +
+            "frames 150\n" +
+            "click " + action + "Add\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + action + "Slots/00\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The town's one free slot, the farmer waiting.
+        Assert.Matches("Slots\n +00 \\[trigger\\]\n +Wait\n +00\n +BG\n +Face\n +Name \"Farmer\"", shows[1]);
+        // Dragged down onto it, the farmer works there; "+" added a second, free slot.
+        Assert.Matches("Slots\n +00 \\[trigger\\]\n +Owned\n +Face\n +01 \\[trigger\\]\n +Wait\n +Add", shows[2]);
+        Assert.Contains("DwellerActionCapacity=2", game.ServerLog);
+        // A touch on the working farmer's slot stops the work: the farmer waits again.
+        Assert.Matches("Slots\n +00 \\[trigger\\]\n +01 \\[trigger\\]\n +Wait\n +00\n", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

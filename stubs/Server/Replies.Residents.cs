@@ -1,7 +1,8 @@
 // The stand-in server's replies for the residents, quests and orders: a time order when the town
 // asks for one, a main quest's close (its coin and goods rewards, then the next main quest of the
 // table, opened with no step done), a dropped event quest, a resident's order (placed, its wait
-// skipped, its rewards collected). They change the avatar and town kept in memory.
+// skipped, its rewards collected), a resident's work and the work slots. They change the avatar
+// and town kept in memory.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -191,6 +192,18 @@ public static partial class Replies
                     }
                     return ack;
                 }
+            case DwellerActionRunReq run:
+                return new DwellerActionRunAck { Result = DwellerActionResult.Success, DwellerActionChangeList = DwellerAction(run.DwellerGroupRef, DwellerActionState.Running) };
+            case DwellerActionStopReq stop:
+                return new DwellerActionStopAck { Result = DwellerActionResult.Success, DwellerActionChangeList = DwellerAction(stop.DwellerGroupRef, 0) };
+            case DwellerActionCapacityIncreaseReq _:
+                // One more work slot.
+                town.DwellerInfo.DwellerActionCapacity++;
+                return new DwellerActionCapacityIncreaseAck
+                {
+                    Result = DwellerActionResult.Success,
+                    DwellerActionChangeList = new List<DwellerActionChangeBase> { new DwellerActionChangeBase { DwellerActionChangeCapacity = new DwellerActionChangeCapacity { DwellerActionCapacity = town.DwellerInfo.DwellerActionCapacity } } },
+                };
             case EventQuestRemoveReq remove:
                 // The dropped quest leaves the avatar; the client has taken it off its list already.
                 avatar.EventQuestList.RemoveAll(q => q.EventQuestRef == remove.EventQuestRef);
@@ -241,6 +254,13 @@ public static partial class Replies
             quest.Value2 = Math.Min(Held(row.Action2Param1), row.Action2Param2);
         }
         return new List<MainQuestChangeBase> { new MainQuestChangeBase { MainQuestChangeSet = new MainQuestChangeSet { NewMainQuest = quest } } };
+    }
+
+    // A resident set to work (Running) or back home (0).
+    private static List<DwellerActionChangeBase> DwellerAction(int groupRef, DwellerActionState state)
+    {
+        town.DwellerInfo.DwellerList.Find(d => d.DwellerGroupRef == groupRef).ActionState = state;
+        return new List<DwellerActionChangeBase> { new DwellerActionChangeBase { DwellerActionChangeState = new DwellerActionChangeState { DwellerGroupRef = groupRef, ActionState = state } } };
     }
 
     // Adds delta of an item to the silo or the barn, as the stuff's type says, with its change.
