@@ -152,11 +152,11 @@ public class ResidentsTests
             "quit\n");
 
         string[] shows = game.Output.Split("> show");
-        // The farmer is locked, with the two tickets of town.residents.json; invited, one is left.
+        // The farmer is locked, with the five tickets of town.residents.json; invited, four are left.
         Assert.Matches("15003 \\[trigger\\]\n +Face\n +Name \"Farmer\"\n +Locked", shows[1]);
-        Assert.Matches("Count \"2\"\n +Invite \\[button\\]", shows[1]);
-        Assert.Matches("15003 \\[trigger\\]\n +Face\n +Name \"Farmer\"\n +Close", shows[2]);
-        Assert.Matches("Count \"1\"\n +Change \\[button\\]", shows[2]);
+        Assert.Matches("Count \"5\"\n +Invite \\[button\\]", shows[1]);
+        Assert.Matches("15003 \\[trigger\\]\n +Face\n +Name \"Farmer\"\n +15005 \\[trigger\\]", shows[2]);
+        Assert.Matches("Count \"4\"\n +Upgrade \\[button\\]\n +Change \\[button\\]", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -376,6 +376,63 @@ public class ResidentsTests
         Assert.Contains("DwellerActionCapacity=2", game.ServerLog);
         // A touch on the working farmer's slot stops the work: the farmer waits again.
         Assert.Matches("Slots\n +00 \\[trigger\\]\n +01 \\[trigger\\]\n +Wait\n +00\n", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // The call-dweller post's list, the farmer's detail and its invite.
+    const string InviteTheFarmerFromItsDetail =
+        "tap World/Ground/CallDweller\n" +
+        "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+        "frames 30\n" +
+        "click UI Root/Dweller Widget/Child/List/Grid/15003\n" +
+        "frames 30\n" +
+        "click UI Root/Dweller Detail Widget/Child/Invite\n" +
+        "frames 60\n";
+
+    [Fact]
+    public async Task AnInvitedResidentMovesUpAGradeForATicket()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + InviteTheFarmerFromItsDetail +
+            "click UI Root/Dweller Detail Widget/Child/Upgrade\n" +
+            "frames 150\n" +
+            "click UI Root/Dweller Widget/Child/List/Grid/15004\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The farmer of grade A now, the top grade (no Upgrade); three of the five tickets left.
+        string shown = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.Matches("Name \"Farmer\"\n +Grade \"A\"\n +Ticket\n +Icon\n +Count \"3\"\n +Change \\[button\\]\n", shown);
+        Assert.Contains("DwellerChangeRef(DwellerGroupRef=15003 DwellerRef=15004)", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFarmersTicketsAreExchangedTwoForOneForTheBeekeepers()
+    {
+        const string change = "UI Root/Dweller Ticket Change Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + InviteTheFarmerFromItsDetail +
+            "click UI Root/Dweller Detail Widget/Child/Change\n" +
+            "frames 30\n" +
+            "click " + change + "List/Scroll/Grid/15005\n" +
+            "click " + change + "Plus\n" +
+            "click " + change + "Plus\n" +
+            "click " + change + "Plus\n" +
+            "show\n" +
+            "click " + change + "Button-Change\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Four tickets: two beekeeper's tickets, two for each; a third would need two more.
+        Assert.Contains("not clickable: " + change + "Plus", game.Output);
+        Assert.Matches("Left\n +Name \"Farmer\"\n +Count \"0/2\"\n +Right\n +Name \"Beekeeper\"\n +Count \"2\"", shows[1]);
+        // Exchanged: the four farmer's tickets gone, two beekeeper's come.
+        Assert.Contains("TicketRef=15001 DeltaCount=-4), TicketItemChangeCount(TicketRef=15002 DeltaCount=2)", game.ServerLog);
+        Assert.Matches("Left\n +Name \"Farmer\"\n +Count \"0/2\"\n +Right\n +Name \"Beekeeper\"\n +Count\n", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -1,8 +1,8 @@
 // The stand-in server's replies for the residents, quests and orders: a time order when the town
 // asks for one, a main quest's close (its coin and goods rewards, then the next main quest of the
 // table, opened with no step done), a dropped event quest, a resident's order (placed, its wait
-// skipped, its rewards collected), a resident's work and the work slots. They change the avatar
-// and town kept in memory.
+// skipped, its rewards collected), a resident's work and the work slots, its grade, the ticket
+// exchange. They change the avatar and town kept in memory.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -89,6 +89,28 @@ public static partial class Replies
                         Result = DwellerResult.Success,
                         TicketChangeList = new List<TicketChangeBase> { Ticket(row.TicketID, -1) },
                         DwellerChangeList = new List<DwellerChangeBase> { new DwellerChangeBase { DwellerChangeAdd = new DwellerChangeAdd { NewDweller = dweller } } },
+                    };
+                }
+            case DwellerUpgradeReq upgrade:
+                {
+                    // The resident moves up to the asked grade for one of its tickets.
+                    Dweller dweller = town.DwellerInfo.DwellerList.Find(d => d.DwellerGroupRef == upgrade.DwellerGroupRef);
+                    dweller.DwellerRef = upgrade.DwellerRef;
+                    return new DwellerUpgradeAck
+                    {
+                        Result = DwellerResult.Success,
+                        TicketChangeList = new List<TicketChangeBase> { Ticket(tables.Dweller[upgrade.DwellerRef].TicketID, -1) },
+                        DwellerChangeList = new List<DwellerChangeBase> { new DwellerChangeBase { DwellerChangeRef = new DwellerChangeRef { DwellerGroupRef = dweller.DwellerGroupRef, DwellerRef = dweller.DwellerRef } } },
+                    };
+                }
+            case DwellerTicketExchangeReq exchange:
+                {
+                    // The source tickets go, one target ticket for each ratio of them.
+                    int ratio = int.Parse(tables.Constant[Blueprint.ConstantType.DwellerTicketExchangeRatio].Value);
+                    return new DwellerTicketExchangeAck
+                    {
+                        Result = DwellerResult.Success,
+                        TicketChangeList = new List<TicketChangeBase> { Ticket(exchange.SourceTicketRef, -exchange.SourceTicketCount), Ticket(exchange.TargetTicketRef, exchange.SourceTicketCount / ratio) },
                     };
                 }
             case AchievementRewardCollectReq collect:
