@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -9,11 +10,14 @@ public class CallDweller : MonoBehaviour
 {
 	public const string LocatorWidgetID = "CallDweller Locator Widget";
 
-	void Start()
+	IEnumerator Start()
 	{
 		// A tapped post is selected like other world objects: its identity and its action.
 		GOHelper.GetComponent<Identity>(gameObject);
 		GOHelper.GetComponent<CallDwellerActionSelect>(gameObject);
+		// Whose town this is is known once the town is set up, after the scene's objects start.
+		while (!GameManager.IsTownConfigured())
+			yield return null;
 		if (ManagerBase<DataManager>.Instance.IsInMyTown())
 			GOHelper.GetComponent<WidgetHolder>(gameObject).Show(LocatorWidgetID);
 	}

@@ -85,7 +85,7 @@ public class DialogManager : ManagerBase<DialogManager>, IUpdatable
 	}
 
 	/// <summary>
-	/// Puts the talking tree on the scene's "TalkTree" spawn point, once per town.
+	/// Puts the talking tree on the scene's "TalkTree" spawn point, once per town, with its locator.
 	/// </summary>
 	public void SpawnSystemTalk()
 	{
@@ -100,5 +100,8 @@ public class DialogManager : ManagerBase<DialogManager>, IUpdatable
 		systemTalk.transform.rotation = Quaternion.Euler(0f, angle, 0f);
 		GOHelper.GetComponent<Identity>(systemTalk).instanceID = new InstanceID(IdentifierType.Talktree, 1);
 		GOHelper.GetComponent<Talk>(systemTalk);
+		// In the player's own town its locator marks it while it is off the screen.
+		if (ManagerBase<DataManager>.Instance.IsInMyTown())
+			GOHelper.GetComponent<WidgetHolder>(systemTalk).Show("TalkTree Locator Widget");
 	}
 }

@@ -435,4 +435,44 @@ public class ResidentsTests
         Assert.Matches("Left\n +Name \"Farmer\"\n +Count \"0/2\"\n +Right\n +Name \"Beekeeper\"\n +Count\n", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task OffTheScreenThePostAndTheTalkingTreeShowLocatorsThatBringTheCameraBack()
+    {
+        PlayerSession post = await PlayerSession.Play(
+            "frames 300\n" +
+            "drag World/Ground/CallDweller World/Ground/FameStatue\n" +
+            "frames 30\n" +
+            "tap World/Ground/CallDweller\n" +
+            "show\n" +
+            "click UI Root/CallDweller Locator Widget\n" +
+            "frames 100\n" +
+            "tap World/Ground/CallDweller\n" +
+            "show\n" +
+            "quit\n");
+        PlayerSession tree = await PlayerSession.Play(
+            "frames 300\n" +
+            "drag World/Ground/FameStatue World/Ground/CallDweller\n" +
+            "frames 10\n" +
+            "drag World/Ground/FameStatue World/Ground/CallDweller\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/TalkTree Locator Widget\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        // The camera dragged away from the post: its marker shows; a touch on it brings the post
+        // back on the screen, where a tap selects it.
+        string[] shows = post.Output.Split("> show");
+        Assert.Contains("CallDweller is off the screen", shows[0]);
+        Assert.Contains("  CallDweller Locator Widget\n    Child\n      BG\n", shows[1]);
+        Assert.Contains("CallDwellerSelect [button]", shows[2]);
+        Assert.DoesNotContain("  CallDweller Locator Widget\n    Child\n", shows[2]);
+        // The same for the talking tree.
+        shows = tree.Output.Split("> show");
+        Assert.Contains("  TalkTree Locator Widget\n    Child\n      BG\n", shows[1]);
+        Assert.Contains("  TalkTree Locator Widget\n  CallDweller Locator Widget\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", post.Log + tree.Log);
+    }
 }

@@ -292,6 +292,8 @@ public static class Scenes
         ground.gacha = Touchable("Gacha", go, -10, -6, small, typeof(Gacha), typeof(CueBirdNest), typeof(GachaActionSelect)).GetComponent<Gacha>();
         Obj("NestSocket", ground.gacha.gameObject);
         ground.callDweller = Touchable("CallDweller", go, 3, -8, small, typeof(CallDweller)).GetComponent<CallDweller>();
+        // Its model tells its locator whether it is on the screen.
+        ground.callDweller.transform.Find("Model").gameObject.AddComponent<TraitVisibility>();
         // The statue's model is its first child, replaced as the fame rank changes.
         ground.fameStatue = Touchable("FameStatue", go, 0, 12, small, typeof(FameStatue)).GetComponent<FameStatue>();
         // The station (also the spawn point "TrainStation") lays its child "Railroad" at a level.
