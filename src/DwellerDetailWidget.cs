@@ -3,9 +3,9 @@ using QuavaRix.Blueprint;
 
 /// <summary>
 /// One resident: face, name, grade and the tickets it takes. A resident not yet in the town
-/// shows "Invite" (one ticket); an invited one shows "Upgrade" to the next grade of its group and
-/// "Change" for the ticket exchange. The view follows the town's residents while open, so it
-/// switches from invite to upgrade when the invite arrives.
+/// shows "Invite" (one ticket); an invited one shows "Upgrade" to the next grade of its group,
+/// "Change" for the ticket exchange and its missions' icon. The view follows the town's residents
+/// while open, so it switches from invite to upgrade when the invite arrives.
 /// </summary>
 public class DwellerDetailWidget : PopupBaseType1
 {
@@ -34,6 +34,12 @@ public class DwellerDetailWidget : PopupBaseType1
 		viewTransform.Find("Invite").GetComponent<TButtonEnabler>().enableButton = ticketCount > 0;
 		viewTransform.Find("Upgrade").gameObject.SetActive(myDwellerData != null && nextGrade != null);
 		viewTransform.Find("Change").gameObject.SetActive(myDwellerData != null);
+		// An invited resident's missions: a touch opens them.
+		viewTransform.Find("Mission").gameObject.SetActive(myDwellerData != null);
+		if (myDwellerData != null)
+		{
+			viewTransform.Find("Mission").GetComponent<DwellerMissionIconSlot>().UpdateView(null, dwellerRef);
+		}
 	}
 
 	protected override void OnUpdateState()

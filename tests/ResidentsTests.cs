@@ -475,4 +475,40 @@ public class ResidentsTests
         Assert.Contains("  TalkTree Locator Widget\n  CallDweller Locator Widget\n", shows[2]);
         Assert.DoesNotContain("[Exception]", post.Log + tree.Log);
     }
+
+    [Fact]
+    public async Task AResidentsMissionBoxIsFilledWithTwoWheatAndItsHatClaimed()
+    {
+        const string mission = "UI Root/Dweller Mission Widget/Child/Missions/Grid/Dweller Mission Slot(Clone)/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + InviteTheFarmerFromItsDetail +
+            "click UI Root/Dweller Detail Widget/Child/Mission\n" +
+            "frames 30\n" +
+            "click " + mission + "Slots/Grid/1\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Dweller Supply Widget/Child/Buttons/2/Button/BG\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click UI Root/Dweller Supply Widget/Child/Close\n" +
+            "frames 30\n" +
+            "click " + mission + "On/Reward/Button\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The flour box is in, the wheat box wants two (five held); the reward not yet claimable.
+        Assert.Matches("1 \\[button\\]\n +Frame\n +Open\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/2\"\n +2 \\[button\\]\n +Frame\n +Close\n", shows[1]);
+        Assert.Matches("Item\n +Icon\n +Count \"5\"\n +Gage\n +Value \"0/2\"", shows[1]);
+        Assert.DoesNotContain("Button [button]", shows[1].Substring(0, shows[1].IndexOf("Slots")));
+        // Two wheat handed in: the gauge is full, the box closed, the reward's button lit.
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
+        Assert.Matches("Gage\n +Value \"2/2\"\n +Complete\n", shows[2]);
+        Assert.Matches("On\n +Reward\n +Grade\n +Button \\[button\\]", shows[2]);
+        // Claimed: the straw hat comes into the bag, the mission is done.
+        Assert.Contains("ClothBagChangeItemCount(EquipmentRef=15001 DeltaItemCount=1)", game.ServerLog);
+        Assert.Matches("Dweller Mission Slot\\(Clone\\)\n +Off\n", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -2,7 +2,7 @@
 // asks for one, a main quest's close (its coin and goods rewards, then the next main quest of the
 // table, opened with no step done), a dropped event quest, a resident's order (placed, its wait
 // skipped, its rewards collected), a resident's work and the work slots, its grade, the ticket
-// exchange. They change the avatar and town kept in memory.
+// exchange, its mission's boxes and reward. They change the avatar and town kept in memory.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -226,6 +226,30 @@ public static partial class Replies
                     Result = DwellerActionResult.Success,
                     DwellerActionChangeList = new List<DwellerActionChangeBase> { new DwellerActionChangeBase { DwellerActionChangeCapacity = new DwellerActionChangeCapacity { DwellerActionCapacity = town.DwellerInfo.DwellerActionCapacity } } },
                 };
+            case DwellerMissionBoxSupplyReq supply:
+                {
+                    // The goods leave storage into the box; a full box closes.
+                    DwellerMission mission = town.DwellerMissionList.Find(m => m.MissionNo == supply.MissionNo);
+                    DwellerMissionBox box = mission.MissionBoxList.Find(b => b.BoxNo == supply.BoxNo);
+                    box.RemainCount -= supply.Count;
+                    box.BoxState = box.RemainCount <= 0 ? MissionBoxState.Closed : box.BoxState;
+                    DwellerMissionBoxSupplyAck ack = new DwellerMissionBoxSupplyAck { Result = DwellerMissionResult.Success, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    Store(box.ItemRef, -supply.Count, ack.SiloChangeList, ack.BarnChangeList);
+                    ack.DwellerMissionChangeList = DwellerMissionChange(mission);
+                    return ack;
+                }
+            case DwellerMissionCloseReq close:
+                {
+                    // The mission's equipment comes into the bag; the mission is done.
+                    DwellerMission mission = town.DwellerMissionList.Find(m => m.MissionNo == close.MissionNo);
+                    mission.State = MissionState.Closed;
+                    return new DwellerMissionCloseAck
+                    {
+                        Result = DwellerMissionResult.Success,
+                        ClothBagChangeList = new List<ClothBagChangeBase> { ClothBagItem(tables.DwellerMission[mission.MissionRef].EquipmentReward, 1) },
+                        DwellerMissionChangeList = DwellerMissionChange(mission),
+                    };
+                }
             case EventQuestRemoveReq remove:
                 // The dropped quest leaves the avatar; the client has taken it off its list already.
                 avatar.EventQuestList.RemoveAll(q => q.EventQuestRef == remove.EventQuestRef);
@@ -283,6 +307,11 @@ public static partial class Replies
     {
         town.DwellerInfo.DwellerList.Find(d => d.DwellerGroupRef == groupRef).ActionState = state;
         return new List<DwellerActionChangeBase> { new DwellerActionChangeBase { DwellerActionChangeState = new DwellerActionChangeState { DwellerGroupRef = groupRef, ActionState = state } } };
+    }
+
+    private static List<DwellerMissionChangeBase> DwellerMissionChange(DwellerMission mission)
+    {
+        return new List<DwellerMissionChangeBase> { new DwellerMissionChangeBase { DwellerMissionChangeState = new DwellerMissionChangeState { MissionNo = mission.MissionNo, State = mission.State, MissionBoxList = mission.MissionBoxList } } };
     }
 
     // Adds delta of an item to the silo or the barn, as the stuff's type says, with its change.
