@@ -172,7 +172,7 @@ public static partial class Replies
                     town.DwellerOrderList = town.DwellerOrderList ?? new List<DwellerOrder>();
                     town.DwellerOrderList.RemoveAll(o => o.DwellerGroupRef == order.DwellerGroupRef);
                     town.DwellerOrderList.Add(order);
-                    ack.DwellerOrderChangeList = new List<DwellerOrderChangeBase> { new DwellerOrderChangeBase { DwellerOrderChangeSet = new DwellerOrderChangeSet { NewOrder = order } } };
+                    ack.DwellerOrderChangeList = DwellerOrderChange(order);
                     return ack;
                 }
             case DwellerOrderTimeSkipReq skip:
@@ -184,7 +184,7 @@ public static partial class Replies
                     {
                         Result = DwellerOrderResult.Success,
                         MoneyChangeList = Money(0, -skip.CostCrystal, 0),
-                        DwellerOrderChangeList = new List<DwellerOrderChangeBase> { new DwellerOrderChangeBase { DwellerOrderChangeSet = new DwellerOrderChangeSet { NewOrder = order } } },
+                        DwellerOrderChangeList = DwellerOrderChange(order),
                     };
                 }
             case DwellerOrderCollectReq collect:
@@ -307,6 +307,11 @@ public static partial class Replies
     {
         town.DwellerInfo.DwellerList.Find(d => d.DwellerGroupRef == groupRef).ActionState = state;
         return new List<DwellerActionChangeBase> { new DwellerActionChangeBase { DwellerActionChangeState = new DwellerActionChangeState { DwellerGroupRef = groupRef, ActionState = state } } };
+    }
+
+    private static List<DwellerOrderChangeBase> DwellerOrderChange(DwellerOrder order)
+    {
+        return new List<DwellerOrderChangeBase> { new DwellerOrderChangeBase { DwellerOrderChangeSet = new DwellerOrderChangeSet { NewOrder = order } } };
     }
 
     private static List<DwellerMissionChangeBase> DwellerMissionChange(DwellerMission mission)
