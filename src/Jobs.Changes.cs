@@ -1219,7 +1219,7 @@ public static partial class Jobs
     }
 
     /// <summary>
-    /// Puts the dwellers whose action is running out in the town (the others wait at home).
+    /// Puts the dwellers whose action is running out in the town, walking (the others wait at home).
     /// </summary>
     public static IEnumerator SpawnActiveDwellers()
     {
@@ -1227,9 +1227,7 @@ public static partial class Jobs
         {
             if (dweller.ActionState != DwellerActionState.Running)
                 continue;
-            NpcData data = NPCManager.Instance.GetData(new InstanceID(IdentifierType.Npc, dweller.NpcRef.ID));
-            if (data != null && data.spawnLoc != null)
-                NPCManager.Instance.Spawn(data);
+            AgentManager.Instance.ChangeState(new InstanceID(IdentifierType.Npc, dweller.NpcRef.ID), NTAgentStateOutdoorFixed.Walk);
         }
         yield break;
     }

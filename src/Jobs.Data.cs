@@ -586,6 +586,12 @@ public static partial class Jobs
                 {
                     dweller.ActionState = change.DwellerActionChangeState.ActionState;
                     dweller.isRequestLock = false;
+                    // At work the resident walks the town; stopped, it goes home.
+                    AgentData agent = AgentManager.Instance.GetAgent(new InstanceID(IdentifierType.Npc, dweller.NpcRef.ID));
+                    if (dweller.ActionState == DwellerActionState.Running)
+                        AgentManager.Instance.ChangeState(agent.agentID, NTAgentStateOutdoorFixed.Walk);
+                    else
+                        AgentManager.Instance.Despawn(agent);
                 }
             }
         }

@@ -371,11 +371,15 @@ public class ResidentsTests
         string[] shows = game.Output.Split("> show");
         // The town's one free slot, the farmer waiting.
         Assert.Matches("Slots\n +00 \\[trigger\\]\n +Wait\n +00\n +BG\n +Face\n +Name \"Farmer\"", shows[1]);
-        // Dragged down onto it, the farmer works there; "+" added a second, free slot.
+        // Dragged down onto it, the farmer works there, walking in the town; "+" added a second,
+        // free slot.
         Assert.Matches("Slots\n +00 \\[trigger\\]\n +Owned\n +Face\n +01 \\[trigger\\]\n +Wait\n +Add", shows[2]);
+        Assert.DoesNotContain("\nFarmer", shows[1]);
+        Assert.Matches("\nFarmer( \\[tap\\])?\n  Shadow\n", shows[2]);
         Assert.Contains("DwellerActionCapacity=2", game.ServerLog);
-        // A touch on the working farmer's slot stops the work: the farmer waits again.
+        // A touch on the working farmer's slot stops the work: the farmer waits again, at home.
         Assert.Matches("Slots\n +00 \\[trigger\\]\n +01 \\[trigger\\]\n +Wait\n +00\n", shows[3]);
+        Assert.DoesNotContain("\nFarmer", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
