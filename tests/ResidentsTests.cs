@@ -152,11 +152,11 @@ public class ResidentsTests
             "quit\n");
 
         string[] shows = game.Output.Split("> show");
-        // The farmer is locked, with the two tickets of town.residents.json; invited, one is left.
+        // The farmer is locked, with the five tickets of town.residents.json; invited, four are left.
         Assert.Matches("15003 \\[trigger\\]\n +Face\n +Name \"Farmer\"\n +Locked", shows[1]);
-        Assert.Matches("Count \"2\"\n +Invite \\[button\\]", shows[1]);
-        Assert.Matches("15003 \\[trigger\\]\n +Face\n +Name \"Farmer\"\n +Close", shows[2]);
-        Assert.Matches("Count \"1\"\n +Change \\[button\\]", shows[2]);
+        Assert.Matches("Count \"5\"\n +Invite \\[button\\]", shows[1]);
+        Assert.Matches("15003 \\[trigger\\]\n +Face\n +Name \"Farmer\"\n +15005 \\[trigger\\]", shows[2]);
+        Assert.Matches("Count \"4\"\n +Upgrade \\[button\\]\n +Change \\[button\\]", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -226,9 +226,125 @@ public class ResidentsTests
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
+    // The farmer invited at the call-dweller post, back in the town.
+    const string InviteTheFarmer =
+        "tap World/Ground/CallDweller\n" +
+        "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+        "frames 30\n" +
+        "click UI Root/Dweller Widget/Child/List/Grid/15003\n" +
+        "frames 30\n" +
+        "click UI Root/Dweller Detail Widget/Child/Invite\n" +
+        "frames 60\n" +
+        "click UI Root/Dweller Detail Widget/Child/Close\n" +
+        "click UI Root/Dweller Widget/Child/Close\n" +
+        "frames 30\n";
+
     [Fact]
     public async Task TheQuestListsSpecialtySlotListsTheInvitedResidentReadyToOrder()
     {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + InviteTheFarmer +
+            "click " + Slots + "0/Icon\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        string shown = game.Output.Substring(game.Output.IndexOf("  Dweller Order Widget"));
+        Assert.Matches("15003\n +Face\n +Name \"Farmer\"\n +Owned\n +B\n +Info \\[button\\]\n +Order \\[button\\]", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AnEventQuestsStepsShowTheirCountsItsShortcutFindsTheFieldAndItIsDropped()
+    {
+        const string info = "UI Root/Quest Info Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Slots + "15201/Icon\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + info + "Actions/Grid/1/ShortCut\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + Slots + "15201/Icon\n" +
+            "frames 30\n" +
+            "click " + info + "Reward/Drop\n" +
+            "click UI Root/Question Widget/Child/Buttons/Yes\n" +
+            "frames 200\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The mayor offers the other event quest (its cue "!"); the baker's wants 9 wheat, 5 held.
+        Assert.Matches("\nMayor \\[tap\\]\n  Shadow\n  Bones\n  _Exclam\n", shows[1]);
+        Assert.Matches("Text \"Bring 9 Wheat.\"\n +Count \"5/9\"\n +ShortCut \\[button\\]", shows[1]);
+        Assert.Matches("Fame\n +Icon\n +Value \"3\"\n +Drop \\[button\\]", shows[1]);
+        // The shortcut closes the steps and selects a wheat field, the camera on it.
+        Assert.Matches("  Quest Info Widget\n  Target Action Widget\n(.*\n)+?.*FarmHarvest \\[button\\]", shows[2]);
+        Assert.Contains("\nMayor\n", shows[2]);
+        // Dropped: the slot is gone and the baker has run off.
+        Assert.Contains("EventQuestRemoveReq -> EventQuestRemoveAck Result=Ok", game.ServerLog);
+        Assert.DoesNotContain("15201", shows[3]);
+        Assert.DoesNotContain("\nBaker", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AResidentsOrderTakesTwoFlourItsWaitIsSkippedAndItsRewardsCollected()
+    {
+        const string row = "UI Root/Dweller Order Widget/Child/ScrollView/Grid/15003/";
+        const string supply = "UI Root/Dweller Order Supply Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + InviteTheFarmer +
+            "click " + Slots + "0/Icon\n" +
+            "frames 60\n" +
+            "click " + row + "Order\n" +
+            "frames 30\n" +
+            "show\n" +
+            "drag " + supply + "T/Scroll/Grid/00 " + supply + "B/Grid/1\n" +
+            "drag " + supply + "T/Scroll/Grid/00 " + supply + "B/Grid/2\n" +
+            "frames 10\n" +
+            "show\n" +
+            "click " + supply + "Button\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + row + "Skip\n" +
+            "frames 150\n" +
+            "click " + row + "Reward\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click " + supply + "Button\n" +
+            "frames 150\n" +
+            "click UI Root/Dweller Order Widget/Child/Reward\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Nothing ordered yet: the order button is off; the barn's three flour, no honey.
+        Assert.Matches("Storage \"3\"\n(.*\n)+? +Storage \"0\"\n", shows[1]);
+        Assert.Contains("Button [button, disabled]", shows[1]);
+        // Two flour dragged down into the farmer's two order cells; the third is locked.
+        Assert.Matches("Storage \"1\"\n(.*\n)+? +1 \\[trigger\\]\n +On\n +Item\n +Icon\n +Count \"1\"\n +2 \\[trigger\\]\n +On\n +Item\n", shows[2]);
+        Assert.Contains("Label \"Grade A\"\n      Button [button]\n", shows[2]);
+        // Ordered: the flour left the barn, the row waits with its crystal skip.
+        Assert.Contains("BarnItemRef=15001 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=15001 DeltaItemCount=-1)", game.ServerLog);
+        Assert.Matches("Skip \\[button\\]\n +Qty \"\\d+\"\n +Timer\n +Label \"\\d+m\"", shows[3]);
+        // Skipped for crystals: the rewards (3 wheat, a ticket) wait to be collected, and come in.
+        Assert.Contains("DeltaCrystal=-", game.ServerLog);
+        Assert.Matches("1 \\[trigger\\]\n +On\n +Item\n +Icon\n +Count \"3\"\n(.*\n)+? +LabelR \"Collect\"", shows[4]);
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=3", game.ServerLog);
+        Assert.Contains("TicketRef=15001 DeltaCount=1", game.ServerLog);
+        // The reward list: the grade B rewards and the grade A one.
+        Assert.Matches("Order rewards\"\n(.*\n)+? +B\n +Scroll\n +Grid\n +Cell 0 \\[trigger\\]\n(.*\n){3} +Cell 1(.*\n)+? +A\n", shows[5]);
+        Assert.Matches("Info \\[button\\]\n +Order \\[button\\]", shows[5]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AnInvitedResidentIsSetToWorkInASlotAnotherSlotIsAddedAndTheWorkStopped()
+    {
+        const string action = "UI Root/Dweller Widget/Child/Action/";
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "tap World/Ground/CallDweller\n" +
@@ -239,15 +355,164 @@ public class ResidentsTests
             "click UI Root/Dweller Detail Widget/Child/Invite\n" +
             "frames 60\n" +
             "click UI Root/Dweller Detail Widget/Child/Close\n" +
-            "click UI Root/Dweller Widget/Child/Close\n" +
-            "frames 30\n" +
-            "click " + Slots + "0/Icon\n" +
-            "frames 60\n" +
+            "click UI Root/Dweller Widget/Child/Tabs/3/Off/Back\n" +
+            "frames 10\n" +
+            "show\n" +
+            "drag " + action + "Wait/00 " + action + "Slots/00\n" +
+            "frames 150\n" +
+            "click " + action + "Add\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + action + "Slots/00\n" +
+            "frames 150\n" +
             "show\n" +
             "quit\n");
 
-        string shown = game.Output.Substring(game.Output.IndexOf("  Dweller Order Widget"));
-        Assert.Matches("15003\n +Face\n +Name \"Farmer\"\n +Owned\n +B\n +Info \\[button\\]\n +Order \\[button\\]", shown);
+        string[] shows = game.Output.Split("> show");
+        // The town's one free slot, the farmer waiting.
+        Assert.Matches("Slots\n +00 \\[trigger\\]\n +Wait\n +00\n +BG\n +Face\n +Name \"Farmer\"", shows[1]);
+        // Dragged down onto it, the farmer works there, walking in the town; "+" added a second,
+        // free slot.
+        Assert.Matches("Slots\n +00 \\[trigger\\]\n +Owned\n +Face\n +01 \\[trigger\\]\n +Wait\n +Add", shows[2]);
+        Assert.DoesNotContain("\nFarmer", shows[1]);
+        Assert.Matches("\nFarmer( \\[tap\\])?\n  Shadow\n", shows[2]);
+        Assert.Contains("DwellerActionCapacity=2", game.ServerLog);
+        // A touch on the working farmer's slot stops the work: the farmer waits again, at home.
+        Assert.Matches("Slots\n +00 \\[trigger\\]\n +01 \\[trigger\\]\n +Wait\n +00\n", shows[3]);
+        Assert.DoesNotContain("\nFarmer", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // The call-dweller post's list, the farmer's detail and its invite.
+    const string InviteTheFarmerFromItsDetail =
+        "tap World/Ground/CallDweller\n" +
+        "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+        "frames 30\n" +
+        "click UI Root/Dweller Widget/Child/List/Grid/15003\n" +
+        "frames 30\n" +
+        "click UI Root/Dweller Detail Widget/Child/Invite\n" +
+        "frames 60\n";
+
+    [Fact]
+    public async Task AnInvitedResidentMovesUpAGradeForATicket()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + InviteTheFarmerFromItsDetail +
+            "click UI Root/Dweller Detail Widget/Child/Upgrade\n" +
+            "frames 150\n" +
+            "click UI Root/Dweller Widget/Child/List/Grid/15004\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // The farmer of grade A now, the top grade (no Upgrade); three of the five tickets left.
+        string shown = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.Matches("Name \"Farmer\"\n +Grade \"A\"\n +Ticket\n +Icon\n +Count \"3\"\n +Change \\[button\\]\n", shown);
+        Assert.Contains("DwellerChangeRef(DwellerGroupRef=15003 DwellerRef=15004)", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFarmersTicketsAreExchangedTwoForOneForTheBeekeepers()
+    {
+        const string change = "UI Root/Dweller Ticket Change Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + InviteTheFarmerFromItsDetail +
+            "click UI Root/Dweller Detail Widget/Child/Change\n" +
+            "frames 30\n" +
+            "click " + change + "List/Scroll/Grid/15005\n" +
+            "click " + change + "Plus\n" +
+            "click " + change + "Plus\n" +
+            "click " + change + "Plus\n" +
+            "show\n" +
+            "click " + change + "Button-Change\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Four tickets: two beekeeper's tickets, two for each; a third would need two more.
+        Assert.Contains("not clickable: " + change + "Plus", game.Output);
+        Assert.Matches("Left\n +Name \"Farmer\"\n +Count \"0/2\"\n +Right\n +Name \"Beekeeper\"\n +Count \"2\"", shows[1]);
+        // Exchanged: the four farmer's tickets gone, two beekeeper's come.
+        Assert.Contains("TicketRef=15001 DeltaCount=-4), TicketItemChangeCount(TicketRef=15002 DeltaCount=2)", game.ServerLog);
+        Assert.Matches("Left\n +Name \"Farmer\"\n +Count \"0/2\"\n +Right\n +Name \"Beekeeper\"\n +Count\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task OffTheScreenThePostAndTheTalkingTreeShowLocatorsThatBringTheCameraBack()
+    {
+        PlayerSession post = await PlayerSession.Play(
+            "frames 300\n" +
+            "drag World/Ground/CallDweller World/Ground/FameStatue\n" +
+            "frames 30\n" +
+            "tap World/Ground/CallDweller\n" +
+            "show\n" +
+            "click UI Root/CallDweller Locator Widget\n" +
+            "frames 100\n" +
+            "tap World/Ground/CallDweller\n" +
+            "show\n" +
+            "quit\n");
+        PlayerSession tree = await PlayerSession.Play(
+            "frames 300\n" +
+            "drag World/Ground/FameStatue World/Ground/CallDweller\n" +
+            "frames 10\n" +
+            "drag World/Ground/FameStatue World/Ground/CallDweller\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/TalkTree Locator Widget\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        // The camera dragged away from the post: its marker shows; a touch on it brings the post
+        // back on the screen, where a tap selects it.
+        string[] shows = post.Output.Split("> show");
+        Assert.Contains("CallDweller is off the screen", shows[0]);
+        Assert.Contains("  CallDweller Locator Widget\n    Child\n      BG\n", shows[1]);
+        Assert.Contains("CallDwellerSelect [button]", shows[2]);
+        Assert.DoesNotContain("  CallDweller Locator Widget\n    Child\n", shows[2]);
+        // The same for the talking tree.
+        shows = tree.Output.Split("> show");
+        Assert.Contains("  TalkTree Locator Widget\n    Child\n      BG\n", shows[1]);
+        Assert.Contains("  TalkTree Locator Widget\n  CallDweller Locator Widget\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", post.Log + tree.Log);
+    }
+
+    [Fact]
+    public async Task AResidentsMissionBoxIsFilledWithTwoWheatAndItsHatClaimed()
+    {
+        const string mission = "UI Root/Dweller Mission Widget/Child/Missions/Grid/Dweller Mission Slot(Clone)/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + InviteTheFarmerFromItsDetail +
+            "click UI Root/Dweller Detail Widget/Child/Mission\n" +
+            "frames 30\n" +
+            "click " + mission + "Slots/Grid/1\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Dweller Supply Widget/Child/Buttons/2/Button/BG\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click UI Root/Dweller Supply Widget/Child/Close\n" +
+            "frames 30\n" +
+            "click " + mission + "On/Reward/Button\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The flour box is in, the wheat box wants two (five held); the reward not yet claimable.
+        Assert.Matches("1 \\[button\\]\n +Frame\n +Open\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/2\"\n +2 \\[button\\]\n +Frame\n +Close\n", shows[1]);
+        Assert.Matches("Item\n +Icon\n +Count \"5\"\n +Gage\n +Value \"0/2\"", shows[1]);
+        Assert.DoesNotContain("Button [button]", shows[1].Substring(0, shows[1].IndexOf("Slots")));
+        // Two wheat handed in: the gauge is full, the box closed, the reward's button lit.
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
+        Assert.Matches("Gage\n +Value \"2/2\"\n +Complete\n", shows[2]);
+        Assert.Matches("On\n +Reward\n +Grade\n +Button \\[button\\]", shows[2]);
+        // Claimed: the straw hat comes into the bag, the mission is done.
+        Assert.Contains("ClothBagChangeItemCount(EquipmentRef=15001 DeltaItemCount=1)", game.ServerLog);
+        Assert.Matches("Dweller Mission Slot\\(Clone\\)\n +Off\n", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

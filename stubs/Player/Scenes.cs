@@ -212,6 +212,8 @@ public static class Scenes
         // The quest givers of the residents' part, the mayor (15001) and the baker (15002).
         Place("0", Obj("fixed_15001", waypoints), 6, 6);
         Place("0", Obj("fixed_15002", waypoints), -6, 6);
+        // The farmer resident (15003) walks beside its spot while at work.
+        Place("0", Obj("fixed_15003", waypoints), 0, -4);
         // A spawn point that DialogManager looks for by name (the train station is another).
         Place("TalkTree", world, 2, 10);
 
@@ -292,6 +294,8 @@ public static class Scenes
         ground.gacha = Touchable("Gacha", go, -10, -6, small, typeof(Gacha), typeof(CueBirdNest), typeof(GachaActionSelect)).GetComponent<Gacha>();
         Obj("NestSocket", ground.gacha.gameObject);
         ground.callDweller = Touchable("CallDweller", go, 3, -8, small, typeof(CallDweller)).GetComponent<CallDweller>();
+        // Its model tells its locator whether it is on the screen.
+        ground.callDweller.transform.Find("Model").gameObject.AddComponent<TraitVisibility>();
         // The statue's model is its first child, replaced as the fame rank changes.
         ground.fameStatue = Touchable("FameStatue", go, 0, 12, small, typeof(FameStatue)).GetComponent<FameStatue>();
         // The station (also the spawn point "TrainStation") lays its child "Railroad" at a level.

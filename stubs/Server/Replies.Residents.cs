@@ -1,6 +1,8 @@
 // The stand-in server's replies for the residents, quests and orders: a time order when the town
-// asks for one, and a main quest's close (its coin and goods rewards, then the next main quest of
-// the table, opened with no step done). They change the avatar kept in memory.
+// asks for one, a main quest's close (its coin and goods rewards, then the next main quest of the
+// table, opened with no step done), a dropped event quest, a resident's order (placed, its wait
+// skipped, its rewards collected), a resident's work and the work slots, its grade, the ticket
+// exchange, its mission's boxes and reward. They change the avatar and town kept in memory.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -65,15 +67,8 @@ public static partial class Replies
                     TimeOrderBox box = avatar.TimeOrder.BoxList.Find(b => b.BoxNo == supply.BoxNo);
                     Blueprint.Stuff stuff = tables.Stuff[box.ItemRef];
                     box.BoxState = TimeOrderBoxState.Closed;
-                    TimeOrderSupplyAck ack = new TimeOrderSupplyAck { Result = TimeOrderResult.Success, MoneyChangeList = Money(stuff.TimeOrderCoin * box.ItemCount, 0, 0), TimeOrderChangeList = TimeOrderChange() };
-                    if (stuff.Type == Blueprint.StuffType.Barn)
-                    {
-                        ack.BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) };
-                    }
-                    else
-                    {
-                        ack.SiloChangeList = new List<SiloChangeBase> { Silo(box.ItemRef, -box.ItemCount) };
-                    }
+                    TimeOrderSupplyAck ack = new TimeOrderSupplyAck { Result = TimeOrderResult.Success, MoneyChangeList = Money(stuff.TimeOrderCoin * box.ItemCount, 0, 0), TimeOrderChangeList = TimeOrderChange(), SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    Store(box.ItemRef, -box.ItemCount, ack.SiloChangeList, ack.BarnChangeList);
                     return ack;
                 }
             case TimeOrderCloseReq _:
@@ -96,6 +91,28 @@ public static partial class Replies
                         DwellerChangeList = new List<DwellerChangeBase> { new DwellerChangeBase { DwellerChangeAdd = new DwellerChangeAdd { NewDweller = dweller } } },
                     };
                 }
+            case DwellerUpgradeReq upgrade:
+                {
+                    // The resident moves up to the asked grade for one of its tickets.
+                    Dweller dweller = town.DwellerInfo.DwellerList.Find(d => d.DwellerGroupRef == upgrade.DwellerGroupRef);
+                    dweller.DwellerRef = upgrade.DwellerRef;
+                    return new DwellerUpgradeAck
+                    {
+                        Result = DwellerResult.Success,
+                        TicketChangeList = new List<TicketChangeBase> { Ticket(tables.Dweller[upgrade.DwellerRef].TicketID, -1) },
+                        DwellerChangeList = new List<DwellerChangeBase> { new DwellerChangeBase { DwellerChangeRef = new DwellerChangeRef { DwellerGroupRef = dweller.DwellerGroupRef, DwellerRef = dweller.DwellerRef } } },
+                    };
+                }
+            case DwellerTicketExchangeReq exchange:
+                {
+                    // The source tickets go, one target ticket for each ratio of them.
+                    int ratio = int.Parse(tables.Constant[Blueprint.ConstantType.DwellerTicketExchangeRatio].Value);
+                    return new DwellerTicketExchangeAck
+                    {
+                        Result = DwellerResult.Success,
+                        TicketChangeList = new List<TicketChangeBase> { Ticket(exchange.SourceTicketRef, -exchange.SourceTicketCount), Ticket(exchange.TargetTicketRef, exchange.SourceTicketCount / ratio) },
+                    };
+                }
             case AchievementRewardCollectReq collect:
                 {
                     // The reward of a reached achievement comes in; at its last step it is complete.
@@ -114,17 +131,7 @@ public static partial class Replies
                     // The order's materials leave storage; the balloon takes it, its reward waits.
                     BoardOrderItem order = avatar.BoardOrderItemList.Find(o => o.SlotNo == supply.SlotNo);
                     BoardOrderItemSupplyAck ack = new BoardOrderItemSupplyAck { Result = BoardOrderResult.OK, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
-                    foreach (MaterialItem material in order.MaterialList)
-                    {
-                        if (tables.Stuff[material.ItemRef].Type == Blueprint.StuffType.Barn)
-                        {
-                            ack.BarnChangeList.Add(Barn(material.ItemRef, -material.Count));
-                        }
-                        else
-                        {
-                            ack.SiloChangeList.Add(Silo(material.ItemRef, -material.Count));
-                        }
-                    }
+                    order.MaterialList.ForEach(m => Store(m.ItemRef, -m.Count, ack.SiloChangeList, ack.BarnChangeList));
                     order.State = BoardOrderItemState.WaitForCollectReward;
                     ack.BoardOrderChangeList = BoardOrderChange(order);
                     return ack;
@@ -146,6 +153,107 @@ public static partial class Replies
                     order.MaterialList = new List<MaterialItem> { new MaterialItem { ItemRef = 101, Count = 1 } };
                     return new BoardOrderItemCollectAck { Result = BoardOrderResult.OK, MoneyChangeList = Money(coin, 0, 0), BoardOrderChangeList = BoardOrderChange(order) };
                 }
+            case DwellerOrderSupplyReq supply:
+                {
+                    // The specialties leave the barn; the resident's order brings, in half an
+                    // hour, one reward of its grade's list for each item ordered.
+                    DwellerOrderSupplyAck ack = new DwellerOrderSupplyAck { Result = DwellerOrderResult.Success, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    supply.ItemList.ForEach(item => Store(item, -1, ack.SiloChangeList, ack.BarnChangeList));
+                    Blueprint.Dweller row = tables.Dweller[supply.DwellerGroupRef];
+                    List<int> rewards = new List<int>();
+                    foreach (Blueprint.DwellerOrderReward reward in tables.DwellerOrderReward.Records.Values)
+                    {
+                        if (reward.RewardGroup == 999 + (int)row.Grade && rewards.Count < supply.ItemList.Count)
+                        {
+                            rewards.Add(reward.ID);
+                        }
+                    }
+                    DwellerOrder order = new DwellerOrder { DwellerGroupRef = supply.DwellerGroupRef, RewardAt = DateTime.Now.AddMinutes(30), RewardList = rewards };
+                    town.DwellerOrderList = town.DwellerOrderList ?? new List<DwellerOrder>();
+                    town.DwellerOrderList.RemoveAll(o => o.DwellerGroupRef == order.DwellerGroupRef);
+                    town.DwellerOrderList.Add(order);
+                    ack.DwellerOrderChangeList = DwellerOrderChange(order);
+                    return ack;
+                }
+            case DwellerOrderTimeSkipReq skip:
+                {
+                    // The crystals asked pay the wait: the reward is due now.
+                    DwellerOrder order = town.DwellerOrderList.Find(o => o.DwellerGroupRef == skip.DwellerGroupRef);
+                    order.RewardAt = DateTime.Now;
+                    return new DwellerOrderTimeSkipAck
+                    {
+                        Result = DwellerOrderResult.Success,
+                        MoneyChangeList = Money(0, -skip.CostCrystal, 0),
+                        DwellerOrderChangeList = DwellerOrderChange(order),
+                    };
+                }
+            case DwellerOrderCollectReq collect:
+                {
+                    // The order's rewards come in (goods to storage, tickets to the ticket list).
+                    DwellerOrder order = town.DwellerOrderList.Find(o => o.DwellerGroupRef == collect.DwellerGroupRef);
+                    town.DwellerOrderList.Remove(order);
+                    DwellerOrderCollectAck ack = new DwellerOrderCollectAck
+                    {
+                        Result = DwellerOrderResult.Success,
+                        SiloChangeList = new List<SiloChangeBase>(),
+                        BarnChangeList = new List<BarnChangeBase>(),
+                        TicketChangeList = new List<TicketChangeBase>(),
+                        DwellerOrderChangeList = new List<DwellerOrderChangeBase> { new DwellerOrderChangeBase { DwellerOrderChangeRemove = new DwellerOrderChangeRemove { DwellerGroupRef = order.DwellerGroupRef } } },
+                    };
+                    foreach (int rewardRef in order.RewardList)
+                    {
+                        Blueprint.DwellerOrderReward reward = tables.DwellerOrderReward[rewardRef];
+                        if (reward.RewardItemType == Blueprint.DwellerOrderRewardType.Ticket)
+                        {
+                            ack.TicketChangeList.Add(Ticket(reward.RewardItemId, reward.Qty));
+                        }
+                        else
+                        {
+                            Store(reward.RewardItemId, reward.Qty, ack.SiloChangeList, ack.BarnChangeList);
+                        }
+                    }
+                    return ack;
+                }
+            case DwellerActionRunReq run:
+                return new DwellerActionRunAck { Result = DwellerActionResult.Success, DwellerActionChangeList = DwellerAction(run.DwellerGroupRef, DwellerActionState.Running) };
+            case DwellerActionStopReq stop:
+                return new DwellerActionStopAck { Result = DwellerActionResult.Success, DwellerActionChangeList = DwellerAction(stop.DwellerGroupRef, 0) };
+            case DwellerActionCapacityIncreaseReq _:
+                // One more work slot.
+                town.DwellerInfo.DwellerActionCapacity++;
+                return new DwellerActionCapacityIncreaseAck
+                {
+                    Result = DwellerActionResult.Success,
+                    DwellerActionChangeList = new List<DwellerActionChangeBase> { new DwellerActionChangeBase { DwellerActionChangeCapacity = new DwellerActionChangeCapacity { DwellerActionCapacity = town.DwellerInfo.DwellerActionCapacity } } },
+                };
+            case DwellerMissionBoxSupplyReq supply:
+                {
+                    // The goods leave storage into the box; a full box closes.
+                    DwellerMission mission = town.DwellerMissionList.Find(m => m.MissionNo == supply.MissionNo);
+                    DwellerMissionBox box = mission.MissionBoxList.Find(b => b.BoxNo == supply.BoxNo);
+                    box.RemainCount -= supply.Count;
+                    box.BoxState = box.RemainCount <= 0 ? MissionBoxState.Closed : box.BoxState;
+                    DwellerMissionBoxSupplyAck ack = new DwellerMissionBoxSupplyAck { Result = DwellerMissionResult.Success, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    Store(box.ItemRef, -supply.Count, ack.SiloChangeList, ack.BarnChangeList);
+                    ack.DwellerMissionChangeList = DwellerMissionChange(mission);
+                    return ack;
+                }
+            case DwellerMissionCloseReq close:
+                {
+                    // The mission's equipment comes into the bag; the mission is done.
+                    DwellerMission mission = town.DwellerMissionList.Find(m => m.MissionNo == close.MissionNo);
+                    mission.State = MissionState.Closed;
+                    return new DwellerMissionCloseAck
+                    {
+                        Result = DwellerMissionResult.Success,
+                        ClothBagChangeList = new List<ClothBagChangeBase> { ClothBagItem(tables.DwellerMission[mission.MissionRef].EquipmentReward, 1) },
+                        DwellerMissionChangeList = DwellerMissionChange(mission),
+                    };
+                }
+            case EventQuestRemoveReq remove:
+                // The dropped quest leaves the avatar; the client has taken it off its list already.
+                avatar.EventQuestList.RemoveAll(q => q.EventQuestRef == remove.EventQuestRef);
+                return new EventQuestRemoveAck { Result = EventQuestResult.Ok };
             case MainQuestNpcTalkReq talk:
                 return new MainQuestNpcTalkAck { Result = MainQuestResult.Ok, MainQuestChangeList = MainQuestStep() };
             case MainQuestFixedNpcOrderSupplyReq supply:
@@ -155,15 +263,8 @@ public static partial class Replies
                     int step = !avatar.MainQuest.Cond1 ? 1 : !avatar.MainQuest.Cond2 ? 2 : 3;
                     int itemRef = step == 1 ? row.Action1Param1 : step == 2 ? row.Action2Param1 : row.Action3Param1;
                     int count = step == 1 ? row.Action1Param2 : step == 2 ? row.Action2Param2 : row.Action3Param2;
-                    MainQuestFixedNpcOrderSupplyAck ack = new MainQuestFixedNpcOrderSupplyAck { Result = MainQuestResult.Ok };
-                    if (tables.Stuff[itemRef].Type == Blueprint.StuffType.Barn)
-                    {
-                        ack.BarnChangeList = new List<BarnChangeBase> { Barn(itemRef, -count) };
-                    }
-                    else
-                    {
-                        ack.SiloChangeList = new List<SiloChangeBase> { Silo(itemRef, -count) };
-                    }
+                    MainQuestFixedNpcOrderSupplyAck ack = new MainQuestFixedNpcOrderSupplyAck { Result = MainQuestResult.Ok, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    Store(itemRef, -count, ack.SiloChangeList, ack.BarnChangeList);
                     ack.MainQuestChangeList = MainQuestStep();
                     return ack;
                 }
@@ -199,6 +300,36 @@ public static partial class Replies
             quest.Value2 = Math.Min(Held(row.Action2Param1), row.Action2Param2);
         }
         return new List<MainQuestChangeBase> { new MainQuestChangeBase { MainQuestChangeSet = new MainQuestChangeSet { NewMainQuest = quest } } };
+    }
+
+    // A resident set to work (Running) or back home (0).
+    private static List<DwellerActionChangeBase> DwellerAction(int groupRef, DwellerActionState state)
+    {
+        town.DwellerInfo.DwellerList.Find(d => d.DwellerGroupRef == groupRef).ActionState = state;
+        return new List<DwellerActionChangeBase> { new DwellerActionChangeBase { DwellerActionChangeState = new DwellerActionChangeState { DwellerGroupRef = groupRef, ActionState = state } } };
+    }
+
+    private static List<DwellerOrderChangeBase> DwellerOrderChange(DwellerOrder order)
+    {
+        return new List<DwellerOrderChangeBase> { new DwellerOrderChangeBase { DwellerOrderChangeSet = new DwellerOrderChangeSet { NewOrder = order } } };
+    }
+
+    private static List<DwellerMissionChangeBase> DwellerMissionChange(DwellerMission mission)
+    {
+        return new List<DwellerMissionChangeBase> { new DwellerMissionChangeBase { DwellerMissionChangeState = new DwellerMissionChangeState { MissionNo = mission.MissionNo, State = mission.State, MissionBoxList = mission.MissionBoxList } } };
+    }
+
+    // Adds delta of an item to the silo or the barn, as the stuff's type says, with its change.
+    private static void Store(int itemRef, int delta, List<SiloChangeBase> silo, List<BarnChangeBase> barn)
+    {
+        if (tables.Stuff[itemRef].Type == Blueprint.StuffType.Barn)
+        {
+            barn.Add(Barn(itemRef, delta));
+        }
+        else
+        {
+            silo.Add(Silo(itemRef, delta));
+        }
     }
 
     private static List<BoardOrderChangeBase> BoardOrderChange(BoardOrderItem order)
