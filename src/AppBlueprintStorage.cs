@@ -25,6 +25,6 @@ public class AppBlueprintStorage : MetaDataManager
 
     public string GetSystemString(string key)
     {
-        return GetTextValue("AppBlueprint/SystemString", key);
+        return GetLocalizedTextValue("AppBlueprint/SystemString", key);
     }
 }

@@ -6,7 +6,8 @@ using QuavaRix.Blueprint;
 /// The downloaded design tables (Resources "Blueprint/Tables") and the lookups the game makes on
 /// them. Action permit levels, ranch and factory open levels and UI strings come from text tables
 /// beside it: "Blueprint/ActionPermit" (action, level), "Blueprint/OpenLevel" (Ranch, Factory or Livestock,
-/// ref, level, cost, Crystal or Coin) and "Blueprint/UIString" (key, text).
+/// ref, level, cost, Crystal or Coin) and "Blueprint/UIString" (key, text; English, with
+/// "Blueprint/UIString_<lang>" for another language).
 /// </summary>
 public class BlueprintStorage : MetaDataManager
 {
@@ -87,7 +88,7 @@ public class BlueprintStorage : MetaDataManager
 
     public string GetUIString(string key)
     {
-        return GetTextValue("Blueprint/UIString", key);
+        return GetLocalizedTextValue("Blueprint/UIString", key);
     }
 
     public List<OpenLevelLimit> GetRanchOpenValue(int ranchRef)

@@ -379,7 +379,9 @@ public static class GameConfig {
 		}
 		
 		public static DistributionTarget DistroTarget = DistributionTarget.Production_JP;
-		public static Language Locale = Language.ja;
+		// System: the language saved in the options, else the device's (Locale.Detect); a fixed
+		// language here would make the options' language choice do nothing.
+		public static Language Locale = Language.System;
 		public static bool IgaworksEnabled = true;
 		public static QuavaRix.MarketType MarketType = QuavaRix.MarketType.GooglePlayStore;
 		public static QuavaRix.Publisher Publisher = QuavaRix.Publisher.Voyage;

@@ -99,4 +99,19 @@ public class MetaDataManager
         }
         return key;
     }
+
+    /// <summary>
+    /// Like GetTextValue, from the table of the game's language ("<path>_<lang>", e.g.
+    /// "Blueprint/UIString_ja") where it has the key, else from the English table at path.
+    /// </summary>
+    protected string GetLocalizedTextValue(string path, string key)
+    {
+        if (Locale.Current != null && Locale.Current.GetLanguage() != Locale.FallbackLanguage)
+        {
+            string text = GetTextValue(path + "_" + Locale.Current.Lang, key);
+            if (text != key)
+                return text;
+        }
+        return GetTextValue(path, key);
+    }
 }

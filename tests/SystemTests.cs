@@ -293,4 +293,28 @@ public class SystemTests
         Assert.EndsWith("UIState Normal", shows[2].TrimEnd().Split("\n> ")[0]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ANewLanguageLogsInAgainAndTheScreensSpeakIt()
+    {
+        // The saved language stays in a folder of this test's own.
+        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SystemTests-" + System.Guid.NewGuid());
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Views/1/Locale/Grid/ja\n" +
+            "click " + Setting + "Views/1/Locale/Button\n" +
+            "frames 400\n" +
+            "click " + Hud + "LT/H/FieldPoint\n" +
+            "show\n" +
+            "quit\n", "", "--data \"" + data + "\"");
+        System.IO.Directory.Delete(data, true);
+
+        // A second login; the town's notice and the tip come in Japanese.
+        Assert.Equal(2, Regex.Matches(game.ServerLog, "AvatarTownLoginVisitReq").Count);
+        string shown = ShownAfter(game.Output, "click " + Hud + "LT/H/FieldPoint");
+        Assert.Contains("Title \"メンテナンス\"", shown);
+        Assert.Contains("Desc \"畑ポイントは", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

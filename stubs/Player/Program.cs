@@ -18,7 +18,8 @@
 // that name.
 // Between commands it runs --step frames (30 by default). "--frames N" runs N frames, prints the
 // tree and ends. "--sleep ms" waits that long after each frame (for the network threads);
-// "--asset-bundles None" sets the game's build setting so that no asset bundle is downloaded.
+// "--asset-bundles None" sets the game's build setting so that no asset bundle is downloaded;
+// "--data DIR" keeps the saved settings in DIR instead of the user's folder.
 // Engine logs go to standard error.
 using System;
 using System.IO;
@@ -66,8 +67,12 @@ public static class Program
                 case "--resources":
                     resources = args[++i];
                     break;
+                case "--data":
+                    // The folder of the saved settings (PlayerPrefs) and files.
+                    Application.persistentDataPath = args[++i];
+                    break;
                 default:
-                    Console.Error.WriteLine("usage: Player [--frames N] [--step N] [--sleep ms] [--asset-bundles None|WWW|...] [--resources DIR]");
+                    Console.Error.WriteLine("usage: Player [--frames N] [--step N] [--sleep ms] [--asset-bundles None|WWW|...] [--resources DIR] [--data DIR]");
                     return 2;
             }
         }
