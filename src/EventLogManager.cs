@@ -942,7 +942,8 @@ public class EventLogManager : ManagerBase<EventLogManager>
 	private void Log(string eventName, params object[] details)
 	{
 		StringBuilder line = new StringBuilder("[EventLog] ").Append(eventName);
-		foreach (object detail in details)
+		// A single null argument (OnOutfitOriginReplace(null)) comes as a null array.
+		foreach (object detail in details ?? new object[] { null })
 		{
 			line.Append(' ').Append(detail);
 		}

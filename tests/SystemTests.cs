@@ -317,4 +317,46 @@ public class SystemTests
         Assert.Contains("Desc \"畑ポイントは", shown);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    // The look remade from the account tab: the hair stepped on, then OK and the confirmation.
+    static string Remake()
+    {
+        const string change = "UI Root/Avatar Change Widget/Child/";
+        return "click " + Setting + "Views/3/AvatarReset\n" +
+            "click UI Root/Account Widget/Child/Buttons/Submit\n" +
+            "click " + change + "Parts/Hair/Next\n" +
+            "click " + change + "OK\n" +
+            "click UI Root/Account Widget/Child/Buttons/Submit\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/3\n" +
+            // A paid remake asks for a second tap.
+            "click " + Setting + "Views/3/AvatarReset\n";
+    }
+
+    [Fact]
+    public async Task TheFirstLookRemakeIsFreeTheNextCostsCrystalsAndTooFewOpenTheCrystalShop()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/3\n" +
+            Remake() + Remake() +
+            "click " + Setting + "Views/3/AvatarReset\n" +
+            "show\n" +
+            "quit\n");
+
+        // The character wears the long hair, then the short one again; the second remake took
+        // the 10 crystals, so the third opens the crystal shop.
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Player\n +Shadow\n +Bones\n +hair_long\n", shows[1]);
+        Assert.Contains("Crystal [button]\n          Value \"10\"", shows[1]);
+        Assert.Matches("Player\n +Shadow\n +Bones\n +hair_short\n", shows[2]);
+        Assert.Contains("Crystal [button]\n          Value \"0\"", shows[2]);
+        Assert.Contains("OutfitOriginReplaceReq -> OutfitOriginReplaceAck Result=Ok", game.ServerLog);
+        Assert.Contains("OutfitOriginReplaceReq2 -> OutfitOriginReplaceAck2 Result=Success", game.ServerLog);
+        Assert.Contains("\n  Diamond Shop Widget\n", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

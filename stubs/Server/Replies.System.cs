@@ -1,10 +1,12 @@
 // Stand-in for the game's servers' logic, the system part: the options' saved choices (the town's
 // day/night state, the avatar's preferences) and a level's reward taken (the avatar's
 // RewardLevel), kept in the avatar and town in memory; the coupons: GIFT2026 puts a gift (coins
-// and two wheat) in the mailbox once, OLD2025 has expired, any other code is bad.
+// and two wheat) in the mailbox once, OLD2025 has expired, any other code is bad; the look
+// remade (free the first time, then for the constant's crystals).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
+using Blueprint = QuavaRix.Blueprint;
 
 public static partial class Replies
 {
@@ -73,8 +75,42 @@ public static partial class Replies
                     MailChangeList = new List<MailChangeBase> { new MailChangeBase { MailChangeAdd = new MailChangeAdd { NewMail = gift } } },
                 };
             }
+            case OutfitOriginReplaceReq origin:
+                return new OutfitOriginReplaceAck
+                {
+                    Result = AvatarResult.Ok,
+                    OutfitChangeList = OriginOutfit(origin.Gender, origin.FaceRef, origin.SkinColorRef, origin.HairRef, origin.HairColorRef),
+                    OutfitOriginReplaced = true,
+                };
+            case OutfitOriginReplaceReq2 paid:
+                return new OutfitOriginReplaceAck2
+                {
+                    Result = OutfitOriginReplaceResult.Success,
+                    OutfitChangeList = OriginOutfit(paid.Gender, paid.FaceRef, paid.SkinColorRef, paid.HairRef, paid.HairColorRef),
+                    MoneyChangeList = Money(0, -Constant(Blueprint.ConstantType.OutfitOriginReplaceCostCrystal), 0),
+                };
         }
         return null;
+    }
+
+    /// <summary>
+    /// The avatar's (and its resident's) new origin look, marked as replaced; the change gives the
+    /// whole outfit after it.
+    /// </summary>
+    private static List<OutfitChangeBase> OriginOutfit(Blueprint.Gender gender, int faceRef, int skinColorRef, int hairRef, int hairColorRef)
+    {
+        avatar.OutfitOriginReplaced = true;
+        avatar.Gender = gender;
+        avatar.Outfit.FaceRef = faceRef;
+        avatar.Outfit.SkinColorRef = skinColorRef;
+        avatar.Outfit.HairRef = hairRef;
+        avatar.Outfit.HairColorRef = hairColorRef;
+        if (town.Resident != null)
+        {
+            town.Resident.Gender = gender;
+            town.Resident.Outfit = avatar.Outfit;
+        }
+        return new List<OutfitChangeBase> { new OutfitChangeBase { OutfitChangeSet = new OutfitChangeSet { Gender = gender, NewOutfit = avatar.Outfit } } };
     }
 
     private static readonly HashSet<string> usedCoupons = new HashSet<string>();
