@@ -27,6 +27,12 @@ public class SystemTests
         return string.Join(",", Regex.Matches(m.Groups[2].Value, "Box \\[(on|off)\\]").Select(x => x.Groups[1].Value));
     }
 
+    // The lines under a screen of the UI root, up to the next object at its depth.
+    static string Section(string shown, string screen)
+    {
+        return Regex.Match(shown, "\n  " + screen + "\n((    .*\n)*)").Groups[1].Value;
+    }
+
     [Fact]
     public async Task OptionsSwitchTheMusicAndKeepTheChatAndDaylightChoices()
     {
@@ -357,6 +363,40 @@ public class SystemTests
         Assert.Contains("OutfitOriginReplaceReq -> OutfitOriginReplaceAck Result=Ok", game.ServerLog);
         Assert.Contains("OutfitOriginReplaceReq2 -> OutfitOriginReplaceAck2 Result=Success", game.ServerLog);
         Assert.Contains("\n  Diamond Shop Widget\n", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task InAFriendsTownTheTimedTipsCountAndTheHandsWaitIsSkippedForCrystals()
+    {
+        // Ann's town, from the friend list; town.system.json's avatar has no specialty hand left.
+        const string tip = "UI Root/Hudtip Specialty/Child/Frame/Inner1/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 60\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 400\n" +
+            "click " + Hud + "L/H/Grid/Watering\n" +
+            "show\n" +
+            "click UI Root/Backscreen\n" +
+            "click " + Hud + "L/H/Grid/Specialty\n" +
+            "show\n" +
+            "click " + tip + "Crystal\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Contains("Label \"The buckets are full.\"", Section(shows[1], "Hudtip Watering"));
+        // No hand: the time to the next one and the skip's price; the skip brings a hand, so the
+        // price goes and the crystals drop by it.
+        Match wait = Regex.Match(Section(shows[2], "Hudtip Specialty"), "Label \"\\d+m\"\n +Crystal \\[button\\]\n +Value \"(\\d+)\"");
+        Assert.True(wait.Success);
+        int cost = int.Parse(wait.Groups[1].Value);
+        Assert.Contains("AvatarSpecialtyMakerHandCoolTimeSkipReq", game.ServerLog);
+        Assert.Matches("Label \"\\d+m\"\n$", Section(shows[3], "Hudtip Specialty"));
+        Assert.Contains("Crystal [button]\n          Value \"" + (10 - cost) + "\"", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }
