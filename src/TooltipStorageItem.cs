@@ -49,7 +49,8 @@ public class TooltipStorageItem : PopupBaseTooltip
 		case StorageType.Stuff:
 			Stuff stuff = BlueprintStorage.Instance.Tables.Stuff[this.refID];
 			name = stuff != null ? stuff.L10N().ExtName : name;
-			haveCount = this.storageType == StorageType.Crop ? avatar.SeedStorage.FindItemByRefID(this.refID) : avatar.StuffStorage.FindItemByRefID(this.refID);
+			// A crop given as stuff (a mail's seeds) is counted in the silo, where it is kept.
+			haveCount = this.storageType == StorageType.Crop || (stuff != null && stuff.Type == StuffType.Silo) ? avatar.SeedStorage.FindItemByRefID(this.refID) : avatar.StuffStorage.FindItemByRefID(this.refID);
 			break;
 		case StorageType.Equipment:
 			Equipment equipment = BlueprintStorage.Instance.Tables.Equipment[this.refID];

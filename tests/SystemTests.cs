@@ -399,4 +399,27 @@ public class SystemTests
         Assert.Contains("Crystal [button]\n          Value \"" + (10 - cost) + "\"", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AMailsItemShowsItsTooltipWithTheCountKept()
+    {
+        // The second mail of town.social.json holds corn and wheat; the silo keeps five wheat.
+        const string items = "UI Root/MailBox Multi Widget/Child/Items/Grid/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/SubPanel/SubMenu/4-MailBox\n" +
+            "frames 60\n" +
+            "click UI Root/MailBox Widget/Child/Panel/Scroll/Grid/Slot 1/Child/View\n" +
+            "frames 30\n" +
+            "click " + items + "01\n" +
+            "show\n" +
+            "click " + items + "00\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Name \"Corn\"\n( +.*\n)+? +Have \"x0\"", Section(shows[1], "Tooltip Storage Item"));
+        Assert.Matches("Name \"Wheat\"\n( +.*\n)+? +Have \"x5\"", Section(shows[2], "Tooltip Storage Item"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
