@@ -422,4 +422,22 @@ public class SystemTests
         Assert.Matches("Name \"Wheat\"\n( +.*\n)+? +Have \"x5\"", Section(shows[2], "Tooltip Storage Item"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task IndoorsTheHudsInteriorPointTipShows()
+    {
+        // The house is brought into view and entered, as in tests/BuildingTests.cs.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
+            "frames 120\n" +
+            "click " + Hud + "LT/H/InteriorPoint\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Desc \"Interior points grow", Section(game.Output, "Hudtip Interior Point"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
