@@ -712,7 +712,9 @@ class CylarixAPIListener : CylarixAPIInterface
     // external account or Facebook is registered and which sign-out the cancel path calls.
     bool isBaseExternal = (CylarixHubMain.CylarixAPIStep.ExternalStatus == parent.GetStep());
 
-    SettingWidget settingWidget = ManagerBase<WidgetManager>.Instance.GetWidget<SettingWidget>("Setting Widget");
+    // Only a shown settings screen has a wait panel to stop; GetWidget would make an unstarted one
+    // (at the front end's check), whose WaitPanelStop throws.
+    SettingWidget settingWidget = ManagerBase<WidgetManager>.Instance.IsWidgetActive("Setting Widget") ? ManagerBase<WidgetManager>.Instance.GetWidget<SettingWidget>("Setting Widget") : null;
     if(settingWidget != null)
     {
       settingWidget.WaitPanelStop();

@@ -440,4 +440,40 @@ public class SystemTests
         Assert.Contains("Desc \"Interior points grow", Section(game.Output, "Hudtip Interior Point"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    // A data folder of the test's own whose device has a Google account (the hub stand-in's
+    // file), with the hub's record of the game account linked to it, if any.
+    static string DeviceWithGoogleAccount(string record)
+    {
+        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SystemTests-" + System.Guid.NewGuid());
+        System.IO.Directory.CreateDirectory(data);
+        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "cylarix_hub_google_account"), record);
+        return data;
+    }
+
+    [Fact]
+    public async Task TheDevicesGoogleAccountIsLinkedAtStartAndItsRowSignsOutAndInAgain()
+    {
+        string data = DeviceWithGoogleAccount("g-100");
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/3\n" +
+            "show\n" +
+            "click " + Setting + "Views/3/Connect/Grid/Google\n" +
+            "show\n" +
+            "click " + Setting + "Views/3/Connect/Grid/Google\n" +
+            "show\n" +
+            "quit\n", "", "--data \"" + data + "\"");
+        string record = System.IO.File.ReadAllText(System.IO.Path.Combine(data, "cylarix_hub_google_account"));
+        System.IO.Directory.Delete(data, true);
+
+        // Linked to this device's account at start; signed out; signed in again, still linked.
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Google \\[button\\]\n +Label \"Connected\"", shows[1]);
+        Assert.Matches("Google \\[button\\]\n +Label \"Not connected\"", shows[2]);
+        Assert.Matches("Google \\[button\\]\n +Label \"Connected\"", shows[3]);
+        Assert.Matches("^g-100 \\d{19}$", record);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

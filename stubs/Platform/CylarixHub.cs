@@ -5,7 +5,10 @@
 //   environment setting CYLARIX_HUB_USER_ID, or else from a stable local id kept in the file
 //   "cylarix_hub_guest_id" under Application.persistentDataPath (made once, removed by UnRegister);
 // - version check, login notice, country list and shard id answer success with nothing to show;
-// - Google Play Games and external account linking are not available (failed / not signed in);
+// - Google Play Games: with no file "cylarix_hub_google_account" under Application.persistentDataPath the
+//   sign-in is not available; that file holds the device's Google account id, and after it, once linked, the
+//   user id of the game account linked to it (the hub's record, the id as the game shows it). Its status check names that account (or
+//   none), registering links it to the guest account, sign-out signs out;
 // - dialogs and toasts are written to the log; a yes/no dialog answers "no";
 // - push switches and the language keep the value that was set.
 using System;
@@ -38,6 +41,7 @@ public interface CylarixAPIInterface
     void onCheckExternalAccountStatus(string msg);
     void onRegisterExternalAccount(string msg);
     void onFailedExternalLogin(string msg);
+    void onSuccessExternalLogin(string externalId);
 }
 
 public class CylarixAPICallbackMgr
@@ -69,6 +73,7 @@ public static class CylarixHubPlugin
 {
     public const string UserIdSetting = "CYLARIX_HUB_USER_ID";
     private const string GuestIdFile = "cylarix_hub_guest_id";
+    private const string GoogleAccountFile = "cylarix_hub_google_account";
     private const int StatusSuccess = 1000;
     private const int StatusNotAvailable = -1;
 
@@ -78,6 +83,7 @@ public static class CylarixHubPlugin
     private static string shardId;
     private static string nickName = string.Empty;
     private static int level;
+    private static bool googleSignedIn;
     private static bool pushOn = true;
     private static readonly Dictionary<int, bool> groupPush = new Dictionary<int, bool>();
 
@@ -122,6 +128,7 @@ public static class CylarixHubPlugin
 
     public static void GooglePlayGameSignOut()
     {
+        googleSignedIn = false;
     }
 
     public static bool IsConnectGooglePlayGames()
@@ -131,7 +138,7 @@ public static class CylarixHubPlugin
 
     public static bool IsLoginBasicExternalAccount()
     {
-        return false;
+        return googleSignedIn;
     }
 
     public static void Login()
@@ -154,20 +161,74 @@ public static class CylarixHubPlugin
         AnswerLogin();
     }
 
-    /// <summary>Google Play Games sign-in: not available on this host.</summary>
+    /// <summary>Google Play Games sign-in: the device's Google account, if it has one.</summary>
     public static void LoginBasicExternalAccount(int retry)
     {
-        Answer(l => l.onFailedExternalLogin(Reply(StatusNotAvailable, "not available")));
+        string[] google = GoogleAccount();
+        if (google == null)
+        {
+            Answer(l => l.onFailedExternalLogin(Reply(StatusNotAvailable, "not available")));
+            return;
+        }
+        googleSignedIn = true;
+        Answer(l => l.onSuccessExternalLogin(google[0]));
     }
 
+    /// <summary>The game account linked to the Google account: "none", or it as a "guest" record.</summary>
     public static void CheckExternalAccountStatus(string id, string type)
     {
-        Answer(l => l.onCheckExternalAccountStatus(Reply(StatusNotAvailable, "not available")));
+        string[] google = GoogleAccount();
+        if (google == null || google[0] != id)
+        {
+            Answer(l => l.onCheckExternalAccountStatus(Reply(StatusNotAvailable, "not available")));
+            return;
+        }
+        JsonObject result = new JsonObject { ["status"] = "none" };
+        if (google.Length > 1)
+        {
+            result = new JsonObject { ["status"] = "guest", ["user_id"] = google[1], ["nick_name"] = "Linked", ["level"] = 12, ["access_time"] = 0 };
+        }
+        Answer(l => l.onCheckExternalAccountStatus(Reply(StatusSuccess, result)));
     }
 
+    /// <summary>
+    /// Links the Google account to the guest account; one already linked to another account makes
+    /// that account the guest account of this device (status 5410 with its user id).
+    /// </summary>
     public static void RegisterExternalAccount(string id, string type, bool isUnregister)
     {
-        Answer(l => l.onRegisterExternalAccount(Reply(StatusNotAvailable, "not available")));
+        string[] google = GoogleAccount();
+        if (google == null || google[0] != id)
+        {
+            Answer(l => l.onRegisterExternalAccount(Reply(StatusNotAvailable, "not available")));
+            return;
+        }
+        string guest = AccountUserId(GuestUserId()).ToString(CultureInfo.InvariantCulture);
+        if (google.Length > 1 && google[1] != guest)
+        {
+            File.WriteAllText(GuestIdPath(), (long.Parse(google[1], CultureInfo.InvariantCulture) / 10000).ToString(CultureInfo.InvariantCulture));
+            Answer(l => l.onRegisterExternalAccount(Reply(5410, google[1])));
+            return;
+        }
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, GoogleAccountFile), google[0] + " " + guest);
+        Answer(l => l.onRegisterExternalAccount(Reply(StatusSuccess, new JsonObject())));
+    }
+
+    /// <summary>
+    /// The hub's records name an account by its sign-in id raised to 15 digits, with the shard
+    /// number (0) after it: the user id the game shows.
+    /// </summary>
+    private static long AccountUserId(long signInId)
+    {
+        return (signInId < 100000000000000 ? signInId + 100000000000000 : signInId) * 10000;
+    }
+
+    /// <summary>The device's Google account id and, once linked, the user id linked to it; null without one.</summary>
+    private static string[] GoogleAccount()
+    {
+        string path = Path.Combine(Application.persistentDataPath, GoogleAccountFile);
+        string[] account = File.Exists(path) ? File.ReadAllText(path).Split((char[])null, StringSplitOptions.RemoveEmptyEntries) : new string[0];
+        return account.Length > 0 ? account : null;
     }
 
     /// <summary>Removes the local guest account; the next sign-in makes a new one (a set id stays).</summary>
