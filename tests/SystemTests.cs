@@ -476,4 +476,31 @@ public class SystemTests
         Assert.Matches("^g-100 \\d{19}$", record);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AGoogleAccountLinkedToAnotherGameAccountOffersItAndTheChosenOneLogsIn()
+    {
+        string data = DeviceWithGoogleAccount("g-100 1000000000012340000");
+        const string select = "UI Root/Account Select Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 200\n" +
+            "show\n" +
+            "click " + select + "Select/Grid/External\n" +
+            "type " + select + "Confirm/Input NOPE\n" +
+            "click " + select + "Buttons/OK\n" +
+            "show\n" +
+            "type " + select + "Confirm/Input CHANGE\n" +
+            "click " + select + "Buttons/OK\n" +
+            "frames 400\n" +
+            "quit\n", "", "--data \"" + data + "\"");
+        System.IO.Directory.Delete(data, true);
+
+        // At the front end, the device's account and the linked one; a wrong word alerts; the
+        // right one logs in again with the linked account, into the town.
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("External \\[button\\]\n +Info\n +Nickname \"Linked\"\n +Star\n +Label \"12\"", shows[1]);
+        Assert.Contains("Label \"That is not the word asked for.\"", Section(shows[2], "Alert Widget"));
+        Assert.Contains("AvatarTownLoginVisitReq AvatarId=1000000000012340000 ", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
