@@ -503,4 +503,23 @@ public class SystemTests
         Assert.Contains("AvatarTownLoginVisitReq AvatarId=1000000000012340000 ", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ADragOnlyActionButtonClickedSaysToDragItAndTheTipCloses()
+    {
+        // town.json's third farm is ripe; its harvest is dragged onto the fields.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Farm_01#3\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FarmHarvest\n" +
+            "show\n" +
+            "frames 90\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Contains("Label \"Drag the button onto the field.\"", Section(shows[1], "Tooltip Message"));
+        Assert.Equal("", Section(shows[2], "Tooltip Message"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
