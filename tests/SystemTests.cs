@@ -27,6 +27,12 @@ public class SystemTests
         return string.Join(",", Regex.Matches(m.Groups[2].Value, "Box \\[(on|off)\\]").Select(x => x.Groups[1].Value));
     }
 
+    // The lines under a screen of the UI root, up to the next object at its depth.
+    static string Section(string shown, string screen)
+    {
+        return Regex.Match(shown, "\n  " + screen + "\n((    .*\n)*)").Groups[1].Value;
+    }
+
     [Fact]
     public async Task OptionsSwitchTheMusicAndKeepTheChatAndDaylightChoices()
     {
@@ -291,6 +297,229 @@ public class SystemTests
         Assert.Matches("Avatar Change Widget\n +Child\n +Parts\n +Face\n", shows[1]);
         Assert.EndsWith("UIState ChangeAvatar", shows[1].TrimEnd().Split("\n> ")[0]);
         Assert.EndsWith("UIState Normal", shows[2].TrimEnd().Split("\n> ")[0]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ANewLanguageLogsInAgainAndTheScreensSpeakIt()
+    {
+        // The saved language stays in a folder of this test's own.
+        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SystemTests-" + System.Guid.NewGuid());
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Views/1/Locale/Grid/ja\n" +
+            "click " + Setting + "Views/1/Locale/Button\n" +
+            "frames 400\n" +
+            "click " + Hud + "LT/H/FieldPoint\n" +
+            "show\n" +
+            "quit\n", "", "--data \"" + data + "\"");
+        System.IO.Directory.Delete(data, true);
+
+        // A second login; the town's notice and the tip come in Japanese.
+        Assert.Equal(2, Regex.Matches(game.ServerLog, "AvatarTownLoginVisitReq").Count);
+        string shown = ShownAfter(game.Output, "click " + Hud + "LT/H/FieldPoint");
+        Assert.Contains("Title \"メンテナンス\"", shown);
+        Assert.Contains("Desc \"畑ポイントは", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // The look remade from the account tab: the hair stepped on, then OK and the confirmation.
+    static string Remake()
+    {
+        const string change = "UI Root/Avatar Change Widget/Child/";
+        return "click " + Setting + "Views/3/AvatarReset\n" +
+            "click UI Root/Account Widget/Child/Buttons/Submit\n" +
+            "click " + change + "Parts/Hair/Next\n" +
+            "click " + change + "OK\n" +
+            "click UI Root/Account Widget/Child/Buttons/Submit\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/3\n" +
+            // A paid remake asks for a second tap.
+            "click " + Setting + "Views/3/AvatarReset\n";
+    }
+
+    [Fact]
+    public async Task TheFirstLookRemakeIsFreeTheNextCostsCrystalsAndTooFewOpenTheCrystalShop()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/3\n" +
+            Remake() + Remake() +
+            "click " + Setting + "Views/3/AvatarReset\n" +
+            "show\n" +
+            "quit\n");
+
+        // The character wears the long hair, then the short one again; the second remake took
+        // the 10 crystals, so the third opens the crystal shop.
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Player\n +Shadow\n +Bones\n +hair_long\n", shows[1]);
+        Assert.Contains("Crystal [button]\n          Value \"10\"", shows[1]);
+        Assert.Matches("Player\n +Shadow\n +Bones\n +hair_short\n", shows[2]);
+        Assert.Contains("Crystal [button]\n          Value \"0\"", shows[2]);
+        Assert.Contains("OutfitOriginReplaceReq -> OutfitOriginReplaceAck Result=Ok", game.ServerLog);
+        Assert.Contains("OutfitOriginReplaceReq2 -> OutfitOriginReplaceAck2 Result=Success", game.ServerLog);
+        Assert.Contains("\n  Diamond Shop Widget\n", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task InAFriendsTownTheTimedTipsCountAndTheHandsWaitIsSkippedForCrystals()
+    {
+        // Ann's town, from the friend list; town.system.json's avatar has no specialty hand left.
+        const string tip = "UI Root/Hudtip Specialty/Child/Frame/Inner1/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 60\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 400\n" +
+            "click " + Hud + "L/H/Grid/Watering\n" +
+            "show\n" +
+            "click UI Root/Backscreen\n" +
+            "click " + Hud + "L/H/Grid/Specialty\n" +
+            "show\n" +
+            "click " + tip + "Crystal\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Contains("Label \"The buckets are full.\"", Section(shows[1], "Hudtip Watering"));
+        // No hand: the time to the next one and the skip's price; the skip brings a hand, so the
+        // price goes and the crystals drop by it.
+        Match wait = Regex.Match(Section(shows[2], "Hudtip Specialty"), "Label \"\\d+m\"\n +Crystal \\[button\\]\n +Value \"(\\d+)\"");
+        Assert.True(wait.Success);
+        int cost = int.Parse(wait.Groups[1].Value);
+        Assert.Contains("AvatarSpecialtyMakerHandCoolTimeSkipReq", game.ServerLog);
+        Assert.Matches("Label \"\\d+m\"\n$", Section(shows[3], "Hudtip Specialty"));
+        Assert.Contains("Crystal [button]\n          Value \"" + (10 - cost) + "\"", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AMailsItemShowsItsTooltipWithTheCountKept()
+    {
+        // The second mail of town.social.json holds corn and wheat; the silo keeps five wheat.
+        const string items = "UI Root/MailBox Multi Widget/Child/Items/Grid/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/SubPanel/SubMenu/4-MailBox\n" +
+            "frames 60\n" +
+            "click UI Root/MailBox Widget/Child/Panel/Scroll/Grid/Slot 1/Child/View\n" +
+            "frames 30\n" +
+            "click " + items + "01\n" +
+            "show\n" +
+            "click " + items + "00\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Name \"Corn\"\n( +.*\n)+? +Have \"x0\"", Section(shows[1], "Tooltip Storage Item"));
+        Assert.Matches("Name \"Wheat\"\n( +.*\n)+? +Have \"x5\"", Section(shows[2], "Tooltip Storage Item"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task IndoorsTheHudsInteriorPointTipShows()
+    {
+        // The house is brought into view and entered, as in tests/BuildingTests.cs.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
+            "frames 120\n" +
+            "click " + Hud + "LT/H/InteriorPoint\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Desc \"Interior points grow", Section(game.Output, "Hudtip Interior Point"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // A data folder of the test's own whose device has a Google account (the hub stand-in's
+    // file), with the hub's record of the game account linked to it, if any.
+    static string DeviceWithGoogleAccount(string record)
+    {
+        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SystemTests-" + System.Guid.NewGuid());
+        System.IO.Directory.CreateDirectory(data);
+        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "cylarix_hub_google_account"), record);
+        return data;
+    }
+
+    [Fact]
+    public async Task TheDevicesGoogleAccountIsLinkedAtStartAndItsRowSignsOutAndInAgain()
+    {
+        string data = DeviceWithGoogleAccount("g-100");
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Hud + "RBSafe/H/H/Setting\n" +
+            "click " + Setting + "Tabs/3\n" +
+            "show\n" +
+            "click " + Setting + "Views/3/Connect/Grid/Google\n" +
+            "show\n" +
+            "click " + Setting + "Views/3/Connect/Grid/Google\n" +
+            "show\n" +
+            "quit\n", "", "--data \"" + data + "\"");
+        string record = System.IO.File.ReadAllText(System.IO.Path.Combine(data, "cylarix_hub_google_account"));
+        System.IO.Directory.Delete(data, true);
+
+        // Linked to this device's account at start; signed out; signed in again, still linked.
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("Google \\[button\\]\n +Label \"Connected\"", shows[1]);
+        Assert.Matches("Google \\[button\\]\n +Label \"Not connected\"", shows[2]);
+        Assert.Matches("Google \\[button\\]\n +Label \"Connected\"", shows[3]);
+        Assert.Matches("^g-100 \\d{19}$", record);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AGoogleAccountLinkedToAnotherGameAccountOffersItAndTheChosenOneLogsIn()
+    {
+        string data = DeviceWithGoogleAccount("g-100 1000000000012340000");
+        const string select = "UI Root/Account Select Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 200\n" +
+            "show\n" +
+            "click " + select + "Select/Grid/External\n" +
+            "type " + select + "Confirm/Input NOPE\n" +
+            "click " + select + "Buttons/OK\n" +
+            "show\n" +
+            "type " + select + "Confirm/Input CHANGE\n" +
+            "click " + select + "Buttons/OK\n" +
+            "frames 400\n" +
+            "quit\n", "", "--data \"" + data + "\"");
+        System.IO.Directory.Delete(data, true);
+
+        // At the front end, the device's account and the linked one; a wrong word alerts; the
+        // right one logs in again with the linked account, into the town.
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Matches("External \\[button\\]\n +Info\n +Nickname \"Linked\"\n +Star\n +Label \"12\"", shows[1]);
+        Assert.Contains("Label \"That is not the word asked for.\"", Section(shows[2], "Alert Widget"));
+        Assert.Contains("AvatarTownLoginVisitReq AvatarId=1000000000012340000 ", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ADragOnlyActionButtonClickedSaysToDragItAndTheTipCloses()
+    {
+        // town.json's third farm is ripe; its harvest is dragged onto the fields.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Farm_01#3\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FarmHarvest\n" +
+            "show\n" +
+            "frames 90\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Contains("Label \"Drag the button onto the field.\"", Section(shows[1], "Tooltip Message"));
+        Assert.Equal("", Section(shows[2], "Tooltip Message"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }
