@@ -367,10 +367,9 @@ public class SystemTests
     }
 
     [Fact]
-    public async Task InAFriendsTownTheTimedTipsCountAndTheHandsWaitIsSkippedForCrystals()
+    public async Task InAFriendsTownTheWateringTipSaysTheBucketsAreFull()
     {
-        // Ann's town, from the friend list; town.system.json's avatar has no specialty hand left.
-        const string tip = "UI Root/Hudtip Specialty/Child/Frame/Inner1/";
+        // Ann's town, from the friend list; no bucket spent yet.
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "click " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
@@ -379,24 +378,10 @@ public class SystemTests
             "frames 400\n" +
             "click " + Hud + "L/H/Grid/Watering\n" +
             "show\n" +
-            "click UI Root/Backscreen\n" +
-            "click " + Hud + "L/H/Grid/Specialty\n" +
-            "show\n" +
-            "click " + tip + "Crystal\n" +
-            "frames 150\n" +
-            "show\n" +
             "quit\n");
 
         string[] shows = game.Output.Split("> show\n");
         Assert.Contains("Label \"The buckets are full.\"", Section(shows[1], "Hudtip Watering"));
-        // No hand: the time to the next one and the skip's price; the skip brings a hand, so the
-        // price goes and the crystals drop by it.
-        Match wait = Regex.Match(Section(shows[2], "Hudtip Specialty"), "Label \"\\d+m\"\n +Crystal \\[button\\]\n +Value \"(\\d+)\"");
-        Assert.True(wait.Success);
-        int cost = int.Parse(wait.Groups[1].Value);
-        Assert.Contains("AvatarSpecialtyMakerHandCoolTimeSkipReq", game.ServerLog);
-        Assert.Matches("Label \"\\d+m\"\n$", Section(shows[3], "Hudtip Specialty"));
-        Assert.Contains("Crystal [button]\n          Value \"" + (10 - cost) + "\"", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

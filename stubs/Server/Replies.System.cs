@@ -2,8 +2,8 @@
 // day/night state, the avatar's preferences) and a level's reward taken (the avatar's
 // RewardLevel), kept in the avatar and town in memory; the coupons: GIFT2026 puts a gift (coins
 // and two wheat) in the mailbox once, OLD2025 has expired, any other code is bad; the look
-// remade (free the first time, then for the constant's crystals); a specialty hand's or a letter
-// paper's wait skipped for the crystals the request names.
+// remade (free the first time, then for the constant's crystals); a letter paper's wait skipped
+// for the crystals the request names.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -90,14 +90,6 @@ public static partial class Replies
                     OutfitChangeList = OriginOutfit(paid.Gender, paid.FaceRef, paid.SkinColorRef, paid.HairRef, paid.HairColorRef),
                     MoneyChangeList = Money(0, -Constant(Blueprint.ConstantType.OutfitOriginReplaceCostCrystal), 0),
                 };
-            case AvatarSpecialtyMakerHandCoolTimeSkipReq handSkip:
-            {
-                // The wait is skipped: a hand more, the next one waits from now.
-                AvatarSpecialtyMakerHandInfo hands = avatar.HandInfo;
-                hands.HandCount++;
-                hands.LastUpdateAt = DateTime.Now;
-                return new AvatarSpecialtyMakerHandCoolTimeSkipAck { Result = SpecialtyHandResult.Success_0, HandInfo = hands, MoneyChangeList = Money(0, -handSkip.CostCrystal, 0) };
-            }
             case LetterPaperAddNowReq paperNow:
             {
                 LetterPaperInfo paper = avatar.LetterPaperInfo;
