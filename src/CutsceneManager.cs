@@ -8,7 +8,8 @@ using UnityEngine;
 /// <summary>
 /// Plays the tutorial cutscenes. The avatar's current tutorial (MyAvatarData.Tutorial) names a
 /// record of the Tutorial table; the records in ID order are played by the cutscene classes in
-/// TutorialOrder, one after another, each saved as closed on the server when it ends.
+/// TutorialOrder, one after another, each saved as closed on the server when it ends and followed
+/// by the next.
 /// </summary>
 public class CutsceneManager : ManagerBase<CutsceneManager>
 {
@@ -145,6 +146,9 @@ public class CutsceneManager : ManagerBase<CutsceneManager>
 		playing = null;
 		current = null;
 		CutsceneUITrigger.ClearTrigger(true);
+		// The lesson's save has moved the avatar to the next record (OnTutorialChanged runs before
+		// the save's ack handler), whose lesson goes on from where this one ended.
+		StartNextTutorial();
 	}
 
 	private int CurrentTutorialRef()

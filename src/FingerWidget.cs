@@ -92,6 +92,11 @@ public class FingerWidget : MonoBehaviour
 
   private Coroutine pressLoop;
 
+  /// <summary>
+  /// The mode last set: a hidden hand starts pressing when it shows again.
+  /// </summary>
+  private EMode mode = EMode.POINT;
+
   #region 
   /// <summary>
   /// Pointing mode places the hand once here and keeps it on the target in Update; drag mode hands
@@ -309,12 +314,13 @@ public class FingerWidget : MonoBehaviour
   /// </summary>
   public void SetMode(EMode mode)
   {
+    this.mode = mode;
     if (pressLoop != null)
     {
       StopCoroutine(pressLoop);
       pressLoop = null;
     }
-    if (mode == EMode.PRESS)
+    if (mode == EMode.PRESS && gameObject.activeInHierarchy)
     {
       pressLoop = StartCoroutine(PressLoop());
     }
@@ -322,6 +328,20 @@ public class FingerWidget : MonoBehaviour
     {
       release();
     }
+  }
+
+  private void OnEnable()
+  {
+    if (mode == EMode.PRESS && pressLoop == null)
+    {
+      pressLoop = StartCoroutine(PressLoop());
+    }
+  }
+
+  private void OnDisable()
+  {
+    // A hidden object's coroutines stop.
+    pressLoop = null;
   }
 
   private IEnumerator PressLoop()

@@ -24,8 +24,12 @@ public abstract class RanchActionBase : TargetActionBase, ITargetActionDraggable
 		return this;
 	}
 
+	/// <summary>
+	/// The drag picks the ranch's livestock (the tutorial T_FeedLivestock waits for this state).
+	/// </summary>
 	public void DragStart()
 	{
+		ManagerBase<UIManager>.Instance.ChangeState(new UIStateBase(UIState.SelectMultiTarget));
 	}
 
 	public void DragMove(Transform item)
@@ -43,6 +47,7 @@ public abstract class RanchActionBase : TargetActionBase, ITargetActionDraggable
 		}
 		ranch.Locked = true;
 		ManagerBase<UIManager>.Instance.DeselectObject();
+		ManagerBase<UIManager>.Instance.ChangeToBasicState();
 		Send(ranch, targets, picked);
 	}
 }

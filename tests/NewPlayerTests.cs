@@ -78,8 +78,61 @@ public class NewPlayerTests
         Assert.Contains("UIState Dialog", Shown(game.Output, 1));
         Assert.Matches("Name \"Wiz\"\n(.*\n)* +Say3 \".*Let me show you around.\\\\n\\[-\\]\"\n +PageButtons\n +2_End", Shown(game.Output, 2));
         Assert.Matches("Name \"Pierre\"\n(.*\n)* +Say3 \".*And I am Pierre.", Shown(game.Output, 3));
-        Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 4));
+        // The saved lesson is followed by the next: Wiz's talk of the seed lesson.
+        Assert.Contains("Let us sow some wheat.", Shown(game.Output, 4));
         Assert.Contains("tutorial 10300 Closed, next 10301", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // The naming lesson's data (a registered avatar) at another tutorial record, in a file of
+    // its own.
+    static string LessonData(int tutorialRef)
+    {
+        string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", ".."));
+        string data = File.ReadAllText(Path.Combine(root, "stubs", "Server", "newplayer-naming.json"));
+        string path = Path.Combine(Path.GetTempPath(), "newplayer-lesson-" + Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(path, data.Replace("\"TutorialRef\": 10305", "\"TutorialRef\": " + tutorialRef));
+        return "--data \"" + path + "\"";
+    }
+
+    [Fact]
+    public async Task TheLessonsAfterTheFirstSowFeedAndSaveOneAfterAnother()
+    {
+        const string Dialog = "UI Root/Dialog Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "tap World/WildGroup/Farm_01#1\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FarmSeed\n" +
+            "frames 60\n" +
+            "show\n" +
+            "drag UI Root/Crop Seed Widget/Child/Panel/Buttons/2 World/WildGroup/Farm_01#2\n" +
+            "frames 200\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "frames 600\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "frames 200\n" +
+            "show\n" +
+            "drag UI Root/Target Action Widget/Child/Buttons/RanchFeed World/WildGroup/Ranch_01\n" +
+            "frames 300\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "frames 300\n" +
+            "show\n" +
+            "quit\n", LessonData(10301));
+        // The seed lesson's hand shows the wheat that it names (20101), which sows both fields.
+        Assert.Matches("Finger Widget\n +Child\n +Finger\n", Shown(game.Output, 1));
+        Assert.Contains("FarmCropAddReq CropRef=20101 FarmNoList=[1, 2]", game.ServerLog);
+        Assert.Contains("tutorial 10301 Closed, next 10302", game.ServerLog);
+        // The cowshed holds its three cows already: the buying lesson saves at once; the feeding
+        // lesson points at the cowshed and saves when the cows are fed.
+        Assert.Contains("tutorial 10302 Closed, next 10303", game.ServerLog);
+        Assert.Matches("Title \"Cowshed\"\n(.*\n)*  Finger Widget\n", Shown(game.Output, 2));
+        Assert.Contains("LivestockFeedPutReq", game.ServerLog);
+        Assert.Contains("tutorial 10303 Closed, next 10304", game.ServerLog);
+        // The town's fields are all there: the field lesson says goodbye, saves, and the naming
+        // lesson asks for the name.
+        Assert.Contains("tutorial 10304 Closed, next 10305", game.ServerLog);
+        Assert.Contains("One more thing: what is your name?", Shown(game.Output, 3));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
