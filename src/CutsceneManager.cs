@@ -141,14 +141,17 @@ public class CutsceneManager : ManagerBase<CutsceneManager>
 		// Starts on the next frame: the caller (the town's fade-in) puts the UI in its basic state
 		// right after StartNextTutorial, which would close the first talk at once.
 		yield return null;
+		int tutorialRef = CurrentTutorialRef();
 		yield return cutscene.Prepare();
 		yield return cutscene.Play();
 		playing = null;
 		current = null;
 		CutsceneUITrigger.ClearTrigger(true);
 		// The lesson's save has moved the avatar to the next record (OnTutorialChanged runs before
-		// the save's ack handler), whose lesson goes on from where this one ended.
-		StartNextTutorial();
+		// the save's ack handler), whose lesson goes on from where this one ended; a lesson that
+		// ended unsaved is not played again here.
+		if (CurrentTutorialRef() != tutorialRef)
+			StartNextTutorial();
 	}
 
 	private int CurrentTutorialRef()

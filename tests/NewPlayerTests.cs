@@ -157,6 +157,7 @@ public class NewPlayerTests
             "click UI Root/Question Widget/Child/Buttons/Yes\n" +
             "frames 100\n" +
             "show\n" +
+            "frames 300\n" +
             "quit\n", NewPlayerData().Replace("newplayer.json", "newplayer-naming.json"));
         Assert.Contains("Label \"Type a name of at least two letters.\"", Shown(game.Output, 1));
         Assert.Contains("Label \"A name may not hold two spaces in a row.\"", Shown(game.Output, 2));
@@ -165,6 +166,10 @@ public class NewPlayerTests
         Assert.DoesNotContain("nickname Admin1", game.ServerLog);
         Assert.Contains("nickname Mina", game.ServerLog);
         Assert.Contains("tutorial 10305 Closed", game.ServerLog);
+        // The ranch lesson (the cowshed is there) and the road shop lesson (the town has no road
+        // shop: Kyle comes and goes) save in turn; no lesson is left.
+        Assert.Contains("tutorial 10306 Closed, next 10307", game.ServerLog);
+        Assert.Contains("tutorial 10307 Closed, next 0", game.ServerLog);
         Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 5));
     }
 

@@ -386,7 +386,8 @@ struct TreeRemoveAck (cs.base = "AckBase") {
 
 // ---- Tutorial ----
 
-enum TutorialState { WaitForClose = 0, Closed = 1 }
+/// Open: a lesson not played yet (the state of a record the avatar has just moved to).
+enum TutorialState { Open = 0, WaitForClose = 1, Closed = 2 }
 
 enum TutorialSaveResult { Success = 0 }
 
