@@ -34,6 +34,7 @@ public class NewPlayerTests
             "click " + Maker + "Table/1\n" +
             "click " + Maker + "Table/1/View/Item/Panel/Grids/01/BG\n" +
             "click " + Maker + "Table/1/View/Color/Panel/Grids/01\n" +
+            "drag Player " + Maker + "Gender/Male\n" +
             "show\n" +
             "click " + Maker + "OK\n" +
             "frames 300\n" +
@@ -41,6 +42,8 @@ public class NewPlayerTests
             "quit\n", NewPlayerData());
         string maker = Shown(game.Output, 1);
         Assert.Contains("scene Avatar", game.Output);
+        // A drag from the character sideways turns it (the scene's camera shows it).
+        Assert.Matches("> drag Player .*\n> show\n", game.Output);
         Assert.Matches("Male \\[button\\]\n +Label \"Male\"\n +Checked", maker);
         Assert.Matches("\nPlayer\n  Shadow\n  Bones\n(    .*\n)*    hair_long\n", maker);
         Assert.Matches("\nPlayer\n  Shadow\n  Bones\n(    .*\n)*    face_calm\n", maker);

@@ -167,6 +167,8 @@ public static class Scenes
         AvatarSceneMain asm = main.AddComponent<AvatarSceneMain>();
         ViewLoader.InitSerialized(asm);
         asm.camera = Obj("Main Camera", main, typeof(Camera), typeof(PlayerCamera)).GetComponent<Camera>();
+        // The camera on the character (a drag over it turns it).
+        asm.camera.tag = "MainCamera";
         ws.CameraController = asm.camera.gameObject.AddComponent<CameraController>();
         ViewLoader.InitSerialized(ws.CameraController);
         asm.light = Obj("Light", main, typeof(Light)).GetComponent<Light>();
