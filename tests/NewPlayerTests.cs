@@ -140,6 +140,23 @@ public class NewPlayerTests
     }
 
     [Fact]
+    public async Task TheMainQuestsMoviePlaysAtArrivalAndGoesOn()
+    {
+        // No lesson left (record 0); the main quest 10500 names its NPC setting movie.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 90\n" +
+            "show\n" +
+            "frames 200\n" +
+            "show\n" +
+            "quit\n", LessonData(0));
+        Assert.Matches("\n  Movies\n    Wiz_Welcome\\(Clone\\)\n", Shown(game.Output, 1));
+        Assert.Contains("Text \"Welcome! Come and see me when you have a moment.\"", Shown(game.Output, 1));
+        // Played, the movie is gone.
+        Assert.DoesNotContain("Wiz_Welcome", Shown(game.Output, 2));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheNamingLessonAlertsOnBadNamesAndSetsAGoodOne()
     {
         const string Dialog = "UI Root/Dialog Widget/Child/";
