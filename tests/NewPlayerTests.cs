@@ -140,6 +140,41 @@ public class NewPlayerTests
     }
 
     [Fact]
+    public async Task TheFishingLessonCastsTheFloatItsRecordNamesAndClaimsTheFishBooksReward()
+    {
+        const string End = "click UI Root/Dialog Widget/Child/PageButtons/2_End\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            End +
+            "frames 250\n" +
+            "show\n" +
+            "drag UI Root/Fishing Rod Widget/Child/Buttons/14001 Fishing Target\n" +
+            "frames 100\n" +
+            "click UI Root/Fishing Result Widget/Child/Button/FilletButton\n" +
+            "frames 200\n" +
+            End +
+            "frames 60\n" +
+            "tap World/Ground/FishGuidebook\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FishGuidebookSelect\n" +
+            "frames 60\n" +
+            "click UI Root/Fish Guidebook Widget/Child/Pages/3/Front/Content/Reward/Grid/1/On/Qty/Icon\n" +
+            "frames 60\n" +
+            "click UI Root/Fish Guidebook Widget/Child/Close\n" +
+            "frames 100\n" +
+            "show\n" +
+            End +
+            "frames 100\n" +
+            "quit\n", LessonData(10308));
+        // Pierre's hand shows the float of the lesson's record (14001) on the rod's screen.
+        Assert.Matches("Fishing Rod Widget\n(.*\n)*  Finger Widget\n", Shown(game.Output, 1));
+        Assert.Contains("FishingReq -> FishingAck Result=Success", game.ServerLog);
+        Assert.Contains("FishBookItemRewardCollectReq", game.ServerLog);
+        Assert.Contains("Say3 \"[5F3214]Well done. Fish well, and often!", Shown(game.Output, 2));
+        Assert.Contains("tutorial 10308 Closed, next 0", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheMainQuestsMoviePlaysAtArrivalAndGoesOn()
     {
         // No lesson left (record 0); the main quest 10500 names its NPC setting movie.
@@ -187,9 +222,9 @@ public class NewPlayerTests
         Assert.Contains("nickname Mina", game.ServerLog);
         Assert.Contains("tutorial 10305 Closed", game.ServerLog);
         // The ranch lesson (the cowshed is there) and the road shop lesson (the town has no road
-        // shop: Kyle comes and goes) save in turn; no lesson is left.
+        // shop: Kyle comes and goes) save in turn.
         Assert.Contains("tutorial 10306 Closed, next 10307", game.ServerLog);
-        Assert.Contains("tutorial 10307 Closed, next 0", game.ServerLog);
+        Assert.Contains("tutorial 10307 Closed, next 10308", game.ServerLog);
         Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 5));
     }
 
