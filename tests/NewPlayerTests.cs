@@ -163,14 +163,16 @@ public class NewPlayerTests
             "frames 100\n" +
             "show\n" +
             End +
-            "frames 100\n" +
+            "frames 200\n" +
             "quit\n", LessonData(10308));
         // Pierre's hand shows the float of the lesson's record (14001) on the rod's screen.
         Assert.Matches("Fishing Rod Widget\n(.*\n)*  Finger Widget\n", Shown(game.Output, 1));
         Assert.Contains("FishingReq -> FishingAck Result=Success", game.ServerLog);
         Assert.Contains("FishBookItemRewardCollectReq", game.ServerLog);
         Assert.Contains("Say3 \"[5F3214]Well done. Fish well, and often!", Shown(game.Output, 2));
-        Assert.Contains("tutorial 10308 Closed, next 0", game.ServerLog);
+        Assert.Contains("tutorial 10308 Closed, next 10309", game.ServerLog);
+        // The town has no shellfish on the beach: the gathering lesson saves at once, the last.
+        Assert.Contains("tutorial 10309 Closed, next 0", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
