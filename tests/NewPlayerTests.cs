@@ -171,8 +171,27 @@ public class NewPlayerTests
         Assert.Contains("FishBookItemRewardCollectReq", game.ServerLog);
         Assert.Contains("Say3 \"[5F3214]Well done. Fish well, and often!", Shown(game.Output, 2));
         Assert.Contains("tutorial 10308 Closed, next 10309", game.ServerLog);
-        // The town has no shellfish on the beach: the gathering lesson saves at once, the last.
-        Assert.Contains("tutorial 10309 Closed, next 0", game.ServerLog);
+        // The town has no shellfish on the beach: the gathering lesson saves at once.
+        Assert.Contains("tutorial 10309 Closed, next 10310", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheGachaLessonPointsAtTheResidentsPostAndSavesWhenItsListOpens()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" +
+            "show\n" +
+            "tap World/Ground/CallDweller\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+            "frames 200\n" +
+            "show\n" +
+            "quit\n", LessonData(10310));
+        // No draw ticket in the box and no resident ticket: the arrow over the post, then the
+        // list; the lesson saves, the last.
+        Assert.Matches("CallDweller \\[tap\\]\n +Model\n +ICON_3D_ArrowBackA01", Shown(game.Output, 1));
+        Assert.Contains("Dweller Widget", Shown(game.Output, 2));
+        Assert.Contains("tutorial 10310 Closed, next 0", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -181,9 +200,9 @@ public class NewPlayerTests
     {
         // No lesson left (record 0); the main quest 10500 names its NPC setting movie.
         PlayerSession game = await PlayerSession.Play(
-            "frames 90\n" +
+            "frames 130\n" +
             "show\n" +
-            "frames 200\n" +
+            "frames 300\n" +
             "show\n" +
             "quit\n", LessonData(0));
         Assert.Matches("\n  Movies\n    Wiz_Welcome\\(Clone\\)\n", Shown(game.Output, 1));
