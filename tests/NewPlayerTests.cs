@@ -188,10 +188,34 @@ public class NewPlayerTests
             "show\n" +
             "quit\n", LessonData(10310));
         // No draw ticket in the box and no resident ticket: the arrow over the post, then the
-        // list; the lesson saves, the last.
+        // list; the lesson saves.
         Assert.Matches("CallDweller \\[tap\\]\n +Model\n +ICON_3D_ArrowBackA01", Shown(game.Output, 1));
         Assert.Contains("Dweller Widget", Shown(game.Output, 2));
-        Assert.Contains("tutorial 10310 Closed, next 0", game.ServerLog);
+        Assert.Contains("tutorial 10310 Closed, next 10311", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheSiteLessonAsksForARatingAndSavesWhenItCloses()
+    {
+        const string Rating = "UI Root/Rating Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" +
+            "show\n" +
+            "click " + Rating + "Rating/Later\n" +
+            "show\n" +
+            "click " + Rating + "Sorry/OK\n" +
+            "click " + Rating + "Reward/Get\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n", LessonData(10311));
+        // The town has no site 1013: the lesson goes straight to the rating; Later asks what to
+        // do better, whose OK leads to the reward panel, and Get closes it.
+        Assert.Contains("Label \"Do you enjoy the town? Rate it in the store!\"", Shown(game.Output, 1));
+        Assert.Contains("Msg \"Tell us what we can do better.\"", Shown(game.Output, 2));
+        Assert.Contains("MarketReviewRewardCollectReq", game.ServerLog);
+        Assert.DoesNotContain("Rating\n", Shown(game.Output, 3));
+        Assert.Contains("tutorial 10311 Closed, next 0", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
