@@ -208,6 +208,7 @@ public class NewPlayerTests
             "click " + Rating + "Reward/Get\n" +
             "frames 100\n" +
             "show\n" +
+            "frames 100\n" +
             "quit\n", LessonData(10311));
         // The town has no site 1013: the lesson goes straight to the rating; Later asks what to
         // do better, whose OK leads to the reward panel, and Get closes it.
@@ -215,7 +216,9 @@ public class NewPlayerTests
         Assert.Contains("Msg \"Tell us what we can do better.\"", Shown(game.Output, 2));
         Assert.Contains("MarketReviewRewardCollectReq", game.ServerLog);
         Assert.DoesNotContain("Rating\n", Shown(game.Output, 3));
-        Assert.Contains("tutorial 10311 Closed, next 0", game.ServerLog);
+        Assert.Contains("tutorial 10311 Closed, next 10312", game.ServerLog);
+        // The town's cart stands built: the decoration lesson saves at once, the last.
+        Assert.Contains("tutorial 10312 Closed, next 0", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
