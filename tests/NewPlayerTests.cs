@@ -34,6 +34,7 @@ public class NewPlayerTests
             "click " + Maker + "Table/1\n" +
             "click " + Maker + "Table/1/View/Item/Panel/Grids/01/BG\n" +
             "click " + Maker + "Table/1/View/Color/Panel/Grids/01\n" +
+            "drag Player " + Maker + "Gender/Male\n" +
             "show\n" +
             "click " + Maker + "OK\n" +
             "frames 300\n" +
@@ -41,6 +42,8 @@ public class NewPlayerTests
             "quit\n", NewPlayerData());
         string maker = Shown(game.Output, 1);
         Assert.Contains("scene Avatar", game.Output);
+        // A drag from the character sideways turns it (the scene's camera shows it).
+        Assert.Matches("> drag Player .*\n> show\n", game.Output);
         Assert.Matches("Male \\[button\\]\n +Label \"Male\"\n +Checked", maker);
         Assert.Matches("\nPlayer\n  Shadow\n  Bones\n(    .*\n)*    hair_long\n", maker);
         Assert.Matches("\nPlayer\n  Shadow\n  Bones\n(    .*\n)*    face_calm\n", maker);
@@ -78,8 +81,161 @@ public class NewPlayerTests
         Assert.Contains("UIState Dialog", Shown(game.Output, 1));
         Assert.Matches("Name \"Wiz\"\n(.*\n)* +Say3 \".*Let me show you around.\\\\n\\[-\\]\"\n +PageButtons\n +2_End", Shown(game.Output, 2));
         Assert.Matches("Name \"Pierre\"\n(.*\n)* +Say3 \".*And I am Pierre.", Shown(game.Output, 3));
-        Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 4));
+        // The saved lesson is followed by the next: Wiz's talk of the seed lesson.
+        Assert.Contains("Let us sow some wheat.", Shown(game.Output, 4));
         Assert.Contains("tutorial 10300 Closed, next 10301", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // The naming lesson's data (a registered avatar) at another tutorial record, in a file of
+    // its own.
+    static string LessonData(int tutorialRef)
+    {
+        string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", ".."));
+        string data = File.ReadAllText(Path.Combine(root, "stubs", "Server", "newplayer-naming.json"));
+        string path = Path.Combine(Path.GetTempPath(), "newplayer-lesson-" + Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(path, data.Replace("\"TutorialRef\": 10305", "\"TutorialRef\": " + tutorialRef));
+        return "--data \"" + path + "\"";
+    }
+
+    [Fact]
+    public async Task TheLessonsAfterTheFirstSowFeedAndSaveOneAfterAnother()
+    {
+        const string Dialog = "UI Root/Dialog Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "tap World/WildGroup/Farm_01#1\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FarmSeed\n" +
+            "frames 60\n" +
+            "show\n" +
+            "drag UI Root/Crop Seed Widget/Child/Panel/Buttons/2 World/WildGroup/Farm_01#2\n" +
+            "frames 200\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "frames 600\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "frames 200\n" +
+            "show\n" +
+            "drag UI Root/Target Action Widget/Child/Buttons/RanchFeed World/WildGroup/Ranch_01\n" +
+            "frames 300\n" +
+            "click " + Dialog + "PageButtons/2_End\n" +
+            "frames 300\n" +
+            "show\n" +
+            "quit\n", LessonData(10301));
+        // The seed lesson's hand shows the wheat that it names (20101), which sows both fields.
+        Assert.Matches("Finger Widget\n +Child\n +Finger\n", Shown(game.Output, 1));
+        Assert.Contains("FarmCropAddReq CropRef=20101 FarmNoList=[1, 2]", game.ServerLog);
+        Assert.Contains("tutorial 10301 Closed, next 10302", game.ServerLog);
+        // The cowshed holds its three cows already: the buying lesson saves at once; the feeding
+        // lesson points at the cowshed and saves when the cows are fed.
+        Assert.Contains("tutorial 10302 Closed, next 10303", game.ServerLog);
+        Assert.Matches("Title \"Cowshed\"\n(.*\n)*  Finger Widget\n", Shown(game.Output, 2));
+        Assert.Contains("LivestockFeedPutReq", game.ServerLog);
+        Assert.Contains("tutorial 10303 Closed, next 10304", game.ServerLog);
+        // The town's fields are all there: the field lesson says goodbye, saves, and the naming
+        // lesson asks for the name.
+        Assert.Contains("tutorial 10304 Closed, next 10305", game.ServerLog);
+        Assert.Contains("One more thing: what is your name?", Shown(game.Output, 3));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFishingLessonCastsTheFloatItsRecordNamesAndClaimsTheFishBooksReward()
+    {
+        const string End = "click UI Root/Dialog Widget/Child/PageButtons/2_End\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            End +
+            "frames 250\n" +
+            "show\n" +
+            "drag UI Root/Fishing Rod Widget/Child/Buttons/14001 Fishing Target\n" +
+            "frames 100\n" +
+            "click UI Root/Fishing Result Widget/Child/Button/FilletButton\n" +
+            "frames 200\n" +
+            End +
+            "frames 60\n" +
+            "tap World/Ground/FishGuidebook\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/FishGuidebookSelect\n" +
+            "frames 60\n" +
+            "click UI Root/Fish Guidebook Widget/Child/Pages/3/Front/Content/Reward/Grid/1/On/Qty/Icon\n" +
+            "frames 60\n" +
+            "click UI Root/Fish Guidebook Widget/Child/Close\n" +
+            "frames 100\n" +
+            "show\n" +
+            End +
+            "frames 200\n" +
+            "quit\n", LessonData(10308));
+        // Pierre's hand shows the float of the lesson's record (14001) on the rod's screen.
+        Assert.Matches("Fishing Rod Widget\n(.*\n)*  Finger Widget\n", Shown(game.Output, 1));
+        Assert.Contains("FishingReq -> FishingAck Result=Success", game.ServerLog);
+        Assert.Contains("FishBookItemRewardCollectReq", game.ServerLog);
+        Assert.Contains("Say3 \"[5F3214]Well done. Fish well, and often!", Shown(game.Output, 2));
+        Assert.Contains("tutorial 10308 Closed, next 10309", game.ServerLog);
+        // The town has no shellfish on the beach: the gathering lesson saves at once.
+        Assert.Contains("tutorial 10309 Closed, next 10310", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheGachaLessonPointsAtTheResidentsPostAndSavesWhenItsListOpens()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" +
+            "show\n" +
+            "tap World/Ground/CallDweller\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+            "frames 200\n" +
+            "show\n" +
+            "quit\n", LessonData(10310));
+        // No draw ticket in the box and no resident ticket: the arrow over the post, then the
+        // list; the lesson saves.
+        Assert.Matches("CallDweller \\[tap\\]\n +Model\n +ICON_3D_ArrowBackA01", Shown(game.Output, 1));
+        Assert.Contains("Dweller Widget", Shown(game.Output, 2));
+        Assert.Contains("tutorial 10310 Closed, next 10311", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheSiteLessonAsksForARatingAndSavesWhenItCloses()
+    {
+        const string Rating = "UI Root/Rating Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" +
+            "show\n" +
+            "click " + Rating + "Rating/Later\n" +
+            "show\n" +
+            "click " + Rating + "Sorry/OK\n" +
+            "click " + Rating + "Reward/Get\n" +
+            "frames 100\n" +
+            "show\n" +
+            "frames 100\n" +
+            "quit\n", LessonData(10311));
+        // The town has no site 1013: the lesson goes straight to the rating; Later asks what to
+        // do better, whose OK leads to the reward panel, and Get closes it.
+        Assert.Contains("Label \"Do you enjoy the town? Rate it in the store!\"", Shown(game.Output, 1));
+        Assert.Contains("Msg \"Tell us what we can do better.\"", Shown(game.Output, 2));
+        Assert.Contains("MarketReviewRewardCollectReq", game.ServerLog);
+        Assert.DoesNotContain("Rating\n", Shown(game.Output, 3));
+        Assert.Contains("tutorial 10311 Closed, next 10312", game.ServerLog);
+        // The town's cart stands built: the decoration lesson saves at once, the last.
+        Assert.Contains("tutorial 10312 Closed, next 0", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheMainQuestsMoviePlaysAtArrivalAndGoesOn()
+    {
+        // No lesson left (record 0); the main quest 10500 names its NPC setting movie.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 130\n" +
+            "show\n" +
+            "frames 300\n" +
+            "show\n" +
+            "quit\n", LessonData(0));
+        Assert.Matches("\n  Movies\n    Wiz_Welcome\\(Clone\\)\n", Shown(game.Output, 1));
+        Assert.Contains("Text \"Welcome! Come and see me when you have a moment.\"", Shown(game.Output, 1));
+        // Played, the movie is gone.
+        Assert.DoesNotContain("Wiz_Welcome", Shown(game.Output, 2));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -104,6 +260,7 @@ public class NewPlayerTests
             "click UI Root/Question Widget/Child/Buttons/Yes\n" +
             "frames 100\n" +
             "show\n" +
+            "frames 300\n" +
             "quit\n", NewPlayerData().Replace("newplayer.json", "newplayer-naming.json"));
         Assert.Contains("Label \"Type a name of at least two letters.\"", Shown(game.Output, 1));
         Assert.Contains("Label \"A name may not hold two spaces in a row.\"", Shown(game.Output, 2));
@@ -112,6 +269,10 @@ public class NewPlayerTests
         Assert.DoesNotContain("nickname Admin1", game.ServerLog);
         Assert.Contains("nickname Mina", game.ServerLog);
         Assert.Contains("tutorial 10305 Closed", game.ServerLog);
+        // The ranch lesson (the cowshed is there) and the road shop lesson (the town has no road
+        // shop: Kyle comes and goes) save in turn.
+        Assert.Contains("tutorial 10306 Closed, next 10307", game.ServerLog);
+        Assert.Contains("tutorial 10307 Closed, next 10308", game.ServerLog);
         Assert.DoesNotContain("Dialog Widget", Shown(game.Output, 5));
     }
 
