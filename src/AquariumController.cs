@@ -1,5 +1,5 @@
 /// <summary>
-/// The town's aquarium building.
+/// The town's aquarium building. Its actions go in and collect the coins its fish have made.
 /// </summary>
 public class AquariumController : BuildingController
 {
@@ -14,5 +14,12 @@ public class AquariumController : BuildingController
 	public new AquariumData GetData()
 	{
 		return data;
+	}
+
+	protected override void OnLoad()
+	{
+		base.OnLoad();
+		GOHelper.GetComponent<AquariumActionEnter>(physicalObject.gameObject);
+		GOHelper.GetComponent<AquariumActionReward>(physicalObject.gameObject);
 	}
 }

@@ -20,15 +20,23 @@ public class HouseActionEnter : TargetActionBase
 	{
 		ManagerBase<UIManager>.Instance.ActionCtrl.HideActionMenu();
 		SceneHelper.GetSceneTransition().FadeOut(SceneTransitionMode.Wait_EnterBuilding, false);
-		JobHelper.Push(EnterHouse());
+		JobHelper.Push(Enter(EnterJob()));
 	}
 
-	private static IEnumerator EnterHouse()
+	/// <summary>
+	/// The job that puts the player inside (another building's enter gives its own).
+	/// </summary>
+	protected virtual IJob EnterJob()
+	{
+		return new VisitHouseJob(false);
+	}
+
+	private static IEnumerator Enter(IJob job)
 	{
 		while (ManagerBase<UIManager>.Instance.GetCurrentState() != UIState.Transition)
 		{
 			yield return null;
 		}
-		yield return new VisitHouseJob(false).Do();
+		yield return job.Do();
 	}
 }

@@ -290,4 +290,61 @@ public class FishingTests
         Assert.Matches("Rank \"3\"\n +Name \"Player\"\n +Weight \"1.5kg\"", contest);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AFeedInAFriendsAquariumPaysTheFeederAndTheLastOneLeavesTheCoolTime()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 100\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 300\n" +
+            "tap World/WildGroup/Aquarium_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
+            "frames 200\n" +
+            "tap Aquarium_01_Interior/SeaTank\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AquariumTankFeed\n" +
+            "frames 150\n" +
+            "tap Aquarium_01_Interior/RiverTank\n" +
+            "click UI Root/Main HUD Widget/L/H/Grid/FishFeed\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // In Ann's aquarium the one feed left went to the sea tank for ten coins; none is left
+        // for the river tank, and the HUD's tip tells the time to the next.
+        string shown = After(game.Output, "/FishFeed\n> frames 30\n> show");
+        Assert.Contains("Coin [button]\n          Value \"1,010\"", shown);
+        Assert.DoesNotContain("AquariumTankFeed", shown);
+        Assert.Matches("Desc \"Feed a friend's fish.\"\n +Inner1\n +Button\n +Label \"\\d+m", shown);
+        Assert.Contains("AquariumFishFeedAck Result=Success AquariumChangeList=[AquariumChangeFishTankState(Habitat=Sea HelperId=1001)]", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheAquariumsCoinsAreCollectedOnce()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/MenuBar\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/1-FishKeepnet\n" +
+            "click UI Root/Fishing Result Widget/Child/Button/KeepButton\n" +
+            "frames 150\n" +
+            "tap World/WildGroup/Aquarium_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AquariumReward\n" +
+            "frames 150\n" +
+            "tap World/Ground/Pond\n" +
+            "tap World/WildGroup/Aquarium_01\n" +
+            "show\n" +
+            "quit\n");
+
+        // Kept, the carp joined the mackerel, whose coins reach the aquarium's limit of 100; once
+        // collected, the button is gone.
+        string shown = After(game.Output, "/Aquarium_01\n> show");
+        Assert.Contains("Coin [button]\n          Value \"1,100\"", shown);
+        Assert.DoesNotContain("AquariumReward", shown);
+        Assert.Contains("BuildingEnter [button]", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

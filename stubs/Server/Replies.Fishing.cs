@@ -5,7 +5,9 @@
 // it out; a fish book grade's reward gives its crystals; the pond contest takes the player in and
 // gives its paper; in the pond the carp bites, and a landed one joins the contest record; the raft
 // comes now for crystals, takes the items of a box, asks for help, and leaves with its coins; a
-// dragon boat is added for its coins and its crates take their items. The keep net is kept here;
+// dragon boat is added for its coins and its crates take their items; the aquarium's fish make an
+// hour's coins, told with each fish kept or released and paid once; a fish feed in a friend's
+// aquarium spends one and pays ten coins. The keep net is kept here;
 // the town visit sends its newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
@@ -15,7 +17,10 @@ using Blueprint = QuavaRix.Blueprint;
 public static partial class Replies
 {
     private const int FishFilletRef = 14201;
+    // Blueprint/Const.txt's MaxFeedCount.
+    private const int MaxFeedCount = 5;
     private static List<FishKeepnet> keepnet;
+    private static bool aquariumRewardCollected;
 
     private static object AnswerFishing(ReqBase req)
     {
@@ -97,6 +102,7 @@ public static partial class Replies
                 {
                     Result = AquariumResult.Success,
                     AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeFishAdd = new AquariumChangeFishAdd { NewFish = kept } } },
+                    FishRewardInfo = FishReward(),
                 };
                 int index = keepnet.FindIndex(f => f.FishRef == add.FishRef && f.FishGrade == add.FishGrade && f.FishSize == add.FishSize);
                 if (index >= 0)
@@ -232,9 +238,50 @@ public static partial class Replies
                 {
                     Result = AquariumResult.Success,
                     AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeFishRemove = new AquariumChangeFishRemove { FishNo = remove.FishNo } } },
+                    FishRewardInfo = FishReward(),
                 };
+            case AquariumFishRewardCollectReq collect:
+                aquariumRewardCollected = true;
+                return new AquariumFishRewardCollectAck { Result = AquariumResult.Success, FishRewardInfo = FishReward(), MoneyChangeList = Money(collect.Reward, 0, 0) };
+            case AquariumFishFeedReq feed:
+            {
+                // One of the feeder's feeds (the refill's clock starts when the count was full),
+                // ten coins for it, and the tank marked as fed by the player.
+                AquariumFishFeedInfo info = avatar.AquariumFishFeedInfo;
+                if (info.AquariumFishFeedCount >= MaxFeedCount)
+                {
+                    info.AquariumFishFeedLastUpdateAt = DateTime.Now;
+                }
+                info.AquariumFishFeedCount--;
+                return new AquariumFishFeedAck
+                {
+                    Result = AquariumResult.Success,
+                    AquariumFishFeedInfo = info,
+                    AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeFishTankState = new AquariumChangeFishTankState { Habitat = feed.Habitat, HelperId = avatarID } } },
+                    MoneyChangeList = Money(10, 0, 0),
+                };
+            }
         }
         return null;
+    }
+
+    /// <summary>The coins the aquarium's fish have made: an hour of each fish's grade, up to the
+    /// aquarium's limit, none once collected.</summary>
+    private static AquariumChangeFishReward FishReward()
+    {
+        int coins = 0;
+        foreach (Fish fish in town.Aquarium.FishList)
+        {
+            foreach (Blueprint.FishGrade grade in tables.FishGrade.Records.Values)
+            {
+                if (grade.FishID == fish.FishRef && grade.Grade == fish.Grade)
+                {
+                    coins += (int)(grade.CoinPerTime * 60);
+                }
+            }
+        }
+        coins = Math.Min(coins, tables.Aquarium[town.Aquarium.AquariumRef].CoinLimit);
+        return new AquariumChangeFishReward { Reward = aquariumRewardCollected ? 0 : coins, RewardAt = DateTime.Now };
     }
 
     /// <summary>A boat of the town as it stands, as its change.</summary>
