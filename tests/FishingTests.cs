@@ -347,4 +347,38 @@ public class FishingTests
         Assert.Contains("BuildingEnter [button]", shown);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AClosedContestsRewardOpensItselfAndPaysLevelPointsAndFame()
+    {
+        // Bob's contest, which the player leads, closes twenty seconds after the server's start;
+        // the frames here take at least ten milliseconds each, so it has closed by the click.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 100\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 1/FriendView/Button\n" +
+            "frames 300\n" +
+            "frames 2000\n" +
+            "show\n" +
+            "click UI Root/Pond Fishing Widget/Child/Contest/Reward\n" +
+            "frames 20\n" +
+            "click UI Root/Pond Fishing Widget/Child/Close\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n", "", "--sleep 10");
+
+        // Closed, the contest's widget opened by itself with its reward to take and the HUD's
+        // button marked.
+        string closed = After(game.Output, "> frames 2000\n> show");
+        Assert.Matches("PondFishing \\[button\\]\n +Reward\n", closed);
+        Assert.Matches("Rank \"1\"\n +Name \"Player\"\n +Weight \"4.5kg\"", closed);
+        Assert.Contains("Reward [button]\n      Close [button]", closed);
+        // Taken: two fish's twenty level points and thirty fame; the contest's button is gone.
+        Assert.Contains("PondFishingContestRewardCollectAck Result=Ok LevelChangeList=[AvatarLevelChangeExp(NewLevel=10 NewExp=20 NewMaxExp=100 DeltaExp=20)] FameChangeList=[FameChangePoint(NewFamePoint=30)]", game.ServerLog);
+        string taken = After(game.Output, "/Close\n> frames 30\n> show");
+        Assert.DoesNotContain("PondFishing [button]", taken);
+        Assert.Contains("UIState Normal", taken);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -7,7 +7,8 @@
 // comes now for crystals, takes the items of a box, asks for help, and leaves with its coins; a
 // dragon boat is added for its coins and its crates take their items; the aquarium's fish make an
 // hour's coins, told with each fish kept or released and paid once; a fish feed in a friend's
-// aquarium spends one and pays ten coins. The keep net is kept here;
+// aquarium spends one and pays ten coins; a closed contest's reward (in the town where the player
+// stands) gives its fame and ten level points a fish. The keep net is kept here;
 // the town visit sends its newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
@@ -21,6 +22,8 @@ public static partial class Replies
     private const int MaxFeedCount = 5;
     private static List<FishKeepnet> keepnet;
     private static bool aquariumRewardCollected;
+    // The avatar's level points toward its next level (the data starts it at none).
+    private static int avatarExp;
 
     private static object AnswerFishing(ReqBase req)
     {
@@ -149,6 +152,35 @@ public static partial class Replies
                     contest.PlayerList.Add(new PondFishingPlayer { PlayerId = avatarID, Nickname = avatar.Nickname, Rank = (short)(contest.PlayerList.Count + 1), FishSizeList = new List<int>(), RewardFame = 0, Rewarded = false });
                 }
                 return new PondFishingContestJoinAck { Result = PondFishingContestResult.Ok, PondFishingContestChangeList = ContestChange() };
+            }
+            case PondFishingContestRewardInfoReq _:
+            {
+                // The closed contest of the town the player is in: the player's rank, its fame
+                // (as the data gives it) and ten level points a fish landed, until collected.
+                PondFishingPlayer me = ContestPlayer();
+                if (me == null || me.Rewarded)
+                {
+                    return new PondFishingContestRewardInfoAck { Result = PondFishingContestResult.Ok };
+                }
+                return new PondFishingContestRewardInfoAck
+                {
+                    Result = PondFishingContestResult.Ok,
+                    Reward = new AvatarPondFishingContestReward { Rank = me.Rank, RewardFame = me.RewardFame, RewardExp = 10 * me.FishSizeList.Count },
+                };
+            }
+            case PondFishingContestRewardCollectReq _:
+            {
+                // The level points onto the avatar's (out of a hundred), the fame onto its points.
+                PondFishingPlayer me = ContestPlayer();
+                me.Rewarded = true;
+                avatarExp += 10 * me.FishSizeList.Count;
+                avatar.AvatarFame.FamePoint += me.RewardFame;
+                return new PondFishingContestRewardCollectAck
+                {
+                    Result = PondFishingContestResult.Ok,
+                    LevelChangeList = new List<AvatarLevelChangeBase> { new AvatarLevelChangeBase { AvatarLevelChangeExp = new AvatarLevelChangeExp { NewLevel = avatar.LevelPoint, NewExp = avatarExp, NewMaxExp = 100, DeltaExp = 10 * me.FishSizeList.Count } } },
+                    FameChangeList = new List<FameChangeBase> { new FameChangeBase { FameChangePoint = new FameChangePoint { NewFamePoint = avatar.AvatarFame.FamePoint } } },
+                };
             }
             case PondFishingContestPaperReq _:
                 // Two papers, good for an hour.
@@ -282,6 +314,13 @@ public static partial class Replies
         }
         coins = Math.Min(coins, tables.Aquarium[town.Aquarium.AquariumRef].CoinLimit);
         return new AquariumChangeFishReward { Reward = aquariumRewardCollected ? 0 : coins, RewardAt = DateTime.Now };
+    }
+
+    /// <summary>The player in the contest of the town visited last (or the own town's), or null.</summary>
+    private static PondFishingPlayer ContestPlayer()
+    {
+        PondFishingContest contest = (visitedTown ?? town).PondFishingContest;
+        return contest == null ? null : contest.PlayerList.Find(p => p.PlayerId == avatarID);
     }
 
     /// <summary>A boat of the town as it stands, as its change.</summary>
