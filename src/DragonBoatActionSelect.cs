@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The delivery pot of the player's own town: the button opens the DragonBoat Widget, its boats
-/// and their crates.
+/// The delivery pot of the town shown: the button opens the DragonBoat Widget, the town's boats
+/// and their crates (a resident's crates that ask for help are filled for them).
 /// </summary>
 public class DragonBoatActionSelect : TargetActionBase
 {
@@ -13,7 +13,7 @@ public class DragonBoatActionSelect : TargetActionBase
 
 	protected override bool IsAvailable()
 	{
-		return ManagerBase<DataManager>.Instance.IsInMyTown();
+		return true;
 	}
 
 	public override void Run()

@@ -104,6 +104,24 @@ public class DragonBoatWidget : PopupBaseType1
 	}
 
 	/// <summary>
+	/// Asks the town's visitors to fill the selected crate of my boat.
+	/// </summary>
+	public void OnClickNeedHelp()
+	{
+		if (selectedCell == null)
+		{
+			return;
+		}
+		HideActionMenu();
+		WaitingStart();
+		NetworkHelper.SendBoatHelp(curTabIndex, selectedCell.itemInfo.BoxNo, GOAction.New(gameObject).OnLive(() =>
+		{
+			WaitingEnd();
+			UpdateBoat(curTabIndex, false);
+		}));
+	}
+
+	/// <summary>
 	/// Fills the selected crate of a resident's boat for them.
 	/// </summary>
 	public void OnClickHelp()

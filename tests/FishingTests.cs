@@ -381,4 +381,82 @@ public class FishingTests
         Assert.Contains("UIState Normal", taken);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AFilledDragonBoatSailsComesBackForACrystalAndBringsItsReward()
+    {
+        const string Boat = "UI Root/DragonBoat Widget/Child/Boats/2";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/DeliveryPot\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AirShipStuff\n" +
+            "frames 30\n" +
+            "click " + Boat + "/Empty/Button-Build\n" +
+            "frames 60\n" +
+            "click " + Boat + "/Exist/Boat-Send/ItemGrid/0\n" +
+            "click UI Root/DragonBoat Widget/Child/ActionMenu/Supply\n" +
+            "frames 60\n" +
+            "click " + Boat + "/Exist/Boat-Send/ItemGrid/1\n" +
+            "click UI Root/DragonBoat Widget/Child/ActionMenu/Supply\n" +
+            "frames 100\n" +
+            "show\n" +
+            "click " + Boat + "/RemainTime/Button-Skip\n" +
+            "frames 600\n" +
+            "show\n" +
+            "click " + Boat + "/Button-Reward\n" +
+            "frames 600\n" +
+            "show\n" +
+            "quit\n");
+
+        // The new boat's two crates took the two floats: it sails for ten minutes, a crystal to skip.
+        string sailing = After(game.Output, "/Supply\n> frames 100\n> show");
+        Assert.Matches("RemainTime\n +Button-Skip \\[button\\]\n +Qty \"1\"\n +Label \"Back in \\d+m", sailing);
+        // Skipped: back with its two fillets to take.
+        string back = After(game.Output, "/Button-Skip\n> frames 600\n> show");
+        Assert.Contains("Crystal [button]\n          Value \"9\"", back);
+        Assert.Matches("Boat-Receive\n( +.*\n)*? +Count \"2\"\n( +.*\n)*? +Button-Reward \\[button\\]", back);
+        // Taken into the barn; the boat asks for floats again, of which none is left.
+        Assert.Contains("BoatRewardCollectAck Result=OK BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=2)]", game.ServerLog);
+        string taken = After(game.Output, "/Button-Reward\n> frames 600\n> show");
+        Assert.Matches("2\n +Exist\n +Boat-Send\n( +.*\n)*? +Count \"\\[FC321D\\]0\\[-\\]/1\"", taken);
+        Assert.DoesNotContain("Button-Reward", taken);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ADragonBoatsCrateAsksForHelpAndAFriendsAskingCrateIsFilled()
+    {
+        const string Boats = "UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/DeliveryPot\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AirShipStuff\n" +
+            "frames 30\n" +
+            "click " + Boats + "1\n" +
+            "click UI Root/DragonBoat Widget/Child/ActionMenu/NeedHelp\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/DragonBoat Widget/Child/Close\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 100\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 400\n" +
+            "tap World/Ground/DeliveryPot\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AirShipStuff\n" +
+            "frames 30\n" +
+            "click " + Boats + "0\n" +
+            "click UI Root/DragonBoat Widget/Child/HelpMenu/Help\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        // The gold float's crate, which the player cannot fill, asks for help.
+        string asked = After(game.Output, "/NeedHelp\n> frames 60\n> show");
+        Assert.Matches("1 \\[button\\]\n +Item\n +IconBG\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"\n +Help\n", asked);
+        // In Ann's town her asking crate took a float: capped with the helper's photo, ten coins.
+        string helped = After(game.Output, "/Help\n> frames 100\n> show");
+        Assert.Matches("0 \\[button\\]\n +Item\n +Cap\n +Helper\n", helped);
+        Assert.Contains("Coin [button]\n          Value \"1,010\"", helped);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -5,7 +5,9 @@
 // it out; a fish book grade's reward gives its crystals; the pond contest takes the player in and
 // gives its paper; in the pond the carp bites, and a landed one joins the contest record; the raft
 // comes now for crystals, takes the items of a box, asks for help, and leaves with its coins; a
-// dragon boat is added for its coins and its crates take their items; the aquarium's fish make an
+// dragon boat is added for its coins and its crates take their items, the last one sending it off
+// for ten minutes (or crystals) to bring two fillets; a crate asks for help, and a friend's crate
+// that asks is filled for ten coins; the aquarium's fish make an
 // hour's coins, told with each fish kept or released and paid once; a fish feed in a friend's
 // aquarium spends one and pays ten coins; a closed contest's reward (in the town where the player
 // stands) gives its fame and ten level points a fish. The keep net is kept here;
@@ -249,7 +251,66 @@ public static partial class Replies
                 Boat boat = town.BoatList.Find(b => b.BoatRef == supply.BoatRef);
                 BoatBox box = boat.BoxList.Find(b => b.BoxNo == supply.BoxNo);
                 box.BoxState = BoatBoxState.Closed;
+                if (boat.BoxList.TrueForAll(b => b.BoxState == BoatBoxState.Closed))
+                {
+                    // All filled, the boat sails for ten minutes and brings two fillets.
+                    boat.BoatState = BoatState.SupplyDone;
+                    boat.RewardAt = DateTime.Now.AddMinutes(10);
+                    boat.RewardList = new List<RewardItem> { new RewardItem { ItemRef = FishFilletRef, Count = 2 } };
+                }
                 return new BoatBoxSupplyAck { Result = BoatResult.OK, BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) }, BoatChangeList = BoatChange(boat) };
+            }
+            case BoatBoxNeedHelpReq needHelp:
+            {
+                // The crate asks the visitors' help.
+                Boat boat = town.BoatList.Find(b => b.BoatRef == needHelp.BoatRef);
+                boat.BoxList.Find(b => b.BoxNo == needHelp.BoxNo).HelpState = BoatBoxHelpState.NeedHelp;
+                return new BoatBoxNeedHelpAck { Result = BoatResult.OK, BoatChangeList = BoatChange(boat) };
+            }
+            case BoatBoxSupplyHelpReq help:
+            {
+                // A resident's crate (the town visited last) takes the helper's items and is
+                // closed with the helper's id; the helper earns ten coins.
+                Boat boat = visitedTown.BoatList.Find(b => b.BoatRef == help.BoatRef);
+                BoatBox box = boat.BoxList.Find(b => b.BoxNo == help.BoxNo);
+                box.BoxState = BoatBoxState.Closed;
+                box.HelperId = avatarID;
+                return new BoatBoxSupplyHelpAck
+                {
+                    Result = BoatResult.OK,
+                    MoneyChangeList = Money(10, 0, 0),
+                    BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) },
+                    BoatChangeList = BoatChange(boat),
+                };
+            }
+            case BoatRewardCoolTimeSkipReq skip:
+            {
+                // The boat is back now, for its crystals.
+                if (avatar.Money.Crystal < skip.CostCrystal)
+                {
+                    return new BoatRewardCoolTimeSkipAck { Result = BoatResult.UnderflowMoney };
+                }
+                Boat boat = town.BoatList.Find(b => b.BoatRef == skip.BoatRef);
+                boat.RewardAt = DateTime.Now;
+                return new BoatRewardCoolTimeSkipAck { Result = BoatResult.OK, MoneyChangeList = Money(0, -skip.CostCrystal, 0), BoatChangeList = BoatChange(boat) };
+            }
+            case BoatRewardCollectReq collect:
+            {
+                // Its rewards into the barn; the boat asks its floats again.
+                Boat boat = town.BoatList.Find(b => b.BoatRef == collect.BoatRef);
+                BoatRewardCollectAck ack = new BoatRewardCollectAck { Result = BoatResult.OK, BarnChangeList = new List<BarnChangeBase>() };
+                foreach (RewardItem item in boat.RewardList)
+                {
+                    ack.BarnChangeList.Add(Barn(item.ItemRef, item.Count));
+                }
+                boat.BoatState = (BoatState)1;
+                boat.RewardList = new List<RewardItem>();
+                foreach (BoatBox box in boat.BoxList)
+                {
+                    box.BoxState = BoatBoxState.Open;
+                }
+                ack.BoatChangeList = BoatChange(boat);
+                return ack;
             }
             case PondFishingPlayBeginReq _:
                 // The carp bites, one and a half kilos.
