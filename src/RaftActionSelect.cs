@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The dock of the player's own town: the button opens the raft, the Raft Wait Widget while it is
-/// still on its way, else the Raft Widget.
+/// The dock of the town shown: the button opens the raft, the Raft Wait Widget while it is still on
+/// its way, else the Raft Widget.
 /// </summary>
 public class RaftActionSelect : TargetActionBase
 {
@@ -13,7 +13,9 @@ public class RaftActionSelect : TargetActionBase
 
 	protected override bool IsAvailable()
 	{
-		return ManagerBase<DataManager>.Instance.IsInMyTown() && ManagerBase<DataManager>.Instance.GetRaft() != null;
+		// In a resident's town the raft opens only once it is in, for its boxes that ask for help.
+		RaftData raft = ManagerBase<DataManager>.Instance.GetRaft();
+		return raft != null && (ManagerBase<DataManager>.Instance.IsInMyTown() || raft.WillOpenAt <= ManagerBase<NetworkManager>.Instance.Now);
 	}
 
 	public override void Run()

@@ -459,4 +459,34 @@ public class FishingTests
         Assert.Contains("Coin [button]\n          Value \"1,010\"", helped);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AFriendsRaftBoxThatAsksForHelpIsFilledForCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 100\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 400\n" +
+            "tap World/Ground/Dock\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/ShipStuff\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Raft Widget/Child/Boxes/11\n" +
+            "click UI Root/Raft Widget/Child/BoxMenu/Supply\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        // Ann's raft is in: her box 11 asks for a float, which the player has; no Send for a visitor.
+        string raft = After(game.Output, "/ShipStuff\n> frames 30\n> show");
+        Assert.Matches("11 \\[button\\]\n +Active\n +Icon\n +Help\n +Count \"2/1\"", raft);
+        Assert.DoesNotContain("Send [button", raft);
+        // Filled: closed with the helper's check, ten coins for the player.
+        string helped = After(game.Output, "/Supply\n> frames 100\n> show");
+        Assert.Matches("11 \\[button\\]\n +Closed\n +Helper\n +Check\n", helped);
+        Assert.Contains("Coin [button]\n          Value \"1,010\"", helped);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

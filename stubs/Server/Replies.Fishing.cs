@@ -4,7 +4,8 @@
 // from the net into the aquarium's tank of its habitat (a full tank says so), and a release takes
 // it out; a fish book grade's reward gives its crystals; the pond contest takes the player in and
 // gives its paper; in the pond the carp bites, and a landed one joins the contest record; the raft
-// comes now for crystals, takes the items of a box, asks for help, and leaves with its coins; a
+// comes now for crystals, takes the items of a box, asks for help (a friend's asking box is filled
+// for ten coins), and leaves with its coins; a
 // dragon boat is added for its coins and its crates take their items, the last one sending it off
 // for ten minutes (or crystals) to bring two fillets; a crate asks for help, and a friend's crate
 // that asks is filled for ten coins; the aquarium's fish make an
@@ -219,6 +220,23 @@ public static partial class Replies
             case RaftBoxNeedHelpReq needHelp:
                 town.Raft.Boxes.Find(b => b.BoxNo == needHelp.BoxNo).HelpState = RaftBoxHelpState.NeedHelp;
                 return new RaftBoxNeedHelpAck { Result = RaftResult.Success, RaftChangeList = RaftChange() };
+            case RaftBoxSupplyHelpReq help:
+            {
+                // A resident's box (the town visited last) takes the helper's items and is closed
+                // with the helper's id; the helper earns ten coins.
+                Raft raft = visitedTown.Raft;
+                RaftColumn column = raft.Columns.Find(c => c.ColumnNo == help.BoxNo % 10);
+                RaftBox box = raft.Boxes.Find(b => b.BoxNo == help.BoxNo);
+                box.BoxState = RaftBoxState.Closed;
+                box.HelperId = avatarID;
+                return new RaftBoxSupplyHelpAck
+                {
+                    Result = RaftResult.Success,
+                    MoneyChangeList = Money(10, 0, 0),
+                    BarnChangeList = new List<BarnChangeBase> { Barn(column.ItemRef, -column.ItemCount) },
+                    RaftChangeList = new List<RaftChangeBase> { new RaftChangeBase { RaftChangeSet = new RaftChangeSet { NewRaft = raft } } },
+                };
+            }
             case RaftCloseReq close:
                 // The raft leaves with the coins; the next comes in a day with its boxes open.
                 town.Raft.WillOpenAt = DateTime.Now.AddDays(1);
