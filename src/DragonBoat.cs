@@ -708,6 +708,7 @@ public class DragonBoat : MonoBehaviour {
 				GOAction.New(gameObject)
 				.OnLive(()=>{
 					widget.WaitingEnd();
+					UpdateDragonBoatInfo(false);
 				}));
 		}
 	}

@@ -424,7 +424,7 @@ public class FishingTests
     }
 
     [Fact]
-    public async Task ADragonBoatsCrateAsksForHelpAndAFriendsAskingCrateIsFilled()
+    public async Task ADragonBoatsHelpedCrateIsTakenInAnotherAsksForHelpAndAFriendsIsFilled()
     {
         const string Boats = "UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/";
         PlayerSession game = await PlayerSession.Play(
@@ -432,6 +432,8 @@ public class FishingTests
             "tap World/Ground/DeliveryPot\n" +
             "click UI Root/Target Action Widget/Child/Buttons/AirShipStuff\n" +
             "frames 30\n" +
+            "click " + Boats + "2\n" +
+            "frames 60\n" +
             "click " + Boats + "1\n" +
             "click UI Root/DragonBoat Widget/Child/ActionMenu/NeedHelp\n" +
             "frames 60\n" +
@@ -450,8 +452,11 @@ public class FishingTests
             "show\n" +
             "quit\n");
 
+        // The crate that Ann filled is taken in (five fame): closed with her photo, no more asking.
         // The gold float's crate, which the player cannot fill, asks for help.
         string asked = After(game.Output, "/NeedHelp\n> frames 60\n> show");
+        Assert.Matches("2 \\[button\\]\n +Item\n +Cap\n +Helper\n +Icon\n", asked);
+        Assert.Contains("BoatBoxHelpCloseAck Result=OK FameChangeList=[FameChangePoint(NewFamePoint=5)]", game.ServerLog);
         Assert.Matches("1 \\[button\\]\n +Item\n +IconBG\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"\n +Help\n", asked);
         // In Ann's town her asking crate took a float: capped with the helper's photo, ten coins.
         string helped = After(game.Output, "/Help\n> frames 100\n> show");

@@ -7,8 +7,8 @@
 // comes now for crystals, takes the items of a box, asks for help (a friend's asking box is filled
 // for ten coins), and leaves with its coins; a
 // dragon boat is added for its coins and its crates take their items, the last one sending it off
-// for ten minutes (or crystals) to bring two fillets; a crate asks for help, and a friend's crate
-// that asks is filled for ten coins; the aquarium's fish make an
+// for ten minutes (or crystals) to bring two fillets; a crate asks for help, a friend's crate
+// that asks is filled for ten coins, and a helped crate is taken in for five fame; the aquarium's fish make an
 // hour's coins, told with each fish kept or released and paid once; a fish feed in a friend's
 // aquarium spends one and pays ten coins; a closed contest's reward (in the town where the player
 // stands) gives its fame and ten level points a fish. The keep net is kept here;
@@ -284,6 +284,19 @@ public static partial class Replies
                 Boat boat = town.BoatList.Find(b => b.BoatRef == needHelp.BoatRef);
                 boat.BoxList.Find(b => b.BoxNo == needHelp.BoxNo).HelpState = BoatBoxHelpState.NeedHelp;
                 return new BoatBoxNeedHelpAck { Result = BoatResult.OK, BoatChangeList = BoatChange(boat) };
+            }
+            case BoatBoxHelpCloseReq helpClose:
+            {
+                // The owner takes in the helper's items: the crate is closed, five fame.
+                Boat boat = town.BoatList.Find(b => b.BoatRef == helpClose.BoatRef);
+                boat.BoxList.Find(b => b.BoxNo == helpClose.BoxNo).BoxState = BoatBoxState.Closed;
+                avatar.AvatarFame.FamePoint += 5;
+                return new BoatBoxHelpCloseAck
+                {
+                    Result = BoatResult.OK,
+                    FameChangeList = new List<FameChangeBase> { new FameChangeBase { FameChangePoint = new FameChangePoint { NewFamePoint = avatar.AvatarFame.FamePoint } } },
+                    BoatChangeList = BoatChange(boat),
+                };
             }
             case BoatBoxSupplyHelpReq help:
             {
