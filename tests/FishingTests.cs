@@ -156,7 +156,7 @@ public class FishingTests
             "frames 30\n" +
             "show\n" +
             "click UI Root/Pond Fishing Widget/Child/Tabs/1/Off/Button\n" +
-            "frames 100\n" +
+            "frames 200\n" +
             "show\n" +
             "quit\n");
 
@@ -170,7 +170,7 @@ public class FishingTests
         Assert.Matches("Rank \"3\"\n +Name \"Player\"\n +Weight \"0.0kg\"", joined);
         Assert.DoesNotContain("Join [button]", joined);
         // The paper tab: two papers, an hour to go.
-        string paper = After(game.Output, "/Off/Button\n> frames 100\n> show");
+        string paper = After(game.Output, "/Off/Button\n> frames 200\n> show");
         Assert.Matches("Paper\n +Count \"2\"\n +Time \"59m", paper);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
@@ -200,6 +200,8 @@ public class FishingTests
             "click UI Root/Raft Widget/Child/Boxes/12\n" +
             "click UI Root/Raft Widget/Child/BoxMenu/Supply\n" +
             "frames 30\n" +
+            "click UI Root/Raft Widget/Child/Boxes/13\n" +
+            "frames 30\n" +
             "show\n" +
             "click UI Root/Raft Widget/Child/Send\n" +
             "frames 30\n" +
@@ -216,9 +218,12 @@ public class FishingTests
         Assert.Matches("12 \\[button\\]\n +Active\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"", raft);
         Assert.Contains("Send [button, disabled]", raft);
         Assert.Contains("Value \"8\"", raft);
-        // With the carp filleted, both boxes are filled and the raft leaves with 20 coins.
-        string filled = After(game.Output, "/Supply\n> frames 30\n> show");
+        // Box 13, which Ann filled, waits to be taken in (its helper's mark). With the carp
+        // filleted and Ann's box taken in, all are filled and the raft leaves with 20 coins.
+        Assert.Matches("13 \\[button\\]\n +Closed\n +Helper\n +Help\n", raft);
+        string filled = After(game.Output, "/Boxes/13\n> frames 30\n> show");
         Assert.Matches("12 \\[button\\]\n +Closed\n +Checked", filled);
+        Assert.Matches("13 \\[button\\]\n +Closed\n +Helper\n +Check\n", filled);
         Assert.Contains("Send [button]", filled);
         Assert.Contains("Value \"1,020\"", After(game.Output, "/Send\n> frames 30\n> show"));
         Assert.DoesNotContain("[Exception]", game.Log);

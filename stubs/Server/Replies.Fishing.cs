@@ -5,14 +5,14 @@
 // it out; a fish book grade's reward gives its crystals; the pond contest takes the player in and
 // gives its paper; in the pond the carp bites, and a landed one joins the contest record; the raft
 // comes now for crystals, takes the items of a box, asks for help (a friend's asking box is filled
-// for ten coins), and leaves with its coins; a
-// dragon boat is added for its coins and its crates take their items, the last one sending it off
-// for ten minutes (or crystals) to bring two fillets; a crate asks for help, a friend's crate
-// that asks is filled for ten coins, and a helped crate is taken in for five fame; the aquarium's fish make an
-// hour's coins, told with each fish kept or released and paid once; a fish feed in a friend's
-// aquarium spends one and pays ten coins; a closed contest's reward (in the town where the player
-// stands) gives its fame and ten level points a fish. The keep net is kept here;
-// the town visit sends its newest fish (AvatarBag.FishKeepnet).
+// for ten coins, a helped box is taken in), and leaves with its coins; a dragon boat is added for
+// its coins and its crates take their items, the last one sending it off for ten minutes (or
+// crystals) to bring two fillets; a crate asks for help, a friend's crate that asks is filled for
+// ten coins, and a helped crate is taken in for five fame; the aquarium's fish make an hour's
+// coins, told with each fish kept or released and paid once; a fish feed in a friend's aquarium
+// spends one and pays ten coins; a closed contest's reward (in the town where the player stands)
+// gives its fame and ten level points a fish. The keep net is kept here; the town visit sends its
+// newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -237,6 +237,10 @@ public static partial class Replies
                     RaftChangeList = new List<RaftChangeBase> { new RaftChangeBase { RaftChangeSet = new RaftChangeSet { NewRaft = raft } } },
                 };
             }
+            case RaftBoxHelpCloseReq helpClose:
+                // The owner takes in the helper's items: the box is closed.
+                town.Raft.Boxes.Find(b => b.BoxNo == helpClose.BoxNo).BoxState = RaftBoxState.Closed;
+                return new RaftBoxHelpCloseAck { Result = RaftResult.Success, RaftChangeList = RaftChange() };
             case RaftCloseReq close:
                 // The raft leaves with the coins; the next comes in a day with its boxes open.
                 town.Raft.WillOpenAt = DateTime.Now.AddDays(1);
