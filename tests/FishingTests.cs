@@ -156,7 +156,7 @@ public class FishingTests
             "frames 30\n" +
             "show\n" +
             "click UI Root/Pond Fishing Widget/Child/Tabs/1/Off/Button\n" +
-            "frames 100\n" +
+            "frames 200\n" +
             "show\n" +
             "quit\n");
 
@@ -170,7 +170,7 @@ public class FishingTests
         Assert.Matches("Rank \"3\"\n +Name \"Player\"\n +Weight \"0.0kg\"", joined);
         Assert.DoesNotContain("Join [button]", joined);
         // The paper tab: two papers, an hour to go.
-        string paper = After(game.Output, "/Off/Button\n> frames 100\n> show");
+        string paper = After(game.Output, "/Off/Button\n> frames 200\n> show");
         Assert.Matches("Paper\n +Count \"2\"\n +Time \"59m", paper);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
@@ -200,6 +200,8 @@ public class FishingTests
             "click UI Root/Raft Widget/Child/Boxes/12\n" +
             "click UI Root/Raft Widget/Child/BoxMenu/Supply\n" +
             "frames 30\n" +
+            "click UI Root/Raft Widget/Child/Boxes/13\n" +
+            "frames 30\n" +
             "show\n" +
             "click UI Root/Raft Widget/Child/Send\n" +
             "frames 30\n" +
@@ -216,9 +218,12 @@ public class FishingTests
         Assert.Matches("12 \\[button\\]\n +Active\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"", raft);
         Assert.Contains("Send [button, disabled]", raft);
         Assert.Contains("Value \"8\"", raft);
-        // With the carp filleted, both boxes are filled and the raft leaves with 20 coins.
-        string filled = After(game.Output, "/Supply\n> frames 30\n> show");
+        // Box 13, which Ann filled, waits to be taken in (its helper's mark). With the carp
+        // filleted and Ann's box taken in, all are filled and the raft leaves with 20 coins.
+        Assert.Matches("13 \\[button\\]\n +Closed\n +Helper\n +Help\n", raft);
+        string filled = After(game.Output, "/Boxes/13\n> frames 30\n> show");
         Assert.Matches("12 \\[button\\]\n +Closed\n +Checked", filled);
+        Assert.Matches("13 \\[button\\]\n +Closed\n +Helper\n +Check\n", filled);
         Assert.Contains("Send [button]", filled);
         Assert.Contains("Value \"1,020\"", After(game.Output, "/Send\n> frames 30\n> show"));
         Assert.DoesNotContain("[Exception]", game.Log);
@@ -288,6 +293,210 @@ public class FishingTests
         // Landed, its 1.5 kg are the player's in the contest.
         string contest = After(game.Output, "/RUnsafe/H/PondFishing\n> frames 30\n> show");
         Assert.Matches("Rank \"3\"\n +Name \"Player\"\n +Weight \"1.5kg\"", contest);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFeedInAFriendsAquariumPaysTheFeederAndTheLastOneLeavesTheCoolTime()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 100\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 300\n" +
+            "tap World/WildGroup/Aquarium_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
+            "frames 200\n" +
+            "tap Aquarium_01_Interior/SeaTank\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AquariumTankFeed\n" +
+            "frames 150\n" +
+            "tap Aquarium_01_Interior/RiverTank\n" +
+            "click UI Root/Main HUD Widget/L/H/Grid/FishFeed\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        // In Ann's aquarium the one feed left went to the sea tank for ten coins; none is left
+        // for the river tank, and the HUD's tip tells the time to the next.
+        string shown = After(game.Output, "/FishFeed\n> frames 30\n> show");
+        Assert.Contains("Coin [button]\n          Value \"1,010\"", shown);
+        Assert.DoesNotContain("AquariumTankFeed", shown);
+        Assert.Matches("Desc \"Feed a friend's fish.\"\n +Inner1\n +Button\n +Label \"\\d+m", shown);
+        Assert.Contains("AquariumFishFeedAck Result=Success AquariumChangeList=[AquariumChangeFishTankState(Habitat=Sea HelperId=1001)]", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheAquariumsCoinsAreCollectedOnce()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/MenuBar\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/1-FishKeepnet\n" +
+            "click UI Root/Fishing Result Widget/Child/Button/KeepButton\n" +
+            "frames 150\n" +
+            "tap World/WildGroup/Aquarium_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AquariumReward\n" +
+            "frames 150\n" +
+            "tap World/Ground/Pond\n" +
+            "tap World/WildGroup/Aquarium_01\n" +
+            "show\n" +
+            "quit\n");
+
+        // Kept, the carp joined the mackerel, whose coins reach the aquarium's limit of 100; once
+        // collected, the button is gone.
+        string shown = After(game.Output, "/Aquarium_01\n> show");
+        Assert.Contains("Coin [button]\n          Value \"1,100\"", shown);
+        Assert.DoesNotContain("AquariumReward", shown);
+        Assert.Contains("BuildingEnter [button]", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AClosedContestsRewardOpensItselfAndPaysLevelPointsAndFame()
+    {
+        // Bob's contest, which the player leads, closes twenty seconds after the server's start;
+        // the frames here take at least ten milliseconds each, so it has closed by the click.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 100\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 1/FriendView/Button\n" +
+            "frames 300\n" +
+            "frames 2000\n" +
+            "show\n" +
+            "click UI Root/Pond Fishing Widget/Child/Contest/Reward\n" +
+            "frames 20\n" +
+            "click UI Root/Pond Fishing Widget/Child/Close\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n", "", "--sleep 10");
+
+        // Closed, the contest's widget opened by itself with its reward to take and the HUD's
+        // button marked.
+        string closed = After(game.Output, "> frames 2000\n> show");
+        Assert.Matches("PondFishing \\[button\\]\n +Reward\n", closed);
+        Assert.Matches("Rank \"1\"\n +Name \"Player\"\n +Weight \"4.5kg\"", closed);
+        Assert.Contains("Reward [button]\n      Close [button]", closed);
+        // Taken: two fish's twenty level points and thirty fame; the contest's button is gone.
+        Assert.Contains("PondFishingContestRewardCollectAck Result=Ok LevelChangeList=[AvatarLevelChangeExp(NewLevel=10 NewExp=20 NewMaxExp=100 DeltaExp=20)] FameChangeList=[FameChangePoint(NewFamePoint=30)]", game.ServerLog);
+        string taken = After(game.Output, "/Close\n> frames 30\n> show");
+        Assert.DoesNotContain("PondFishing [button]", taken);
+        Assert.Contains("UIState Normal", taken);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFilledDragonBoatSailsComesBackForACrystalAndBringsItsReward()
+    {
+        const string Boat = "UI Root/DragonBoat Widget/Child/Boats/2";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/DeliveryPot\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AirShipStuff\n" +
+            "frames 30\n" +
+            "click " + Boat + "/Empty/Button-Build\n" +
+            "frames 60\n" +
+            "click " + Boat + "/Exist/Boat-Send/ItemGrid/0\n" +
+            "click UI Root/DragonBoat Widget/Child/ActionMenu/Supply\n" +
+            "frames 60\n" +
+            "click " + Boat + "/Exist/Boat-Send/ItemGrid/1\n" +
+            "click UI Root/DragonBoat Widget/Child/ActionMenu/Supply\n" +
+            "frames 100\n" +
+            "show\n" +
+            "click " + Boat + "/RemainTime/Button-Skip\n" +
+            "frames 600\n" +
+            "show\n" +
+            "click " + Boat + "/Button-Reward\n" +
+            "frames 600\n" +
+            "show\n" +
+            "quit\n");
+
+        // The new boat's two crates took the two floats: it sails for ten minutes, a crystal to skip.
+        string sailing = After(game.Output, "/Supply\n> frames 100\n> show");
+        Assert.Matches("RemainTime\n +Button-Skip \\[button\\]\n +Qty \"1\"\n +Label \"Back in \\d+m", sailing);
+        // Skipped: back with its two fillets to take.
+        string back = After(game.Output, "/Button-Skip\n> frames 600\n> show");
+        Assert.Contains("Crystal [button]\n          Value \"9\"", back);
+        Assert.Matches("Boat-Receive\n( +.*\n)*? +Count \"2\"\n( +.*\n)*? +Button-Reward \\[button\\]", back);
+        // Taken into the barn; the boat asks for floats again, of which none is left.
+        Assert.Contains("BoatRewardCollectAck Result=OK BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=2)]", game.ServerLog);
+        string taken = After(game.Output, "/Button-Reward\n> frames 600\n> show");
+        Assert.Matches("2\n +Exist\n +Boat-Send\n( +.*\n)*? +Count \"\\[FC321D\\]0\\[-\\]/1\"", taken);
+        Assert.DoesNotContain("Button-Reward", taken);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ADragonBoatsHelpedCrateIsTakenInAnotherAsksForHelpAndAFriendsIsFilled()
+    {
+        const string Boats = "UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/DeliveryPot\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AirShipStuff\n" +
+            "frames 30\n" +
+            "click " + Boats + "2\n" +
+            "frames 60\n" +
+            "click " + Boats + "1\n" +
+            "click UI Root/DragonBoat Widget/Child/ActionMenu/NeedHelp\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/DragonBoat Widget/Child/Close\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 100\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 400\n" +
+            "tap World/Ground/DeliveryPot\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AirShipStuff\n" +
+            "frames 30\n" +
+            "click " + Boats + "0\n" +
+            "click UI Root/DragonBoat Widget/Child/HelpMenu/Help\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        // The crate that Ann filled is taken in (five fame): closed with her photo, no more asking.
+        // The gold float's crate, which the player cannot fill, asks for help.
+        string asked = After(game.Output, "/NeedHelp\n> frames 60\n> show");
+        Assert.Matches("2 \\[button\\]\n +Item\n +Cap\n +Helper\n +Icon\n", asked);
+        Assert.Contains("BoatBoxHelpCloseAck Result=OK FameChangeList=[FameChangePoint(NewFamePoint=5)]", game.ServerLog);
+        Assert.Matches("1 \\[button\\]\n +Item\n +IconBG\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"\n +Help\n", asked);
+        // In Ann's town her asking crate took a float: capped with the helper's photo, ten coins.
+        string helped = After(game.Output, "/Help\n> frames 100\n> show");
+        Assert.Matches("0 \\[button\\]\n +Item\n +Cap\n +Helper\n", helped);
+        Assert.Contains("Coin [button]\n          Value \"1,010\"", helped);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFriendsRaftBoxThatAsksForHelpIsFilledForCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 100\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 400\n" +
+            "tap World/Ground/Dock\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/ShipStuff\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Raft Widget/Child/Boxes/11\n" +
+            "click UI Root/Raft Widget/Child/BoxMenu/Supply\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        // Ann's raft is in: her box 11 asks for a float, which the player has; no Send for a visitor.
+        string raft = After(game.Output, "/ShipStuff\n> frames 30\n> show");
+        Assert.Matches("11 \\[button\\]\n +Active\n +Icon\n +Help\n +Count \"2/1\"", raft);
+        Assert.DoesNotContain("Send [button", raft);
+        // Filled: closed with the helper's check, ten coins for the player.
+        string helped = After(game.Output, "/Supply\n> frames 100\n> show");
+        Assert.Matches("11 \\[button\\]\n +Closed\n +Helper\n +Check\n", helped);
+        Assert.Contains("Coin [button]\n          Value \"1,010\"", helped);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -4,9 +4,15 @@
 // from the net into the aquarium's tank of its habitat (a full tank says so), and a release takes
 // it out; a fish book grade's reward gives its crystals; the pond contest takes the player in and
 // gives its paper; in the pond the carp bites, and a landed one joins the contest record; the raft
-// comes now for crystals, takes the items of a box, asks for help, and leaves with its coins; a
-// dragon boat is added for its coins and its crates take their items. The keep net is kept here;
-// the town visit sends its newest fish (AvatarBag.FishKeepnet).
+// comes now for crystals, takes the items of a box, asks for help (a friend's asking box is filled
+// for ten coins, a helped box is taken in), and leaves with its coins; a dragon boat is added for
+// its coins and its crates take their items, the last one sending it off for ten minutes (or
+// crystals) to bring two fillets; a crate asks for help, a friend's crate that asks is filled for
+// ten coins, and a helped crate is taken in for five fame; the aquarium's fish make an hour's
+// coins, told with each fish kept or released and paid once; a fish feed in a friend's aquarium
+// spends one and pays ten coins; a closed contest's reward (in the town where the player stands)
+// gives its fame and ten level points a fish. The keep net is kept here; the town visit sends its
+// newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -15,7 +21,12 @@ using Blueprint = QuavaRix.Blueprint;
 public static partial class Replies
 {
     private const int FishFilletRef = 14201;
+    // Blueprint/Const.txt's MaxFeedCount.
+    private const int MaxFeedCount = 5;
     private static List<FishKeepnet> keepnet;
+    private static bool aquariumRewardCollected;
+    // The avatar's level points toward its next level (the data starts it at none).
+    private static int avatarExp;
 
     private static object AnswerFishing(ReqBase req)
     {
@@ -97,6 +108,7 @@ public static partial class Replies
                 {
                     Result = AquariumResult.Success,
                     AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeFishAdd = new AquariumChangeFishAdd { NewFish = kept } } },
+                    FishRewardInfo = FishReward(),
                 };
                 int index = keepnet.FindIndex(f => f.FishRef == add.FishRef && f.FishGrade == add.FishGrade && f.FishSize == add.FishSize);
                 if (index >= 0)
@@ -144,6 +156,35 @@ public static partial class Replies
                 }
                 return new PondFishingContestJoinAck { Result = PondFishingContestResult.Ok, PondFishingContestChangeList = ContestChange() };
             }
+            case PondFishingContestRewardInfoReq _:
+            {
+                // The closed contest of the town the player is in: the player's rank, its fame
+                // (as the data gives it) and ten level points a fish landed, until collected.
+                PondFishingPlayer me = ContestPlayer();
+                if (me == null || me.Rewarded)
+                {
+                    return new PondFishingContestRewardInfoAck { Result = PondFishingContestResult.Ok };
+                }
+                return new PondFishingContestRewardInfoAck
+                {
+                    Result = PondFishingContestResult.Ok,
+                    Reward = new AvatarPondFishingContestReward { Rank = me.Rank, RewardFame = me.RewardFame, RewardExp = 10 * me.FishSizeList.Count },
+                };
+            }
+            case PondFishingContestRewardCollectReq _:
+            {
+                // The level points onto the avatar's (out of a hundred), the fame onto its points.
+                PondFishingPlayer me = ContestPlayer();
+                me.Rewarded = true;
+                avatarExp += 10 * me.FishSizeList.Count;
+                avatar.AvatarFame.FamePoint += me.RewardFame;
+                return new PondFishingContestRewardCollectAck
+                {
+                    Result = PondFishingContestResult.Ok,
+                    LevelChangeList = new List<AvatarLevelChangeBase> { new AvatarLevelChangeBase { AvatarLevelChangeExp = new AvatarLevelChangeExp { NewLevel = avatar.LevelPoint, NewExp = avatarExp, NewMaxExp = 100, DeltaExp = 10 * me.FishSizeList.Count } } },
+                    FameChangeList = new List<FameChangeBase> { new FameChangeBase { FameChangePoint = new FameChangePoint { NewFamePoint = avatar.AvatarFame.FamePoint } } },
+                };
+            }
             case PondFishingContestPaperReq _:
                 // Two papers, good for an hour.
                 return new PondFishingContestPaperAck
@@ -179,6 +220,27 @@ public static partial class Replies
             case RaftBoxNeedHelpReq needHelp:
                 town.Raft.Boxes.Find(b => b.BoxNo == needHelp.BoxNo).HelpState = RaftBoxHelpState.NeedHelp;
                 return new RaftBoxNeedHelpAck { Result = RaftResult.Success, RaftChangeList = RaftChange() };
+            case RaftBoxSupplyHelpReq help:
+            {
+                // A resident's box (the town visited last) takes the helper's items and is closed
+                // with the helper's id; the helper earns ten coins.
+                Raft raft = visitedTown.Raft;
+                RaftColumn column = raft.Columns.Find(c => c.ColumnNo == help.BoxNo % 10);
+                RaftBox box = raft.Boxes.Find(b => b.BoxNo == help.BoxNo);
+                box.BoxState = RaftBoxState.Closed;
+                box.HelperId = avatarID;
+                return new RaftBoxSupplyHelpAck
+                {
+                    Result = RaftResult.Success,
+                    MoneyChangeList = Money(10, 0, 0),
+                    BarnChangeList = new List<BarnChangeBase> { Barn(column.ItemRef, -column.ItemCount) },
+                    RaftChangeList = new List<RaftChangeBase> { new RaftChangeBase { RaftChangeSet = new RaftChangeSet { NewRaft = raft } } },
+                };
+            }
+            case RaftBoxHelpCloseReq helpClose:
+                // The owner takes in the helper's items: the box is closed.
+                town.Raft.Boxes.Find(b => b.BoxNo == helpClose.BoxNo).BoxState = RaftBoxState.Closed;
+                return new RaftBoxHelpCloseAck { Result = RaftResult.Success, RaftChangeList = RaftChange() };
             case RaftCloseReq close:
                 // The raft leaves with the coins; the next comes in a day with its boxes open.
                 town.Raft.WillOpenAt = DateTime.Now.AddDays(1);
@@ -211,7 +273,79 @@ public static partial class Replies
                 Boat boat = town.BoatList.Find(b => b.BoatRef == supply.BoatRef);
                 BoatBox box = boat.BoxList.Find(b => b.BoxNo == supply.BoxNo);
                 box.BoxState = BoatBoxState.Closed;
+                if (boat.BoxList.TrueForAll(b => b.BoxState == BoatBoxState.Closed))
+                {
+                    // All filled, the boat sails for ten minutes and brings two fillets.
+                    boat.BoatState = BoatState.SupplyDone;
+                    boat.RewardAt = DateTime.Now.AddMinutes(10);
+                    boat.RewardList = new List<RewardItem> { new RewardItem { ItemRef = FishFilletRef, Count = 2 } };
+                }
                 return new BoatBoxSupplyAck { Result = BoatResult.OK, BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) }, BoatChangeList = BoatChange(boat) };
+            }
+            case BoatBoxNeedHelpReq needHelp:
+            {
+                // The crate asks the visitors' help.
+                Boat boat = town.BoatList.Find(b => b.BoatRef == needHelp.BoatRef);
+                boat.BoxList.Find(b => b.BoxNo == needHelp.BoxNo).HelpState = BoatBoxHelpState.NeedHelp;
+                return new BoatBoxNeedHelpAck { Result = BoatResult.OK, BoatChangeList = BoatChange(boat) };
+            }
+            case BoatBoxHelpCloseReq helpClose:
+            {
+                // The owner takes in the helper's items: the crate is closed, five fame.
+                Boat boat = town.BoatList.Find(b => b.BoatRef == helpClose.BoatRef);
+                boat.BoxList.Find(b => b.BoxNo == helpClose.BoxNo).BoxState = BoatBoxState.Closed;
+                avatar.AvatarFame.FamePoint += 5;
+                return new BoatBoxHelpCloseAck
+                {
+                    Result = BoatResult.OK,
+                    FameChangeList = new List<FameChangeBase> { new FameChangeBase { FameChangePoint = new FameChangePoint { NewFamePoint = avatar.AvatarFame.FamePoint } } },
+                    BoatChangeList = BoatChange(boat),
+                };
+            }
+            case BoatBoxSupplyHelpReq help:
+            {
+                // A resident's crate (the town visited last) takes the helper's items and is
+                // closed with the helper's id; the helper earns ten coins.
+                Boat boat = visitedTown.BoatList.Find(b => b.BoatRef == help.BoatRef);
+                BoatBox box = boat.BoxList.Find(b => b.BoxNo == help.BoxNo);
+                box.BoxState = BoatBoxState.Closed;
+                box.HelperId = avatarID;
+                return new BoatBoxSupplyHelpAck
+                {
+                    Result = BoatResult.OK,
+                    MoneyChangeList = Money(10, 0, 0),
+                    BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) },
+                    BoatChangeList = BoatChange(boat),
+                };
+            }
+            case BoatRewardCoolTimeSkipReq skip:
+            {
+                // The boat is back now, for its crystals.
+                if (avatar.Money.Crystal < skip.CostCrystal)
+                {
+                    return new BoatRewardCoolTimeSkipAck { Result = BoatResult.UnderflowMoney };
+                }
+                Boat boat = town.BoatList.Find(b => b.BoatRef == skip.BoatRef);
+                boat.RewardAt = DateTime.Now;
+                return new BoatRewardCoolTimeSkipAck { Result = BoatResult.OK, MoneyChangeList = Money(0, -skip.CostCrystal, 0), BoatChangeList = BoatChange(boat) };
+            }
+            case BoatRewardCollectReq collect:
+            {
+                // Its rewards into the barn; the boat asks its floats again.
+                Boat boat = town.BoatList.Find(b => b.BoatRef == collect.BoatRef);
+                BoatRewardCollectAck ack = new BoatRewardCollectAck { Result = BoatResult.OK, BarnChangeList = new List<BarnChangeBase>() };
+                foreach (RewardItem item in boat.RewardList)
+                {
+                    ack.BarnChangeList.Add(Barn(item.ItemRef, item.Count));
+                }
+                boat.BoatState = (BoatState)1;
+                boat.RewardList = new List<RewardItem>();
+                foreach (BoatBox box in boat.BoxList)
+                {
+                    box.BoxState = BoatBoxState.Open;
+                }
+                ack.BoatChangeList = BoatChange(boat);
+                return ack;
             }
             case PondFishingPlayBeginReq _:
                 // The carp bites, one and a half kilos.
@@ -232,9 +366,57 @@ public static partial class Replies
                 {
                     Result = AquariumResult.Success,
                     AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeFishRemove = new AquariumChangeFishRemove { FishNo = remove.FishNo } } },
+                    FishRewardInfo = FishReward(),
                 };
+            case AquariumFishRewardCollectReq collect:
+                aquariumRewardCollected = true;
+                return new AquariumFishRewardCollectAck { Result = AquariumResult.Success, FishRewardInfo = FishReward(), MoneyChangeList = Money(collect.Reward, 0, 0) };
+            case AquariumFishFeedReq feed:
+            {
+                // One of the feeder's feeds (the refill's clock starts when the count was full),
+                // ten coins for it, and the tank marked as fed by the player.
+                AquariumFishFeedInfo info = avatar.AquariumFishFeedInfo;
+                if (info.AquariumFishFeedCount >= MaxFeedCount)
+                {
+                    info.AquariumFishFeedLastUpdateAt = DateTime.Now;
+                }
+                info.AquariumFishFeedCount--;
+                return new AquariumFishFeedAck
+                {
+                    Result = AquariumResult.Success,
+                    AquariumFishFeedInfo = info,
+                    AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeFishTankState = new AquariumChangeFishTankState { Habitat = feed.Habitat, HelperId = avatarID } } },
+                    MoneyChangeList = Money(10, 0, 0),
+                };
+            }
         }
         return null;
+    }
+
+    /// <summary>The coins the aquarium's fish have made: an hour of each fish's grade, up to the
+    /// aquarium's limit, none once collected.</summary>
+    private static AquariumChangeFishReward FishReward()
+    {
+        int coins = 0;
+        foreach (Fish fish in town.Aquarium.FishList)
+        {
+            foreach (Blueprint.FishGrade grade in tables.FishGrade.Records.Values)
+            {
+                if (grade.FishID == fish.FishRef && grade.Grade == fish.Grade)
+                {
+                    coins += (int)(grade.CoinPerTime * 60);
+                }
+            }
+        }
+        coins = Math.Min(coins, tables.Aquarium[town.Aquarium.AquariumRef].CoinLimit);
+        return new AquariumChangeFishReward { Reward = aquariumRewardCollected ? 0 : coins, RewardAt = DateTime.Now };
+    }
+
+    /// <summary>The player in the contest of the town visited last (or the own town's), or null.</summary>
+    private static PondFishingPlayer ContestPlayer()
+    {
+        PondFishingContest contest = (visitedTown ?? town).PondFishingContest;
+        return contest == null ? null : contest.PlayerList.Find(p => p.PlayerId == avatarID);
     }
 
     /// <summary>A boat of the town as it stands, as its change.</summary>
