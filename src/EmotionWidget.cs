@@ -27,6 +27,8 @@ public class EmotionWidget : PopupBaseSlideH
 				slot = NGUITools.AddChild(slotGrid.gameObject, slotPrefab).transform;
 				slot.name = name;
 			}
+			// A slot dragged out last time (DragDropEmotionSlot hides it) is back.
+			slot.gameObject.SetActive(true);
 			slot.Find("Icon").GetComponent<UISprite>().spriteName = "Emotion_" + name;
 		}
 		slotGrid.Reposition();

@@ -64,11 +64,16 @@ public class UIStateNormal : UIStateBase
 	public override InputResult OnTouchMove(Ray ray, Vector3 screenPos)
 	{
 		InputManager input = ManagerBase<InputManager>.Instance;
-		if (input.TouchDragDistance < TapDistanceSq || !ManagerBase<UIManager>.Instance.IsAllowCameraMove())
+		if (input.TouchDragDistance < TapDistanceSq)
 		{
 			return InputResult.Override;
 		}
 		this.touchedObject = null;
+		// A slot dragged out into the world (an emote) moves the touch, not the camera.
+		if (!ManagerBase<UIManager>.Instance.IsAllowCameraMove() || ManagerBase<UIManager>.Instance.IsItemDragging())
+		{
+			return InputResult.Override;
+		}
 		PlayerCamera playerCamera = Camera.main != null ? Camera.main.GetComponent<PlayerCamera>() : null;
 		if (playerCamera != null)
 		{

@@ -210,4 +210,14 @@ public class SocialTests
         Assert.Contains("[GLink] executeHome", game.Log);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AnEmoteDroppedOnTheAvatarPlaysAndGoesToTheTown()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RSafe/H/Emotion\nframes 30\ndrag UI Root/Emotion Widget/Child/Grid/2 Player\nframes 150\nquit\n");
+
+        Assert.Contains("EmotionRoute(ActorId=1001 EmotionRef=2", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -105,7 +105,7 @@ public class ProudServer
                         }
                         else
                         {
-                            Program.Log(name, "host " + hostID + ": " + (frame[0] == FrameRmi ? "RMI" : "message") + " of " + payload.Length + " bytes to " + string.Join(",", targets) + " dropped (no other players)");
+                            Program.Log(name, "host " + hostID + ": " + (frame[0] == FrameRmi ? "RMI" : "message") + " of " + payload.Length + " bytes to " + string.Join(",", targets) + " dropped (no other players) " + Replies.DescribeRoute(payload));
                         }
                         break;
                     case FrameBye:

@@ -93,6 +93,31 @@ public static partial class Replies
         return null;
     }
 
+    /// <summary>
+    /// The route in a call that a player makes to the others in its town (RmiPro's RMI id, whose
+    /// name is the route's, then the route's bytes): its type and fields, as a request is logged;
+    /// null when the call is no route.
+    /// </summary>
+    public static string DescribeRoute(byte[] payload)
+    {
+        if (payload.Length < 6)
+        {
+            return null;
+        }
+        ushort rmiId = BitConverter.ToUInt16(payload, 0);
+        foreach (System.Reflection.FieldInfo call in typeof(RmiPro.Common).GetFields())
+        {
+            Type routeType = typeof(RouteBase).Assembly.GetType("QuavaRix." + call.Name + "Route");
+            if (routeType != null && Convert.ToUInt16(call.GetValue(null)) == rmiId)
+            {
+                RouteBase route = (RouteBase)Activator.CreateInstance(routeType);
+                ((Thrift.Protocol.TBase)route).Read(new Thrift.Protocol.TBinaryProtocol(new Thrift.Transport.TStreamTransport(new MemoryStream(payload, 6, payload.Length - 6), null)));
+                return routeType.Name + "(" + Text(route) + ")";
+            }
+        }
+        return null;
+    }
+
     private static object AnswerSocial(ReqBase req)
     {
         switch (req)
