@@ -32,6 +32,7 @@ public class PackageController : OutdoorGridObjectController
 	{
 		LoadObject<FieldObject>(E_BUNDLE_TYPE.Prop, -1, "Package", 0);
 		GOHelper.GetComponent<TraitTouchable>(physicalObject.gameObject);
+		GOHelper.GetComponent<PackageActionSelect>(physicalObject.gameObject);
 		UpdatePackageStatus();
 	}
 

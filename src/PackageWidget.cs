@@ -91,15 +91,16 @@ public class PackageWidget : PopupBaseType1
 		viewTransform.gameObject.SetActive(true);
 		if (selected != null)
 		{
+			// The storage's pick holds how many go (UsedCount), set by its plus and minus.
 			item = selected;
-			itemCount = Mathf.Min(1, selected.TotalCount - selected.UsedCount);
+			itemCount = selected.UsedCount;
 		}
 		UpdateItemView();
 	}
 
 	public void OnClickPlus()
 	{
-		if (item != null && itemCount < Mathf.Min(BlueprintStorage.Instance.GetConstantInt(ConstantType.PackageItemCountMax), item.TotalCount - item.UsedCount))
+		if (item != null && itemCount < Mathf.Min(BlueprintStorage.Instance.GetConstantInt(ConstantType.PackageItemCountMax), item.TotalCount))
 		{
 			itemCount++;
 			UpdateItemView();

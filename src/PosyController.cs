@@ -30,5 +30,6 @@ public class PosyController : OutdoorGridObjectController
 	protected override void OnLoad()
 	{
 		LoadObject<PosyObject>(E_BUNDLE_TYPE.Prop, -1, "Posy", data.RefID);
+		GOHelper.GetComponent<PosyActionSelect>(physicalObject.gameObject);
 	}
 }

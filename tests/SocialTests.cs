@@ -220,4 +220,53 @@ public class SocialTests
         Assert.Contains("EmotionRoute(ActorId=1001 EmotionRef=2", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task APackageOfWheatIsSentInAFriendsTown()
+    {
+        const string Pick = "UI Root/Storage Widget/Child/PackageSelect/Item/";
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn + "click " + Hud + "L/H/Grid/Package\nframes 30\nclick UI Root/Hudtip Package/Child/Frame/WriteButton\nframes 30\n" +
+            "click UI Root/Package Widget/Child/Write/Item\nframes 30\nclick UI Root/Storage Widget/Child/Panel/Grid/Slot 0\nframes 5\n" +
+            "click " + Pick + "ItemBG/Button-Minus\nclick " + Pick + "ItemBG/Button-Minus\nclick " + Pick + "Button-Select\nframes 30\n" +
+            "type UI Root/Package Widget/Child/Write/Input Some wheat\nshow\n" +
+            "click UI Root/Package Widget/Child/Write/SendButton\nframes 150\nshow\nquit\n");
+
+        string written = After(game.Output, "type UI Root/Package Widget/Child/Write/Input Some wheat");
+        Assert.Matches("Item \\[button\\]\n +Icon\n +Count \"3\"\n +SendButton \\[button\\]", written);
+        Assert.DoesNotContain("Package [tap]", written);
+        Assert.Contains("Package [tap]", After(game.Output, "click UI Root/Package Widget/Child/Write/SendButton"));
+        Assert.Contains("SiloItemChangeCount(SiloItemRef=101 DeltaItemCount=-3)", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task APackageInMyTownIsOpenedItsCornTakenAndThrownAway()
+    {
+        const string Open = "tap World/WildGroup/Package\nclick UI Root/Target Action Widget/Child/Buttons/Select\nframes 150\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + Open + "show\nclick UI Root/Package Widget/Child/Read/Collect\nframes 150\n" +
+            Open + "click UI Root/Package Widget/Child/Read/Remove\nframes 150\nshow\nquit\n");
+
+        string read = After(game.Output, "click UI Root/Target Action Widget/Child/Buttons/Select");
+        Assert.Matches("Package Widget\n( +.*\n)*? +Sender \"Ann\"\n +Text \"Corn for you\"\n +Item\n +Icon\n +Count \"4\"", read);
+        Assert.Contains("SiloItemChangeCount(SiloItemRef=102 DeltaItemCount=4)", game.ServerLog);
+        Assert.DoesNotContain("Package [tap]", After(game.Output, "click UI Root/Package Widget/Child/Read/Remove"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ABouquetInMyTownIsPickedUpAndItsRosesComeIn()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\ntap World/WildGroup/Posy\nclick UI Root/Target Action Widget/Child/Buttons/Select\nframes 150\nshow\n" +
+            "click UI Root/Rose Gift Widget/Child/Read/Collect\nframes 150\nshow\nquit\n");
+
+        string read = After(game.Output, "click UI Root/Target Action Widget/Child/Buttons/Select");
+        Assert.Matches("Rose Gift Widget\n +Child\n +Read\n +Sender \"Ann\"\n +Count \"2\"", read);
+        Assert.Contains("Posy [tap]", read);
+        Assert.DoesNotContain("Posy [tap]", After(game.Output, "click UI Root/Rose Gift Widget/Child/Read/Collect"));
+        Assert.Contains("TicketItemChangeCount(TicketRef=16001 DeltaCount=2)", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

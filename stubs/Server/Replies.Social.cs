@@ -19,6 +19,10 @@ public static partial class Replies
     private static TownBag visitedTown;
     private static Dictionary<int, LetterDetail> letterDetails;
     private static int nextLetterNo = 16500;
+    // The packages' texts, senders and items by number ("Packages").
+    private static Dictionary<int, PackageDetail> packageDetails;
+    // The bouquets' givers and roses by number ("Posies").
+    private static Dictionary<int, PosyDetail> posyDetails;
 
     private static void LoadSocial()
     {
@@ -29,6 +33,8 @@ public static partial class Replies
         socialLists = new Dictionary<string, List<FriendPaperItem>>();
         otherTowns = new Dictionary<long, TownBag>();
         letterDetails = new Dictionary<int, LetterDetail>();
+        packageDetails = new Dictionary<int, PackageDetail>();
+        posyDetails = new Dictionary<int, PosyDetail>();
         string file = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataPath)), Path.GetFileNameWithoutExtension(dataPath) + ".social.json");
         if (!File.Exists(file))
         {
@@ -48,6 +54,20 @@ public static partial class Replies
                 foreach (JsonProperty letter in letters.EnumerateObject())
                 {
                     letterDetails[int.Parse(letter.Name)] = (LetterDetail)FromJson(letter.Value, typeof(LetterDetail));
+                }
+            }
+            if (doc.RootElement.TryGetProperty("Packages", out JsonElement packages))
+            {
+                foreach (JsonProperty package in packages.EnumerateObject())
+                {
+                    packageDetails[int.Parse(package.Name)] = (PackageDetail)FromJson(package.Value, typeof(PackageDetail));
+                }
+            }
+            if (doc.RootElement.TryGetProperty("Posies", out JsonElement posies))
+            {
+                foreach (JsonProperty posy in posies.EnumerateObject())
+                {
+                    posyDetails[int.Parse(posy.Name)] = (PosyDetail)FromJson(posy.Value, typeof(PosyDetail));
                 }
             }
             if (doc.RootElement.TryGetProperty("Towns", out JsonElement towns))
@@ -222,17 +242,75 @@ public static partial class Replies
                     town.LetterList.RemoveAll(l => l.LetterNo == remove.LetterNo);
                 }
                 return new LetterRemoveAck { Result = LetterResult.Ok, LetterChangeList = new List<LetterChangeBase> { new LetterChangeBase { LetterChangeRemove = new LetterChangeRemove { LetterNo = remove.LetterNo } } } };
+            case PackageAddReq add:
+            {
+                // The items leave the storage; the package lies on the cell in the town visited.
+                LoadSocial();
+                TownBag at = visitedTown ?? town;
+                PackageAddAck ack = new PackageAddAck { Result = PackageAddResult.Success, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                StuffChange(add.ItemRef, -add.ItemCount, ack.SiloChangeList, ack.BarnChangeList);
+                Package package = new Package { PackageNo = nextLetterNo++, State = PackageState.Undefined, ItemState = PackageItemState.Undefined, WillRemoveAt = DateTime.Now.AddDays(3), Pos = add.Pos };
+                if (at.PackageList == null)
+                {
+                    at.PackageList = new List<Package>();
+                }
+                at.PackageList.Add(package);
+                packageDetails[package.PackageNo] = new PackageDetail { Text = add.Text, SenderNickname = avatar.Nickname, SenderID = avatarID, ItemRef = add.ItemRef, ItemCount = add.ItemCount };
+                ack.PackageChangeList = new List<PackageChangeBase> { new PackageChangeBase { PackageChangeAdd = new PackageChangeAdd { NewPackage = package } } };
+                return ack;
+            }
+            case PackageReadReq read:
+            {
+                LoadSocial();
+                packageDetails.TryGetValue(read.PackageNo, out PackageDetail detail);
+                return new PackageReadAck { Result = PackageReadResult.Success, PackageDetail = detail ?? new PackageDetail { Text = string.Empty, SenderNickname = string.Empty } };
+            }
+            case PackageItemCollectReq collect:
+            {
+                // The items come into the storage; the package stays, empty, until thrown away.
+                LoadSocial();
+                PackageItemCollectAck ack = new PackageItemCollectAck { Result = PackageItemCollectResult.Success, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                if (packageDetails.TryGetValue(collect.PackageNo, out PackageDetail detail) && detail.ItemCount > 0)
+                {
+                    StuffChange(detail.ItemRef, detail.ItemCount, ack.SiloChangeList, ack.BarnChangeList);
+                    detail.ItemCount = 0;
+                }
+                return ack;
+            }
+            case PackageRemoveReq remove:
+                if (town.PackageList != null)
+                {
+                    town.PackageList.RemoveAll(p => p.PackageNo == remove.PackageNo);
+                }
+                return new PackageRemoveAck { Result = PackageRemoveResult.Success, PackageChangeList = new List<PackageChangeBase> { new PackageChangeBase { PackageChangeRemove = new PackageChangeRemove { PackageNo = remove.PackageNo } } } };
+            case PosyReadReq read:
+            {
+                LoadSocial();
+                posyDetails.TryGetValue(read.PosyNo, out PosyDetail detail);
+                return new PosyReadAck { Result = PosyResult.Ok, PosyDetail = detail ?? new PosyDetail { SenderNickname = string.Empty } };
+            }
+            case PosyItemCollectReq collect:
+            {
+                // The bouquet's roses come in as rose tickets; the bouquet goes.
+                LoadSocial();
+                PosyItemCollectAck ack = new PosyItemCollectAck { Result = PosyResult.Ok, PosyChangeList = new List<PosyChangeBase> { new PosyChangeBase { PosyChangeRemove = new PosyChangeRemove { PosyNo = collect.PosyNo } } } };
+                if (town.PosyList != null)
+                {
+                    town.PosyList.RemoveAll(p => p.PosyNo == collect.PosyNo);
+                }
+                if (posyDetails.TryGetValue(collect.PosyNo, out PosyDetail detail))
+                {
+                    posyDetails.Remove(collect.PosyNo);
+                    ack.TicketChangeList = new List<TicketChangeBase> { Ticket(detail.TicketRef, detail.TicketCount) };
+                }
+                return ack;
+            }
             case PosyAddReq posy:
             {
                 // The roses leave the avatar's tickets and lie as a bouquet on the cell of the
                 // town visited; the resident gains as much fame, and the town hears of it.
                 LoadSocial();
                 TownBag at = visitedTown ?? town;
-                TicketItem tickets = avatar.TicketList != null ? avatar.TicketList.Find(t => t.TicketRef == posy.TicketRef) : null;
-                if (tickets != null)
-                {
-                    tickets.Count -= posy.TicketCount;
-                }
                 Posy bouquet = new Posy { PosyNo = nextLetterNo++, PosyRef = 1, Pos = posy.Pos };
                 if (at.PosyList == null)
                 {
@@ -242,7 +320,7 @@ public static partial class Replies
                 return new PosyAddAck
                 {
                     Result = PosyResult.Ok,
-                    TicketChangeList = new List<TicketChangeBase> { new TicketChangeBase { TicketItemChangeCount = new TicketItemChangeCount { TicketRef = posy.TicketRef, DeltaCount = -posy.TicketCount } } },
+                    TicketChangeList = new List<TicketChangeBase> { Ticket(posy.TicketRef, -posy.TicketCount) },
                     PosyChangeList = new List<PosyChangeBase>
                     {
                         new PosyChangeBase { PosyChangeAdd = new PosyChangeAdd { PosyNo = bouquet.PosyNo, PosyRef = bouquet.PosyRef, Pos = bouquet.Pos } },
@@ -332,18 +410,24 @@ public static partial class Replies
             heart += m.Heart;
             foreach (RewardItem item in m.Stuff ?? new List<RewardItem>())
             {
-                QuavaRix.Blueprint.Stuff stuff = tables.Stuff[item.ItemRef];
-                if (stuff != null && stuff.Type == QuavaRix.Blueprint.StuffType.Barn)
-                {
-                    barn.Add(Barn(item.ItemRef, item.Count));
-                }
-                else
-                {
-                    silo.Add(Silo(item.ItemRef, item.Count));
-                }
+                StuffChange(item.ItemRef, item.Count, silo, barn);
             }
         }
         money = coin != 0 || crystal != 0 || heart != 0 ? Money(coin, crystal, heart) : null;
         mail = new List<MailChangeBase> { new MailChangeBase { MailChangeRemove = new MailChangeRemove { RemovedMailNoList = removed } } };
+    }
+
+    /// <summary>Adds delta of a stuff to the barn or the silo, as its table row says, with its change.</summary>
+    private static void StuffChange(int itemRef, int delta, List<SiloChangeBase> silo, List<BarnChangeBase> barn)
+    {
+        QuavaRix.Blueprint.Stuff stuff = tables.Stuff[itemRef];
+        if (stuff != null && stuff.Type == QuavaRix.Blueprint.StuffType.Barn)
+        {
+            barn.Add(Barn(itemRef, delta));
+        }
+        else
+        {
+            silo.Add(Silo(itemRef, delta));
+        }
     }
 }
