@@ -5,7 +5,7 @@ using Xunit;
 
 // The social jobs as a person plays them, on the data of stubs/Server/town.social.json: five
 // mails (100 coins; wheat 3 and corn 2; a message with 5 crystals; 3 hearts; 50 wheat, more than
-// the silo holds), the friend lists, and Ann's town (1600).
+// the silo holds), the friend lists (the count at the cap), and Ann's (1600) and Cid's (1602) towns.
 public class SocialTests
 {
     const string Mails = "UI Root/MailBox Widget/Child/Panel/Scroll/Grid";
@@ -267,6 +267,22 @@ public class SocialTests
         Assert.Contains("Posy [tap]", read);
         Assert.DoesNotContain("Posy [tap]", After(game.Output, "click UI Root/Rose Gift Widget/Child/Read/Collect"));
         Assert.Contains("TicketItemChangeCount(TicketRef=16001 DeltaCount=2)", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFollowerIsNotAddedWhenTheFriendListIsFull()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenFriends + "click UI Root/Friend Widget/Child/Tabs/1/Off/Bt\nframes 60\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\nframes 400\n" +
+            "click " + Hud + "LT/H/AddFriend\nframes 30\nshow\nquit\n");
+
+        string full = After(game.Output, "click " + Hud + "LT/H/AddFriend");
+        Assert.Contains("TownName \"Cid\"", full);
+        Assert.Contains("Label \"Your friend list is full.\"", full);
+        Assert.DoesNotContain("Question Widget", full);
+        Assert.DoesNotContain("FriendAddReq", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }
