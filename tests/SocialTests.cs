@@ -285,4 +285,22 @@ public class SocialTests
         Assert.DoesNotContain("FriendAddReq", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheRankingsOpenOnFameAndSwitchToACategoryAndItsPeriod()
+    {
+        const string Ranking = "UI Root/Ranking Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "LT/V/TGrid/Ranking\nframes 150\nshow\n" +
+            "click " + Ranking + "Tabs/1/Off/Bt\nframes 150\nclick " + Ranking + "Ranking/Period/All/Bt\nframes 150\nshow\n" +
+            "click " + Ranking + "Close\nframes 60\nshow\nquit\n");
+
+        string fame = After(game.Output, "click " + Hud + "LT/V/TGrid/Ranking");
+        Assert.Matches("Ranking Widget\n( +.*\n)*? +Fame\n +Hall\n +Close", fame);
+        Assert.Matches("Ranking\n +Period\n +Daily\n +Bt \\[button\\]\n +All\n +On\n +Bt \\[button\\]\n +Close", After(game.Output, "click " + Ranking + "Ranking/Period/All/Bt"));
+        Assert.Contains("UIState Normal", After(game.Output, "click " + Ranking + "Close"));
+        Assert.Contains("FameRankingRecordReq", game.ServerLog);
+        Assert.Contains("RankingRecordReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

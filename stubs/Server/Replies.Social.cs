@@ -1,5 +1,5 @@
 // Stand-in replies of the social part (mail, friends, visits, profiles, chat, letters, packages,
-// roses): built from the request's values and the avatar and town kept in memory, which they
+// roses, rankings): built from the request's values and the avatar and town kept in memory, which they
 // change so that the next request and the next town visit see it. The other players' towns (an
 // avatar whose town id is its avatar id) stand in town.social.json under "Towns".
 using System;
@@ -305,6 +305,13 @@ public static partial class Replies
                 }
                 return ack;
             }
+            case FameRankingRecordReq _:
+                // The ranking's records carry no fields that the client reads.
+                return new FameRankingRecordAck { Result = CommonResult.Ok, FameRanking = new FameRanking() };
+            case FameHallRecordReq _:
+                return new FameHallRecordAck { Result = CommonResult.Ok, Hall = new FameHallRecord() };
+            case RankingRecordReq _:
+                return new RankingRecordAck { Result = RankingResult.Success, Ranking = new Ranking() };
             case PosyAddReq posy:
             {
                 // The roses leave the avatar's tickets and lie as a bouquet on the cell of the
