@@ -303,4 +303,15 @@ public class SocialTests
         Assert.Contains("RankingRecordReq", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheChatsVisitorsTabListsThoseInTown()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RSafe/H/Chatting\nframes 60\nclick UI Root/Chat Widget/Child/Tabs/1\nframes 30\nshow\nquit\n");
+
+        // Only the player is in town: its own row says Me, with its level.
+        Assert.Matches("Visitors\n +Visitors\n +Visitor\n +ScrollView\n +Grid\n +Slot 0\n +FriendView\n( +.*\n)*? +Level \"10\"\n +Me\n", After(game.Output, "click UI Root/Chat Widget/Child/Tabs/1"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
