@@ -32,11 +32,11 @@ public class AvatarManager : ManagerBase<AvatarManager>
 				player = new GameObject("Player").AddComponent<PlayerCharacter>();
 				player.isOutdoor = true;
 				// An emote dropped on the character hits it (DragDropEmotionSlot reads its Identity);
-				// the body from the knees up, so what lies at its feet is still touched.
+				// its trunk only, so what lies at its feet or stands behind it is still touched.
 				player.gameObject.layer = LayerDef.character;
 				BoxCollider box = player.gameObject.AddComponent<BoxCollider>();
-				box.center = new Vector3(0f, 1.25f, 0f);
-				box.size = new Vector3(0.6f, 1.5f, 0.6f);
+				box.center = new Vector3(0f, 1.2f, 0f);
+				box.size = new Vector3(0.3f, 0.5f, 0.3f);
 			}
 			GOHelper.GetComponent<CharacterShadow>(player.gameObject).InitShadow();
 			GOHelper.GetComponent<CharacterFootDust>(player.gameObject);

@@ -51,7 +51,7 @@ public class NewPlayerTests
         Assert.Contains("scene Town", town);
         Assert.Contains("Main HUD Widget", town);
         // The town's character wears the registered look.
-        Assert.Matches("\nPlayer\n  Shadow\n  Bones\n    hair_long\n      Model\n    face_calm\n", town);
+        Assert.Matches("\nPlayer \\[tap\\]\n  Shadow\n  Bones\n    hair_long\n      Model\n    face_calm\n", town);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
