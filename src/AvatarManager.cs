@@ -31,6 +31,12 @@ public class AvatarManager : ManagerBase<AvatarManager>
 			{
 				player = new GameObject("Player").AddComponent<PlayerCharacter>();
 				player.isOutdoor = true;
+				// An emote dropped on the character hits it (DragDropEmotionSlot reads its Identity);
+				// its trunk only, so what lies at its feet or stands behind it is still touched.
+				player.gameObject.layer = LayerDef.character;
+				BoxCollider box = player.gameObject.AddComponent<BoxCollider>();
+				box.center = new Vector3(0f, 1.2f, 0f);
+				box.size = new Vector3(0.3f, 0.5f, 0.3f);
 			}
 			GOHelper.GetComponent<CharacterShadow>(player.gameObject).InitShadow();
 			GOHelper.GetComponent<CharacterFootDust>(player.gameObject);

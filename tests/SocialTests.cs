@@ -5,7 +5,7 @@ using Xunit;
 
 // The social jobs as a person plays them, on the data of stubs/Server/town.social.json: five
 // mails (100 coins; wheat 3 and corn 2; a message with 5 crystals; 3 hearts; 50 wheat, more than
-// the silo holds), the friend lists, and Ann's town (1600).
+// the silo holds), the friend lists (the count at the cap), and Ann's (1600) and Cid's (1602) towns.
 public class SocialTests
 {
     const string Mails = "UI Root/MailBox Widget/Child/Panel/Scroll/Grid";
@@ -208,6 +208,110 @@ public class SocialTests
         PlayerSession game = await PlayerSession.Play("frames 300\nclick " + Hud + "RBSafe/H/H/Socials/Plug\nframes 10\nquit\n");
 
         Assert.Contains("[GLink] executeHome", game.Log);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AnEmoteDroppedOnTheAvatarPlaysAndGoesToTheTown()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RSafe/H/Emotion\nframes 30\ndrag UI Root/Emotion Widget/Child/Grid/2 Player\nframes 150\nquit\n");
+
+        Assert.Contains("EmotionRoute(ActorId=1001 EmotionRef=2", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task APackageOfWheatIsSentInAFriendsTown()
+    {
+        const string Pick = "UI Root/Storage Widget/Child/PackageSelect/Item/";
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn + "click " + Hud + "L/H/Grid/Package\nframes 30\nclick UI Root/Hudtip Package/Child/Frame/WriteButton\nframes 30\n" +
+            "click UI Root/Package Widget/Child/Write/Item\nframes 30\nclick UI Root/Storage Widget/Child/Panel/Grid/Slot 0\nframes 5\n" +
+            "click " + Pick + "ItemBG/Button-Minus\nclick " + Pick + "ItemBG/Button-Minus\nclick " + Pick + "Button-Select\nframes 30\n" +
+            "type UI Root/Package Widget/Child/Write/Input Some wheat\nshow\n" +
+            "click UI Root/Package Widget/Child/Write/SendButton\nframes 150\nshow\nquit\n");
+
+        string written = After(game.Output, "type UI Root/Package Widget/Child/Write/Input Some wheat");
+        Assert.Matches("Item \\[button\\]\n +Icon\n +Count \"3\"\n +SendButton \\[button\\]", written);
+        Assert.DoesNotContain("Package [tap]", written);
+        Assert.Contains("Package [tap]", After(game.Output, "click UI Root/Package Widget/Child/Write/SendButton"));
+        Assert.Contains("SiloItemChangeCount(SiloItemRef=101 DeltaItemCount=-3)", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task APackageInMyTownIsOpenedItsCornTakenAndThrownAway()
+    {
+        const string Open = "tap World/WildGroup/Package\nclick UI Root/Target Action Widget/Child/Buttons/Select\nframes 150\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + Open + "show\nclick UI Root/Package Widget/Child/Read/Collect\nframes 150\n" +
+            Open + "click UI Root/Package Widget/Child/Read/Remove\nframes 150\nshow\nquit\n");
+
+        string read = After(game.Output, "click UI Root/Target Action Widget/Child/Buttons/Select");
+        Assert.Matches("Package Widget\n( +.*\n)*? +Sender \"Ann\"\n +Text \"Corn for you\"\n +Item\n +Icon\n +Count \"4\"", read);
+        Assert.Contains("SiloItemChangeCount(SiloItemRef=102 DeltaItemCount=4)", game.ServerLog);
+        Assert.DoesNotContain("Package [tap]", After(game.Output, "click UI Root/Package Widget/Child/Read/Remove"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ABouquetInMyTownIsPickedUpAndItsRosesComeIn()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\ntap World/WildGroup/Posy\nclick UI Root/Target Action Widget/Child/Buttons/Select\nframes 150\nshow\n" +
+            "click UI Root/Rose Gift Widget/Child/Read/Collect\nframes 150\nshow\nquit\n");
+
+        string read = After(game.Output, "click UI Root/Target Action Widget/Child/Buttons/Select");
+        Assert.Matches("Rose Gift Widget\n +Child\n +Read\n +Sender \"Ann\"\n +Count \"2\"", read);
+        Assert.Contains("Posy [tap]", read);
+        Assert.DoesNotContain("Posy [tap]", After(game.Output, "click UI Root/Rose Gift Widget/Child/Read/Collect"));
+        Assert.Contains("TicketItemChangeCount(TicketRef=16001 DeltaCount=2)", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AFollowerIsNotAddedWhenTheFriendListIsFull()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenFriends + "click UI Root/Friend Widget/Child/Tabs/1/Off/Bt\nframes 60\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\nframes 400\n" +
+            "click " + Hud + "LT/H/AddFriend\nframes 30\nshow\nquit\n");
+
+        string full = After(game.Output, "click " + Hud + "LT/H/AddFriend");
+        Assert.Contains("TownName \"Cid\"", full);
+        Assert.Contains("Label \"Your friend list is full.\"", full);
+        Assert.DoesNotContain("Question Widget", full);
+        Assert.DoesNotContain("FriendAddReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheRankingsOpenOnFameAndSwitchToACategoryAndItsPeriod()
+    {
+        const string Ranking = "UI Root/Ranking Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "LT/V/TGrid/Ranking\nframes 150\nshow\n" +
+            "click " + Ranking + "Tabs/1/Off/Bt\nframes 150\nclick " + Ranking + "Ranking/Period/All/Bt\nframes 150\nshow\n" +
+            "click " + Ranking + "Close\nframes 60\nshow\nquit\n");
+
+        string fame = After(game.Output, "click " + Hud + "LT/V/TGrid/Ranking");
+        Assert.Matches("Ranking Widget\n( +.*\n)*? +Fame\n +Hall\n +Close", fame);
+        Assert.Matches("Ranking\n +Period\n +Daily\n +Bt \\[button\\]\n +All\n +On\n +Bt \\[button\\]\n +Close", After(game.Output, "click " + Ranking + "Ranking/Period/All/Bt"));
+        Assert.Contains("UIState Normal", After(game.Output, "click " + Ranking + "Close"));
+        Assert.Contains("FameRankingRecordReq", game.ServerLog);
+        Assert.Contains("RankingRecordReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheChatsVisitorsTabListsThoseInTown()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RSafe/H/Chatting\nframes 60\nclick UI Root/Chat Widget/Child/Tabs/1\nframes 30\nshow\nquit\n");
+
+        // Only the player is in town: its own row says Me, with its level.
+        Assert.Matches("Visitors\n +Visitors\n +Visitor\n +ScrollView\n +Grid\n +Slot 0\n +FriendView\n( +.*\n)*? +Level \"10\"\n +Me\n", After(game.Output, "click UI Root/Chat Widget/Child/Tabs/1"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }
