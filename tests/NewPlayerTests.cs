@@ -45,8 +45,8 @@ public class NewPlayerTests
         // A drag from the character sideways turns it (the scene's camera shows it).
         Assert.Matches("> drag Player .*\n> show\n", game.Output);
         Assert.Matches("Male \\[button\\]\n +Label \"Male\"\n +Checked", maker);
-        Assert.Matches("\nPlayer\n  Shadow\n  Bones\n(    .*\n)*    hair_long\n", maker);
-        Assert.Matches("\nPlayer\n  Shadow\n  Bones\n(    .*\n)*    face_calm\n", maker);
+        Assert.Matches("\nPlayer \\[tap\\]\n  Shadow\n  Bones\n(    .*\n)*    hair_long\n", maker);
+        Assert.Matches("\nPlayer \\[tap\\]\n  Shadow\n  Bones\n(    .*\n)*    face_calm\n", maker);
         Assert.Contains("registered Male hair 10003 colour", game.ServerLog);
         Assert.Contains("face 10004 skin 10201", game.ServerLog);
         Assert.Contains("random None", game.ServerLog);

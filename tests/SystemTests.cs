@@ -356,9 +356,9 @@ public class SystemTests
         // The character wears the long hair, then the short one again; the second remake took
         // the 10 crystals, so the third opens the crystal shop.
         string[] shows = game.Output.Split("> show\n");
-        Assert.Matches("Player\n +Shadow\n +Bones\n +hair_long\n", shows[1]);
+        Assert.Matches("Player \\[tap\\]\n +Shadow\n +Bones\n +hair_long\n", shows[1]);
         Assert.Contains("Crystal [button]\n          Value \"10\"", shows[1]);
-        Assert.Matches("Player\n +Shadow\n +Bones\n +hair_short\n", shows[2]);
+        Assert.Matches("Player \\[tap\\]\n +Shadow\n +Bones\n +hair_short\n", shows[2]);
         Assert.Contains("Crystal [button]\n          Value \"0\"", shows[2]);
         Assert.Contains("OutfitOriginReplaceReq -> OutfitOriginReplaceAck Result=Ok", game.ServerLog);
         Assert.Contains("OutfitOriginReplaceReq2 -> OutfitOriginReplaceAck2 Result=Success", game.ServerLog);
