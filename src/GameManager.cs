@@ -296,6 +296,10 @@ public static class GameManager
 		worldScene.MapType = mapType;
 
 		SetCurrentSceneType(worldScene.IsOutdoor() ? SceneType.Outdoor : SceneType.Indoor);
+		if (worldScene.IsOutdoor())
+		{
+			ShowOutdoor(true);
+		}
 	}
 
 	public static void SetCurrentSceneType(SceneType sceneType)
@@ -355,16 +359,33 @@ public static class GameManager
 	}
 
 	/// <summary>
-	/// Unloads what the outdoor managers placed, before an interior is entered.
+	/// Before an interior is entered, the outdoor objects go out of sight; their controllers stay
+	/// for the way back (LeaveBuildingJob finds the building's), and SetCurrentScene shows them
+	/// again outdoors.
 	/// </summary>
 	public static void UnloadOutdoor()
 	{
-		UnloadTownManagers(SceneType.Outdoor);
+		ShowOutdoor(false);
+	}
+
+	private static void ShowOutdoor(bool show)
+	{
+		Scene.WildGroup.SetActive(show);
+		Scene.AnimalGroup.SetActive(show);
 	}
 
 	public static void UnloadIndoor()
 	{
 		UnloadTownManagers(SceneType.Indoor);
+	}
+
+	/// <summary>
+	/// Unloads what the outdoor and indoor managers hold, when the town is left for another.
+	/// </summary>
+	public static void UnloadPlaces()
+	{
+		UnloadTownManagers(SceneType.Outdoor);
+		UnloadIndoor();
 	}
 
 	/// <summary>

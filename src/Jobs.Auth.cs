@@ -18,14 +18,9 @@ public static partial class Jobs
 
 		if (visitTown)
 		{
-			if (ManagerBase<DataManager>.Instance.IsOutdoor())
-			{
-				GameManager.UnloadOutdoor();
-			}
-			else
-			{
-				GameManager.UnloadIndoor();
-			}
+			// The town left goes whole: its outdoor objects (kept while the player is indoors) and
+			// any room.
+			GameManager.UnloadPlaces();
 			GameManager.SetCurrentSceneType(SceneType.TownIdle);
 		}
 		else

@@ -143,25 +143,38 @@ public class BuildingTests
     }
 
     [Fact]
-    public async Task TheHousesEnterButtonLeadsIntoItsInteriorWithTheIndoorHud()
+    public async Task TheHousesEnterButtonLeadsIntoItsInteriorAndItsExitBackToTheTownTwice()
     {
+        const string enterAndLeave =
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
+            "frames 150\n" +
+            "tap HouseInterior_01/Exit\n" +
+            "show\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/WarpSelect\n" +
+            "frames 150\n";
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
-            "tap World/WildGroup/House_01\n" +
-            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
-            "frames 120\n" +
-            "tap HouseInterior_01/Exit\n" +
+            enterAndLeave + enterAndLeave +
+            "tap World/WildGroup/Farm_01#1\n" +
             "show\n" +
             "quit\n");
 
+        // Inside: the town's objects are out of sight, the room and its exit are there, the HUD is the indoor one.
+        string inside = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.DoesNotContain("\n  WildGroup\n", inside.Substring(0, inside.IndexOf("> click")));
+        Assert.Contains("\nHouseInterior_01\n", inside);
+        Assert.Contains("WarpSelect [button]", inside);
+        Assert.Contains("\n        HomeDeco [button]\n", inside);
+        // Out again after the second visit: the house, the fields and the ranches stand, and a field can be tapped.
         string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
-        // The town's objects are gone, the room and its exit are there, the HUD is the indoor one.
-        Assert.Contains("\n  WildGroup\n  AnimalGroup\n", shown);
-        Assert.Contains("\nHouseInterior_01\n", shown);
-        Assert.Contains("WarpSelect [button]", shown);
-        Assert.Contains("\n        InteriorPoint [button]\n", shown);
-        Assert.Contains("\n        HomeDeco [button]\n", shown);
+        Assert.Contains("\n  WildGroup\n    House_01 [tap]\n", shown);
+        Assert.Equal(3, Farms(game.Output, "> show"));
+        Assert.Contains("\n    Ranch_01 [tap]\n", shown);
+        Assert.DoesNotContain("HouseInterior_01", shown);
+        Assert.Contains("\n        FieldDeco [button]\n", shown);
+        Assert.Contains("\n  Target Action Widget\n", shown);
         Assert.Contains("UIState Normal", shown);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
