@@ -178,4 +178,50 @@ public class BuildingTests
         Assert.Contains("UIState Normal", shown);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ASiteOpensFromTheHudOnceTheFieldPointsAreAboveItsLimitAndTakesItsTwoMaterials()
+    {
+        const string Hud = "UI Root/Main HUD Widget/LB/H/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            // No field points yet: the site's Expand stays off.
+            "tap World/WildGroup/+Site\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/SiteSelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Site Widget/Child/Expand\n" +
+            "click UI Root/Site Widget/Child/Close\n" +
+            // A bench gives a field point.
+            "click " + Hud + "FieldDeco\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/5/Off/Back\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 5 World/Waypoints/fixed_2001/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 60\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "frames 30\n" +
+            "click " + Hud + "Grid/LandExpansion\n" +
+            "frames 30\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/SiteSelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Site Widget/Child/Expand\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string closed = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.DoesNotContain("LandExpansion [button]", closed.Substring(0, closed.IndexOf("\n  Site Widget")));
+        Assert.Contains("Title \"Field points\"\n        Label \"0\"\n      Materials", closed);
+        Assert.Contains("not clickable: UI Root/Site Widget/Child/Expand", game.Output);
+        string open = game.Output.Substring(game.Output.LastIndexOf("click UI Root/Target Action Widget/Child/Buttons/SiteSelect"));
+        Assert.Contains("Title \"Field points\"\n        Label \"0\"\n        Check\n", open);
+        Assert.Contains("Count \"2/1\"\n        1\n          Icon\n          Count \"2/1\"\n      Expand [button]\n", open);
+        Assert.Single(Regex.Matches(game.ServerLog, "SiteOpenReq"));
+        Assert.Contains("SiteOpenAck Result=Ok BarnChangeList=[BarnItemChangeCount(BarnItemRef=13101 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=13102 DeltaItemCount=-1)] SiteChangeList=[SiteChangeOpen(SlotNo=13001)]", game.ServerLog);
+        string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.DoesNotContain("+Site", after);
+        Assert.Contains("UIState Normal", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

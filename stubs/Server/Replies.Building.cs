@@ -1,9 +1,9 @@
 // Stand-in for the game's servers' logic, the building part: a farm placed from the build menu
 // (its price spent), a field decoration or name plate bought and placed (one field point more
 // each: the tables name no field points of an artifact), a plate's text written, the house
-// upgraded (its materials taken from the barn), a placed farm or the house moved in the edit mode. The town kept in memory
-// follows, so the next town visit shows the change. No game rule is checked beyond what a reply
-// needs.
+// upgraded or a site opened (its materials taken from the barn), a placed farm or the house moved
+// in the edit mode. The town kept in memory follows, so the next town visit shows the change. No
+// game rule is checked beyond what a reply needs.
 using System.Collections.Generic;
 using QuavaRix;
 using Blueprint = QuavaRix.Blueprint;
@@ -97,20 +97,30 @@ public static partial class Replies
             {
                 // The materials of the house's next grade are taken from the barn.
                 Blueprint.House row = tables.House[upgrade.HouseRef];
-                List<BarnChangeBase> barn = new List<BarnChangeBase>();
-                foreach (MaterialItem material in new[] { row.Material1, row.Material2, row.Material3 })
-                {
-                    if (material != null && material.ItemRef != 0)
-                    {
-                        barn.Add(Barn(material.ItemRef, -material.Count));
-                    }
-                }
+                List<BarnChangeBase> barn = TakeMaterials(row.Material1, row.Material2, row.Material3);
                 town.House.HouseRef = upgrade.HouseRef;
                 return new HouseUpgradeAck
                 {
                     Result = HouseResult.Ok,
                     BarnChangeList = barn,
                     HouseChangeList = new List<HouseChangeBase> { new HouseChangeBase { HouseChangeUpgrade = new HouseChangeUpgrade { HouseRef = upgrade.HouseRef } } },
+                };
+            }
+            case SiteOpenReq site:
+            {
+                // The site's materials are taken from the barn, and the town keeps the slot open.
+                Blueprint.Site row = tables.Site[site.FieldSlotRef];
+                List<BarnChangeBase> barn = TakeMaterials(row.Material1, row.Material2, row.Material3);
+                if (town.SiteList == null)
+                {
+                    town.SiteList = new List<int>();
+                }
+                town.SiteList.Add(site.FieldSlotRef);
+                return new SiteOpenAck
+                {
+                    Result = SiteOpenResult.Ok,
+                    BarnChangeList = barn,
+                    SiteChangeList = new List<SiteChangeBase> { new SiteChangeBase { SiteChangeOpen = new SiteChangeOpen { SlotNo = site.FieldSlotRef } } },
                 };
             }
             case HouseMoveReq houseMove:
@@ -123,6 +133,20 @@ public static partial class Replies
                 };
         }
         return null;
+    }
+
+    /// <summary>The barn changes that take the materials (those set) away.</summary>
+    private static List<BarnChangeBase> TakeMaterials(params MaterialItem[] materials)
+    {
+        List<BarnChangeBase> barn = new List<BarnChangeBase>();
+        foreach (MaterialItem material in materials)
+        {
+            if (material != null && material.ItemRef != 0)
+            {
+                barn.Add(Barn(material.ItemRef, -material.Count));
+            }
+        }
+        return barn;
     }
 
     /// <summary>Adds delta to the town's field points; the change gives the points after it.</summary>
