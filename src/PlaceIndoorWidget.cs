@@ -41,6 +41,8 @@ public class PlaceIndoorWidget : PopupBaseSlideV
 				slot = NGUITools.AddChild(slotGrid.gameObject, slotPrefab).transform;
 				slot.name = name;
 				slot.Find("Icon").GetComponent<UITexture>().mainTexture = ResourceHelper.GetFurnitureIconTextureById(item.RefID);
+				GameObject slotObject = slot.gameObject;
+				EventDelegate.Add(slot.GetComponent<UIButton>().onClick, () => OnClickSlot(slotObject));
 			}
 			slot.Find("Count").GetComponent<UILabel>().text = item.ItemCount.ToNumberString();
 		}

@@ -114,14 +114,14 @@ public class BuildingTests
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
+    // The house stands off the first view: the camera is dragged over to it, and the house tapped.
+    const string ToTheHouse = "frames 300\ndrag World/WildGroup/Farm_01#1 World/Ground/TrainStation\ntap World/WildGroup/House_01\n";
+
     [Fact]
     public async Task TheHouseUpgradesWithTheTwoMaterialsOfItsNextGrade()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            // The house stands off the first view: the camera is dragged over to it.
-            "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
-            "tap World/WildGroup/House_01\n" +
+            ToTheHouse +
             "click UI Root/Target Action Widget/Child/Buttons/HouseUpgrade\n" +
             "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
             "show\n" +
@@ -221,6 +221,41 @@ public class BuildingTests
         Assert.Contains("SiteOpenAck Result=Ok BarnChangeList=[BarnItemChangeCount(BarnItemRef=13101 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=13102 DeltaItemCount=-1)] SiteChangeList=[SiteChangeOpen(SlotNo=13001)]", game.ServerLog);
         string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
         Assert.DoesNotContain("+Site", after);
+        Assert.Contains("UIState Normal", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TwoRugsAreLaidInTheHouseOnFreeCellsAndLeaveTheStorageEmpty()
+    {
+        const string Slot = "click UI Root/Place Indoor Widget/Child/Scroll/Grid/13201\n";
+        const string Place = "click UI Root/MoveIndoor Widget/Buttons/00_Place\n";
+        PlayerSession game = await PlayerSession.Play(
+            ToTheHouse + "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\nframes 150\n" +
+            "click UI Root/Main HUD Widget/LB/H/HomeDeco\n" +
+            "frames 30\n" +
+            "show\n" +
+            Slot + "drag Rug_01 HouseInterior_01/Spot\n" + Place + "frames 150\n" +
+            // The second rug onto the first one's cell: refused.
+            Slot + "drag Rug_01#2 HouseInterior_01/Spot\n" + Place +
+            "drag Rug_01#2 HouseInterior_01/Spot2\n" + Place + "frames 150\n" +
+            "show\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("\n  Place Indoor Widget\n    Child\n      Title \"Furniture\"\n      Scroll\n        Grid\n          13201 [button]\n            Icon\n            Count \"2\"\n", game.Output);
+        Assert.Contains("not clickable: UI Root/MoveIndoor Widget/Buttons/00_Place", game.Output);
+        Assert.Contains("DecoItemAddReq Pos(X=3 Y=3 Z=0) -> DecoItemAddAck Result=Ok FurnitureChangeList=[FurnitureItemChangeCount(FurnitureRef=13201 DeltaItemCount=-1)]", game.ServerLog);
+        Assert.Contains("DecoItemAddReq Pos(X=5 Y=3 Z=0)", game.ServerLog);
+        Assert.Equal(2, Regex.Matches(game.ServerLog, "DecoItemAddReq").Count);
+        int last = game.Output.LastIndexOf("> show");
+        int laid = game.Output.LastIndexOf("> show", last - 1);
+        Assert.Contains("Grid\n      Empty \"No furniture kept\"\n", game.Output.Substring(laid, last - laid));
+        string after = game.Output.Substring(last);
+        Assert.Equal(2, Regex.Matches(after, "\nRug_01 \\[tap\\]\n").Count);
+        Assert.Contains("\n        HomeDeco [button]\n", after);
         Assert.Contains("UIState Normal", after);
         Assert.DoesNotContain("[Exception]", game.Log);
     }

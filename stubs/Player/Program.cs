@@ -343,9 +343,17 @@ public static class Program
     static GameObject Find(string path)
     {
         string[] names = path.Trim('/').Split('/');
+        // Root objects' names repeat too (pieces of furniture): "Name#2" as below.
+        string first = names[0];
+        int nth = 0;
+        int hash = first.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(first.Substring(hash + 1), out nth))
+        {
+            first = first.Substring(0, hash);
+        }
         foreach (GameObject root in EngineLoop.RootObjects())
         {
-            if (root.name != names[0] || !root.activeInHierarchy)
+            if (root.name != first || !root.activeInHierarchy || --nth > 0)
             {
                 continue;
             }

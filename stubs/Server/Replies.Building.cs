@@ -10,6 +10,9 @@ using Blueprint = QuavaRix.Blueprint;
 
 public static partial class Replies
 {
+    // The number of the last piece of furniture laid in the house.
+    private static int decoItemNo;
+
     private static object AnswerBuilding(ReqBase req)
     {
         switch (req)
@@ -121,6 +124,23 @@ public static partial class Replies
                     Result = SiteOpenResult.Ok,
                     BarnChangeList = barn,
                     SiteChangeList = new List<SiteChangeBase> { new SiteChangeBase { SiteChangeOpen = new SiteChangeOpen { SlotNo = site.FieldSlotRef } } },
+                };
+            }
+            case DecoItemAddReq deco:
+            {
+                // A piece of furniture leaves the storage and lies in the house under the next
+                // number (the town data holds no room, so the room's pieces are not kept).
+                DecoItem item = new DecoItem { ItemNo = ++decoItemNo, ItemRef = deco.FurnitureRef, Pos = deco.Pos, Direction = deco.Direction };
+                FurnitureItem kept = avatar.FurnitureInfo.FurnitureItemList.Find(f => f.FurnitureRef == deco.FurnitureRef);
+                if (kept != null)
+                {
+                    kept.ItemCount--;
+                }
+                return new DecoItemAddAck
+                {
+                    Result = FurnitureResult.Ok,
+                    FurnitureChangeList = new List<FurnitureChangeBase> { new FurnitureChangeBase { FurnitureItemChangeCount = new FurnitureItemChangeCount { FurnitureRef = deco.FurnitureRef, DeltaItemCount = -1 } } },
+                    DecoItemChangeList = new List<DecoItemChangeBase> { new DecoItemChangeBase { DecoItemChangeAdd = new DecoItemChangeAdd { NewDecoItem = item } } },
                 };
             }
             case HouseMoveReq houseMove:
