@@ -226,7 +226,7 @@ public class BuildingTests
     }
 
     [Fact]
-    public async Task TwoRugsAreLaidInTheHouseOnFreeCellsAndLeaveTheStorageEmpty()
+    public async Task TwoRugsAreLaidInTheHouseOnFreeCellsAndTheirSlotGoes()
     {
         const string Slot = "click UI Root/Place Indoor Widget/Child/Scroll/Grid/13201\n";
         const string Place = "click UI Root/MoveIndoor Widget/Buttons/00_Place\n";
@@ -245,18 +245,55 @@ public class BuildingTests
             "show\n" +
             "quit\n");
 
-        Assert.Contains("\n  Place Indoor Widget\n    Child\n      Title \"Furniture\"\n      Scroll\n        Grid\n          13201 [button]\n            Icon\n            Count \"2\"\n", game.Output);
+        Assert.Contains("\n  Place Indoor Widget\n    Child\n      Title \"Furniture\"\n      Scroll\n        Grid\n          13201 [button]\n            Icon\n            Count \"2\"\n          13202 [button]\n", game.Output);
         Assert.Contains("not clickable: UI Root/MoveIndoor Widget/Buttons/00_Place", game.Output);
         Assert.Contains("DecoItemAddReq Pos(X=3 Y=3 Z=0) -> DecoItemAddAck Result=Ok FurnitureChangeList=[FurnitureItemChangeCount(FurnitureRef=13201 DeltaItemCount=-1)]", game.ServerLog);
         Assert.Contains("DecoItemAddReq Pos(X=5 Y=3 Z=0)", game.ServerLog);
         Assert.Equal(2, Regex.Matches(game.ServerLog, "DecoItemAddReq").Count);
         int last = game.Output.LastIndexOf("> show");
         int laid = game.Output.LastIndexOf("> show", last - 1);
-        Assert.Contains("Grid\n      Empty \"No furniture kept\"\n", game.Output.Substring(laid, last - laid));
+        // The rugs' slot goes; the chair's stays.
+        Assert.Contains("Grid\n          13202 [button]\n            Icon\n            Count \"1\"\n      Close", game.Output.Substring(laid, last - laid));
         string after = game.Output.Substring(last);
         Assert.Equal(2, Regex.Matches(after, "\nRug_01 \\[tap\\]\n").Count);
         Assert.Contains("\n        HomeDeco [button]\n", after);
         Assert.Contains("UIState Normal", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AChairLaidInTheHouseIsMovedInTheEditMode()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            ToTheHouse + "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\nframes 150\n" +
+            "click UI Root/Main HUD Widget/LB/H/HomeDeco\n" +
+            "frames 30\n" +
+            "click UI Root/Place Indoor Widget/Child/Scroll/Grid/13202\n" +
+            "drag Chair_01 HouseInterior_01/Spot\n" +
+            "click UI Root/MoveIndoor Widget/Buttons/00_Place\n" +
+            "frames 150\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "frames 30\n" +
+            // The camera still looks where it was outdoors: it is dragged over the room, whose
+            // edit mode looks closer.
+            "drag HouseInterior_01/Exit HouseInterior_01/Spot2\n" +
+            "drag HouseInterior_01/Exit HouseInterior_01/Spot2\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/Edit\n" +
+            "frames 30\n" +
+            "tap Chair_01\n" +
+            "drag Chair_01 HouseInterior_01/Spot3\n" +
+            "click UI Root/MoveIndoor Widget/Buttons/00_Place\n" +
+            "frames 150\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("DecoItemAddReq Pos(X=3 Y=3 Z=0)", game.ServerLog);
+        Assert.Contains("DecoItemMoveReq Pos(X=1 Y=1 Z=0) -> DecoItemMoveAck Result=Ok DecoItemChangeList=[DecoItemChangeMove(DecoItemNo=1 Pos(X=1 Y=1 Z=0) Direction=South)]", game.ServerLog);
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("\nChair_01 [tap]\n", shown);
+        Assert.Contains("UIState Normal", shown);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -1,9 +1,10 @@
 // Stand-in for the game's servers' logic, the building part: a farm placed from the build menu
 // (its price spent), a field decoration or name plate bought and placed (one field point more
 // each: the tables name no field points of an artifact), a plate's text written, the house
-// upgraded or a site opened (its materials taken from the barn), a placed farm or the house moved
-// in the edit mode. The town kept in memory follows, so the next town visit shows the change. No
-// game rule is checked beyond what a reply needs.
+// upgraded or a site opened (its materials taken from the barn), furniture laid in the house, a
+// placed farm, the house or a piece of furniture moved in the edit mode. The town kept in memory
+// follows, so the next town visit shows the change. No game rule is checked beyond what a reply
+// needs.
 using System.Collections.Generic;
 using QuavaRix;
 using Blueprint = QuavaRix.Blueprint;
@@ -143,6 +144,12 @@ public static partial class Replies
                     DecoItemChangeList = new List<DecoItemChangeBase> { new DecoItemChangeBase { DecoItemChangeAdd = new DecoItemChangeAdd { NewDecoItem = item } } },
                 };
             }
+            case DecoItemMoveReq decoMove:
+                return new DecoItemMoveAck
+                {
+                    Result = FurnitureResult.Ok,
+                    DecoItemChangeList = new List<DecoItemChangeBase> { new DecoItemChangeBase { DecoItemChangeMove = new DecoItemChangeMove { DecoItemNo = decoMove.DecoItemNo, Pos = decoMove.Pos, Direction = decoMove.Direction } } },
+                };
             case HouseMoveReq houseMove:
                 town.House.Pos = houseMove.Pos;
                 town.House.Direction = houseMove.Direction;
