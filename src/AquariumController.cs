@@ -15,4 +15,10 @@ public class AquariumController : BuildingController
 	{
 		return data;
 	}
+
+	protected override void OnLoad()
+	{
+		base.OnLoad();
+		GOHelper.GetComponent<AquariumActionUpgrade>(physicalObject.gameObject);
+	}
 }

@@ -136,7 +136,7 @@ public static partial class Jobs
 
         DataManager.Instance.AddBuilding(aquariumData);
         DataManager.Instance.AddInterior(aquariumData.InteriorId, interiorData);
-        BuildingManager.Instance.CreateController(aquariumData);
+        BuildingManager.Instance.CreateController(aquariumData).Spawn();
         yield break;
     }
 

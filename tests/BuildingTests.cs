@@ -296,4 +296,34 @@ public class BuildingTests
         Assert.Contains("UIState Normal", shown);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheAquariumUpgradesForItsCoinsAndTwoMaterials()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Aquarium_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingUpgrade\n" +
+            "frames 30\n" +
+            "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
+            "frames 10\n" +
+            "show\n" +
+            "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
+            "frames 150\n" +
+            "tap World/WildGroup/Aquarium_01\n" +
+            "show\n" +
+            "quit\n");
+
+        string before = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.Contains("Grade \"Aquarium\"\n        After\n          Icon\n          Grade \"Big aquarium\"\n          Coin\n            Qtys \"100\"\n", before);
+        Assert.Contains("RiverFish\n          Before\n            Label \"2\"\n          After\n            Label \"3\"\n", before);
+        Assert.Contains("Count \"2/1\"\n          2\n            Icon\n            Count \"2/1\"\n", before);
+        Assert.Contains("AquariumUpgradeAck Result=Success MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=900 ", game.ServerLog);
+        Assert.Contains("BarnChangeList=[BarnItemChangeCount(BarnItemRef=13101 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=13102 DeltaItemCount=-1)] AquariumChangeList=[AquariumChangeState(AquariumRef=13301", game.ServerLog);
+        // At its last grade now: no upgrade button.
+        string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("\n  Target Action Widget\n", after);
+        Assert.DoesNotContain("BuildingUpgrade [button]", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -1,10 +1,10 @@
 // Stand-in for the game's servers' logic, the building part: a farm placed from the build menu
 // (its price spent), a field decoration or name plate bought and placed (one field point more
-// each: the tables name no field points of an artifact), a plate's text written, the house
-// upgraded or a site opened (its materials taken from the barn), furniture laid in the house, a
-// placed farm, the house or a piece of furniture moved in the edit mode. The town kept in memory
-// follows, so the next town visit shows the change. No game rule is checked beyond what a reply
-// needs.
+// each: the tables name no field points of an artifact), a plate's text written, the house or
+// the aquarium upgraded or a site opened (its materials taken from the barn), furniture laid in
+// the house, a placed farm, the house or a piece of furniture moved in the edit mode. The town
+// kept in memory follows, so the next town visit shows the change. No game rule is checked beyond
+// what a reply needs.
 using System.Collections.Generic;
 using QuavaRix;
 using Blueprint = QuavaRix.Blueprint;
@@ -142,6 +142,19 @@ public static partial class Replies
                     Result = FurnitureResult.Ok,
                     FurnitureChangeList = new List<FurnitureChangeBase> { new FurnitureChangeBase { FurnitureItemChangeCount = new FurnitureItemChangeCount { FurnitureRef = deco.FurnitureRef, DeltaItemCount = -1 } } },
                     DecoItemChangeList = new List<DecoItemChangeBase> { new DecoItemChangeBase { DecoItemChangeAdd = new DecoItemChangeAdd { NewDecoItem = item } } },
+                };
+            }
+            case AquariumUpgradeReq aquariumUpgrade:
+            {
+                // The aquarium's next grade takes its materials from the barn and its coins.
+                Blueprint.Aquarium row = tables.Aquarium[aquariumUpgrade.AquariumRef];
+                town.Aquarium.AquariumRef = aquariumUpgrade.AquariumRef;
+                return new AquariumUpgradeAck
+                {
+                    Result = AquariumResult.Success,
+                    MoneyChangeList = Money(-row.Price, 0, 0),
+                    BarnChangeList = TakeMaterials(row.Material1, row.Material2, row.Material3),
+                    AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeState = new AquariumChangeState { AquariumRef = aquariumUpgrade.AquariumRef, State = town.Aquarium.State, BuildAt = town.Aquarium.BuildAt } } },
                 };
             }
             case DecoItemMoveReq decoMove:
