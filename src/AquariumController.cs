@@ -21,5 +21,6 @@ public class AquariumController : BuildingController
 		base.OnLoad();
 		GOHelper.GetComponent<AquariumActionEnter>(physicalObject.gameObject);
 		GOHelper.GetComponent<AquariumActionReward>(physicalObject.gameObject);
+		GOHelper.GetComponent<AquariumActionUpgrade>(physicalObject.gameObject);
 	}
 }

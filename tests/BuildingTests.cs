@@ -114,14 +114,14 @@ public class BuildingTests
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
+    // The house stands off the first view: the camera is dragged over to it, and the house tapped.
+    const string ToTheHouse = "frames 300\ndrag World/WildGroup/Farm_01#1 World/Ground/TrainStation\ntap World/WildGroup/House_01\n";
+
     [Fact]
     public async Task TheHouseUpgradesWithTheTwoMaterialsOfItsNextGrade()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            // The house stands off the first view: the camera is dragged over to it.
-            "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
-            "tap World/WildGroup/House_01\n" +
+            ToTheHouse +
             "click UI Root/Target Action Widget/Child/Buttons/HouseUpgrade\n" +
             "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
             "show\n" +
@@ -143,26 +143,187 @@ public class BuildingTests
     }
 
     [Fact]
-    public async Task TheHousesEnterButtonLeadsIntoItsInteriorWithTheIndoorHud()
+    public async Task TheHousesEnterButtonLeadsIntoItsInteriorAndItsExitBackToTheTownTwice()
     {
+        const string enterAndLeave =
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
+            "frames 150\n" +
+            "tap HouseInterior_01/Exit\n" +
+            "show\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/WarpSelect\n" +
+            "frames 150\n";
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
-            "tap World/WildGroup/House_01\n" +
-            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
-            "frames 120\n" +
-            "tap HouseInterior_01/Exit\n" +
+            enterAndLeave + enterAndLeave +
+            "tap World/WildGroup/Farm_01#1\n" +
             "show\n" +
             "quit\n");
 
+        // Inside: the town's objects are out of sight, the room and its exit are there, the HUD is the indoor one.
+        string inside = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.DoesNotContain("\n  WildGroup\n", inside.Substring(0, inside.IndexOf("> click")));
+        Assert.Contains("\nHouseInterior_01\n", inside);
+        Assert.Contains("WarpSelect [button]", inside);
+        Assert.Contains("\n        HomeDeco [button]\n", inside);
+        // Out again after the second visit: the house, the fields and the ranches stand, and a field can be tapped.
         string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
-        // The town's objects are gone, the room and its exit are there, the HUD is the indoor one.
-        Assert.Contains("\n  WildGroup\n  AnimalGroup\n", shown);
-        Assert.Contains("\nHouseInterior_01\n", shown);
-        Assert.Contains("WarpSelect [button]", shown);
-        Assert.Contains("\n        InteriorPoint [button]\n", shown);
-        Assert.Contains("\n        HomeDeco [button]\n", shown);
+        Assert.Contains("\n  WildGroup\n    House_01 [tap]\n", shown);
+        Assert.Equal(3, Farms(game.Output, "> show"));
+        Assert.Contains("\n    Ranch_01 [tap]\n", shown);
+        Assert.DoesNotContain("HouseInterior_01", shown);
+        Assert.Contains("\n        FieldDeco [button]\n", shown);
+        Assert.Contains("\n  Target Action Widget\n", shown);
         Assert.Contains("UIState Normal", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ASiteOpensFromTheHudOnceTheFieldPointsAreAboveItsLimitAndTakesItsTwoMaterials()
+    {
+        const string Hud = "UI Root/Main HUD Widget/LB/H/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            // No field points yet: the site's Expand stays off.
+            "tap World/WildGroup/+Site\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/SiteSelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Site Widget/Child/Expand\n" +
+            "click UI Root/Site Widget/Child/Close\n" +
+            // A bench gives a field point.
+            "click " + Hud + "FieldDeco\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/5/Off/Back\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 5 World/Waypoints/fixed_2001/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 60\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "frames 30\n" +
+            "click " + Hud + "Grid/LandExpansion\n" +
+            "frames 30\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/SiteSelect\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Site Widget/Child/Expand\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string closed = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.DoesNotContain("LandExpansion [button]", closed.Substring(0, closed.IndexOf("\n  Site Widget")));
+        Assert.Contains("Title \"Field points\"\n        Label \"0\"\n      Materials", closed);
+        Assert.Contains("not clickable: UI Root/Site Widget/Child/Expand", game.Output);
+        string open = game.Output.Substring(game.Output.LastIndexOf("click UI Root/Target Action Widget/Child/Buttons/SiteSelect"));
+        Assert.Contains("Title \"Field points\"\n        Label \"0\"\n        Check\n", open);
+        Assert.Contains("Count \"2/1\"\n        1\n          Icon\n          Count \"2/1\"\n      Expand [button]\n", open);
+        Assert.Single(Regex.Matches(game.ServerLog, "SiteOpenReq"));
+        Assert.Contains("SiteOpenAck Result=Ok BarnChangeList=[BarnItemChangeCount(BarnItemRef=13101 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=13102 DeltaItemCount=-1)] SiteChangeList=[SiteChangeOpen(SlotNo=13001)]", game.ServerLog);
+        string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.DoesNotContain("+Site", after);
+        Assert.Contains("UIState Normal", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TwoRugsAreLaidInTheHouseOnFreeCellsAndTheirSlotGoes()
+    {
+        const string Slot = "click UI Root/Place Indoor Widget/Child/Scroll/Grid/13201\n";
+        const string Place = "click UI Root/MoveIndoor Widget/Buttons/00_Place\n";
+        PlayerSession game = await PlayerSession.Play(
+            ToTheHouse + "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\nframes 150\n" +
+            "click UI Root/Main HUD Widget/LB/H/HomeDeco\n" +
+            "frames 30\n" +
+            "show\n" +
+            Slot + "drag Rug_01 HouseInterior_01/Spot\n" + Place + "frames 150\n" +
+            // The second rug onto the first one's cell: refused.
+            Slot + "drag Rug_01#2 HouseInterior_01/Spot\n" + Place +
+            "drag Rug_01#2 HouseInterior_01/Spot2\n" + Place + "frames 150\n" +
+            "show\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("\n  Place Indoor Widget\n    Child\n      Title \"Furniture\"\n      Scroll\n        Grid\n          13201 [button]\n            Icon\n            Count \"2\"\n          13202 [button]\n", game.Output);
+        Assert.Contains("not clickable: UI Root/MoveIndoor Widget/Buttons/00_Place", game.Output);
+        Assert.Contains("DecoItemAddReq Pos(X=3 Y=3 Z=0) -> DecoItemAddAck Result=Ok FurnitureChangeList=[FurnitureItemChangeCount(FurnitureRef=13201 DeltaItemCount=-1)]", game.ServerLog);
+        Assert.Contains("DecoItemAddReq Pos(X=5 Y=3 Z=0)", game.ServerLog);
+        Assert.Equal(2, Regex.Matches(game.ServerLog, "DecoItemAddReq").Count);
+        int last = game.Output.LastIndexOf("> show");
+        int laid = game.Output.LastIndexOf("> show", last - 1);
+        // The rugs' slot goes; the chair's stays.
+        Assert.Contains("Grid\n          13202 [button]\n            Icon\n            Count \"1\"\n      Close", game.Output.Substring(laid, last - laid));
+        string after = game.Output.Substring(last);
+        Assert.Equal(2, Regex.Matches(after, "\nRug_01 \\[tap\\]\n").Count);
+        Assert.Contains("\n        HomeDeco [button]\n", after);
+        Assert.Contains("UIState Normal", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AChairLaidInTheHouseIsMovedInTheEditMode()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            ToTheHouse + "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\nframes 150\n" +
+            "click UI Root/Main HUD Widget/LB/H/HomeDeco\n" +
+            "frames 30\n" +
+            "click UI Root/Place Indoor Widget/Child/Scroll/Grid/13202\n" +
+            "drag Chair_01 HouseInterior_01/Spot\n" +
+            "click UI Root/MoveIndoor Widget/Buttons/00_Place\n" +
+            "frames 150\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "frames 30\n" +
+            // The camera still looks where it was outdoors: it is dragged over the room, whose
+            // edit mode looks closer.
+            "drag HouseInterior_01/Exit HouseInterior_01/Spot2\n" +
+            "drag HouseInterior_01/Exit HouseInterior_01/Spot2\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/Edit\n" +
+            "frames 30\n" +
+            "tap Chair_01\n" +
+            "drag Chair_01 HouseInterior_01/Spot3\n" +
+            "click UI Root/MoveIndoor Widget/Buttons/00_Place\n" +
+            "frames 150\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("DecoItemAddReq Pos(X=3 Y=3 Z=0)", game.ServerLog);
+        Assert.Contains("DecoItemMoveReq Pos(X=1 Y=1 Z=0) -> DecoItemMoveAck Result=Ok DecoItemChangeList=[DecoItemChangeMove(DecoItemNo=1 Pos(X=1 Y=1 Z=0) Direction=South)]", game.ServerLog);
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("\nChair_01 [tap]\n", shown);
+        Assert.Contains("UIState Normal", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheAquariumUpgradesForItsCoinsAndTwoMaterials()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Aquarium_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingUpgrade\n" +
+            "frames 30\n" +
+            "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
+            "frames 10\n" +
+            "show\n" +
+            "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
+            "frames 150\n" +
+            "tap World/WildGroup/Aquarium_01\n" +
+            "show\n" +
+            "quit\n");
+
+        string before = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.Contains("Grade \"Aquarium\"\n        After\n          Icon\n          Grade \"Big aquarium\"\n          Coin\n            Qtys \"100\"\n", before);
+        Assert.Contains("RiverFish\n          Before\n            Label \"2\"\n          After\n            Label \"3\"\n", before);
+        Assert.Contains("Count \"2/1\"\n          2\n            Icon\n            Count \"2/1\"\n", before);
+        Assert.Contains("AquariumUpgradeAck Result=Success MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=900 ", game.ServerLog);
+        Assert.Contains("BarnChangeList=[BarnItemChangeCount(BarnItemRef=13101 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=13102 DeltaItemCount=-1)] AquariumChangeList=[AquariumChangeState(AquariumRef=13301", game.ServerLog);
+        // At its last grade now: no upgrade button.
+        string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("\n  Target Action Widget\n", after);
+        Assert.DoesNotContain("BuildingUpgrade [button]", after);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -1,15 +1,19 @@
 // Stand-in for the game's servers' logic, the building part: a farm placed from the build menu
 // (its price spent), a field decoration or name plate bought and placed (one field point more
-// each: the tables name no field points of an artifact), a plate's text written, the house
-// upgraded (its materials taken from the barn), a placed farm or the house moved in the edit mode. The town kept in memory
-// follows, so the next town visit shows the change. No game rule is checked beyond what a reply
-// needs.
+// each: the tables name no field points of an artifact), a plate's text written, the house or
+// the aquarium upgraded or a site opened (its materials taken from the barn), furniture laid in
+// the house, a placed farm, the house or a piece of furniture moved in the edit mode. The town
+// kept in memory follows, so the next town visit shows the change. No game rule is checked beyond
+// what a reply needs.
 using System.Collections.Generic;
 using QuavaRix;
 using Blueprint = QuavaRix.Blueprint;
 
 public static partial class Replies
 {
+    // The number of the last piece of furniture laid in the house.
+    private static int decoItemNo;
+
     private static object AnswerBuilding(ReqBase req)
     {
         switch (req)
@@ -97,14 +101,7 @@ public static partial class Replies
             {
                 // The materials of the house's next grade are taken from the barn.
                 Blueprint.House row = tables.House[upgrade.HouseRef];
-                List<BarnChangeBase> barn = new List<BarnChangeBase>();
-                foreach (MaterialItem material in new[] { row.Material1, row.Material2, row.Material3 })
-                {
-                    if (material != null && material.ItemRef != 0)
-                    {
-                        barn.Add(Barn(material.ItemRef, -material.Count));
-                    }
-                }
+                List<BarnChangeBase> barn = TakeMaterials(row.Material1, row.Material2, row.Material3);
                 town.House.HouseRef = upgrade.HouseRef;
                 return new HouseUpgradeAck
                 {
@@ -113,6 +110,59 @@ public static partial class Replies
                     HouseChangeList = new List<HouseChangeBase> { new HouseChangeBase { HouseChangeUpgrade = new HouseChangeUpgrade { HouseRef = upgrade.HouseRef } } },
                 };
             }
+            case SiteOpenReq site:
+            {
+                // The site's materials are taken from the barn, and the town keeps the slot open.
+                Blueprint.Site row = tables.Site[site.FieldSlotRef];
+                List<BarnChangeBase> barn = TakeMaterials(row.Material1, row.Material2, row.Material3);
+                if (town.SiteList == null)
+                {
+                    town.SiteList = new List<int>();
+                }
+                town.SiteList.Add(site.FieldSlotRef);
+                return new SiteOpenAck
+                {
+                    Result = SiteOpenResult.Ok,
+                    BarnChangeList = barn,
+                    SiteChangeList = new List<SiteChangeBase> { new SiteChangeBase { SiteChangeOpen = new SiteChangeOpen { SlotNo = site.FieldSlotRef } } },
+                };
+            }
+            case DecoItemAddReq deco:
+            {
+                // A piece of furniture leaves the storage and lies in the house under the next
+                // number (the town data holds no room, so the room's pieces are not kept).
+                DecoItem item = new DecoItem { ItemNo = ++decoItemNo, ItemRef = deco.FurnitureRef, Pos = deco.Pos, Direction = deco.Direction };
+                FurnitureItem kept = avatar.FurnitureInfo.FurnitureItemList.Find(f => f.FurnitureRef == deco.FurnitureRef);
+                if (kept != null)
+                {
+                    kept.ItemCount--;
+                }
+                return new DecoItemAddAck
+                {
+                    Result = FurnitureResult.Ok,
+                    FurnitureChangeList = new List<FurnitureChangeBase> { new FurnitureChangeBase { FurnitureItemChangeCount = new FurnitureItemChangeCount { FurnitureRef = deco.FurnitureRef, DeltaItemCount = -1 } } },
+                    DecoItemChangeList = new List<DecoItemChangeBase> { new DecoItemChangeBase { DecoItemChangeAdd = new DecoItemChangeAdd { NewDecoItem = item } } },
+                };
+            }
+            case AquariumUpgradeReq aquariumUpgrade:
+            {
+                // The aquarium's next grade takes its materials from the barn and its coins.
+                Blueprint.Aquarium row = tables.Aquarium[aquariumUpgrade.AquariumRef];
+                town.Aquarium.AquariumRef = aquariumUpgrade.AquariumRef;
+                return new AquariumUpgradeAck
+                {
+                    Result = AquariumResult.Success,
+                    MoneyChangeList = Money(-row.Price, 0, 0),
+                    BarnChangeList = TakeMaterials(row.Material1, row.Material2, row.Material3),
+                    AquariumChangeList = new List<AquariumChangeBase> { new AquariumChangeBase { AquariumChangeState = new AquariumChangeState { AquariumRef = aquariumUpgrade.AquariumRef, State = town.Aquarium.State, BuildAt = town.Aquarium.BuildAt } } },
+                };
+            }
+            case DecoItemMoveReq decoMove:
+                return new DecoItemMoveAck
+                {
+                    Result = FurnitureResult.Ok,
+                    DecoItemChangeList = new List<DecoItemChangeBase> { new DecoItemChangeBase { DecoItemChangeMove = new DecoItemChangeMove { DecoItemNo = decoMove.DecoItemNo, Pos = decoMove.Pos, Direction = decoMove.Direction } } },
+                };
             case HouseMoveReq houseMove:
                 town.House.Pos = houseMove.Pos;
                 town.House.Direction = houseMove.Direction;
@@ -123,6 +173,20 @@ public static partial class Replies
                 };
         }
         return null;
+    }
+
+    /// <summary>The barn changes that take the materials (those set) away.</summary>
+    private static List<BarnChangeBase> TakeMaterials(params MaterialItem[] materials)
+    {
+        List<BarnChangeBase> barn = new List<BarnChangeBase>();
+        foreach (MaterialItem material in materials)
+        {
+            if (material != null && material.ItemRef != 0)
+            {
+                barn.Add(Barn(material.ItemRef, -material.Count));
+            }
+        }
+        return barn;
     }
 
     /// <summary>Adds delta to the town's field points; the change gives the points after it.</summary>
