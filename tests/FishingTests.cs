@@ -499,4 +499,31 @@ public class FishingTests
         Assert.Contains("Coin [button]\n          Value \"1,010\"", helped);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task OffTheScreenTheDockAndTheDeliveryPotShowLocatorsThatBringTheCameraBack()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "drag World/Ground/DeliveryPot World/Ground/Dock\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Raft Locator Widget\n" +
+            "frames 100\n" +
+            "show\n" +
+            "click UI Root/DragonBoat Locator Widget\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        // Dragged away, the dock (its box 11 can take two floats) and the pot (boat 1 asks a float)
+        // show their markers; a touch on one brings the camera back to its object.
+        string[] shows = game.Output.Split("> show");
+        Assert.Contains("  DragonBoat Locator Widget\n    Child\n      BG\n", shows[1]);
+        Assert.Contains("  Raft Locator Widget\n    Child\n      BG\n", shows[1]);
+        Assert.DoesNotContain("  Raft Locator Widget\n    Child\n", shows[2]);
+        Assert.DoesNotContain("  DragonBoat Locator Widget\n    Child\n", shows[3]);
+        Assert.Contains("  Raft Locator Widget\n    Child\n      BG\n", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -290,6 +290,8 @@ public static class Scenes
         {
             Obj("Model", dragon.gameObject, typeof(Animation), typeof(TraitDeliveryDragon));
         }
+        // Its model tells its locator whether it is on the screen.
+        ground.deliveryPot.transform.Find("Model").gameObject.AddComponent<TraitVisibility>();
 
         ground.fishguideBook = Touchable("FishGuidebook", go, -4, 9, small, typeof(FishGuidebook), typeof(FishGuidebookActionSelect), typeof(Identity)).GetComponent<FishGuidebook>();
         // The gacha's bird appears on its child "NestSocket"; its action opens the gacha board.
@@ -305,7 +307,9 @@ public static class Scenes
         Obj("Railroad", ground.trainStation.gameObject);
         // The road shop's action opens its stall.
         ground.roadShop = Touchable("RoadShop", go, 12, 4, large, typeof(Identity), typeof(RoadShopActionSelect));
-        ground.dock = Touchable("Dock", go, -14, 0, large, typeof(RaftActionSelect), typeof(Identity));
+        // The dock marks a raft box it can fill with its locator, its model telling whether it is on the screen.
+        ground.dock = Touchable("Dock", go, -14, 0, large, typeof(Dock), typeof(RaftActionSelect), typeof(Identity));
+        ground.dock.transform.Find("Model").gameObject.AddComponent<TraitVisibility>();
         // The sea and the river, where a float is cast (the action FloatThrow with its habitat).
         Touchable("Sea", go, -14, 8, small, typeof(FishingActionFloatThrow), typeof(Identity)).GetComponent<FishingActionFloatThrow>().habitat = QuavaRix.Blueprint.FishHabitat.Sea;
         Touchable("River", go, -2, -3, small, typeof(FishingActionFloatThrow), typeof(Identity)).GetComponent<FishingActionFloatThrow>().habitat = QuavaRix.Blueprint.FishHabitat.River;

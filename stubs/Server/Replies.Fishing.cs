@@ -264,6 +264,8 @@ public static partial class Replies
                 {
                     boat.BoxList.Add(new BoatBox { BoxNo = no, BoxState = BoatBoxState.Open, HelpState = (BoatBoxHelpState)1, HelperId = 0, ItemRef = 14001, ItemCount = 1 });
                 }
+                // A town with no boats yet (a new player's) has no list: it starts as an empty one.
+                town.BoatList ??= new List<Boat>();
                 town.BoatList.Add(boat);
                 return new BoatAddAck { Result = BoatResult.OK, MoneyChangeList = Money(-row.PriceCoin, 0, 0), BoatChangeList = BoatChange(boat) };
             }
