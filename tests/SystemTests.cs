@@ -191,6 +191,33 @@ public class SystemTests
     }
 
     [Fact]
+    public async Task TwoMainQuestsLevelPointsRaiseTheLevelAndItsRewardIsCollected()
+    {
+        // The first quest's 20 level points stay under level 11's 30; the next quest's 10 reach it.
+        const string slot = "click UI Root/Quest Widget/Child/ScrollView/Slots/1Main/Icon\n";
+        const string talk = "click UI Root/Target Action Widget/Child/Buttons/Talk\nframes 60\nclick UI Root/Dialog Widget/Child/Buttons/0_Quest\nframes 60\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + slot +
+            "click UI Root/Quest Reward Widget/Child/Close\n" +
+            "frames 100\n" +
+            "tap Baker\n" + talk +
+            "tap Mayor\n" + talk + slot +
+            "click UI Root/Quest Reward Widget/Child/Close\n" +
+            "frames 200\n" +
+            "show\n" +
+            "click UI Root/Level Up Widget/Child/Close\n" +
+            "show\n" +
+            "quit\n");
+
+        string popup = ShownAfter(game.Output, "click UI Root/Quest Reward Widget/Child/Close");
+        Assert.Matches("Level Up Widget\n +Child\n +Title \"Level up!\"\n +Level \"Lv.11\"", popup);
+        Assert.Matches("Lv\n +Value \"11\"\n +Rate \"0/50\"", popup);
+        Assert.Contains("LevelRewardCollectReq -> LevelRewardCollectAck Result=Ok", game.ServerLog);
+        Assert.EndsWith("UIState Normal", ShownAfter(game.Output, "click UI Root/Level Up Widget/Child/Close").TrimEnd());
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheHudsFameIconOpensTheFameInfo()
     {
         PlayerSession game = await PlayerSession.Play(

@@ -1,8 +1,8 @@
 // The stand-in server's replies for the residents, quests and orders: a time order when the town
-// asks for one, a main quest's close (its coin and goods rewards, then the next main quest of the
-// table, opened with no step done), a dropped event quest, a resident's order (placed, its wait
-// skipped, its rewards collected), a resident's work and the work slots, its grade, the ticket
-// exchange, its mission's boxes and reward. They change the avatar and town kept in memory.
+// asks for one, a main quest's close (its coin, level points and goods rewards, then the next main
+// quest of the table, opened with no step done), a dropped event quest, a resident's order (placed,
+// its wait skipped, its rewards collected), a resident's work and the work slots, its grade, the
+// ticket exchange, its mission's boxes and reward. They change the avatar and town kept in memory.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -42,6 +42,7 @@ public static partial class Replies
                     if (row != null)
                     {
                         ack.MoneyChangeList = Money(row.Coin, row.Crystal, row.Heart);
+                        ack.LevelChangeList = Level(row.Exp);
                         if (row.StuffReward != null)
                         {
                             ack.SiloChangeList = new List<SiloChangeBase>();

@@ -332,6 +332,25 @@ public static partial class Replies
         return new FarmChangeBase { FarmChangeCropState = new FarmChangeCropState { FarmNo = farmNo, CropRef = cropRef, GrowAt = growAt, HelperId = helperID } };
     }
 
+    /// <summary>
+    /// Adds level points to the avatar's; each time they reach the next level's (the UserLevel
+    /// table's Exp) the avatar goes up a level with the rest. The change gives the level, the points
+    /// in it and the next level's.
+    /// </summary>
+    private static List<AvatarLevelChangeBase> Level(int exp)
+    {
+        avatarExp += exp;
+        Blueprint.UserLevel next = tables.UserLevel[avatar.LevelPoint + 1];
+        while (next != null && next.Exp > 0 && avatarExp >= next.Exp)
+        {
+            avatarExp -= next.Exp;
+            avatar.LevelPoint++;
+            next = tables.UserLevel[avatar.LevelPoint + 1];
+        }
+        AvatarLevelChangeExp change = new AvatarLevelChangeExp { NewLevel = avatar.LevelPoint, NewExp = avatarExp, NewMaxExp = next != null ? next.Exp : 0, DeltaExp = exp };
+        return new List<AvatarLevelChangeBase> { new AvatarLevelChangeBase { AvatarLevelChangeExp = change } };
+    }
+
     /// <summary>Adds the deltas to the avatar's money; the change gives the money after it and the deltas.</summary>
     private static List<AvatarMoneyChangeBase> Money(int coin, int crystal, int heart)
     {

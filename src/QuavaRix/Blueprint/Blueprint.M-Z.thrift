@@ -449,6 +449,8 @@ struct UserLevelTable (cs.base = "TBase, TAbstractBase") {
 /// Keyed by the level.
 struct UserLevel {
   1: i32 ID
+  /// Level points from the level before to this one.
+  2: i32 Exp
 }
 
 struct WareHouseTable (cs.base = "TBase, TAbstractBase") {
