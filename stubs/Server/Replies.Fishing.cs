@@ -25,8 +25,6 @@ public static partial class Replies
     private const int MaxFeedCount = 5;
     private static List<FishKeepnet> keepnet;
     private static bool aquariumRewardCollected;
-    // The avatar's level points toward its next level (the data starts it at none).
-    private static int avatarExp;
 
     private static object AnswerFishing(ReqBase req)
     {
@@ -173,15 +171,14 @@ public static partial class Replies
             }
             case PondFishingContestRewardCollectReq _:
             {
-                // The level points onto the avatar's (out of a hundred), the fame onto its points.
+                // The level points onto the avatar's, the fame onto its points.
                 PondFishingPlayer me = ContestPlayer();
                 me.Rewarded = true;
-                avatarExp += 10 * me.FishSizeList.Count;
                 avatar.AvatarFame.FamePoint += me.RewardFame;
                 return new PondFishingContestRewardCollectAck
                 {
                     Result = PondFishingContestResult.Ok,
-                    LevelChangeList = new List<AvatarLevelChangeBase> { new AvatarLevelChangeBase { AvatarLevelChangeExp = new AvatarLevelChangeExp { NewLevel = avatar.LevelPoint, NewExp = avatarExp, NewMaxExp = 100, DeltaExp = 10 * me.FishSizeList.Count } } },
+                    LevelChangeList = Level(10 * me.FishSizeList.Count),
                     FameChangeList = new List<FameChangeBase> { new FameChangeBase { FameChangePoint = new FameChangePoint { NewFamePoint = avatar.AvatarFame.FamePoint } } },
                 };
             }

@@ -332,6 +332,9 @@ public static partial class Replies
         return new FarmChangeBase { FarmChangeCropState = new FarmChangeCropState { FarmNo = farmNo, CropRef = cropRef, GrowAt = growAt, HelperId = helperID } };
     }
 
+    // The avatar's level points toward its next level (the data starts it at none).
+    private static int avatarExp;
+
     /// <summary>
     /// Adds level points to the avatar's; each time they reach the next level's (the UserLevel
     /// table's Exp) the avatar goes up a level with the rest. The change gives the level, the points
