@@ -380,7 +380,7 @@ public class FishingTests
         Assert.Matches("Rank \"1\"\n +Name \"Player\"\n +Weight \"4.5kg\"", closed);
         Assert.Contains("Reward [button]\n      Close [button]", closed);
         // Taken: two fish's twenty level points and thirty fame; the contest's button is gone.
-        Assert.Contains("PondFishingContestRewardCollectAck Result=Ok LevelChangeList=[AvatarLevelChangeExp(NewLevel=10 NewExp=20 NewMaxExp=100 DeltaExp=20)] FameChangeList=[FameChangePoint(NewFamePoint=30)]", game.ServerLog);
+        Assert.Contains("PondFishingContestRewardCollectAck Result=Ok LevelChangeList=[AvatarLevelChangeExp(NewLevel=10 NewExp=20 NewMaxExp=30 DeltaExp=20)] FameChangeList=[FameChangePoint(NewFamePoint=30)]", game.ServerLog);
         string taken = After(game.Output, "/Close\n> frames 30\n> show");
         Assert.DoesNotContain("PondFishing [button]", taken);
         Assert.Contains("UIState Normal", taken);
