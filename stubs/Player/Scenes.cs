@@ -44,6 +44,19 @@ public static class Scenes
         return go;
     }
 
+    // The root "World" object, inactive until the scene is built, with WorldScene and its
+    // environment controller.
+    static WorldScene WorldObject(out GameObject world)
+    {
+        world = new GameObject("World");
+        world.SetActive(false);
+        WorldScene ws = world.AddComponent<WorldScene>();
+        ViewLoader.InitSerialized(ws);
+        ws.EnvironmentController = world.AddComponent<EnvironmentController>();
+        ViewLoader.InitSerialized(ws.EnvironmentController);
+        return ws;
+    }
+
     // The UI root of a scene with its camera, built inactive.
     static GameObject UIRootObject(out GameObject camera)
     {
@@ -156,12 +169,7 @@ public static class Scenes
     // applies its camera preset to.
     public static void BuildAvatar()
     {
-        GameObject world = new GameObject("World");
-        world.SetActive(false);
-        WorldScene ws = world.AddComponent<WorldScene>();
-        ViewLoader.InitSerialized(ws);
-        ws.EnvironmentController = world.AddComponent<EnvironmentController>();
-        ViewLoader.InitSerialized(ws.EnvironmentController);
+        WorldScene ws = WorldObject(out GameObject world);
         GameObject root = UIRootObject(out GameObject camera);
         GameObject main = Obj("AvatarSceneMain", root);
         AvatarSceneMain asm = main.AddComponent<AvatarSceneMain>();
@@ -186,12 +194,7 @@ public static class Scenes
     // markers. GameMain outlives scene loads and is made by GameManager.
     public static void BuildTown(string sceneName)
     {
-        GameObject world = new GameObject("World");
-        world.SetActive(false);
-        WorldScene ws = world.AddComponent<WorldScene>();
-        ViewLoader.InitSerialized(ws);
-        ws.EnvironmentController = world.AddComponent<EnvironmentController>();
-        ViewLoader.InitSerialized(ws.EnvironmentController);
+        WorldScene ws = WorldObject(out GameObject world);
         GameObject mainCamera = Obj("Main Camera", world, typeof(Camera), typeof(PlayerCamera));
         mainCamera.tag = "MainCamera";
         ws.MainCamera = mainCamera.GetComponent<Camera>();
