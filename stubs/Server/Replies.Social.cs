@@ -42,40 +42,22 @@ public static partial class Replies
         }
         using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), JsonOptions))
         {
-            if (doc.RootElement.TryGetProperty("Friends", out JsonElement friends))
+            Records(doc.RootElement, "Friends", socialLists, name => name);
+            Records(doc.RootElement, "Letters", letterDetails, int.Parse);
+            Records(doc.RootElement, "Packages", packageDetails, int.Parse);
+            Records(doc.RootElement, "Posies", posyDetails, int.Parse);
+            Records(doc.RootElement, "Towns", otherTowns, long.Parse);
+        }
+    }
+
+    // Each member of the data's object of that name, read as a T, under its name as a key.
+    private static void Records<TKey, T>(JsonElement root, string name, Dictionary<TKey, T> into, Func<string, TKey> key)
+    {
+        if (root.TryGetProperty(name, out JsonElement records))
+        {
+            foreach (JsonProperty record in records.EnumerateObject())
             {
-                foreach (JsonProperty list in friends.EnumerateObject())
-                {
-                    socialLists[list.Name] = (List<FriendPaperItem>)FromJson(list.Value, typeof(List<FriendPaperItem>));
-                }
-            }
-            if (doc.RootElement.TryGetProperty("Letters", out JsonElement letters))
-            {
-                foreach (JsonProperty letter in letters.EnumerateObject())
-                {
-                    letterDetails[int.Parse(letter.Name)] = (LetterDetail)FromJson(letter.Value, typeof(LetterDetail));
-                }
-            }
-            if (doc.RootElement.TryGetProperty("Packages", out JsonElement packages))
-            {
-                foreach (JsonProperty package in packages.EnumerateObject())
-                {
-                    packageDetails[int.Parse(package.Name)] = (PackageDetail)FromJson(package.Value, typeof(PackageDetail));
-                }
-            }
-            if (doc.RootElement.TryGetProperty("Posies", out JsonElement posies))
-            {
-                foreach (JsonProperty posy in posies.EnumerateObject())
-                {
-                    posyDetails[int.Parse(posy.Name)] = (PosyDetail)FromJson(posy.Value, typeof(PosyDetail));
-                }
-            }
-            if (doc.RootElement.TryGetProperty("Towns", out JsonElement towns))
-            {
-                foreach (JsonProperty other in towns.EnumerateObject())
-                {
-                    otherTowns[long.Parse(other.Name)] = (TownBag)FromJson(other.Value, typeof(TownBag));
-                }
+                into[key(record.Name)] = (T)FromJson(record.Value, typeof(T));
             }
         }
     }
