@@ -155,14 +155,21 @@ public class SocialTests
     }
 
     [Fact]
-    public async Task ALetterIsWrittenInAFriendsTownButNotEmpty()
+    public async Task APaperIsBoughtAndALetterWrittenInAFriendsTownButNotEmpty()
     {
         const string Write = "UI Root/Letter Widget/Child/Write/";
         PlayerSession game = await PlayerSession.Play(
-            VisitAnn + "click " + Hud + "L/H/Grid/Letter\nframes 30\nclick UI Root/Hudtip Letter/Child/Frame/WriteButton\nframes 30\n" +
+            VisitAnn + "click " + Hud + "L/H/Grid/Letter\nframes 30\nshow\nclick UI Root/Hudtip Letter/Child/Frame/Inner1/Crystal\nframes 90\nshow\n" +
+            "click UI Root/Hudtip Letter/Child/Frame/WriteButton\nframes 30\n" +
             "click " + Write + "WriteButton\nframes 10\nshow\n" +
             "type " + Write + "Input Hi Ann\nclick " + Write + "WriteButton\nframes 60\nshow\nquit\n");
 
+        // No paper: the write is off and a paper costs three crystals (an hour's wait), which buy one.
+        string none = After(game.Output, "click " + Hud + "L/H/Grid/Letter");
+        Assert.Matches("Crystal \\[button\\]\n +Value \"3\"\n +WriteButton \\[button, disabled\\]", none);
+        string bought = After(game.Output, "click UI Root/Hudtip Letter/Child/Frame/Inner1/Crystal");
+        Assert.Matches("Crystal \\[button\\]\n +Value \"7\"", bought);
+        Assert.Contains("WriteButton [button]\n", bought);
         string empty = After(game.Output, "click " + Write + "WriteButton");
         Assert.Contains("Label \"Write something first.\"", empty);
         Assert.DoesNotContain("Letter [tap]", empty);
