@@ -94,6 +94,11 @@ public class BuildingTests
             "click UI Root/Target Action Widget/Child/Buttons/NamePlateSelect\n" +
             // Nothing written yet: OK stays off.
             "click UI Root/NamePlate Widget/Child/OK\n" +
+            // A filtered word: refused with an alert.
+            "type UI Root/NamePlate Widget/Child/Input admin\n" +
+            "click UI Root/NamePlate Widget/Child/OK\n" +
+            "frames 10\n" +
+            "show\n" +
             "type UI Root/NamePlate Widget/Child/Input Our farm\n" +
             "click UI Root/NamePlate Widget/Child/OK\n" +
             "frames 30\n" +
@@ -105,6 +110,8 @@ public class BuildingTests
         Assert.Contains("ArtifactItemBuyReq -> ArtifactItemBuyAck Result=Success", game.ServerLog);
         Assert.Contains("NamePlateAddReq Pos(X=4 Y=2)", game.ServerLog);
         Assert.Contains("not clickable: UI Root/NamePlate Widget/Child/OK", game.Output);
+        Assert.Contains("\n  Alert Widget\n    Label \"That name holds a word that may not be used.\"", game.Output);
+        Assert.Single(Regex.Matches(game.ServerLog, "NamePlateTextChangeReq"));
         Assert.Contains("NamePlateChangeText(NamePlateNo=1 Text=Our farm)", game.ServerLog);
         string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
         Assert.Contains("\n    NamePlate_01 [tap]\n", shown);
@@ -324,6 +331,37 @@ public class BuildingTests
         string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
         Assert.Contains("\n  Target Action Widget\n", after);
         Assert.DoesNotContain("BuildingUpgrade [button]", after);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AChairFromTheMailFliesHomeAndTheHouseLocatorsTapTurnsTheCameraToTheHouse()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/4-MailBox\n" +
+            "frames 60\n" +
+            "click UI Root/MailBox Widget/Child/Panel/Scroll/Grid/Slot 5/Child/Collect\n" +
+            "frames 150\n" +
+            "click UI Root/MailBox Widget/Child/Close\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/House Locator Widget\n" +
+            "frames 60\n" +
+            "tap World/WildGroup/House_01\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("House_01 is off the screen", game.Output);
+        Assert.Contains("MailReadAck Result=Success FurnitureChangeList=[FurnitureItemChangeCount(FurnitureRef=13202 DeltaItemCount=1)]", game.ServerLog);
+        string first = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.Contains("\n  House Locator Widget\n    Child\n      BG\n      Icon\n", first);
+        // Tapped: the locator goes, and the house stands in view to be tapped.
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.DoesNotContain("House Locator Widget\n    Child", shown);
+        Assert.Contains("BuildingEnter [button]", shown);
+        Assert.Equal(1, Regex.Matches(game.Output, "House_01 is off the screen").Count);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -3,9 +3,10 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
-// The social jobs as a person plays them, on the data of stubs/Server/town.social.json: five
+// The social jobs as a person plays them, on the data of stubs/Server/town.social.json: six
 // mails (100 coins; wheat 3 and corn 2; a message with 5 crystals; 3 hearts; 50 wheat, more than
-// the silo holds), the friend lists (the count at the cap), and Ann's (1600) and Cid's (1602) towns.
+// the silo holds; a chair, for the building part's house locator), the friend lists (the count at
+// the cap), and Ann's (1600) and Cid's (1602) towns.
 public class SocialTests
 {
     const string Mails = "UI Root/MailBox Widget/Child/Panel/Scroll/Grid";
@@ -45,7 +46,7 @@ public class SocialTests
             "show\n" +
             "quit\n");
 
-        Assert.Equal("Welcome gift,Seeds from Ann,Hello,Hearts,Big harvest", MailTitles(After(game.Output, "frames 60")));
+        Assert.Equal("Welcome gift,Seeds from Ann,Hello,Hearts,Big harvest,A chair", MailTitles(After(game.Output, "frames 60")));
         // The two seeds of a mail show in its own popup.
         string multi = After(game.Output, "click " + Mails + "/Slot 1/Child/View");
         Assert.Matches("MailBox Multi Widget\n( +.*\n)*? +Count \"3\"\n( +.*\n)*? +Count \"2\"", multi);

@@ -132,15 +132,12 @@ public static partial class Replies
                 // A piece of furniture leaves the storage and lies in the house under the next
                 // number (the town data holds no room, so the room's pieces are not kept).
                 DecoItem item = new DecoItem { ItemNo = ++decoItemNo, ItemRef = deco.FurnitureRef, Pos = deco.Pos, Direction = deco.Direction };
-                FurnitureItem kept = avatar.FurnitureInfo.FurnitureItemList.Find(f => f.FurnitureRef == deco.FurnitureRef);
-                if (kept != null)
-                {
-                    kept.ItemCount--;
-                }
+                List<FurnitureChangeBase> furniture = new List<FurnitureChangeBase>();
+                FurnitureChange(deco.FurnitureRef, -1, furniture);
                 return new DecoItemAddAck
                 {
                     Result = FurnitureResult.Ok,
-                    FurnitureChangeList = new List<FurnitureChangeBase> { new FurnitureChangeBase { FurnitureItemChangeCount = new FurnitureItemChangeCount { FurnitureRef = deco.FurnitureRef, DeltaItemCount = -1 } } },
+                    FurnitureChangeList = furniture,
                     DecoItemChangeList = new List<DecoItemChangeBase> { new DecoItemChangeBase { DecoItemChangeAdd = new DecoItemChangeAdd { NewDecoItem = item } } },
                 };
             }
@@ -194,5 +191,18 @@ public static partial class Replies
     {
         town.FieldPoint += delta;
         return new List<FieldPointChangeBase> { new FieldPointChangeBase { FieldPointChangeSet = new FieldPointChangeSet { FieldPoint = town.FieldPoint } } };
+    }
+
+    /// <summary>Adds delta of a piece of furniture to the avatar's furniture storage, with its change.</summary>
+    private static void FurnitureChange(int furnitureRef, int delta, List<FurnitureChangeBase> changes)
+    {
+        FurnitureItem kept = avatar.FurnitureInfo.FurnitureItemList.Find(f => f.FurnitureRef == furnitureRef);
+        if (kept == null)
+        {
+            kept = new FurnitureItem { FurnitureRef = furnitureRef };
+            avatar.FurnitureInfo.FurnitureItemList.Add(kept);
+        }
+        kept.ItemCount += delta;
+        changes.Add(new FurnitureChangeBase { FurnitureItemChangeCount = new FurnitureItemChangeCount { FurnitureRef = furnitureRef, DeltaItemCount = delta } });
     }
 }

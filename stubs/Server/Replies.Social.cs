@@ -353,21 +353,23 @@ public static partial class Replies
             case MailReadReq read:
             {
                 MailReadAck ack = new MailReadAck { Result = MailResult.Success };
-                TakeMail(new List<int> { read.MailNo }, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail);
+                TakeMail(new List<int> { read.MailNo }, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail, out List<FurnitureChangeBase> furniture);
                 ack.MoneyChangeList = money;
                 ack.SiloChangeList = silo;
                 ack.BarnChangeList = barn;
                 ack.MailChangeList = mail;
+                ack.FurnitureChangeList = furniture;
                 return ack;
             }
             case MailReadAllReq readAll:
             {
                 MailReadAllAck ack = new MailReadAllAck { Result = MailAllResult.Success };
-                TakeMail(readAll.MailNoList, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail);
+                TakeMail(readAll.MailNoList, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail, out List<FurnitureChangeBase> furniture);
                 ack.MoneyChangeList = money;
                 ack.SiloChangeList = silo;
                 ack.BarnChangeList = barn;
                 ack.MailChangeList = mail;
+                ack.FurnitureChangeList = furniture;
                 return ack;
             }
         }
@@ -376,10 +378,12 @@ public static partial class Replies
 
     /// <summary>
     /// Takes the mails out of the avatar's mailbox and their gifts (money, silo or barn stuff) into
-    /// its money and storage; the changes that say so, one removal for all the mails.
+    /// its money and storage (furniture into the furniture storage); the changes that say so, one
+    /// removal for all the mails.
     /// </summary>
-    private static void TakeMail(List<int> mailNos, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail)
+    private static void TakeMail(List<int> mailNos, out List<AvatarMoneyChangeBase> money, out List<SiloChangeBase> silo, out List<BarnChangeBase> barn, out List<MailChangeBase> mail, out List<FurnitureChangeBase> furniture)
     {
+        furniture = new List<FurnitureChangeBase>();
         int coin = 0, crystal = 0, heart = 0;
         silo = new List<SiloChangeBase>();
         barn = new List<BarnChangeBase>();
@@ -400,6 +404,10 @@ public static partial class Replies
             foreach (RewardItem item in m.Stuff ?? new List<RewardItem>())
             {
                 StuffChange(item.ItemRef, item.Count, silo, barn);
+            }
+            foreach (RewardItem item in m.Furniture ?? new List<RewardItem>())
+            {
+                FurnitureChange(item.ItemRef, item.Count, furniture);
             }
         }
         money = coin != 0 || crystal != 0 || heart != 0 ? Money(coin, crystal, heart) : null;
