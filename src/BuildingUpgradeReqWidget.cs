@@ -68,15 +68,10 @@ public class BuildingUpgradeReqWidget : PopupBaseType1
 			return;
 		}
 		MaterialItem lacking = materials.Find(a => GetOwned(a.ItemRef) < a.Count);
-		int lackingCoin = Mathf.Max(0, upgradeCoin - ManagerBase<DataManager>.Instance.GetMyAvatar().Money.Coin);
-		if (lacking != null || lackingCoin > 0)
+		if (lacking != null || upgradeCoin > ManagerBase<DataManager>.Instance.GetMyAvatar().Money.Coin)
 		{
-			MaterialItem need = null;
-			if (lacking != null)
-			{
-				need = new MaterialItem { ItemRef = lacking.ItemRef, Count = (short)(lacking.Count - GetOwned(lacking.ItemRef)) };
-			}
-			ManagerBase<WidgetManager>.Instance.CrystalPayment("CrystalPayment_LackGoods", need, lackingCoin, 0, GOAction.New(gameObject).OnLive(SendUpgrade));
+			// The payment popup takes the whole need and counts what is owned itself.
+			ManagerBase<WidgetManager>.Instance.CrystalPayment("CrystalPayment_LackGoods", lacking, upgradeCoin, 0, GOAction.New(gameObject).OnLive(SendUpgrade));
 			return;
 		}
 		SendUpgrade();

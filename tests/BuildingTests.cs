@@ -305,7 +305,7 @@ public class BuildingTests
     }
 
     [Fact]
-    public async Task TheAquariumUpgradesForItsCoinsAndTwoMaterials()
+    public async Task TheAquariumUpgradesForItsCoinsAndTwoMaterialsAndTheHouseThenAsksCrystalsForWhatLacks()
     {
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
@@ -319,6 +319,17 @@ public class BuildingTests
             "frames 150\n" +
             "tap World/WildGroup/Aquarium_01\n" +
             "show\n" +
+            // One plank and one brick are left: the house's upgrade (two of each) asks for crystals.
+            "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/HouseUpgrade\n" +
+            "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
+            "frames 10\n" +
+            "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/CrystalPayment Widget/Child/Cancel\n" +
+            "frames 30\n" +
             "quit\n");
 
         string before = game.Output.Substring(game.Output.IndexOf("> show"));
@@ -328,9 +339,13 @@ public class BuildingTests
         Assert.Contains("AquariumUpgradeAck Result=Success MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=900 ", game.ServerLog);
         Assert.Contains("BarnChangeList=[BarnItemChangeCount(BarnItemRef=13101 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=13102 DeltaItemCount=-1)] AquariumChangeList=[AquariumChangeState(AquariumRef=13301", game.ServerLog);
         // At its last grade now: no upgrade button.
-        string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        int last = game.Output.LastIndexOf("> show");
+        string after = game.Output.Substring(game.Output.IndexOf("> show", game.Output.IndexOf("> show") + 1));
+        after = after.Substring(0, after.IndexOf("> drag"));
         Assert.Contains("\n  Target Action Widget\n", after);
         Assert.DoesNotContain("BuildingUpgrade [button]", after);
+        Assert.Contains("Message \"Not enough goods. Pay with crystals?\"\n      Items\n        CrystalPayment Slot(Clone)\n          Icon\n          Value \"[FC321D]1[-]/2\"\n      Count [button]\n        Label \"1\"\n", game.Output.Substring(last));
+        Assert.DoesNotContain("HouseUpgradeReq", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
