@@ -94,6 +94,11 @@ public class BuildingTests
             "click UI Root/Target Action Widget/Child/Buttons/NamePlateSelect\n" +
             // Nothing written yet: OK stays off.
             "click UI Root/NamePlate Widget/Child/OK\n" +
+            // A filtered word: refused with an alert.
+            "type UI Root/NamePlate Widget/Child/Input admin\n" +
+            "click UI Root/NamePlate Widget/Child/OK\n" +
+            "frames 10\n" +
+            "show\n" +
             "type UI Root/NamePlate Widget/Child/Input Our farm\n" +
             "click UI Root/NamePlate Widget/Child/OK\n" +
             "frames 30\n" +
@@ -105,6 +110,8 @@ public class BuildingTests
         Assert.Contains("ArtifactItemBuyReq -> ArtifactItemBuyAck Result=Success", game.ServerLog);
         Assert.Contains("NamePlateAddReq Pos(X=4 Y=2)", game.ServerLog);
         Assert.Contains("not clickable: UI Root/NamePlate Widget/Child/OK", game.Output);
+        Assert.Contains("\n  Alert Widget\n    Label \"That name holds a word that may not be used.\"", game.Output);
+        Assert.Single(Regex.Matches(game.ServerLog, "NamePlateTextChangeReq"));
         Assert.Contains("NamePlateChangeText(NamePlateNo=1 Text=Our farm)", game.ServerLog);
         string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
         Assert.Contains("\n    NamePlate_01 [tap]\n", shown);
@@ -298,7 +305,7 @@ public class BuildingTests
     }
 
     [Fact]
-    public async Task TheAquariumUpgradesForItsCoinsAndTwoMaterials()
+    public async Task TheAquariumUpgradesForItsCoinsAndTwoMaterialsAndTheHouseThenAsksCrystalsForWhatLacks()
     {
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
@@ -312,6 +319,17 @@ public class BuildingTests
             "frames 150\n" +
             "tap World/WildGroup/Aquarium_01\n" +
             "show\n" +
+            // One plank and one brick are left: the house's upgrade (two of each) asks for crystals.
+            "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/HouseUpgrade\n" +
+            "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
+            "frames 10\n" +
+            "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/CrystalPayment Widget/Child/Cancel\n" +
+            "frames 30\n" +
             "quit\n");
 
         string before = game.Output.Substring(game.Output.IndexOf("> show"));
@@ -321,9 +339,44 @@ public class BuildingTests
         Assert.Contains("AquariumUpgradeAck Result=Success MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=900 ", game.ServerLog);
         Assert.Contains("BarnChangeList=[BarnItemChangeCount(BarnItemRef=13101 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=13102 DeltaItemCount=-1)] AquariumChangeList=[AquariumChangeState(AquariumRef=13301", game.ServerLog);
         // At its last grade now: no upgrade button.
-        string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        int last = game.Output.LastIndexOf("> show");
+        string after = game.Output.Substring(game.Output.IndexOf("> show", game.Output.IndexOf("> show") + 1));
+        after = after.Substring(0, after.IndexOf("> drag"));
         Assert.Contains("\n  Target Action Widget\n", after);
         Assert.DoesNotContain("BuildingUpgrade [button]", after);
+        Assert.Contains("Message \"Not enough goods. Pay with crystals?\"\n      Items\n        CrystalPayment Slot(Clone)\n          Icon\n          Value \"[FC321D]1[-]/2\"\n      Count [button]\n        Label \"1\"\n", game.Output.Substring(last));
+        Assert.DoesNotContain("HouseUpgradeReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AChairFromTheMailFliesHomeAndTheHouseLocatorsTapTurnsTheCameraToTheHouse()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/House_01\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/4-MailBox\n" +
+            "frames 60\n" +
+            "click UI Root/MailBox Widget/Child/Panel/Scroll/Grid/Slot 5/Child/Collect\n" +
+            "frames 150\n" +
+            "click UI Root/MailBox Widget/Child/Close\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/House Locator Widget\n" +
+            "frames 60\n" +
+            "tap World/WildGroup/House_01\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("House_01 is off the screen", game.Output);
+        Assert.Contains("MailReadAck Result=Success FurnitureChangeList=[FurnitureItemChangeCount(FurnitureRef=13202 DeltaItemCount=1)]", game.ServerLog);
+        string first = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.Contains("\n  House Locator Widget\n    Child\n      BG\n      Icon\n", first);
+        // Tapped: the locator goes, and the house stands in view to be tapped.
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.DoesNotContain("House Locator Widget\n    Child", shown);
+        Assert.Contains("BuildingEnter [button]", shown);
+        Assert.Equal(1, Regex.Matches(game.Output, "House_01 is off the screen").Count);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }
