@@ -321,4 +321,28 @@ public class SocialTests
         Assert.Matches("Visitors\n +Visitors\n +Visitor\n +ScrollView\n +Grid\n +Slot 0\n +FriendView\n( +.*\n)*? +Level \"10\"\n +Me\n", After(game.Output, "click UI Root/Chat Widget/Child/Tabs/1"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task RoseTicketsAreBoughtAndSoldForCrystalsAndTooFewOpenTheCrystalShop()
+    {
+        const string Slots = "UI Root/Rose Info Widget/Child/Slots/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RBSafe/H/SubPanel/SubMenu/3-Rose\nframes 60\nshow\n" +
+            "click " + Slots + "1/Button\nclick " + Slots + "1/Button\nframes 150\nshow\n" +
+            "click " + Slots + "3/Button\nframes 150\nshow\n" +
+            "click " + Slots + "2/Button\nclick " + Slots + "2/Button\nframes 60\nshow\nquit\n");
+
+        Assert.Matches("Stock \"5\"\n +Slots\n +1\n +Count \"1\"\n +Price \"2\"\n( +.*\n)*? +Label \"Buy\"\n( +.*\n)*? +Label \"Sell\"", After(game.Output, "click " + Hud + "RBSafe/H/SubPanel/SubMenu/3-Rose"));
+        // A rose bought for two crystals (a double click), one sold for a crystal.
+        string bought = After(game.Output, "click " + Slots + "1/Button");
+        Assert.Contains("Stock \"6\"", bought);
+        Assert.Matches("Crystal \\[button\\]\n +Value \"8\"", bought);
+        string sold = After(game.Output, "click " + Slots + "3/Button");
+        Assert.Contains("Stock \"5\"", sold);
+        Assert.Matches("Crystal \\[button\\]\n +Value \"9\"", sold);
+        // Ten for twelve crystals: too few, the crystal shop opens and nothing is sent.
+        Assert.Contains("Diamond Shop Widget", After(game.Output, "click " + Slots + "2/Button"));
+        Assert.Equal(1, Regex.Matches(game.ServerLog, "RoseTicketBuyReq").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -325,6 +325,34 @@ public static partial class Replies
                     },
                 };
             }
+            case RoseTicketBuyReq buy:
+            {
+                // The row's crystals go, its rose tickets come in.
+                QuavaRix.Blueprint.RoseTicketShop row = tables.RoseTicketShop[buy.RoseTicketShopRef];
+                return new RoseTicketBuyAck
+                {
+                    Result = PosyResult.Ok,
+                    MoneyChangeList = Money(0, -row.Crystal, 0),
+                    TicketChangeList = new List<TicketChangeBase> { Ticket(row.Ticket.ItemRef, row.Ticket.Count) },
+                };
+            }
+            case RoseTicketSellReq sell:
+            {
+                // The tickets go for the crystals of the ticket's TicketToCrystal row, by its count.
+                foreach (QuavaRix.Blueprint.RoseTicketShop row in tables.RoseTicketShop.Records.Values)
+                {
+                    if (row.ExchangeType == QuavaRix.Blueprint.RoseShopExchangeType.TicketToCrystal && row.Ticket.ItemRef == sell.TicketRef)
+                    {
+                        return new RoseTicketSellAck
+                        {
+                            Result = RoseTicketSellResult.Ok,
+                            MoneyChangeList = Money(0, row.Crystal * sell.TicketCount / row.Ticket.Count, 0),
+                            TicketChangeList = new List<TicketChangeBase> { Ticket(sell.TicketRef, -sell.TicketCount) },
+                        };
+                    }
+                }
+                return null;
+            }
             case FriendPaperReq paper:
                 return new FriendPaperAck { Result = GenericResult.Success, FriendPaper = Paper("Friend", paper.PageNo) };
             case FriendFollowerPaperReq paper:

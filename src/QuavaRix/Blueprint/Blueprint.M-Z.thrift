@@ -127,6 +127,19 @@ struct RandomBox {
   3: i32 CoolTime
 }
 
+struct RoseTicketShopTable (cs.base = "TBase, TAbstractBase") {
+  1: map<i32, RoseTicketShop> Records (cs.indexer)
+}
+
+/// A row of the rose ticket market (RoseTicketBuyReq's RoseTicketShopRef): Ticket bought for
+/// Crystal (CrystalToTicket), or sold for it (TicketToCrystal).
+struct RoseTicketShop {
+  1: i32 ID
+  2: RoseShopExchangeType ExchangeType
+  3: RewardItem Ticket
+  4: i32 Crystal
+}
+
 struct SaleItemTable (cs.base = "TBase, TAbstractBase") {
   1: map<i32, SaleItem> Records (cs.indexer)
 }
@@ -550,6 +563,7 @@ struct Tables {
   78: TutorialTable Tutorial
   79: UserLevelTable UserLevel
   80: WareHouseTable WareHouse
+  81: RoseTicketShopTable RoseTicketShop
 }
 
 namespace csharp QuavaRix.Blueprint.L10N
