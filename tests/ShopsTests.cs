@@ -430,4 +430,33 @@ public class ShopsTests
         Assert.DoesNotContain("Gacha Locator Widget", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task PeriodTicketsOfTheRunningDayAreTakenOnce()
+    {
+        const string Free = "UI Root/Gacha Widget/Panel/Right/FreeTicket/BtnFree";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/Gacha\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + Free + "\n" +
+            "frames 200\n" +
+            "click " + Free + "\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Bought a day and a half ago with the first day taken: the second day's two tickets wait.
+        Assert.Contains("Label \"5 days of tickets left\"", shows[1]);
+        Assert.Matches("\n +Ticket\n +Number \"3\"\n", shows[1]);
+        Assert.Matches("BtnFree \\[button\\]\n +Label \"11h 5\\dm\"", shows[1]);
+        // Taken: five tickets, and the button waits for the next day (a second click is refused).
+        Assert.Matches("\n +Ticket\n +Number \"5\"\n", shows[2]);
+        Assert.Matches("BtnFree \\[button, disabled\\]\n +Timer \"11h 5\\dm\"", shows[2]);
+        Assert.Contains("not clickable: " + Free, game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

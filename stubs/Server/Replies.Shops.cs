@@ -1,5 +1,5 @@
 // Stand-in for the game's servers' logic: the shops' replies (the prop store's decorations and
-// theme sets, buying missing coins or goods with crystals, the gacha's pick, clothes moved
+// theme sets, buying missing coins or goods with crystals, the gacha's pick and period tickets, clothes moved
 // between the cloth bag and the closet, the road shop's
 // sales, slots, take-backs, income and adverts, a buy in a
 // visited town's, the ticket shop, the random box's opening and
@@ -130,6 +130,19 @@ public static partial class Replies
                         break;
                 }
                 return ack;
+            }
+            case GachaPeriodTicketShopCollectReq periodCollect:
+            {
+                // The running turn (turns of CoolTime minutes since the purchase) is taken: its tickets come in.
+                Blueprint.GachaPeriodTicketShop row = tables.GachaPeriodTicketShop[periodCollect.SaleItemRef];
+                AvatarGachaPeriodTicketShop bought = avatar.AvatarGachaPeriodTicketShop;
+                bought.LastRewardTurn = (short)Math.Min(row.TurnQty, Math.Ceiling((DateTime.Now - bought.StartAt).TotalMinutes / row.CoolTime));
+                return new GachaPeriodTicketShopCollectAck
+                {
+                    Result = GachaPeriodTicketResult.Success,
+                    TicketChangeList = new List<TicketChangeBase> { Ticket(row.Ticket.ItemRef, row.Ticket.Count) },
+                    GachaPeriodTicketShopChangeList = new List<GachaPeriodTicketShopChangeBase> { new GachaPeriodTicketShopChangeBase { GachaPeriodTicketShopChangeSet = new GachaPeriodTicketShopChangeSet { NewTicketShop = bought } } },
+                };
             }
             case ClothCabinetItemAddReq toCabinet:
                 // One of the item leaves its bag for the closet.
