@@ -459,4 +459,40 @@ public class ShopsTests
         Assert.Contains("not clickable: " + Free, game.Output);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ARenewedGachaBoardComesAtTheNextTownEntry()
+    {
+        const string Left = "UI Root/Gacha Widget/Panel/Left";
+        const string Open = "tap World/Ground/Gacha\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + Open +
+            "click " + Left + "/BtnStart\n" +
+            "frames 400\n" +
+            "click " + Left + "/BtnRestart\n" +
+            "frames 100\n" +
+            "show\n" +
+            "click UI Root/Gacha Widget/Panel/Close\n" +
+            "frames 60\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 60\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 400\n" +
+            "click UI Root/Main HUD Widget/LB/H/MyTown\n" +
+            "frames 400\n" + Open +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Renewing after a pick (box 1 won) hides the board's buttons until new data comes.
+        Assert.Matches("Slots\n +1\n +Back \"Coin\"\n +Mark\n", shows[1]);
+        Assert.DoesNotContain("BtnStart", shows[1]);
+        // Home again from Ann's town: the new board, box 1 open again and a first pick of one.
+        Assert.Matches("Slots\n +1\n +Back \"Coin\"\n +Qty \"x200\"\n", shows[2]);
+        Assert.Matches("BtnStart \\[button\\]\n +Ticket\n +Qty \"1\"", shows[2]);
+        Assert.DoesNotContain("BtnRestart", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

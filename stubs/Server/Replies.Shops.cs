@@ -1,5 +1,5 @@
 // Stand-in for the game's servers' logic: the shops' replies (the prop store's decorations and
-// theme sets, buying missing coins or goods with crystals, the gacha's pick and period tickets, clothes moved
+// theme sets, buying missing coins or goods with crystals, the gacha's pick, renew and period tickets, clothes moved
 // between the cloth bag and the closet, the road shop's
 // sales, slots, take-backs, income and adverts, a buy in a
 // visited town's, the ticket shop, the random box's opening and
@@ -131,6 +131,13 @@ public static partial class Replies
                 }
                 return ack;
             }
+            case GachaRenewReq _:
+                // A new board for a day: its boxes open again, no pick made. The ack carries no board;
+                // the client reads it at its next town entry (AvatarBag.Gacha).
+                avatar.Gacha.PickCount = 0;
+                avatar.Gacha.ExpireAt = DateTime.Now.AddDays(1);
+                avatar.Gacha.BoxList.ForEach(b => b.BoxState = GachaBoxState.NotClosed);
+                return new GachaRenewAck { Result = GachaResult.Success };
             case GachaPeriodTicketShopCollectReq periodCollect:
             {
                 // The running turn (turns of CoolTime minutes since the purchase) is taken: its tickets come in.
