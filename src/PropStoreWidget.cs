@@ -397,9 +397,9 @@ public class PropStoreWidget : PopupBaseType1
         // starts.
         Vector3 placePos = new Vector3(ManagerBase<WidgetManager>.Instance.GetWidth() / 2, ManagerBase<WidgetManager>.Instance.GetHeight() / 2);
 
-        // Name plates are placed as player name plates. Every other artifact type is placed as an
-        // outdoor artifact.
-        IdentifierType indentifierType = artifact.Type == ArtifactType.NamePlate ? IdentifierType.PlayerNamePlate : IdentifierType.OutdoorArtifact;
+        // Name plates are placed as name plates. Every other artifact type is placed as a field
+        // decoration (the kinds UIStatePlaceOutdoor places).
+        IdentifierType indentifierType = artifact.Type == ArtifactType.NamePlate ? IdentifierType.NamePlate : IdentifierType.FieldDeco;
 
         ManagerBase<UIManager>.Instance.ChangeState(new UIStatePlaceOutdoor(artifact.ID, indentifierType, placePos, artifact.PriceCoin, artifact.PriceCrystal, artifact.PriceHeart, true));
     }

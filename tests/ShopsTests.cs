@@ -64,6 +64,25 @@ public class ShopsTests
     }
 
     [Fact]
+    public async Task BuyNowPlacesTheBenchAndPaysForIt()
+    {
+        PlayerSession game = await PlayerSession.Play(OpenGardenSet() +
+            "click " + Store + "/R/Buttons/BuyNow\n" +
+            "frames 60\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 150\n" +
+            "click " + Store + "/Close\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        // The bench (100 coins) is bought (ArtifactItemBuyReq), then placed (FieldDecoAddReq).
+        Assert.Contains("\n    Deco_01 [tap]\n", game.Output);
+        Assert.Equal("900", Money(game.Output, "> show", "Coin"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task MissingCoinsArePaidWithCrystalsElseTheCrystalShopOpensOverTheStore()
     {
         PlayerSession game = await PlayerSession.Play(OpenGardenSet() +
