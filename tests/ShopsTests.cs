@@ -83,6 +83,27 @@ public class ShopsTests
     }
 
     [Fact]
+    public async Task TheStoresTicketShopSellsAThemeTicketForCrystals()
+    {
+        const string Shop = "UI Root/Ticket Shop Widget/Child";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
+            "click " + Store + "/C/Ticket/Shop\n" +
+            "frames 60\n" +
+            "click " + Shop + "/Slots/1/Child/Button\n" +
+            "click " + Shop + "/Slots/1/Child/Button\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        // The theme shop's tickets: one for 3 crystals (a crystal price asks a second click).
+        Assert.Contains("Title \"Theme tickets\"", game.Output);
+        Assert.Equal("7", Money(game.Output, "> show", "Crystal"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task MissingCoinsArePaidWithCrystalsElseTheCrystalShopOpensOverTheStore()
     {
         PlayerSession game = await PlayerSession.Play(OpenGardenSet() +
