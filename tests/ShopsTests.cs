@@ -64,6 +64,46 @@ public class ShopsTests
     }
 
     [Fact]
+    public async Task BuyNowPlacesTheBenchAndPaysForIt()
+    {
+        PlayerSession game = await PlayerSession.Play(OpenGardenSet() +
+            "click " + Store + "/R/Buttons/BuyNow\n" +
+            "frames 60\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 150\n" +
+            "click " + Store + "/Close\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n");
+
+        // The bench (100 coins) is bought (ArtifactItemBuyReq), then placed (FieldDecoAddReq).
+        Assert.Contains("\n    Deco_01 [tap]\n", game.Output);
+        Assert.Equal("900", Money(game.Output, "> show", "Coin"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheStoresTicketShopSellsAThemeTicketForCrystals()
+    {
+        const string Shop = "UI Root/Ticket Shop Widget/Child";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
+            "click " + Store + "/C/Ticket/Shop\n" +
+            "frames 60\n" +
+            "click " + Shop + "/Slots/1/Child/Button\n" +
+            "click " + Shop + "/Slots/1/Child/Button\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        // The theme shop's tickets: one for 3 crystals (a crystal price asks a second click).
+        Assert.Contains("Title \"Theme tickets\"", game.Output);
+        Assert.Equal("7", Money(game.Output, "> show", "Crystal"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task MissingCoinsArePaidWithCrystalsElseTheCrystalShopOpensOverTheStore()
     {
         PlayerSession game = await PlayerSession.Play(OpenGardenSet() +
@@ -428,6 +468,71 @@ public class ShopsTests
         Assert.Contains("\n  Gacha Locator Widget\n", shows[1]);
         // Two picks later one ticket is left for a pick of three: the locator is gone.
         Assert.DoesNotContain("Gacha Locator Widget", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task PeriodTicketsOfTheRunningDayAreTakenOnce()
+    {
+        const string Free = "UI Root/Gacha Widget/Panel/Right/FreeTicket/BtnFree";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/Ground/Gacha\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + Free + "\n" +
+            "frames 200\n" +
+            "click " + Free + "\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Bought a day and a half ago with the first day taken: the second day's two tickets wait.
+        Assert.Contains("Label \"5 days of tickets left\"", shows[1]);
+        Assert.Matches("\n +Ticket\n +Number \"3\"\n", shows[1]);
+        Assert.Matches("BtnFree \\[button\\]\n +Label \"11h 5\\dm\"", shows[1]);
+        // Taken: five tickets, and the button waits for the next day (a second click is refused).
+        Assert.Matches("\n +Ticket\n +Number \"5\"\n", shows[2]);
+        Assert.Matches("BtnFree \\[button, disabled\\]\n +Timer \"11h 5\\dm\"", shows[2]);
+        Assert.Contains("not clickable: " + Free, game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ARenewedGachaBoardComesAtTheNextTownEntry()
+    {
+        const string Left = "UI Root/Gacha Widget/Panel/Left";
+        const string Open = "tap World/Ground/Gacha\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + Open +
+            "click " + Left + "/BtnStart\n" +
+            "frames 400\n" +
+            "click " + Left + "/BtnRestart\n" +
+            "frames 100\n" +
+            "show\n" +
+            "click UI Root/Gacha Widget/Panel/Close\n" +
+            "frames 60\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "frames 60\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 400\n" +
+            "click UI Root/Main HUD Widget/LB/H/MyTown\n" +
+            "frames 400\n" + Open +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Renewing after a pick (box 1 won) hides the board's buttons until new data comes.
+        Assert.Matches("Slots\n +1\n +Back \"Coin\"\n +Mark\n", shows[1]);
+        Assert.DoesNotContain("BtnStart", shows[1]);
+        // Home again from Ann's town: the new board, box 1 open again and a first pick of one.
+        Assert.Matches("Slots\n +1\n +Back \"Coin\"\n +Qty \"x200\"\n", shows[2]);
+        Assert.Matches("BtnStart \\[button\\]\n +Ticket\n +Qty \"1\"", shows[2]);
+        Assert.DoesNotContain("BtnRestart", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }
