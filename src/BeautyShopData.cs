@@ -21,7 +21,7 @@ public class BeautyShopData : ShopData
 	{
 		BuildAt = buildAt;
 		BuildingState = state;
-		BuildCompleted = state == BeautyShopState.Complete;
+		BuildCompleted = state == BeautyShopState.Normal;
 	}
 
 	public void SetInteriorData(BeautyShopInteriorData interiorData)

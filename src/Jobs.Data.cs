@@ -29,14 +29,16 @@ public static partial class Jobs
     }
 
     /// <summary>
-    /// 상점 정보를 반영합니다. A shop stands on the outdoor map's field slot of its number.
+    /// 상점 정보를 반영합니다. A shop stands on the outdoor map's field slot of its number (looked up
+    /// in the scene: the town's shops are set up before its field slots are listed).
     /// </summary>
     public static IEnumerator ApplyShopInfo(List<Shop> shopList)
     {
+        FieldSlot[] slots = GameManager.Scene.FieldSlot.GetComponentsInChildren<FieldSlot>(true);
         foreach (Shop shop in shopList)
         {
-            FieldSlot slot;
-            if (!DataManager.Instance.FieldSlots.TryGetValue(shop.ShopNo, out slot))
+            FieldSlot slot = Array.Find(slots, a => a.slotIndex == shop.ShopNo);
+            if (slot == null)
             {
                 DCon.LogError("No field slot for shop " + shop.ShopNo);
                 continue;
@@ -46,7 +48,7 @@ public static partial class Jobs
             ShopData shopData = new ShopData().Set(shop.ShopNo, shop.ShopRef, pos, slot.direction);
             shopData.SetBuildAt(NetworkManager.Instance.Now, true);
             DataManager.Instance.AddBuilding(shopData);
-            BuildingManager.Instance.CreateController(shopData);
+            BuildingManager.Instance.CreateController(shopData).Spawn();
         }
         yield break;
     }
@@ -181,7 +183,8 @@ public static partial class Jobs
     }
 
     /// <summary>
-    /// 미용실 정보를 반영합니다.
+    /// 미용실 정보를 반영합니다. A beauty shop of another grade (an upgrade) takes the place of the
+    /// one standing.
     /// </summary>
     public static IEnumerator ApplyBeautyShopInfo(BeautyShop beautyShop)
     {
@@ -191,9 +194,10 @@ public static partial class Jobs
         BeautyShopInteriorData interiorData = new BeautyShopInteriorData(shopData.InteriorId, shopData.BeautyShopRef);
         shopData.SetInteriorData(interiorData);
 
+        BuildingManager.Instance.DestroyController(shopData.ID);
         DataManager.Instance.AddBuilding(shopData);
         DataManager.Instance.AddInterior(shopData.InteriorId, interiorData);
-        BuildingManager.Instance.CreateController(shopData);
+        BuildingManager.Instance.CreateController(shopData).Spawn();
         yield break;
     }
 

@@ -1,6 +1,7 @@
 /// <summary>
 /// A shop building (a beauty shop too, by its id's kind). The action cue shows while the shop has
-/// news for its owner: a change inside it, or a construction that waits to be completed.
+/// news for its owner: a change inside it, or a construction that waits to be completed. Its
+/// actions upgrade it, and go into a beauty shop.
 /// </summary>
 public class ShopController : BuildingController
 {
@@ -25,6 +26,11 @@ public class ShopController : BuildingController
 	protected override void OnLoad()
 	{
 		base.OnLoad();
+		if (data.ID.idType == IdentifierType.BeautyShop)
+		{
+			GOHelper.GetComponent<BeautyShopActionEnter>(physicalObject.gameObject);
+		}
+		GOHelper.GetComponent<ShopActionUpgrade>(physicalObject.gameObject);
 		UpdateActionMark();
 		UpdateTimeCheck();
 	}
