@@ -42,4 +42,42 @@ public class CostumeTests
         Assert.DoesNotContain("Shop_01", after);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AMakeoverInTheBeautyShopShowsOnThePlayerAndSpendsHearts()
+    {
+        const string B = "click UI Root/Beauty Shop Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/BeautyShop_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
+            "frames 150\n" +
+            "tap BeautyShop_01_Interior/Chair\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BeautyShopSelect\n" +
+            "frames 30\n" +
+            // The long hair costs 20 hearts, more than the 10 held: the submit is off.
+            B + "Table/0/View/Item/Panel/Grids/01/BG\n" +
+            "show\n" +
+            B + "Table/0/View/Item/Panel/Grids/00/BG\n" +
+            B + "Table/0/View/Color/Panel/Grids/01\n" +
+            B + "Table/1\n" +
+            // The calm face is already bought (free); the skin colour costs 3 hearts.
+            B + "Table/1/View/Item/Panel/Grids/01/BG\n" +
+            B + "Table/1/View/Color/Panel/Grids/00\n" +
+            "show\n" +
+            B + "Submit\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        Assert.Contains("Heart\n          Label \"20\"\n      Submit [button, disabled]\n", shows[1]);
+        Assert.Contains("Bones\n    face_smile\n      Model\n    m_shirt\n      Model\n    hair_long\n", shows[1]);
+        Assert.Contains("Heart\n          Label \"3\"\n      Submit [button]\n", shows[2]);
+        Assert.Contains("OutfitBeautyReplaceAck Result=Success OutfitChangeList=[OutfitChangeSet(Gender=Male NewOutfit(HairRef=17001 FaceRef=17012 BodyRef=10001 HeadAccRef=0 BodyAccRef=0 HairColorRef=10101 SkinColorRef=17201))] MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=1000 NewCrystal=10 NewHeart=7 ", game.ServerLog);
+        Assert.Contains("Heart [button]\n          Value \"7\"\n", shows[3]);
+        Assert.Contains("Bones\n    hair_short\n      Model\n    face_calm\n", shows[3]);
+        Assert.Contains("UIState Normal", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
