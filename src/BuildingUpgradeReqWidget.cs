@@ -71,12 +71,8 @@ public class BuildingUpgradeReqWidget : PopupBaseType1
 		int lackingCoin = Mathf.Max(0, upgradeCoin - ManagerBase<DataManager>.Instance.GetMyAvatar().Money.Coin);
 		if (lacking != null || lackingCoin > 0)
 		{
-			MaterialItem need = null;
-			if (lacking != null)
-			{
-				need = new MaterialItem { ItemRef = lacking.ItemRef, Count = (short)(lacking.Count - GetOwned(lacking.ItemRef)) };
-			}
-			ManagerBase<WidgetManager>.Instance.CrystalPayment("CrystalPayment_LackGoods", need, lackingCoin, 0, GOAction.New(gameObject).OnLive(SendUpgrade));
+			// The payment takes what is needed and counts the shortfall from what is held.
+			ManagerBase<WidgetManager>.Instance.CrystalPayment("CrystalPayment_LackGoods", lacking, upgradeCoin, 0, GOAction.New(gameObject).OnLive(SendUpgrade));
 			return;
 		}
 		SendUpgrade();

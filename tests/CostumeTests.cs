@@ -11,14 +11,6 @@ public class CostumeTests
     {
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
-            "tap World/WildGroup/Shop_01\n" +
-            "click UI Root/Target Action Widget/Child/Buttons/BuildingUpgrade\n" +
-            "frames 30\n" +
-            "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
-            "frames 10\n" +
-            "show\n" +
-            "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
-            "frames 150\n" +
             "tap World/WildGroup/BeautyShop_01\n" +
             "click UI Root/Target Action Widget/Child/Buttons/BuildingUpgrade\n" +
             "frames 30\n" +
@@ -26,20 +18,32 @@ public class CostumeTests
             "frames 10\n" +
             "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
             "frames 150\n" +
+            "tap World/WildGroup/Shop_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingUpgrade\n" +
+            "frames 30\n" +
+            "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
+            "frames 10\n" +
+            "show\n" +
+            // 1,100 coins of the 1,000 held: the missing 100 are paid with 10 crystals.
+            "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
+            "show\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\n" +
+            "frames 150\n" +
             "show\n" +
             "quit\n");
 
-        string before = game.Output.Substring(game.Output.IndexOf("> show"));
-        Assert.Contains("Grade \"Furniture shop\"\n        After\n          Icon\n          Grade \"Big furniture shop\"\n          Coin\n            Qtys \"100\"\n", before);
-        Assert.Contains("Stand\n          Before\n            Label \"2\"\n          After\n            Label \"3\"\n", before);
-        Assert.Contains("ShopUpgradeAck Result=Ok MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=900 ", game.ServerLog);
-        Assert.Contains("BarnChangeList=[BarnItemChangeCount(BarnItemRef=17101 DeltaItemCount=-1)] ShopChangeList=[ShopChangeRemove(ShopNo=17001), ShopChangeAdd(NewShop(ShopNo=17001 ShopRef=17002))]", game.ServerLog);
+        string[] shows = game.Output.Split("> show");
+        Assert.Contains("Grade \"Furniture shop\"\n        After\n          Icon\n          Grade \"Big furniture shop\"\n          Coin\n            Qtys \"1100\"\n", shows[1]);
+        Assert.Contains("Stand\n          Before\n            Label \"2\"\n          After\n            Label \"3\"\n", shows[1]);
+        Assert.Contains("Value \"[FC321D]1,000[-]/1,100\"\n      Count [button]\n        Label \"10\"\n", shows[2]);
+        Assert.Contains("CoinBuyNowAck Result=Success MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=1100 NewCrystal=0 ", game.ServerLog);
+        Assert.Contains("ShopUpgradeAck Result=Ok MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=0 NewCrystal=0 NewHeart=10 DeltaCoin=-1100 DeltaCrystal=0 DeltaHeart=0)] ShopChangeList=[ShopChangeRemove(ShopNo=17001), ShopChangeAdd(NewShop(ShopNo=17001 ShopRef=17002))]", game.ServerLog);
         Assert.Contains("BeautyShopUpgradeAck Result=Ok BeautyShopChangeList=[BeautyShopChangeAdd(NewBeautyShop(BeautyShopRef=17002 ", game.ServerLog);
         // The buildings of the next grade stand in their place.
-        string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
-        Assert.Contains("\n    Shop_02 [tap]\n", after);
-        Assert.Contains("\n    BeautyShop_02 [tap]\n", after);
-        Assert.DoesNotContain("Shop_01", after);
+        Assert.Contains("\n    Shop_02 [tap]\n", shows[3]);
+        Assert.Contains("\n    BeautyShop_02 [tap]\n", shows[3]);
+        Assert.DoesNotContain("Shop_01", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -55,15 +59,16 @@ public class CostumeTests
             "tap BeautyShop_01_Interior/Chair\n" +
             "click UI Root/Target Action Widget/Child/Buttons/BeautyShopSelect\n" +
             "frames 30\n" +
-            // The long hair costs 20 hearts, more than the 10 held: the submit is off.
+            // The long hair (6 hearts) is already bought: free.
             B + "Table/0/View/Item/Panel/Grids/01/BG\n" +
-            "show\n" +
-            B + "Table/0/View/Item/Panel/Grids/00/BG\n" +
             B + "Table/0/View/Color/Panel/Grids/01\n" +
+            "show\n" +
+            // The big smile costs 20 hearts, more than the 10 held: the submit is off.
             B + "Table/1\n" +
-            // The calm face is already bought (free); the skin colour costs 3 hearts.
+            B + "Table/1/View/Item/Panel/Grids/02/BG\n" +
+            "show\n" +
             B + "Table/1/View/Item/Panel/Grids/01/BG\n" +
-            B + "Table/1/View/Color/Panel/Grids/00\n" +
+            B + "Table/1/View/Color/Panel/Grids/01\n" +
             "show\n" +
             B + "Submit\n" +
             "frames 150\n" +
@@ -71,13 +76,14 @@ public class CostumeTests
             "quit\n");
 
         string[] shows = game.Output.Split("> show");
-        Assert.Contains("Heart\n          Label \"20\"\n      Submit [button, disabled]\n", shows[1]);
+        Assert.Contains("Heart\n          Label \"0\"\n", shows[1]);
         Assert.Contains("Bones\n    face_smile\n      Model\n    m_shirt\n      Model\n    hair_long\n", shows[1]);
-        Assert.Contains("Heart\n          Label \"3\"\n      Submit [button]\n", shows[2]);
-        Assert.Contains("OutfitBeautyReplaceAck Result=Success OutfitChangeList=[OutfitChangeSet(Gender=Male NewOutfit(HairRef=17001 FaceRef=17012 BodyRef=10001 HeadAccRef=0 BodyAccRef=0 HairColorRef=10101 SkinColorRef=17201))] MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=1000 NewCrystal=10 NewHeart=7 ", game.ServerLog);
-        Assert.Contains("Heart [button]\n          Value \"7\"\n", shows[3]);
-        Assert.Contains("Bones\n    hair_short\n      Model\n    face_calm\n", shows[3]);
-        Assert.Contains("UIState Normal", shows[3]);
+        Assert.Contains("Heart\n          Label \"20\"\n      Submit [button, disabled]\n", shows[2]);
+        Assert.Contains("Heart\n          Label \"3\"\n      Submit [button]\n", shows[3]);
+        Assert.Contains("OutfitBeautyReplaceAck Result=Success OutfitChangeList=[OutfitChangeSet(Gender=Male NewOutfit(HairRef=17002 FaceRef=17012 BodyRef=10001 HeadAccRef=0 BodyAccRef=0 HairColorRef=10101 SkinColorRef=10201))] MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=1000 NewCrystal=10 NewHeart=7 ", game.ServerLog);
+        Assert.Contains("Heart [button]\n          Value \"7\"\n", shows[4]);
+        Assert.Contains("Bones\n    hair_long\n      Model\n    face_calm\n", shows[4]);
+        Assert.Contains("UIState Normal", shows[4]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }
