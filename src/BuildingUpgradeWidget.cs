@@ -88,14 +88,20 @@ public class BuildingUpgradeWidget : PopupBaseType1
 	#region Layout, Activation
 
 	/// <summary>
-	/// Sets the target only; the layout is built on the next view update, which reads these three
-	/// fields.
+	/// Sets the target; the layout is built on the next view update, which reads these three
+	/// fields. What an earlier target left (the widget is kept between openings) is cleared.
 	/// </summary>
 	public void SetTargetInfo(IdentifierType buildingType, long buildingId, int buildingRefId)
 	{
 		this.targetBuildingType = buildingType;
 		this.buildingId = buildingId;
 		this.buildingRefId = buildingRefId;
+		this.nextShopRef = null;
+		this.nextHouseRef = null;
+		this.nextAquarium = null;
+		this.nextBeautyShop = null;
+		this.materials.Clear();
+		this.upgradeCoin = 0;
 	}
 
 	private void ResetLayoutShop()

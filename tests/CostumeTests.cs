@@ -11,13 +11,6 @@ public class CostumeTests
     {
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
-            "tap World/WildGroup/BeautyShop_01\n" +
-            "click UI Root/Target Action Widget/Child/Buttons/BuildingUpgrade\n" +
-            "frames 30\n" +
-            "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
-            "frames 10\n" +
-            "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
-            "frames 150\n" +
             "tap World/WildGroup/Shop_01\n" +
             "click UI Root/Target Action Widget/Child/Buttons/BuildingUpgrade\n" +
             "frames 30\n" +
@@ -30,6 +23,13 @@ public class CostumeTests
             "click UI Root/CrystalPayment Widget/Child/Count\n" +
             "click UI Root/CrystalPayment Widget/Child/Count\n" +
             "frames 150\n" +
+            "tap World/WildGroup/BeautyShop_01\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingUpgrade\n" +
+            "frames 30\n" +
+            "click UI Root/BuildingUpgrade Widget/Child/Button\n" +
+            "frames 10\n" +
+            "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
+            "frames 150\n" +
             "show\n" +
             "quit\n");
 
@@ -40,7 +40,8 @@ public class CostumeTests
         Assert.Contains("CoinBuyNowAck Result=Success MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=1100 NewCrystal=0 ", game.ServerLog);
         Assert.Contains("ShopUpgradeAck Result=Ok MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=0 NewCrystal=0 NewHeart=10 DeltaCoin=-1100 DeltaCrystal=0 DeltaHeart=0)] ShopChangeList=[ShopChangeRemove(ShopNo=17001), ShopChangeAdd(NewShop(ShopNo=17001 ShopRef=17002))]", game.ServerLog);
         Assert.Contains("BeautyShopUpgradeAck Result=Ok BeautyShopChangeList=[BeautyShopChangeAdd(NewBeautyShop(BeautyShopRef=17002 ", game.ServerLog);
-        // The buildings of the next grade stand in their place.
+        // The beauty shop asks no coins (nothing of the shop's upgrade is kept); the buildings of
+        // the next grade stand in their place.
         Assert.Contains("\n    Shop_02 [tap]\n", shows[3]);
         Assert.Contains("\n    BeautyShop_02 [tap]\n", shows[3]);
         Assert.DoesNotContain("Shop_01", shows[3]);
