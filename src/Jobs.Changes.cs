@@ -663,6 +663,7 @@ public static partial class Jobs
             AvatarMoneyAchieveEvent ev = change.MoneyAchieveEventChangeSet.NewEvent;
             Put(myAvatar.AvatarMoneyAchieveEventList, ev, a => a.MoneyAchieveEventRef == ev.MoneyAchieveEventRef);
         }
+        RefreshLoginEvent();
         yield break;
     }
 
@@ -681,6 +682,7 @@ public static partial class Jobs
             AvatarGoalItemEvent ev = change.GoalItemEventChangeSet.NewEvent;
             Put(myAvatar.AvatarGoalItemEventList, ev, a => a.SaleItemRef == ev.SaleItemRef);
         }
+        RefreshLoginEvent();
         yield break;
     }
 
@@ -699,6 +701,7 @@ public static partial class Jobs
             AvatarGoalAchieveEvent ev = change.GoalAchieveEventChangeSet.NewEvent;
             Put(myAvatar.AvatarGoalAchieveEventList, ev, a => a.GoalAchieveEventRef == ev.GoalAchieveEventRef);
         }
+        RefreshLoginEvent();
         yield break;
     }
 
@@ -786,6 +789,19 @@ public static partial class Jobs
     }
 
     /// <summary>
+    /// An open event board follows an event's change: the events are made again from the avatar's
+    /// data, and the board's tabs and view with them.
+    /// </summary>
+    private static void RefreshLoginEvent()
+    {
+        if (ManagerBase<WidgetManager>.Instance.IsWidgetActive("Login Event Widget"))
+        {
+            DataManager.Instance.GetMyAvatar().EventData.ResetEventData();
+            ManagerBase<WidgetManager>.Instance.GetWidget<LoginEventWidget>("Login Event Widget").ChangeState();
+        }
+    }
+
+    /// <summary>
     /// 출석체크 변경 정보를 반영합니다.
     /// </summary>
     public static IEnumerator ApplyAttendanceChanges(List<AttendanceBasicChangeBase> changes)
@@ -795,6 +811,7 @@ public static partial class Jobs
             if (change.AttendanceBasicChangeSet != null)
                 DataManager.Instance.GetMyAvatar().AvatarAttendance = change.AttendanceBasicChangeSet.NewAttendance;
         }
+        RefreshLoginEvent();
         yield break;
     }
 
@@ -808,6 +825,7 @@ public static partial class Jobs
             if (change.AttendanceEventChangeSet != null)
                 DataManager.Instance.GetMyAvatar().AvatarAttendanceEvent = change.AttendanceEventChangeSet.NewAttendance;
         }
+        RefreshLoginEvent();
         yield break;
     }
 
@@ -821,6 +839,7 @@ public static partial class Jobs
             if (change.AttendanceComebackEventChangeSet != null)
                 DataManager.Instance.GetMyAvatar().AvatarAttendanceComebackEvent = change.AttendanceComebackEventChangeSet.NewAttendance;
         }
+        RefreshLoginEvent();
         yield break;
     }
 

@@ -515,4 +515,58 @@ public class ResidentsTests
         Assert.Matches("Dweller Mission Slot\\(Clone\\)\n +Off\n", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    const string Attendance = "UI Root/Login Event Widget/Child/Events/Attendance/";
+    const string OpenTheEventBoard = "frames 300\nclick UI Root/Main HUD Widget/LT/V/TGrid/LoginEvent\nframes 30\n";
+
+    [Fact]
+    public async Task TheHudsEventButtonOpensTheDailyStampsAndTodaysStampGivesItsCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "show\n" +
+            "click " + Attendance + "Panel/Slots/00\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The board opens on the daily stamps, with its event tabs; day 1 is today's.
+        Assert.Matches("00\n +On\n +Label \"Daily stamp\"", shows[1]);
+        Assert.Contains("Label \"Event stamp\"", shows[1]);
+        Assert.Contains("Count \"0/3\"", shows[1]);
+        Assert.Matches("00 \\[trigger\\]\n +Day \"Day 1\"\n +Item\n +Icon\n +Count \"x100\"\n +Today\n", shows[1]);
+        // Stamped: the day is checked and its hundred coins came in.
+        Assert.Contains("Count \"1/3\"", shows[2]);
+        Assert.Matches("00 \\[trigger\\]\n +Day \"Day 1\"\n +Item\n +Icon\n +Count \"x100\"\n +Check\n", shows[2]);
+        Assert.Matches("Coin \\[button\\]\n +Value \"1,100\"", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AMissedDayIsStampedForCrystalsUntilTooFewAreLeft()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "click " + Attendance + "Panel/Slots/00\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + Attendance + "FillAttend/Button\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + Attendance + "FillAttend/Button\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Three extra stamps left, the first for ten crystals (ten held).
+        Assert.Matches("FillAttend\n +Count \"3\"\n(.*\n)*? +Button \\[button\\]\n +Count \"10\"", shows[1]);
+        // Day 2 stamped for the ten crystals, its two wheat in; the next costs twenty, too many.
+        Assert.Contains("DeltaCrystal=-10", game.ServerLog);
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=2", game.ServerLog);
+        Assert.Contains("Count \"2/3\"", shows[2]);
+        Assert.Matches("Crystal \\[button\\]\n +Value \"0\"", shows[2]);
+        Assert.Matches("Button \\[button, disabled\\]\n +Count \"20\"", shows[2]);
+        Assert.Contains("not clickable: " + Attendance + "FillAttend/Button", game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

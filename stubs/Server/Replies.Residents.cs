@@ -2,7 +2,9 @@
 // asks for one, a main quest's close (its coin, level points and goods rewards, then the next main
 // quest of the table, opened with no step done), a dropped event quest, a resident's order (placed,
 // its wait skipped, its rewards collected), a resident's work and the work slots, its grade, the
-// ticket exchange, its mission's boxes and reward. They change the avatar and town kept in memory.
+// ticket exchange, its mission's boxes and reward; the day's stamps (free or for crystals), the
+// event and comeback stamps and their rewards, the money and goal steps' rewards. They change the
+// avatar and town kept in memory.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -269,8 +271,108 @@ public static partial class Replies
                     ack.MainQuestChangeList = MainQuestStep();
                     return ack;
                 }
+            case AttendanceBasicAttendReq attend:
+                {
+                    // The day is stamped and its reward comes in.
+                    AttendanceDay day = avatar.AttendanceBasic.DayList.Find(d => d.DayNo == attend.DayNo);
+                    avatar.AvatarAttendanceBasic.LastAttendDayNo = attend.DayNo;
+                    AttendanceBasicAttendAck ack = new AttendanceBasicAttendAck { Result = AttendanceBasicResult.Success, AttendanceBasicChangeList = AttendanceChange(), SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    ack.MoneyChangeList = DayReward(day.Coin, day.Crystal, day.Heart, day.Stuff, ack.SiloChangeList, ack.BarnChangeList);
+                    return ack;
+                }
+            case AttendanceBasicExtraAttendReq extra:
+                {
+                    // A missed day is stamped for crystals: the first, second or third price as 3, 2 or
+                    // 1 extra stamps are left.
+                    AvatarAttendanceBasic mine = avatar.AvatarAttendanceBasic;
+                    int cost = mine.RemainExtraCount == 3 ? Constant(Blueprint.ConstantType.AttendanceBasicExtraAttendCost1)
+                        : mine.RemainExtraCount == 2 ? Constant(Blueprint.ConstantType.AttendanceBasicExtraAttendCost2)
+                        : mine.RemainExtraCount == 1 ? Constant(Blueprint.ConstantType.AttendanceBasicExtraAttendCost3) : 0;
+                    AttendanceDay day = avatar.AttendanceBasic.DayList.Find(d => d.DayNo == extra.DayNo);
+                    mine.LastAttendDayNo = extra.DayNo;
+                    mine.RemainExtraCount--;
+                    AttendanceBasicExtraAttendAck ack = new AttendanceBasicExtraAttendAck { Result = AttendanceBasicResult.Success, AttendanceBasicChangeList = AttendanceChange(), SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    ack.MoneyChangeList = DayReward(day.Coin, day.Crystal - cost, day.Heart, day.Stuff, ack.SiloChangeList, ack.BarnChangeList);
+                    return ack;
+                }
+            case AttendanceEventAttendReq attend:
+                {
+                    // The event's day is stamped; none is left to stamp today.
+                    AttendanceDay day = avatar.AttendanceEvent.DayList.Find(d => d.DayNo == attend.DayNo);
+                    avatar.AvatarAttendanceEvent.LastAttendDayNo = attend.DayNo;
+                    avatar.AvatarAttendanceEvent.CanAttendDayNo = 0;
+                    AttendanceEventAttendAck ack = new AttendanceEventAttendAck { Result = AttendanceEventResult.Success, AttendanceEventChangeList = AttendanceEventChange(), SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    ack.MoneyChangeList = DayReward(day.Coin, day.Crystal, day.Heart, day.Stuff, ack.SiloChangeList, ack.BarnChangeList);
+                    return ack;
+                }
+            case AttendanceEventRewardReq _:
+                {
+                    // Every day stamped: the event's own reward comes in, and the event ends.
+                    AttendanceEvent ev = avatar.AttendanceEvent;
+                    avatar.AvatarAttendanceEvent.CompleteRewarded = true;
+                    AttendanceEventRewardAck ack = new AttendanceEventRewardAck { Result = AttendanceEventResult.Success, AttendanceEventChangeList = AttendanceEventChange(), SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    ack.MoneyChangeList = DayReward(ev.Coin, ev.Crystal, ev.Heart, ev.Stuff, ack.SiloChangeList, ack.BarnChangeList);
+                    return ack;
+                }
+            case AttendanceComebackEventAttendReq attend:
+                {
+                    AttendanceDay day = avatar.AttendanceComebackEvent.DayList.Find(d => d.DayNo == attend.DayNo);
+                    avatar.AvatarAttendanceComebackEvent.LastAttendDayNo = attend.DayNo;
+                    avatar.AvatarAttendanceComebackEvent.CanAttendDayNo = 0;
+                    AttendanceComebackEventAttendAck ack = new AttendanceComebackEventAttendAck { Result = AttendanceComebackEventResult.Success, AttendanceComebackEventChangeList = ComebackChange(), SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    ack.MoneyChangeList = DayReward(day.Coin, day.Crystal, day.Heart, day.Stuff, ack.SiloChangeList, ack.BarnChangeList);
+                    return ack;
+                }
+            case AttendanceComebackEventRewardReq _:
+                {
+                    AttendanceComebackEvent ev = avatar.AttendanceComebackEvent;
+                    avatar.AvatarAttendanceComebackEvent.CompleteRewarded = true;
+                    AttendanceComebackEventRewardAck ack = new AttendanceComebackEventRewardAck { Result = AttendanceComebackEventResult.Success, AttendanceComebackEventChangeList = ComebackChange(), SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    ack.MoneyChangeList = DayReward(ev.Coin, ev.Crystal, ev.Heart, ev.Stuff, ack.SiloChangeList, ack.BarnChangeList);
+                    return ack;
+                }
+            case MoneyAchieveEventRewardCollectReq collect:
+                {
+                    // The step's reward (the event rows name none: a hundred coins a step) is taken.
+                    AvatarMoneyAchieveEvent mine = avatar.AvatarMoneyAchieveEventList.Find(e => e.MoneyAchieveEventRef == collect.MoneyAchieveEventRef);
+                    mine.RewardStep = collect.Step;
+                    return new MoneyAchieveEventRewardCollectAck { Result = MoneyAchieveEventResult.Success, MoneyChangeList = Money(100 * collect.Step, 0, 0),
+                        MoneyAchieveEventChangeList = new List<MoneyAchieveEventChangeBase> { new MoneyAchieveEventChangeBase { MoneyAchieveEventChangeSet = new MoneyAchieveEventChangeSet { NewEvent = mine } } } };
+                }
+            case GoalAchieveEventRewardCollectReq collect:
+                {
+                    AvatarGoalAchieveEvent mine = avatar.AvatarGoalAchieveEventList.Find(e => e.GoalAchieveEventRef == collect.GoalAchieveEventRef);
+                    mine.RewardStep = collect.Step;
+                    return new GoalAchieveEventRewardCollectAck { Result = GoalAchieveEventResult.Success, MoneyChangeList = Money(100 * collect.Step, 0, 0),
+                        GoalAchieveEventChangeList = new List<GoalAchieveEventChangeBase> { new GoalAchieveEventChangeBase { GoalAchieveEventChangeSet = new GoalAchieveEventChangeSet { NewEvent = mine } } } };
+                }
         }
         return null;
+    }
+
+    // A stamped day's (or a finished event's) reward: its money, and its goods into the silo or the barn.
+    private static List<AvatarMoneyChangeBase> DayReward(int coin, int crystal, int heart, RewardItem stuff, List<SiloChangeBase> silo, List<BarnChangeBase> barn)
+    {
+        if (stuff != null && stuff.ItemRef != 0)
+        {
+            Store(stuff.ItemRef, stuff.Count, silo, barn);
+        }
+        return Money(coin, crystal, heart);
+    }
+
+    private static List<AttendanceBasicChangeBase> AttendanceChange()
+    {
+        return new List<AttendanceBasicChangeBase> { new AttendanceBasicChangeBase { AttendanceBasicChangeSet = new AttendanceBasicChangeSet { NewAttendance = avatar.AvatarAttendanceBasic } } };
+    }
+
+    private static List<AttendanceEventChangeBase> AttendanceEventChange()
+    {
+        return new List<AttendanceEventChangeBase> { new AttendanceEventChangeBase { AttendanceEventChangeSet = new AttendanceEventChangeSet { NewAttendance = avatar.AvatarAttendanceEvent } } };
+    }
+
+    private static List<AttendanceComebackEventChangeBase> ComebackChange()
+    {
+        return new List<AttendanceComebackEventChangeBase> { new AttendanceComebackEventChangeBase { AttendanceComebackEventChangeSet = new AttendanceComebackEventChangeSet { NewAttendance = avatar.AvatarAttendanceComebackEvent } } };
     }
 
     // The main quest's first step not done is done (a step with no action in the table too).

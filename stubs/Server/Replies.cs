@@ -489,7 +489,7 @@ public static partial class Replies
 
     /// <summary>
     /// Builds a protocol object from JSON by its property names: numbers, strings, booleans, enums
-    /// (by name or value), DateTime ("now", "now+minutes", "now+hh:mm:ss" or a date), TimeSpan, lists, maps and nested structs. The
+    /// (by name or value), "month" for a number (this month), DateTime ("now", "now+minutes", "now+hh:mm:ss" or a date), TimeSpan, lists, maps and nested structs. The
     /// properties' setters mark the fields as set, so exactly what the file names is sent.
     /// </summary>
     public static object FromJson(JsonElement e, Type t)
@@ -527,6 +527,11 @@ public static partial class Replies
         }
         if (t.IsPrimitive)
         {
+            // "month": the server's month now (a monthly calendar's own month).
+            if (e.ValueKind == JsonValueKind.String && e.GetString() == "month")
+            {
+                return Convert.ChangeType(DateTime.Now.Month, t, CultureInfo.InvariantCulture);
+            }
             return Convert.ChangeType(e.GetInt64(), t, CultureInfo.InvariantCulture);
         }
         if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
