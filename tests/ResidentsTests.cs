@@ -569,4 +569,69 @@ public class ResidentsTests
         Assert.Contains("not clickable: " + Attendance + "FillAttend/Button", game.Output);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    const string EventBoard = "UI Root/Login Event Widget/Child/";
+
+    [Fact]
+    public async Task TheEventAndComebackTabsStampTheirDaysAndAFullComebackGivesItsCrystals()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "click " + EventBoard + "Tabs/Grid/01/Off\n" +
+            "frames 10\n" +
+            "click " + EventBoard + "Events/AttendanceEvent/Slots/00\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + EventBoard + "Tabs/Grid/02/Off\n" +
+            "frames 10\n" +
+            "click " + EventBoard + "Events/AttendanceEvent/Slots/01\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + EventBoard + "Events/AttendanceEvent/SpecialItem/SpecialItem\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The event's day 1 is stamped for its fifty coins.
+        Assert.Matches("00 \\[trigger\\]\n +Day \"Day 1\"\n +Item\n +Icon\n +Count \"x50\"\n +Check\n", shows[1]);
+        Assert.Matches("Coin \\[button\\]\n +Value \"1,050\"", shows[1]);
+        // The comeback's last day stamped (two wheat): its all-days reward is lit, then taken.
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=2", game.ServerLog);
+        Assert.Matches("SpecialItem \\[trigger\\]\n +Day \"All 2 days\"\n +Item\n +Icon\n +Count \"x5\"\n +Today\n", shows[2]);
+        Assert.Matches("Crystal \\[button\\]\n +Value \"15\"", shows[3]);
+        // The comeback is over: its tab is gone and the board is back on the daily stamps.
+        Assert.DoesNotContain("Welcome back", shows[3]);
+        Assert.Matches("00\n +On\n +Label \"Daily stamp\"", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AReachedMoneyStepAndGoalStepGiveTheirRewards()
+    {
+        const string step = "Events/MoneyAchieveEvent/ScrollView/Slots/";
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "click " + EventBoard + "Tabs/Grid/03/Off\n" +
+            "frames 10\n" +
+            "show\n" +
+            "click " + EventBoard + step + "01/RewardButton\n" +
+            "frames 150\n" +
+            "click " + EventBoard + "Tabs/Grid/04/Off\n" +
+            "frames 10\n" +
+            "click " + EventBoard + step + "01/RewardButton\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Step 1 reached (150 of 100), step 2 not yet (of 500).
+        Assert.Matches("Goal \"100/100\"\n +Gauge\n +RewardButton \\[button\\]\n", shows[1]);
+        Assert.Matches("Goal \"150/500\"\n +Gauge\n +RewardButton \\[button, disabled\\]\n", shows[1]);
+        // Both first steps taken, a hundred coins each; the goal event's step shows it.
+        Assert.Contains("MoneyAchieveEventRef=15001 ActionValue=150 RewardStep=1", game.ServerLog);
+        Assert.Matches("Goal \"10/10\"\n +Gauge\n +Rewarded\n", shows[2]);
+        Assert.Matches("Coin \\[button\\]\n +Value \"1,200\"", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
