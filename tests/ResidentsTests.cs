@@ -634,4 +634,54 @@ public class ResidentsTests
         Assert.Matches("Coin \\[button\\]\n +Value \"1,200\"", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ThePackageTabsRealMoneyPackStaysUnpaid()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "click " + EventBoard + "Categories/2/Off\n" +
+            "frames 10\n" +
+            "click " + EventBoard + "Events/MoneyAchieveEvent/ScrollView/Desc/Button\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        // The pack's tab, its goal not reached; the store buys nothing and the pack stays for sale.
+        Assert.Matches("00\n +On\n +Label \"Farmer's pack\"", shown);
+        Assert.Contains("billing is not available, nothing is bought", game.Log);
+        Assert.DoesNotContain("SaleItemPaymentCollectReq", game.ServerLog);
+        Assert.Matches("Desc\n(.*\n)*? +Button \\[button\\]\n +Label\n", shown);
+        Assert.Matches("Goal \"0/1\"\n +Gauge\n +RewardButton \\[button, disabled\\]\n", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheBakerGreetsThePlayerComingNearInABubble()
+    {
+        const string supply = "UI Root/TimeOrder Supply Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "show\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/TimeTalk\n" +
+            "frames 60\n" +
+            "click UI Root/Dialog Widget/Child/PageButtons/1_Next\n" +
+            "click UI Root/Dialog Widget/Child/Views/TimeOrder/Accept\n" +
+            "frames 60\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "frames 30\n" +
+            "click " + supply + "Actions/Grid/1/Icon/Box\n" +
+            "click " + supply + "Tooltip/Supply\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Far from the player no one speaks; walking up to the baker, it greets in a bubble.
+        Assert.DoesNotContain("BubbleTalk Widget", shows[1]);
+        Assert.Contains("  BubbleTalk Widget\n    BG\n    Text \"Fresh bread today!\"\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
