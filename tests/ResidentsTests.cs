@@ -636,7 +636,7 @@ public class ResidentsTests
     }
 
     [Fact]
-    public async Task ThePackageTabsRealMoneyPackStaysUnpaid()
+    public async Task TheRealMoneyPackAndFirstPurchaseOffersStayUnpaid()
     {
         PlayerSession game = await PlayerSession.Play(
             OpenTheEventBoard +
@@ -645,15 +645,29 @@ public class ResidentsTests
             "click " + EventBoard + "Events/MoneyAchieveEvent/ScrollView/Desc/Button\n" +
             "frames 150\n" +
             "show\n" +
+            "click " + EventBoard + "Categories/4/Off\n" +
+            "frames 10\n" +
+            "show\n" +
+            "click " + EventBoard + "Events/PaymentFirstEvent/Button\n" +
+            "frames 30\n" +
+            "click UI Root/Diamond Shop Widget/Child/Panel/Slots/1\n" +
+            "frames 150\n" +
+            "show\n" +
             "quit\n");
 
-        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        string[] shows = game.Output.Split("> show");
+        string shown = shows[1];
         // The pack's tab, its goal not reached; the store buys nothing and the pack stays for sale.
         Assert.Matches("00\n +On\n +Label \"Farmer's pack\"", shown);
         Assert.Contains("billing is not available, nothing is bought", game.Log);
         Assert.DoesNotContain("SaleItemPaymentCollectReq", game.ServerLog);
         Assert.Matches("Desc\n(.*\n)*? +Button \\[button\\]\n +Label\n", shown);
         Assert.Matches("Goal \"0/1\"\n +Gauge\n +RewardButton \\[button, disabled\\]\n", shown);
+        // The payment tab's first-purchase offer leads to the crystal shop, whose pack is not bought.
+        Assert.Matches("PaymentFirstEvent\n(.*\n)*? +Button \\[button\\]\n +Label \"Buy crystals\"", shows[2]);
+        Assert.Contains("  Diamond Shop Widget\n", shows[3]);
+        Assert.Matches("Crystal \\[button\\]\n +Value \"10\"", shows[3]);
+        Assert.DoesNotContain("SaleItemPaymentCollectReq", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
