@@ -562,6 +562,7 @@ public class ResidentsTests
         Assert.Matches("FillAttend\n +Count \"3\"\n(.*\n)*? +Button \\[button\\]\n +Count \"10\"", shows[1]);
         // Day 2 stamped for the ten crystals, its two wheat in; the next costs twenty, too many.
         Assert.Contains("DeltaCrystal=-10", game.ServerLog);
+        Assert.Contains("MoneyAchieveEventRef=15001 ActionValue=160", game.ServerLog);
         Assert.Contains("SiloItemRef=101 DeltaItemCount=2", game.ServerLog);
         Assert.Contains("Count \"2/3\"", shows[2]);
         Assert.Matches("Crystal \\[button\\]\n +Value \"0\"", shows[2]);

@@ -293,6 +293,13 @@ public static partial class Replies
                     mine.RemainExtraCount--;
                     AttendanceBasicExtraAttendAck ack = new AttendanceBasicExtraAttendAck { Result = AttendanceBasicResult.Success, AttendanceBasicChangeList = AttendanceChange(), SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
                     ack.MoneyChangeList = DayReward(day.Coin, day.Crystal - cost, day.Heart, day.Stuff, ack.SiloChangeList, ack.BarnChangeList);
+                    // The crystals spent count toward the money events.
+                    ack.MoneyAchieveEventChangeList = new List<MoneyAchieveEventChangeBase>();
+                    foreach (AvatarMoneyAchieveEvent spent in avatar.AvatarMoneyAchieveEventList ?? new List<AvatarMoneyAchieveEvent>())
+                    {
+                        spent.ActionValue += cost;
+                        ack.MoneyAchieveEventChangeList.Add(new MoneyAchieveEventChangeBase { MoneyAchieveEventChangeSet = new MoneyAchieveEventChangeSet { NewEvent = spent } });
+                    }
                     return ack;
                 }
             case AttendanceEventAttendReq attend:
