@@ -515,4 +515,188 @@ public class ResidentsTests
         Assert.Matches("Dweller Mission Slot\\(Clone\\)\n +Off\n", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    const string Attendance = "UI Root/Login Event Widget/Child/Events/Attendance/";
+    const string OpenTheEventBoard = "frames 300\nclick UI Root/Main HUD Widget/LT/V/TGrid/LoginEvent\nframes 30\n";
+
+    [Fact]
+    public async Task TheHudsEventButtonOpensTheDailyStampsAndTodaysStampGivesItsCoins()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "show\n" +
+            "click " + Attendance + "Panel/Slots/00\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The board opens on the daily stamps, with its event tabs; day 1 is today's.
+        Assert.Matches("00\n +On\n +Label \"Daily stamp\"", shows[1]);
+        Assert.Contains("Label \"Event stamp\"", shows[1]);
+        Assert.Contains("Count \"0/3\"", shows[1]);
+        Assert.Matches("00 \\[trigger\\]\n +Day \"Day 1\"\n +Item\n +Icon\n +Count \"x100\"\n +Today\n", shows[1]);
+        // Stamped: the day is checked and its hundred coins came in.
+        Assert.Contains("Count \"1/3\"", shows[2]);
+        Assert.Matches("00 \\[trigger\\]\n +Day \"Day 1\"\n +Item\n +Icon\n +Count \"x100\"\n +Check\n", shows[2]);
+        Assert.Matches("Coin \\[button\\]\n +Value \"1,100\"", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AMissedDayIsStampedForCrystalsUntilTooFewAreLeft()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "click " + Attendance + "Panel/Slots/00\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + Attendance + "FillAttend/Button\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + Attendance + "FillAttend/Button\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Three extra stamps left, the first for ten crystals (ten held).
+        Assert.Matches("FillAttend\n +Count \"3\"\n(.*\n)*? +Button \\[button\\]\n +Count \"10\"", shows[1]);
+        // Day 2 stamped for the ten crystals, its two wheat in; the next costs twenty, too many.
+        Assert.Contains("DeltaCrystal=-10", game.ServerLog);
+        Assert.Contains("MoneyAchieveEventRef=15001 ActionValue=160", game.ServerLog);
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=2", game.ServerLog);
+        Assert.Contains("Count \"2/3\"", shows[2]);
+        Assert.Matches("Crystal \\[button\\]\n +Value \"0\"", shows[2]);
+        Assert.Matches("Button \\[button, disabled\\]\n +Count \"20\"", shows[2]);
+        Assert.Contains("not clickable: " + Attendance + "FillAttend/Button", game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    const string EventBoard = "UI Root/Login Event Widget/Child/";
+
+    [Fact]
+    public async Task TheEventAndComebackTabsStampTheirDaysAndAFullComebackGivesItsCrystals()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "click " + EventBoard + "Tabs/Grid/01/Off\n" +
+            "frames 10\n" +
+            "click " + EventBoard + "Events/AttendanceEvent/Slots/00\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + EventBoard + "Tabs/Grid/02/Off\n" +
+            "frames 10\n" +
+            "click " + EventBoard + "Events/AttendanceEvent/Slots/01\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + EventBoard + "Events/AttendanceEvent/SpecialItem/SpecialItem\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // The event's day 1 is stamped for its fifty coins.
+        Assert.Matches("00 \\[trigger\\]\n +Day \"Day 1\"\n +Item\n +Icon\n +Count \"x50\"\n +Check\n", shows[1]);
+        Assert.Matches("Coin \\[button\\]\n +Value \"1,050\"", shows[1]);
+        // The comeback's last day stamped (two wheat): its all-days reward is lit, then taken.
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=2", game.ServerLog);
+        Assert.Matches("SpecialItem \\[trigger\\]\n +Day \"All 2 days\"\n +Item\n +Icon\n +Count \"x5\"\n +Today\n", shows[2]);
+        Assert.Matches("Crystal \\[button\\]\n +Value \"15\"", shows[3]);
+        // The comeback is over: its tab is gone and the board is back on the daily stamps.
+        Assert.DoesNotContain("Welcome back", shows[3]);
+        Assert.Matches("00\n +On\n +Label \"Daily stamp\"", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AReachedMoneyStepAndGoalStepGiveTheirRewards()
+    {
+        const string step = "Events/MoneyAchieveEvent/ScrollView/Slots/";
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "click " + EventBoard + "Tabs/Grid/03/Off\n" +
+            "frames 10\n" +
+            "show\n" +
+            "click " + EventBoard + step + "01/RewardButton\n" +
+            "frames 150\n" +
+            "click " + EventBoard + "Tabs/Grid/04/Off\n" +
+            "frames 10\n" +
+            "click " + EventBoard + step + "01/RewardButton\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Step 1 reached (150 of 100), step 2 not yet (of 500).
+        Assert.Matches("Goal \"100/100\"\n +Gauge\n +RewardButton \\[button\\]\n", shows[1]);
+        Assert.Matches("Goal \"150/500\"\n +Gauge\n +RewardButton \\[button, disabled\\]\n", shows[1]);
+        // Both first steps taken, a hundred coins each; the goal event's step shows it.
+        Assert.Contains("MoneyAchieveEventRef=15001 ActionValue=150 RewardStep=1", game.ServerLog);
+        Assert.Matches("Goal \"10/10\"\n +Gauge\n +Rewarded\n", shows[2]);
+        Assert.Matches("Coin \\[button\\]\n +Value \"1,200\"", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheRealMoneyPackAndFirstPurchaseOffersStayUnpaid()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "click " + EventBoard + "Categories/2/Off\n" +
+            "frames 10\n" +
+            "click " + EventBoard + "Events/MoneyAchieveEvent/ScrollView/Desc/Button\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + EventBoard + "Categories/4/Off\n" +
+            "frames 10\n" +
+            "show\n" +
+            "click " + EventBoard + "Events/PaymentFirstEvent/Button\n" +
+            "frames 30\n" +
+            "click UI Root/Diamond Shop Widget/Child/Panel/Slots/1\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        string shown = shows[1];
+        // The pack's tab, its goal not reached; the store buys nothing and the pack stays for sale.
+        Assert.Matches("00\n +On\n +Label \"Farmer's pack\"", shown);
+        Assert.Contains("billing is not available, nothing is bought", game.Log);
+        Assert.DoesNotContain("SaleItemPaymentCollectReq", game.ServerLog);
+        Assert.Matches("Desc\n(.*\n)*? +Button \\[button\\]\n +Label\n", shown);
+        Assert.Matches("Goal \"0/1\"\n +Gauge\n +RewardButton \\[button, disabled\\]\n", shown);
+        // The payment tab's first-purchase offer leads to the crystal shop, whose pack is not bought.
+        Assert.Matches("PaymentFirstEvent\n(.*\n)*? +Button \\[button\\]\n +Label \"Buy crystals\"", shows[2]);
+        Assert.Contains("  Diamond Shop Widget\n", shows[3]);
+        Assert.Matches("Crystal \\[button\\]\n +Value \"10\"", shows[3]);
+        Assert.DoesNotContain("SaleItemPaymentCollectReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheBakerGreetsThePlayerComingNearInABubble()
+    {
+        const string supply = "UI Root/TimeOrder Supply Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "show\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/TimeTalk\n" +
+            "frames 60\n" +
+            "click UI Root/Dialog Widget/Child/PageButtons/1_Next\n" +
+            "click UI Root/Dialog Widget/Child/Views/TimeOrder/Accept\n" +
+            "frames 60\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "frames 30\n" +
+            "click " + supply + "Actions/Grid/1/Icon/Box\n" +
+            "click " + supply + "Tooltip/Supply\n" +
+            "frames 100\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Far from the player no one speaks; walking up to the baker, it greets in a bubble.
+        Assert.DoesNotContain("BubbleTalk Widget", shows[1]);
+        Assert.Contains("  BubbleTalk Widget\n    BG\n    Text \"Fresh bread today!\"\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
