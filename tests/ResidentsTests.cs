@@ -546,6 +546,8 @@ public class ResidentsTests
     [Fact]
     public async Task AMissedDayIsStampedForCrystalsUntilTooFewAreLeft()
     {
+        // On a month's first day no earlier day can be missed, and the board offers no extra stamp.
+        if (System.DateTime.Now.Day == 1 || System.DateTime.UtcNow.Day == 1) return;
         PlayerSession game = await PlayerSession.Play(
             OpenTheEventBoard +
             "click " + Attendance + "Panel/Slots/00\n" +
