@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using QuavaRix;
 
 /// <summary>
 /// The avatars in the town: the player's own character and the visitors', by avatar ID. The
@@ -29,17 +30,13 @@ public class AvatarManager : ManagerBase<AvatarManager>
 			player = Object.FindObjectOfType(typeof(PlayerCharacter)) as PlayerCharacter;
 			if (player == null)
 			{
-				player = new GameObject("Player").AddComponent<PlayerCharacter>();
-				player.isOutdoor = true;
-				// An emote dropped on the character hits it (DragDropEmotionSlot reads its Identity);
-				// its trunk only, so what lies at its feet or stands behind it is still touched.
-				player.gameObject.layer = LayerDef.character;
-				BoxCollider box = player.gameObject.AddComponent<BoxCollider>();
-				box.center = new Vector3(0f, 1.2f, 0f);
-				box.size = new Vector3(0.3f, 0.5f, 0.3f);
+				player = MakeCharacter<PlayerCharacter>("Player");
 			}
-			GOHelper.GetComponent<CharacterShadow>(player.gameObject).InitShadow();
-			GOHelper.GetComponent<CharacterFootDust>(player.gameObject);
+			else
+			{
+				GOHelper.GetComponent<CharacterShadow>(player.gameObject).InitShadow();
+				GOHelper.GetComponent<CharacterFootDust>(player.gameObject);
+			}
 			GOHelper.GetComponent<CharacterNetSync>(player.gameObject);
 			player.avatarData = GetMyAvatar();
 		}
@@ -126,10 +123,75 @@ public class AvatarManager : ManagerBase<AvatarManager>
 		character.avatarData = myAvatar;
 		character.identity.instanceID = new InstanceID(IdentifierType.Avatar, myAvatar.ID);
 		myAvatar.Character = character;
-		character.InitBones("human", myAvatar.Appearence.Gender);
-		character.InitAnimation("human");
-		CharacterHelper.ApplyOutfit(myAvatar.Appearence, character);
+		Dress(character, myAvatar);
 		return myAvatar;
+	}
+
+	/// <summary>
+	/// Another player's avatar came into the place (its PositionSpawnRoute): it is filed under its
+	/// ID, new in the visitor list, with a character of its own where the route says; its profile
+	/// is asked for (AvatarPreviewReq), which names and dresses it (ApplyPreview). An avatar
+	/// already here only moves there.
+	/// </summary>
+	public void SpawnAvatar(PositionSpawnRoute route)
+	{
+		AvatarData avatar;
+		if (!avatars.TryGetValue(route.ActorId, out avatar))
+		{
+			avatar = new AvatarData { ID = route.ActorId, IsNew = true };
+			AvatarCharacter character = MakeCharacter<AvatarCharacter>("Avatar " + avatar.ID);
+			character.avatarData = avatar;
+			character.identity.instanceID = new InstanceID(IdentifierType.Avatar, avatar.ID);
+			avatar.Character = character;
+			avatars[avatar.ID] = avatar;
+			NetworkHelper.SendAvatarPreview(avatar.ID);
+		}
+		avatar.Character.ResetMove();
+		avatar.Character.SetPosition(new Vector2(route.CurPos.X, route.CurPos.Y));
+		avatar.Character.SetAngle(route.CurAngle);
+		avatar.Character.targetAngle = route.CurAngle;
+		avatar.Character.ForceUpdatePhysics();
+	}
+
+	/// <summary>
+	/// A visitor's profile came: its name, level and fame, and its looks on its character.
+	/// </summary>
+	public void ApplyPreview(long avatarID, AvatarPreview preview)
+	{
+		AvatarData avatar;
+		if (preview == null || !avatars.TryGetValue(avatarID, out avatar) || avatar == GetMyAvatar())
+			return;
+		avatar.Nickname = preview.Nickname;
+		avatar.Level = preview.LevelPoint;
+		avatar.FameRef = preview.FameRef;
+		avatar.HomeTownID = preview.TownId;
+		avatar.Appearence.CopyFrom(preview.Gender, preview.Outfit);
+		Dress(avatar.Character, avatar);
+	}
+
+	/// <summary>
+	/// A character in the outdoor town, with its shadow and foot dust. An emote dropped on it hits
+	/// it (DragDropEmotionSlot reads its Identity), and a tap on it: its trunk only, so what lies at
+	/// its feet or stands behind it is still touched.
+	/// </summary>
+	private static T MakeCharacter<T>(string name) where T : AvatarCharacter
+	{
+		T character = new GameObject(name).AddComponent<T>();
+		character.isOutdoor = true;
+		character.gameObject.layer = LayerDef.character;
+		BoxCollider box = character.gameObject.AddComponent<BoxCollider>();
+		box.center = new Vector3(0f, 1.2f, 0f);
+		box.size = new Vector3(0.3f, 0.5f, 0.3f);
+		GOHelper.GetComponent<CharacterShadow>(character.gameObject).InitShadow();
+		GOHelper.GetComponent<CharacterFootDust>(character.gameObject);
+		return character;
+	}
+
+	private static void Dress(AvatarCharacter character, AvatarData avatar)
+	{
+		character.InitBones("human", avatar.Appearence.Gender);
+		character.InitAnimation("human");
+		CharacterHelper.ApplyOutfit(avatar.Appearence, character);
 	}
 
 	/// <summary>

@@ -685,13 +685,15 @@ public static partial class Jobs
     }
 
     /// <summary>
-    /// 아바타 프로필을 캐시합니다. A profile widget waiting for it shows it.
+    /// 아바타 프로필을 캐시합니다. A profile widget waiting for it shows it; a visitor in the town takes
+    /// its name and looks.
     /// </summary>
     public static IEnumerator ApplyAvatarSocialInfo(long avatarId, AvatarPreview preview)
     {
         SocialData social = DataManager.Instance.GetAvatarSocialInfo(avatarId) ?? new SocialData();
         social.SetAvatarPreview(avatarId, preview, 0, 0, 0);
         DataManager.Instance.SetAvatarSocialInfo(avatarId, social);
+        AvatarManager.Instance.ApplyPreview(avatarId, preview);
         if (WidgetManager.Instance.IsWidgetActive("SocialInfo Widget"))
             WidgetManager.Instance.GetWidget<MySocialInfoWidget>("SocialInfo Widget").FetchData(avatarId);
         yield break;

@@ -4,7 +4,8 @@ using QuavaRix;
 
 /// <summary>
 /// Turns what the servers send unasked into jobs: Initialize registers a handler per notification
-/// type (and for ErrorAck) with NetworkManager, each pushing the job that applies it. The OnX
+/// type (and for ErrorAck, and the other players' routes) with NetworkManager, each pushing the
+/// job that applies it. The OnX
 /// methods take the failed replies of the auth flow, whose session the auth context has already
 /// released, and show the failure; closing the message goes back to the front end menu.
 /// </summary>
@@ -17,6 +18,7 @@ public static class PayloadJobDispatcher
 		Register<FactoryChangeNoti>(noti => JobHelper.PushIf(noti.FactoryChangeList, Jobs.ApplyFactoryChange(noti.FactoryChangeList)));
 		Register<RealTimeNoticeChangeNoti>(noti => JobHelper.PushIf(noti.RealTimeNoticeChangeList, Jobs.ApplyRealTimeNoticeChanges(noti.RealTimeNoticeChangeList)));
 		Register<RoadShopChangeNoti>(noti => JobHelper.PushIf(noti.RoadShopChangeList, Jobs.ApplyMyRoadShopChange(noti.RoadShopChangeList)));
+		Register<PositionSpawnRoute>(route => JobHelper.Push(() => ManagerBase<AvatarManager>.Instance.SpawnAvatar(route)));
 		Register<ErrorAck>(ack => JobHelper.Push(Jobs.WarningMessage(typeof(ErrorAck).Name, ack)));
 	}
 

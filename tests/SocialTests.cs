@@ -12,7 +12,7 @@ public class SocialTests
     const string OpenMailBox = "frames 300\nclick UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/4-MailBox\nframes 60\n";
 
     // The output of the show after the command.
-    static string After(string output, string command)
+    internal static string After(string output, string command)
     {
         string rest = output.Substring(output.IndexOf("> " + command));
         int next = rest.IndexOf("\n> show", 1);
@@ -317,7 +317,7 @@ public class SocialTests
         PlayerSession game = await PlayerSession.Play(
             "frames 300\nclick " + Hud + "RSafe/H/Chatting\nframes 60\nclick UI Root/Chat Widget/Child/Tabs/1\nframes 30\nshow\nquit\n");
 
-        // Only the player is in town: its own row says Me, with its level.
+        // The player's own row says Me, with its level (the visitor follows: VisitorTests).
         Assert.Matches("Visitors\n +Visitors\n +Visitor\n +ScrollView\n +Grid\n +Slot 0\n +FriendView\n( +.*\n)*? +Level \"10\"\n +Me\n", After(game.Output, "click UI Root/Chat Widget/Child/Tabs/1"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }

@@ -4,7 +4,8 @@
 // differs from the client's own), reads user messages sent to the server (int32 message id,
 // int32 serial, Thrift binary body, as ProudNetClient frames them) and sends back the reply that
 // Replies.Answer makes, under the request's serial. Messages to P2P groups and RMI calls (the
-// routes of other players' moves) are logged and dropped: there are no other players.
+// routes of other players' moves) are logged and dropped: there are no other players, but the
+// visitors that Replies.AnswerRoute names answer a spawn with their own (RMI calls to the client).
 using System;
 using System.Buffers.Binary;
 using System.IO;
@@ -106,6 +107,11 @@ public class ProudServer
                         else
                         {
                             Program.Log(name, "host " + hostID + ": " + (frame[0] == FrameRmi ? "RMI" : "message") + " of " + payload.Length + " bytes to " + string.Join(",", targets) + " dropped (no other players) " + Replies.DescribeRoute(payload));
+                            foreach (byte[] call in Replies.AnswerRoute(targets, payload))
+                            {
+                                Send(stream, FrameRmi, call);
+                                Program.Log(name, "host " + hostID + ": RMI from host " + BinaryPrimitives.ReadInt32LittleEndian(call) + " " + Replies.DescribeRoute(call.AsSpan(4).ToArray()));
+                            }
                         }
                         break;
                     case FrameBye:

@@ -102,22 +102,8 @@ public static partial class Replies
     /// </summary>
     public static string DescribeRoute(byte[] payload)
     {
-        if (payload.Length < 6)
-        {
-            return null;
-        }
-        ushort rmiId = BitConverter.ToUInt16(payload, 0);
-        foreach (System.Reflection.FieldInfo call in typeof(RmiPro.Common).GetFields())
-        {
-            Type routeType = typeof(RouteBase).Assembly.GetType("QuavaRix." + call.Name + "Route");
-            if (routeType != null && Convert.ToUInt16(call.GetValue(null)) == rmiId)
-            {
-                RouteBase route = (RouteBase)Activator.CreateInstance(routeType);
-                ((Thrift.Protocol.TBase)route).Read(new Thrift.Protocol.TBinaryProtocol(new Thrift.Transport.TStreamTransport(new MemoryStream(payload, 6, payload.Length - 6), null)));
-                return routeType.Name + "(" + Text(route) + ")";
-            }
-        }
-        return null;
+        RouteBase route = ReadRoute(payload);
+        return route == null ? null : route.GetType().Name + "(" + Text(route) + ")";
     }
 
     private static object AnswerSocial(ReqBase req)

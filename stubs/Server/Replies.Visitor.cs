@@ -1,0 +1,117 @@
+// Stand-in replies of the visitor part: another player (Ann, avatar and town 1600 of
+// town.social.json) stands in the player's town. The other players of the town's P2P group
+// (town.visitor.json "Visitors": each one's PositionSpawnRoute under its host id) announce
+// themselves to the player when its own spawn reaches the group of its home town, as a member's
+// client does for a newcomer (Jobs.SyncP2PJoin); the calls go back over the same RMI framing that
+// the client's routes use.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using QuavaRix;
+
+public static partial class Replies
+{
+    private static Dictionary<int, PositionSpawnRoute> visitors;
+
+    private static void LoadVisitors()
+    {
+        if (visitors != null)
+        {
+            return;
+        }
+        visitors = new Dictionary<int, PositionSpawnRoute>();
+        string file = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataPath)), Path.GetFileNameWithoutExtension(dataPath) + ".visitor.json");
+        if (File.Exists(file))
+        {
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), JsonOptions))
+            {
+                Records(doc.RootElement, "Visitors", visitors, int.Parse);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The calls that the other players in the group send back to a route the player sent to
+    /// those targets, each as the body of an RMI frame (the sender's host id, then the call):
+    /// the visitors' spawns, when the player's own spawn went to its home town's group.
+    /// </summary>
+    public static List<byte[]> AnswerRoute(int[] targets, byte[] payload)
+    {
+        List<byte[]> calls = new List<byte[]>();
+        lock (sync)
+        {
+            PositionSpawnRoute spawn = ReadRoute(payload) as PositionSpawnRoute;
+            if (spawn == null || !spawn.Broadcast || town.GroupId == 0 || Array.IndexOf(targets, (int)town.GroupId) < 0)
+            {
+                return calls;
+            }
+            LoadVisitors();
+            foreach (KeyValuePair<int, PositionSpawnRoute> visitor in visitors)
+            {
+                calls.Add(RouteCall(visitor.Key, visitor.Value));
+            }
+        }
+        return calls;
+    }
+
+    /// <summary>
+    /// The route in a call (RmiPro's RMI id, whose name is the route's, then the route's bytes),
+    /// or null when the call is no route.
+    /// </summary>
+    private static RouteBase ReadRoute(byte[] payload)
+    {
+        if (payload.Length < 6)
+        {
+            return null;
+        }
+        Type routeType = RouteType(BitConverter.ToUInt16(payload, 0));
+        if (routeType == null)
+        {
+            return null;
+        }
+        RouteBase route = (RouteBase)Activator.CreateInstance(routeType);
+        ((Thrift.Protocol.TBase)route).Read(new Thrift.Protocol.TBinaryProtocol(new Thrift.Transport.TStreamTransport(new MemoryStream(payload, 6, payload.Length - 6), null)));
+        return route;
+    }
+
+    /// <summary>A route sent by that host: its id, the RMI id of its type, and its bytes.</summary>
+    private static byte[] RouteCall(int hostID, RouteBase route)
+    {
+        MemoryStream body = new MemoryStream();
+        ProtocolSerializerFactory.Create().Serialize(body, route);
+        ushort rmiId = 0;
+        foreach (System.Reflection.FieldInfo call in typeof(RmiPro.Common).GetFields())
+        {
+            if (call.Name + "Route" == route.GetType().Name)
+            {
+                rmiId = Convert.ToUInt16(call.GetValue(null));
+            }
+        }
+        MemoryStream frame = new MemoryStream();
+        BinaryWriter w = new BinaryWriter(frame);
+        w.Write(hostID);
+        w.Write(rmiId);
+        w.Write((int)body.Length);
+        w.Write(body.ToArray());
+        return frame.ToArray();
+    }
+
+    private static Type RouteType(ushort rmiId)
+    {
+        foreach (System.Reflection.FieldInfo call in typeof(RmiPro.Common).GetFields())
+        {
+            Type routeType = typeof(RouteBase).Assembly.GetType("QuavaRix." + call.Name + "Route");
+            if (routeType != null && Convert.ToUInt16(call.GetValue(null)) == rmiId)
+            {
+                return routeType;
+            }
+        }
+        return null;
+    }
+
+    private static object AnswerVisitor(ReqBase req)
+    {
+        return null;
+    }
+}
