@@ -154,7 +154,8 @@ public class AvatarManager : ManagerBase<AvatarManager>
 	}
 
 	/// <summary>
-	/// A visitor's profile came: its name, level and fame, and its looks on its character.
+	/// A visitor's profile came: its name, level and fame, and its looks on its character, with
+	/// its marker over it (a friend's shows its name, another's points to it from the edge).
 	/// </summary>
 	public void ApplyPreview(long avatarID, AvatarPreview preview)
 	{
@@ -167,6 +168,11 @@ public class AvatarManager : ManagerBase<AvatarManager>
 		avatar.HomeTownID = preview.TownId;
 		avatar.Appearence.CopyFrom(preview.Gender, preview.Outfit);
 		Dress(avatar.Character, avatar);
+		CharacterWidgetHolder holder = GOHelper.GetComponent<CharacterWidgetHolder>(avatar.Character.gameObject);
+		if ((preview.Relation & AvatarRelation.Friend) != 0)
+			holder.Show("Friend Locator Widget", false, avatarID);
+		else
+			holder.Show("Avatar Locator Widget");
 	}
 
 	/// <summary>

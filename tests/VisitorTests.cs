@@ -21,4 +21,35 @@ public class VisitorTests
         Assert.Contains("RMI from host 14501 PositionSpawnRoute(ActorId=1600", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task MarkersOverTheVisitorsFollowThemAndATapBringsTheCameraBack()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nshow\n" +
+            "drag World/Ground/DeliveryPot World/Ground/Dock\nframes 30\nshow\n" +
+            "click UI Root/Friend Locator Widget\nframes 100\nshow\nquit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Ann, a friend, on screen: her name with the fame icon.
+        Assert.Contains("  Friend Locator Widget\n    Child\n      Friend\n        FameIcon\n        Name \"Ann\"\n", shows[1]);
+        // The camera dragged away: her initial pinned to the edge, and Cid's arrow.
+        Assert.Contains("  Friend Locator Widget\n    Child\n      Friend\n        BG\n        Abbr \"A.\"\n", shows[2]);
+        Assert.Contains("  Avatar Locator Widget\n    Child\n      BG\n      Icon\n      Abbr \"C.\"\n", shows[2]);
+        // Her marker touched: the camera is on her again.
+        Assert.Contains("  Friend Locator Widget\n    Child\n      Friend\n        FameIcon\n        Name \"Ann\"\n", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AnEmoteGoesToTheNearestFriend()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\nclick UI Root/Friend Widget/Child/Close\nframes 30\n" +
+            "click " + Hud + "RSafe/H/Emotion\nframes 30\ndrag UI Root/Emotion Widget/Child/Grid/2 Player\nframes 150\nquit\n");
+
+        // Ann, on the friend list once it is read, stands within three cells: the emote is hers.
+        Assert.Contains("EmotionRoute(ActorId=1001 EmotionRef=2 Angle=0 ActeeID=1600 ActeePos(X=1.5 Y=1))", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
