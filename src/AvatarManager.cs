@@ -129,9 +129,9 @@ public class AvatarManager : ManagerBase<AvatarManager>
 
 	/// <summary>
 	/// Another player's avatar came into the place (its PositionSpawnRoute): it is filed under its
-	/// ID, new in the visitor list, with a character of its own where the route says; its profile
-	/// is asked for (AvatarPreviewReq), which names and dresses it (ApplyPreview). An avatar
-	/// already here only moves there.
+	/// ID, new in the visitor list, with a character of its own where the route says (a chat may be
+	/// proposed to it: AvatarActionChat); its profile is asked for (AvatarPreviewReq), which names
+	/// and dresses it (ApplyPreview). An avatar already here only moves there.
 	/// </summary>
 	public void SpawnAvatar(PositionSpawnRoute route)
 	{
@@ -142,6 +142,7 @@ public class AvatarManager : ManagerBase<AvatarManager>
 			AvatarCharacter character = MakeCharacter<AvatarCharacter>("Avatar " + avatar.ID);
 			character.avatarData = avatar;
 			character.identity.instanceID = new InstanceID(IdentifierType.Avatar, avatar.ID);
+			GOHelper.GetComponent<AvatarActionChat>(character.gameObject);
 			avatar.Character = character;
 			avatars[avatar.ID] = avatar;
 			NetworkHelper.SendAvatarPreview(avatar.ID);

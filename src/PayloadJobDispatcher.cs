@@ -16,6 +16,7 @@ public static class PayloadJobDispatcher
 		Register<AquariumChangeNoti>(noti => JobHelper.PushIf(noti.AquariumChangeList, Jobs.ApplyAquariumChange(noti.AquariumChangeList)));
 		Register<DwellerActionChangeNoti>(noti => JobHelper.PushIf(noti.DwellerActionChangeList, Jobs.ApplyDwellerActionChanges(noti.DwellerActionChangeList)));
 		Register<FactoryChangeNoti>(noti => JobHelper.PushIf(noti.FactoryChangeList, Jobs.ApplyFactoryChange(noti.FactoryChangeList)));
+		Register<OneToOneChatChangeNoti>(noti => JobHelper.PushIf(noti.OneToOneChatChangeList, Jobs.ApplyOneToOneChatChanges(noti.OneToOneChatChangeList)));
 		Register<RealTimeNoticeChangeNoti>(noti => JobHelper.PushIf(noti.RealTimeNoticeChangeList, Jobs.ApplyRealTimeNoticeChanges(noti.RealTimeNoticeChangeList)));
 		Register<RoadShopChangeNoti>(noti => JobHelper.PushIf(noti.RoadShopChangeList, Jobs.ApplyMyRoadShopChange(noti.RoadShopChangeList)));
 		Register<PositionSpawnRoute>(route => JobHelper.Push(() => ManagerBase<AvatarManager>.Instance.SpawnAvatar(route)));

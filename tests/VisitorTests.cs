@@ -52,4 +52,32 @@ public class VisitorTests
         Assert.Contains("EmotionRoute(ActorId=1001 EmotionRef=2 Angle=0 ActeeID=1600 ActeePos(X=1.5 Y=1))", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AOneToOneChatIsProposedToTheVisitorWhoAcceptsThenTalkedAndClosed()
+    {
+        const string Frame = "UI Root/Chat Widget/Child/Visitors/Visitors/Visitor/ScrollView/Grid/Slot 1/FriendView/Icon/BG/Frame";
+        const string Input = "UI Root/OneToOneChat Widget/Child/Inner/Input";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\nclick UI Root/Friend Widget/Child/Close\nframes 30\n" +
+            "click " + Hud + "RSafe/H/Chatting\nframes 30\nclick UI Root/Chat Widget/Child/Tabs/1\nframes 30\n" +
+            "click " + Frame + "\nframes 30\nshow\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AvatarChat\nframes 30\nshow\n" +
+            "frames 900\nshow\n" +
+            "type " + Input + "\ntype " + Input + " Hi Ann\ntype " + Input + " See you\nframes 60\nshow\n" +
+            "click UI Root/OneToOneChat Widget/Child/Close\nframes 60\nshow\nquit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Ann, a friend in town, touched in the visitors list: her action.
+        Assert.Contains("Buttons\n        AvatarChat [button]\n", shows[1]);
+        // Proposed: the wait with its minute; then she accepts.
+        Assert.Matches("OneToOneWait Widget\n +Child\n +Info \"Waiting for an answer...\"\n +Timer\n +Text \"[0-9]+s\"\n", shows[2]);
+        Assert.Contains("OneToOneChat Widget\n    Child\n      Inner\n        Desc \"A one-to-one chat has begun.\"\n", shows[3]);
+        // An empty line is not sent; two lines are.
+        Assert.Matches("Table\n +000\n +Me\n( +.*\n)*? +Text \"Hi Ann\"\n +001\n +Me\n( +.*\n)*? +Text \"See you\"\n", shows[4]);
+        Assert.Equal(2, game.ServerLog.Split("OneToOneChatSendReq").Length - 1);
+        Assert.Contains("OneToOneChatCloseReq", game.ServerLog);
+        Assert.Contains("UIState Normal", shows[5]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -6,13 +6,16 @@
 // Replies.Answer makes, under the request's serial. Messages to P2P groups and RMI calls (the
 // routes of other players' moves) are logged and dropped: there are no other players, but the
 // visitors that Replies.AnswerRoute names answer a spawn with their own (RMI calls to the client).
+// The notifications that a reply leaves (Replies.TakePushes) follow it after their delays.
 using System;
 using System.Buffers.Binary;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Nettention.Proud;
 using QuavaRix;
 
@@ -161,11 +164,21 @@ public class ProudServer
             Program.Log(name, line + " -> no reply");
             return;
         }
+        Program.Log(name, line + " -> " + Reply(stream, ack, serial));
+        foreach (KeyValuePair<TimeSpan, object> push in Replies.TakePushes())
+        {
+            Task.Delay(push.Key).ContinueWith(_ => Program.Log(name, "host " + hostID + " <- " + Reply(stream, push.Value, 0)));
+        }
+    }
+
+    /// <summary>Sends a reply under the request's serial (0: a notification); says what it sent.</summary>
+    private static string Reply(NetworkStream stream, object message, int serial)
+    {
         MemoryStream body = new MemoryStream();
-        ProtocolSerializerFactory.Create().Serialize(body, ack);
-        byte[] header = Int(new[] { (int)HostID.HostID_Server, MessageHash.ToId(ack.GetType()), serial });
+        ProtocolSerializerFactory.Create().Serialize(body, message);
+        byte[] header = Int(new[] { (int)HostID.HostID_Server, MessageHash.ToId(message.GetType()), serial });
         Send(stream, FrameUserMessage, Concat(header, body.ToArray()));
-        Program.Log(name, line + " -> " + Replies.Describe(ack) + " (" + body.Length + " bytes)");
+        return Replies.Describe(message) + " (" + body.Length + " bytes)";
     }
 
     private static void Send(NetworkStream stream, byte kind, byte[] body)

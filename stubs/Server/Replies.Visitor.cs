@@ -3,7 +3,8 @@
 // (town.visitor.json "Visitors": each one's PositionSpawnRoute under its host id) announce
 // themselves to the player when its own spawn reaches the group of its home town, as a member's
 // client does for a newcomer (Jobs.SyncP2PJoin); the calls go back over the same RMI framing that
-// the client's routes use.
+// the client's routes use. A visitor accepts a one-to-one chat proposed to it (a notification a
+// little later).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -110,8 +111,37 @@ public static partial class Replies
         return null;
     }
 
+    // What the server sends unasked after a reply: each notification after its delay.
+    private static readonly List<KeyValuePair<TimeSpan, object>> pushes = new List<KeyValuePair<TimeSpan, object>>();
+
+    /// <summary>The notifications that the last replies left to send, each after its delay.</summary>
+    public static List<KeyValuePair<TimeSpan, object>> TakePushes()
+    {
+        lock (sync)
+        {
+            List<KeyValuePair<TimeSpan, object>> taken = new List<KeyValuePair<TimeSpan, object>>(pushes);
+            pushes.Clear();
+            return taken;
+        }
+    }
+
     private static object AnswerVisitor(ReqBase req)
     {
+        switch (req)
+        {
+            case OneToOneChatProposeReq propose:
+            {
+                // The proposal waits a minute; the one asked (a visitor of the data) accepts it
+                // three seconds on.
+                LoadVisitors();
+                if (new List<PositionSpawnRoute>(visitors.Values).Exists(v => v.ActorId == propose.TargetAvatarId))
+                {
+                    OneToOneChatChangeProposeReply reply = new OneToOneChatChangeProposeReply { ReplierId = propose.TargetAvatarId, Type = OneToOneChatReplyType.Accept };
+                    pushes.Add(new KeyValuePair<TimeSpan, object>(TimeSpan.FromSeconds(3), new OneToOneChatChangeNoti { OneToOneChatChangeList = new List<OneToOneChatChangeBase> { new OneToOneChatChangeBase { OneToOneChatChangeProposeReply = reply } } }));
+                }
+                return new OneToOneChatProposeAck { Result = OneToOneChatResult.OK, ProposeExpireAt = DateTime.Now.AddMinutes(1) };
+            }
+        }
         return null;
     }
 }
