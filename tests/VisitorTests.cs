@@ -80,4 +80,28 @@ public class VisitorTests
         Assert.Contains("UIState Normal", shows[5]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ATradeOfferedToTheVisitorTakesARoadShopSlot()
+    {
+        const string Trade = "UI Root/Trade Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RSafe/H/Chatting\nframes 30\nclick UI Root/Chat Widget/Child/Tabs/1\nframes 30\n" +
+            "click UI Root/Chat Widget/Child/Visitors/Visitors/Visitor/ScrollView/Grid/Slot 1/FriendView/Icon/BG/Frame\nframes 10\n" +
+            "click UI Root/Chat Widget/Child/Visitors/Tooltip/Trade\nframes 60\nshow\n" +
+            "click " + Trade + "Scroll/Grid/0\nclick " + Trade + "Plus\nclick " + Trade + "Want\nclick " + Trade + "Scroll/Grid/1\nclick " + Trade + "Plus\nclick " + Trade + "Plus\nshow\n" +
+            "click " + Trade + "Offer\nframes 60\n" +
+            "tap World/Ground/RoadShop\nclick UI Root/Target Action Widget/Child/Buttons/RoadShopSelect\nframes 60\nshow\nquit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // Ann, not known as a friend yet, gets the trade tooltip; nothing picked, no offer.
+        Assert.Contains("Trade Widget\n    Child\n      Visitor \"Ann\"\n", shows[1]);
+        Assert.Contains("Offer [button, disabled]", shows[1]);
+        // Two of the first good given, three of the second asked.
+        Assert.Matches("Give \\[button\\]\n +Icon\n +Count \"2\"\n +Want \\[button\\]\n +On\n +Icon\n +Count \"3\"\n", shows[2]);
+        Assert.Contains("RoadShopItemTradeSellAck Result=Ok", game.ServerLog);
+        // The offer stands in the road shop's first free slot, with her name.
+        Assert.Matches("Grid\n +1\n +Child\n +Frame \\[button\\]\n +SALE\n +Icon\n +Count \"2\"\n +Trade\n +Label \"Ann\"\n", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

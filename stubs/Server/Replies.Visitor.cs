@@ -4,7 +4,7 @@
 // themselves to the player when its own spawn reaches the group of its home town, as a member's
 // client does for a newcomer (Jobs.SyncP2PJoin); the calls go back over the same RMI framing that
 // the client's routes use. A visitor accepts a one-to-one chat proposed to it (a notification a
-// little later).
+// little later); a trade offered to a visitor takes a road shop slot.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -140,6 +140,23 @@ public static partial class Replies
                     pushes.Add(new KeyValuePair<TimeSpan, object>(TimeSpan.FromSeconds(3), new OneToOneChatChangeNoti { OneToOneChatChangeList = new List<OneToOneChatChangeBase> { new OneToOneChatChangeBase { OneToOneChatChangeProposeReply = reply } } }));
                 }
                 return new OneToOneChatProposeAck { Result = OneToOneChatResult.OK, ProposeExpireAt = DateTime.Now.AddMinutes(1) };
+            }
+            case RoadShopItemTradeSellReq trade:
+            {
+                // The goods given leave the silo or barn for the road shop's slot, an offer to the
+                // visitor for the goods asked.
+                FriendPaperItem trader = FindAvatar(trade.TraderId);
+                RoadShopItem offer = new RoadShopItem { SlotNo = trade.SlotNo, StuffRef = trade.StuffItemRef, Count = trade.Count, TraderId = trade.TraderId, TradeItemRef = trade.TradeItemRef, TradeItemCount = trade.TradeItemCount, Nickname = trader != null ? trader.Nickname : string.Empty };
+                town.RoadShop.RoadShopItemList = town.RoadShop.RoadShopItemList ?? new List<RoadShopItem>();
+                town.RoadShop.RoadShopItemList.Add(offer);
+                bool barn = tables.Stuff[trade.StuffItemRef].Type == QuavaRix.Blueprint.StuffType.Barn;
+                return new RoadShopItemTradeSellAck
+                {
+                    Result = RoadShopResult.Ok,
+                    SiloChangeList = barn ? null : new List<SiloChangeBase> { Silo(trade.StuffItemRef, -trade.Count) },
+                    BarnChangeList = barn ? new List<BarnChangeBase> { Barn(trade.StuffItemRef, -trade.Count) } : null,
+                    RoadShopChangeList = new List<RoadShopChangeBase> { new RoadShopChangeBase { RoadShopChangeItemAdd = new RoadShopChangeItemAdd { NewItem = offer } } },
+                };
             }
         }
         return null;
