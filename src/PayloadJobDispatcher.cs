@@ -4,7 +4,8 @@ using QuavaRix;
 
 /// <summary>
 /// Turns what the servers send unasked into jobs: Initialize registers a handler per notification
-/// type (and for ErrorAck) with NetworkManager, each pushing the job that applies it. The OnX
+/// type (and for ErrorAck, and the other players' routes) with NetworkManager, each pushing the
+/// job that applies it. The OnX
 /// methods take the failed replies of the auth flow, whose session the auth context has already
 /// released, and show the failure; closing the message goes back to the front end menu.
 /// </summary>
@@ -15,8 +16,10 @@ public static class PayloadJobDispatcher
 		Register<AquariumChangeNoti>(noti => JobHelper.PushIf(noti.AquariumChangeList, Jobs.ApplyAquariumChange(noti.AquariumChangeList)));
 		Register<DwellerActionChangeNoti>(noti => JobHelper.PushIf(noti.DwellerActionChangeList, Jobs.ApplyDwellerActionChanges(noti.DwellerActionChangeList)));
 		Register<FactoryChangeNoti>(noti => JobHelper.PushIf(noti.FactoryChangeList, Jobs.ApplyFactoryChange(noti.FactoryChangeList)));
+		Register<OneToOneChatChangeNoti>(noti => JobHelper.PushIf(noti.OneToOneChatChangeList, Jobs.ApplyOneToOneChatChanges(noti.OneToOneChatChangeList)));
 		Register<RealTimeNoticeChangeNoti>(noti => JobHelper.PushIf(noti.RealTimeNoticeChangeList, Jobs.ApplyRealTimeNoticeChanges(noti.RealTimeNoticeChangeList)));
 		Register<RoadShopChangeNoti>(noti => JobHelper.PushIf(noti.RoadShopChangeList, Jobs.ApplyMyRoadShopChange(noti.RoadShopChangeList)));
+		Register<PositionSpawnRoute>(route => JobHelper.Push(() => ManagerBase<AvatarManager>.Instance.SpawnAvatar(route)));
 		Register<ErrorAck>(ack => JobHelper.Push(Jobs.WarningMessage(typeof(ErrorAck).Name, ack)));
 	}
 
