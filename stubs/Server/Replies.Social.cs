@@ -198,14 +198,6 @@ public static partial class Replies
                 letterDetails[letter.LetterNo] = new LetterDetail { Text = add.Text, SenderNickname = avatar.Nickname };
                 return new LetterAddAck { Result = LetterResult.Ok, LetterPaperInfo = paper, LetterChangeList = new List<LetterChangeBase> { new LetterChangeBase { LetterChangeAdd = new LetterChangeAdd { NewLetter = letter } } } };
             }
-            case LetterPaperAddNowReq paperNow:
-            {
-                // A paper at once for the crystals the client counted; the next one waits the cool time again.
-                LetterPaperInfo paper = avatar.LetterPaperInfo;
-                paper.LetterPaperCount++;
-                paper.LetterPaperLastUpdateAt = DateTime.Now;
-                return new LetterPaperAddNowAck { Result = LetterResult.Ok, LetterPaperInfo = paper, MoneyChangeList = Money(0, -paperNow.CostCrystal, 0) };
-            }
             case LetterReadReq read:
             {
                 LoadSocial();
