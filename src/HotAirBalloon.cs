@@ -3,9 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// The balloon beside the order board that carries supplied orders away: it rises out of sight
-/// and comes back down once the order is delivered.
+/// and comes back down once the order is delivered. A tap on it collects the delivered order's
+/// reward, as the board's Collect does.
 /// </summary>
-public class HotAirBalloon : MonoBehaviour
+public class HotAirBalloon : TouchableFX
 {
 	const float FlyHeight = 30f;
 	const float FlySeconds = 3f;
@@ -35,6 +36,15 @@ public class HotAirBalloon : MonoBehaviour
 			away = false;
 			StopAllCoroutines();
 			StartCoroutine(Fly(groundPos));
+		}
+	}
+
+	public override void OnClick()
+	{
+		BoardOrderItemData order = ManagerBase<DataManager>.Instance.GetMyAvatar().GetDeliveredOrder();
+		if (order != null)
+		{
+			NetworkHelper.SendBoardOrderRewardCollect(order, transform.position);
 		}
 	}
 

@@ -89,6 +89,14 @@ public class InputManager : ManagerBase<InputManager>, IUpdatable
 		this.touchLayerMask = touchLayerMask;
 	}
 
+	/// <summary>
+	/// The object that alone can be touched now, or null.
+	/// </summary>
+	public GameObject GetTouchTarget()
+	{
+		return this.touchTarget;
+	}
+
 	public TouchDevice GetCurrentDeveice()
 	{
 		return this.device;

@@ -291,14 +291,17 @@ public class UIManager : ManagerBase<UIManager>, IUpdatable, InputListener, Even
 	}
 
 	/// <summary>
-	/// A touchable marker on the ground where the player is to cast the fishing line.
+	/// A touchable marker on the ground where the player is to cast the fishing line, its look the
+	/// child "FishingSpot".
 	/// </summary>
 	public GameObject SetFishingTarget(Vector3 position)
 	{
 		if (this.fishingTarget == null)
 		{
 			this.fishingTarget = new GameObject("Fishing Target");
-			this.fishingTarget.AddComponent<BoxCollider>();
+			// The marker stands on the ground.
+			this.fishingTarget.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+			new GameObject("FishingSpot").transform.SetParent(this.fishingTarget.transform, false);
 		}
 		this.fishingTarget.transform.position = position;
 		this.fishingTarget.SetActive(true);

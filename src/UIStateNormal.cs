@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The plain town mode (the tutorial's mode while a tutorial plays): the HUD shows, a tap on a
-/// world object selects it, a tap on nothing deselects, and a drag moves the camera.
+/// world object selects it (a touch effect takes its own tap), a tap on nothing deselects, and a
+/// drag moves the camera.
 /// </summary>
 public class UIStateNormal : UIStateBase
 {
@@ -84,7 +85,13 @@ public class UIStateNormal : UIStateBase
 
 	public override InputResult OnTouchEnd(Ray ray, Vector3 screenPos)
 	{
-		if (this.touchedObject != null)
+		// A touch effect (TouchableFX) handles its own tap.
+		TouchableFX fx = this.touchedObject != null ? this.touchedObject.GetComponentInParent<TouchableFX>() : null;
+		if (fx != null)
+		{
+			fx.OnClick();
+		}
+		else if (this.touchedObject != null)
 		{
 			ManagerBase<UIManager>.Instance.TryToUpdateSingleTargetSelection(this.touchedObject);
 		}

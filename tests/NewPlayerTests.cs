@@ -217,8 +217,145 @@ public class NewPlayerTests
         Assert.Contains("MarketReviewRewardCollectReq", game.ServerLog);
         Assert.DoesNotContain("Rating\n", Shown(game.Output, 3));
         Assert.Contains("tutorial 10311 Closed, next 10312", game.ServerLog);
-        // The town's cart stands built: the decoration lesson saves at once, the last.
-        Assert.Contains("tutorial 10312 Closed, next 0", game.ServerLog);
+        // The town's cart stands built: the decoration lesson saves at once.
+        Assert.Contains("tutorial 10312 Closed, next 10313", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheHouseLessonPlacesTheClosetAndTheOrderLessonDeliversAndCollects()
+    {
+        const string End = "click UI Root/Dialog Widget/Child/PageButtons/2_End\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 500\n" +
+            End +
+            "frames 100\n" +
+            // The house stands off the view: a drag brings it in.
+            "drag World/WildGroup/Farm_01#1 World/Ground/TrainStation\n" +
+            "tap World/WildGroup/House_01\n" +
+            "frames 10\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\n" +
+            "frames 300\n" +
+            End +
+            "frames 30\n" +
+            "click UI Root/Main HUD Widget/LB/H/HomeDeco\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Place Indoor Widget/Child/Scroll/Grid/80018\n" +
+            "frames 10\n" +
+            "drag Closet_01 HouseInterior_01/Spot\n" +
+            "frames 10\n" +
+            "click UI Root/MoveIndoor Widget/Buttons/00_Place\n" +
+            "frames 100\n" +
+            End +
+            "frames 100\n" +
+            End +
+            "frames 100\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/7-ClothBag\n" +
+            "frames 60\n" +
+            "show\n" +
+            End +
+            "frames 30\n" +
+            "click UI Root/Closet Cabinet Widget/Child/ClosePopUp\n" +
+            "frames 150\n" +
+            "tap Fishing Target\n" +
+            "frames 400\n" +
+            End +
+            "frames 400\n" +
+            "show\n" +
+            End +
+            "frames 100\n" +
+            "tap World/Ground/OrderBoard\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/OrderBoardSelect\n" +
+            "frames 60\n" +
+            "click UI Root/Board Order Widget/Child/Grid/1/Child/On/Deliver\n" +
+            "frames 200\n" +
+            End +
+            "frames 200\n" +
+            "show\n" +
+            "tap World/Ground/HotAirBalloon\n" +
+            "frames 200\n" +
+            "quit\n", LessonData(10313));
+        // In the house the hand points at the closet of the storage (80018), which is placed.
+        Assert.Matches("Finger Widget\n +Child\n +Finger\n(.*\n)*  Place Indoor Widget\n", Shown(game.Output, 1));
+        Assert.Contains("DecoItemAddReq", game.ServerLog);
+        Assert.Contains("NewDecoItem(ItemNo=1 ItemRef=80018", game.ServerLog);
+        // The closet opens on its head accessory tab, and Wiz tells of it.
+        Assert.Matches("Closet Cabinet Widget\n +Child\n +Tabs\n +0 \\[button\\]\n +Off\n +1 \\[button\\]\n +On\n", Shown(game.Output, 2));
+        Assert.Contains("Say3 \"[5F3214]Here are the clothes you keep.", Shown(game.Output, 2));
+        // The marker at the door leads out; the house lesson saves, the order lesson begins.
+        Assert.Contains("tutorial 10313 Closed, next 10314", game.ServerLog);
+        Assert.Contains("Say3 \"[5F3214]The order board has an order you can fill.", Shown(game.Output, 3));
+        // The wheat order (20101 x2) is delivered; the arrow points at the balloon, whose tap
+        // collects the pay, and the lesson saves.
+        Assert.Contains("SiloItemChangeCount(SiloItemRef=20101 DeltaItemCount=-2)", game.ServerLog);
+        Assert.Matches("HotAirBalloon \\[tap\\]\n +Model\n +ICON_3D_ArrowBackA01", Shown(game.Output, 4));
+        Assert.Contains("BoardOrderItemCollectReq", game.ServerLog);
+        Assert.Contains("tutorial 10314 Closed, next 10315", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheDockSiteAndPondLessonsTalkClearTheTreesAndLandAFish()
+    {
+        const string End = "click UI Root/Dialog Widget/Child/PageButtons/2_End\n";
+        string reel = "";
+        for (int i = 0; i < 7; i++)
+        {
+            reel += "drag UI Root/Pond Fishing Reel Widget UI Root/Pond Fishing Reel Widget/Child/Tension\n";
+        }
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" +
+            "show\n" +
+            End +
+            "frames 200\n" +
+            End +
+            "frames 300\n" +
+            End +
+            "frames 600\n" +
+            "show\n" +
+            End +
+            "frames 300\n" +
+            "show\n" +
+            "frames 400\n" +
+            "show\n" +
+            End +
+            "frames 600\n" +
+            "show\n" +
+            End +
+            "frames 100\n" +
+            "tap World/Ground/Pond\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/PondSelect\n" +
+            "frames 10\n" +
+            End +
+            reel +
+            "frames 200\n" +
+            "show\n" +
+            End +
+            "frames 100\n" +
+            End +
+            "frames 300\n" +
+            "quit\n", LessonData(10315));
+        // Wiz comes to tell of the mended dock, and the lesson saves after his three talks.
+        Assert.Contains("Say3 \"[5F3214]Come here, I have news!", Shown(game.Output, 1));
+        Assert.Contains("tutorial 10315 Closed, next 10316", game.ServerLog);
+        // No theme ticket (11010, the record's) and no theme items: the theme shop lesson saves
+        // at once.
+        Assert.Contains("tutorial 10316 Closed, next 10317", game.ServerLog);
+        // Wiz tells of the uptown; four workers dig at its trees in the dust, and the trees go.
+        Assert.Contains("Say3 \"[5F3214]The trees past the crossing go today.", Shown(game.Output, 2));
+        Assert.Contains("\n    FX_UnderConstruct_Soil_8b8_Doing\n", Shown(game.Output, 3));
+        Assert.Equal(4, Shown(game.Output, 3).Split("\n    lemur01\n").Length - 1);
+        Assert.Contains("\n    UptownTrees\n", Shown(game.Output, 3));
+        Assert.Contains("Say3 \"[5F3214]The uptown is open.", Shown(game.Output, 4));
+        Assert.DoesNotContain("UptownTrees", Shown(game.Output, 4));
+        Assert.Contains("tutorial 10317 Closed, next 10318", game.ServerLog);
+        // At the pond (the contest runs) Pierre has the player reel in a fish, which he praises;
+        // the last lesson saves.
+        Assert.Contains("Say3 \"[5F3214]The pond contest is on!", Shown(game.Output, 5));
+        Assert.Contains("PondFishingPlayEndReq", game.ServerLog);
+        Assert.Contains("Say3 \"[5F3214]A catch! It counts for the contest.", Shown(game.Output, 6));
+        Assert.Contains("tutorial 10318 Closed, next 0", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -294,13 +431,19 @@ public class NewPlayerTests
             "frames 100\n" +
             "show\n" +
             "click UI Root/Question Widget/Child/Buttons/Yes\n" +
+            "frames 1\n" +
+            "show\n" +
             "frames 300\n" +
             "show\n" +
-            "quit\n", "--assets \"" + Path.Combine(root, "stubs", "Server", "Assets") + "\"", "--asset-bundles WWW");
+            "quit\n", "--assets \"" + Path.Combine(root, "stubs", "Server", "Assets") + "\"", "--asset-bundles WWW --step 1");
         Assert.Contains("Text \"New data to download: 3.2MB. Download now?\"", Shown(game.Output, 1));
+        // A frame after Yes (one frame between commands) the download screen counts the bundles
+        // fetched so far.
+        Assert.Contains("scene Download", Shown(game.Output, 2));
+        Assert.Matches("Total \"Checking [1-4]/5\"", Shown(game.Output, 2));
         Assert.Contains("GET /Assets/AB/fielddeco.unity3d -> 200", game.ServerLog);
         Assert.Contains("All asset bundles are ready", game.Log);
-        string town = Shown(game.Output, 2);
+        string town = Shown(game.Output, 3);
         Assert.Contains("scene Town", town);
         // The town's objects come from the downloaded bundles.
         Assert.Contains("\n    House_01\n", town);

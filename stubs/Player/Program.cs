@@ -314,7 +314,8 @@ public static class Program
     }
 
     // Null when a tap at the world object's screen point hits it: its collider is on, it is on the
-    // screen, and it is the nearest collider on the camera's ray there. Else why not.
+    // screen, and it is the nearest collider on the camera's ray there (of the game's touch target,
+    // while one is set: the game's input passes over the others). Else why not.
     static string TapPoint(GameObject go, out Vector3 point)
     {
         point = Vector3.zero;
@@ -330,8 +331,13 @@ public static class Program
         }
         Ray ray = Camera.main.ScreenPointToRay(point);
         RaycastHit nearest = default(RaycastHit);
+        GameObject target = ManagerBase<InputManager>.Instance.GetTouchTarget();
         foreach (RaycastHit hit in Physics.RaycastAll(ray.origin, ray.direction, float.PositiveInfinity, ~0))
         {
+            if (target != null && !hit.collider.transform.IsChildOf(target.transform))
+            {
+                continue;
+            }
             if (nearest.collider == null || hit.distance < nearest.distance)
             {
                 nearest = hit;

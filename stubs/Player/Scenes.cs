@@ -203,6 +203,11 @@ public static class Scenes
         ws.TownCamera = Obj("Town Camera", world, typeof(Camera), typeof(PlayerCamera)).GetComponent<Camera>();
         ws.Ground = BuildGround(world);
         ws.GroundDeco = Obj("GroundDeco", world, typeof(GroundDeco));
+        // The trees that close the uptown (the railroad crossing lesson clears them) and the left
+        // town.
+        GroundDeco groundDeco = ws.GroundDeco.GetComponent<GroundDeco>();
+        groundDeco.uptownTrees = Place("UptownTrees", ws.GroundDeco, -26, -32);
+        groundDeco.leftTownTrees = Place("LeftTownTrees", ws.GroundDeco, -50, 0);
         ws.FXGroup = Obj("FXGroup", world);
         ws.WildGroup = Obj("WildGroup", world);
         ws.AnimalGroup = Obj("AnimalGroup", world);
@@ -275,8 +280,9 @@ public static class Scenes
         waterBox.size = new Vector3(6f, 1f, 4f);
         ground.pond.pondFishSpawnPoint = Place("FishSpawnPoint", ground.pond.gameObject, -8, 4).transform;
 
-        ground.hotAirBalloon = Place("HotAirBalloon", go, 9, 10, typeof(HotAirBalloon)).GetComponent<HotAirBalloon>();
-        Obj("Model", ground.hotAirBalloon.gameObject);
+        // A tap on the balloon collects a delivered order's reward: it stands within the board
+        // (whose taps are the board's) until it flies off with an order.
+        ground.hotAirBalloon = Touchable("HotAirBalloon", go, 6, 8, small * 0.75f, typeof(HotAirBalloon)).GetComponent<HotAirBalloon>();
         ground.orderBoard = Touchable("OrderBoard", go, 6, 8, small, typeof(OrderBoard)).GetComponent<OrderBoard>();
         ground.orderBoard.hotAirBalloon = ground.hotAirBalloon;
 
