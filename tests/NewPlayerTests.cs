@@ -296,9 +296,10 @@ public class NewPlayerTests
     }
 
     [Fact]
-    public async Task TheDockSiteAndPondLessonsTalkClearTheTreesAndLandAFish()
+    public async Task TheDockThemeShopSiteAndPondLessonsTradeClearTheTreesAndLandAFish()
     {
         const string End = "click UI Root/Dialog Widget/Child/PageButtons/2_End\n";
+        const string Store = "UI Root/Prop Store Widget/Child/";
         string reel = "";
         for (int i = 0; i < 7; i++)
         {
@@ -311,6 +312,28 @@ public class NewPlayerTests
             "frames 200\n" +
             End +
             "frames 300\n" +
+            End +
+            "frames 300\n" +
+            "show\n" +
+            End +
+            "frames 60\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
+            "frames 60\n" +
+            "click " + Store + "PickSetList/Grid/Slot 0/SelectPick/1\n" +
+            "frames 60\n" +
+            "click UI Root/Prop Theme Pick Widget/Child/BG\n" +
+            "frames 100\n" +
+            "click UI Root/Prop Theme Pick Widget/Child/BG\n" +
+            "frames 100\n" +
+            "show\n" +
+            End +
+            "frames 30\n" +
+            "click " + Store + "PickSetList/Grid/Slot 0/BG\n" +
+            "frames 60\n" +
+            "click " + Store + "L/ItemList/Grid/Item 0/Child/Exchange\n" +
+            "frames 100\n" +
+            "click " + Store + "ClosePanel/ClosePopUp\n" +
+            "frames 100\n" +
             End +
             "frames 600\n" +
             "show\n" +
@@ -339,22 +362,26 @@ public class NewPlayerTests
         // Wiz comes to tell of the mended dock, and the lesson saves after his three talks.
         Assert.Contains("Say3 \"[5F3214]Come here, I have news!", Shown(game.Output, 1));
         Assert.Contains("tutorial 10315 Closed, next 10316", game.ServerLog);
-        // No theme ticket (11010, the record's) and no theme items: the theme shop lesson saves
-        // at once.
+        // The theme ticket that the lesson's record names (11010) draws the lesson's thirty flower
+        // pots (58183), which are traded for the set's reward.
+        Assert.Contains("Say3 \"[5F3214]The theme shop has something for you.", Shown(game.Output, 2));
+        Assert.Contains("ThemeShopTutorialBuyReq -> ThemeShopTutorialBuyAck Result=Ok ArtifactChangeList=[ArtifactItemChangeCount(ArtifactRef=58183 DeltaItemCount=30)] TicketChangeList=[TicketItemChangeCount(TicketRef=11010 DeltaCount=-1)]", game.ServerLog);
+        Assert.Contains("Say3 \"[5F3214]Pick a theme and trade its items.", Shown(game.Output, 3));
+        Assert.Contains("ArtifactItemChangeCount(ArtifactRef=58183 DeltaItemCount=-30), ArtifactItemChangeCount(ArtifactRef=10710 DeltaItemCount=1)", game.ServerLog);
         Assert.Contains("tutorial 10316 Closed, next 10317", game.ServerLog);
         // Wiz tells of the uptown; four workers dig at its trees in the dust, and the trees go.
-        Assert.Contains("Say3 \"[5F3214]The trees past the crossing go today.", Shown(game.Output, 2));
-        Assert.Contains("\n    FX_UnderConstruct_Soil_8b8_Doing\n", Shown(game.Output, 3));
-        Assert.Equal(4, Shown(game.Output, 3).Split("\n    lemur01\n").Length - 1);
-        Assert.Contains("\n    UptownTrees\n", Shown(game.Output, 3));
-        Assert.Contains("Say3 \"[5F3214]The uptown is open.", Shown(game.Output, 4));
-        Assert.DoesNotContain("UptownTrees", Shown(game.Output, 4));
+        Assert.Contains("Say3 \"[5F3214]The trees past the crossing go today.", Shown(game.Output, 4));
+        Assert.Contains("\n    FX_UnderConstruct_Soil_8b8_Doing\n", Shown(game.Output, 5));
+        Assert.Equal(4, Shown(game.Output, 5).Split("\n    lemur01\n").Length - 1);
+        Assert.Contains("\n    UptownTrees\n", Shown(game.Output, 5));
+        Assert.Contains("Say3 \"[5F3214]The uptown is open.", Shown(game.Output, 6));
+        Assert.DoesNotContain("UptownTrees", Shown(game.Output, 6));
         Assert.Contains("tutorial 10317 Closed, next 10318", game.ServerLog);
         // At the pond (the contest runs) Pierre has the player reel in a fish, which he praises;
         // the last lesson saves.
-        Assert.Contains("Say3 \"[5F3214]The pond contest is on!", Shown(game.Output, 5));
+        Assert.Contains("Say3 \"[5F3214]The pond contest is on!", Shown(game.Output, 7));
         Assert.Contains("PondFishingPlayEndReq", game.ServerLog);
-        Assert.Contains("Say3 \"[5F3214]A catch! It counts for the contest.", Shown(game.Output, 6));
+        Assert.Contains("Say3 \"[5F3214]A catch! It counts for the contest.", Shown(game.Output, 8));
         Assert.Contains("tutorial 10318 Closed, next 0", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }

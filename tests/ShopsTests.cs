@@ -210,7 +210,7 @@ public class ShopsTests
             "click " + Store + "/PickSetList/Grid/Slot 0/SelectPick/1\n" +
             "frames 300\n" +
             "show\n" +
-            "click UI Root/Prop Theme Pick Widget/Child/Skip\n" +
+            "click UI Root/Prop Theme Pick Widget/Child/BG\n" +
             "frames 30\n" +
             "click " + Store + "/PickSetList/Grid/Slot 0/Detail\n" +
             "click " + Store + "/R/Buttons/Buy\n" +

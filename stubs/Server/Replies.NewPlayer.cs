@@ -1,7 +1,7 @@
 // Stand-in replies of the new player's part: the registered look becomes the avatar's (and its
 // resident's), so that the town visit after the registration shows it; a closed tutorial moves the
 // avatar to the next record of the Tutorial table (none after the last); a new nickname is the
-// avatar's, its change counted.
+// avatar's, its change counted; the theme shop lesson's pick gives its items for a ticket.
 using System.Collections.Generic;
 using System.Linq;
 using QuavaRix;
@@ -20,6 +20,20 @@ public static partial class Replies
                 }
                 Program.Log("TS", "tutorial " + save.TutorialRef + " " + save.State + ", next " + (avatar.Tutorial != null ? avatar.Tutorial.TutorialRef : 0));
                 return new TutorialSaveAck { Result = TutorialSaveResult.Success };
+            case ThemeShopTutorialBuyReq buy:
+            {
+                // The theme shop lesson's pick: a ticket of the pick's kind is spent, and its
+                // RewardQty items of its group's set come in.
+                QuavaRix.Blueprint.ThemeShopPick pick = tables.ThemeShopPick[buy.ThemeShopPickRef];
+                QuavaRix.Blueprint.ThemeShopPickSet set = tables.ThemeShopPickSet.Records.Values.First(s => s.Group == pick.Group);
+                return new ThemeShopTutorialBuyAck
+                {
+                    Result = ThemeShopResult.Ok,
+                    TicketChangeList = new List<TicketChangeBase> { Ticket(pick.CostTicketID, -1) },
+                    ArtifactChangeList = new List<ArtifactChangeBase> { Artifact(set.RewardID, pick.RewardQty) },
+                    PickedSetItemRefList = new List<int> { set.ID },
+                };
+            }
         }
         return null;
     }
