@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -132,6 +134,51 @@ public class ResidentsTests
         Assert.Contains("Value \"1,020\"", shows[3]);
         Assert.Contains("TimeOrderCloseReq -> TimeOrderCloseAck Result=Success", game.ServerLog);
         Assert.DoesNotContain("3Time", shows[4]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // The town's data with the time order held at login already past its expiry, in files of
+    // their own (town.json and its parts copied, the order put in town.residents.json's avatar).
+    static string ExpiredTimeOrderData()
+    {
+        string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", ".."));
+        string dir = Path.Combine(Path.GetTempPath(), "residents-expired-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        foreach (string file in Directory.GetFiles(Path.Combine(root, "stubs", "Server"), "town*.json"))
+        {
+            File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+        }
+        string residents = Path.Combine(dir, "town.residents.json");
+        File.WriteAllText(residents, File.ReadAllText(residents).Replace("\"AvatarBag\": {",
+            "\"AvatarBag\": { \"TimeOrder\": { \"TimeOrderRef\": 15001, \"TimeOrderState\": \"Added\", \"ExpireAt\": \"2026-01-01T00:00:00\", " +
+            "\"BoxList\": [ { \"BoxNo\": 1, \"ItemRef\": 101, \"ItemCount\": 2, \"BoxState\": \"Opened\" } ] },"));
+        return "--data \"" + Path.Combine(dir, "town.json") + "\"";
+    }
+
+    [Fact]
+    public async Task AnExpiredTimeOrderIsRenewedFromItsSlot()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "show\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Message Widget/DRT/B1/Yes\n" +
+            "frames 200\n" +
+            "click " + Slots + "3Time/Icon\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n", ExpiredTimeOrderData());
+
+        string[] shows = game.Output.Split("> show");
+        // The held order is past its expiry: its slot says so, and a tap tells of it.
+        Assert.Equal("BG,Icon,Expired", Badges(shows[1], "Slots", "3Time"));
+        Assert.Contains("Text \"The order has expired.\"", shows[2]);
+        // Yes asks for a new one: it comes in fresh, and a tap selects its baker.
+        Assert.Contains("TimeOrderAddReq -> TimeOrderAddAck Result=Success", game.ServerLog);
+        Assert.Equal("BG,Icon,New", Badges(shows[3], "Slots", "3Time"));
+        Assert.Contains("TimeTalk [button]", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
