@@ -107,8 +107,7 @@ public class AvatarEventData
 
                 // 해당 이벤트의 유저 데이터
                 var userData    = (null != myAvatar.AvatarSpecialItemEventList) ? myAvatar.AvatarSpecialItemEventList.Find(a => a.SpecialItemEventRef == data.SpecialItemEventRef) : null;
-                // Any type other than Basic is treated as the random variant.
-                var eventType   = (data.EventType == SpecialItemEventType.Basic) ? PayEventType.SpecialItemEvent_Item : PayEventType.SpecialItemEvent_Random;
+                var eventType   = (data.EventType == SpecialItemEventType.Basic) ? PayEventType.SpecialItemEvent : PayEventType.LuxuryItemEvent;
                 var avatarEvent = new EventData(eventType, data.SpecialItemEventRef, data, userData);
                 EventList.Add(avatarEvent);
             }

@@ -720,6 +720,7 @@ public static partial class Jobs
             AvatarSpecialItemEvent ev = change.SpecialItemEventChangeSet.NewEvent;
             Put(myAvatar.AvatarSpecialItemEventList, ev, a => a.SpecialItemEventRef == ev.SpecialItemEventRef);
         }
+        RefreshLoginEvent();
         yield break;
     }
 

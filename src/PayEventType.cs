@@ -1,6 +1,6 @@
 /// <summary>
-/// The kinds of event that the event popup lists; a special item event is told apart as an item
-/// or a random box event when the list is built.
+/// The kinds of event that the event popup lists; a special item event is told apart as a basic
+/// (SpecialItemEvent) or a luxury one (LuxuryItemEvent) when the list is built.
 /// </summary>
 public enum PayEventType
 {
@@ -9,8 +9,6 @@ public enum PayEventType
 	AttendanceComebackEvent,
 	PaymentFirstEvent,
 	SpecialItemEvent,
-	SpecialItemEvent_Item,
-	SpecialItemEvent_Random,
 	LuxuryItemEvent,
 	MoneyAchieveEvent,
 	CafeEvent,

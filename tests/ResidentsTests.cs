@@ -722,6 +722,32 @@ public class ResidentsTests
     }
 
     [Fact]
+    public async Task ALimitedOfferIsBoughtForCrystalsAndADearerOneAsksForCrystals()
+    {
+        const string slots = "Events/SpecialItemEvent/ScrollView/Slots/";
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "click " + EventBoard + "Categories/3/Off\n" +
+            "frames 10\n" +
+            "click " + EventBoard + slots + "00/Button\n" +
+            "frames 150\n" +
+            "click " + EventBoard + slots + "01/Button\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        string shown = game.Output.Split("> show")[1];
+        // The 5-crystal slot is bought (two wheat in) and sold out; the 20-crystal one, more than
+        // the crystals left, opens the crystal shop.
+        Assert.Matches("00\n +Count \"Bought 1/1\"\n +Button \\[button, disabled\\]\n +Label \"Paid\"", shown);
+        Assert.Matches("01\n +Count \"Bought 0/1\"\n +Button \\[button\\]\n +Label \"20\"", shown);
+        Assert.Matches("Crystal \\[button\\]\n +Value \"5\"", shown);
+        Assert.Contains("SiloItemRef=101 DeltaItemCount=2", game.ServerLog);
+        Assert.Contains("  Diamond Shop Widget\n", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheBakerGreetsThePlayerComingNearInABubble()
     {
         const string supply = "UI Root/TimeOrder Supply Widget/Child/";

@@ -3,8 +3,8 @@
 // quest of the table, opened with no step done), a dropped event quest, a resident's order (placed,
 // its wait skipped, its rewards collected), a resident's work and the work slots, its grade, the
 // ticket exchange, its mission's boxes and reward; the day's stamps (free or for crystals), the
-// event and comeback stamps and their rewards, the money and goal steps' rewards. They change the
-// avatar and town kept in memory.
+// event and comeback stamps and their rewards, the money and goal steps' rewards, a limited offer's
+// buy. They change the avatar and town kept in memory.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -345,6 +345,36 @@ public static partial class Replies
                     mine.RewardStep = collect.Step;
                     return new MoneyAchieveEventRewardCollectAck { Result = MoneyAchieveEventResult.Success, MoneyChangeList = Money(100 * collect.Step, 0, 0),
                         MoneyAchieveEventChangeList = new List<MoneyAchieveEventChangeBase> { new MoneyAchieveEventChangeBase { MoneyAchieveEventChangeSet = new MoneyAchieveEventChangeSet { NewEvent = mine } } } };
+                }
+            case SpecialItemEventBuyReq buy:
+                {
+                    // A limited offer's slot is bought for its price (the rows name no goods: two wheat a
+                    // buy); a real-money slot is never paid here.
+                    Blueprint.SaleItem sale = avatar.PaymentEventList.Find(s => s.Category == Blueprint.SaleItemCategory.SpecialItemEventSlot && s.ID == buy.SaleItemRef);
+                    SpecialItemEvent ev = avatar.SpecialItemEventList.Find(e => e.SlotList.Exists(s => s.SaleItemRef == buy.SaleItemRef));
+                    if (sale == null || sale.Payment > 0 || ev == null)
+                    {
+                        return new SpecialItemEventBuyAck { Result = (SpecialItemEventBuyResult)1 };
+                    }
+                    avatar.AvatarSpecialItemEventList ??= new List<AvatarSpecialItemEvent>();
+                    AvatarSpecialItemEvent mine = avatar.AvatarSpecialItemEventList.Find(e => e.SpecialItemEventRef == ev.SpecialItemEventRef);
+                    if (mine == null)
+                    {
+                        mine = new AvatarSpecialItemEvent { SpecialItemEventRef = ev.SpecialItemEventRef, SlotList = new List<AvatarSpecialItemEventSlot>() };
+                        avatar.AvatarSpecialItemEventList.Add(mine);
+                    }
+                    short slotNo = ev.SlotList.Find(s => s.SaleItemRef == buy.SaleItemRef).Slot;
+                    AvatarSpecialItemEventSlot bought = mine.SlotList.Find(s => s.Slot == slotNo);
+                    if (bought == null)
+                    {
+                        bought = new AvatarSpecialItemEventSlot { Slot = slotNo };
+                        mine.SlotList.Add(bought);
+                    }
+                    bought.BuyCount++;
+                    SpecialItemEventBuyAck ack = new SpecialItemEventBuyAck { Result = SpecialItemEventBuyResult.Success, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>(),
+                        SpecialItemEventChangeList = new List<SpecialItemEventChangeBase> { new SpecialItemEventChangeBase { SpecialItemEventChangeSet = new SpecialItemEventChangeSet { NewEvent = mine } } } };
+                    ack.MoneyChangeList = DayReward(-sale.CostCoin, -sale.CostCrystal, -sale.CostHeart, new RewardItem { ItemRef = 101, Count = 2 }, ack.SiloChangeList, ack.BarnChangeList);
+                    return ack;
                 }
             case GoalAchieveEventRewardCollectReq collect:
                 {
