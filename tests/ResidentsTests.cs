@@ -722,7 +722,7 @@ public class ResidentsTests
     }
 
     [Fact]
-    public async Task ALimitedOfferIsBoughtForCrystalsAndADearerOneAsksForCrystals()
+    public async Task ALimitedOfferIsBoughtForCrystalsAndTheRealMoneyChestStaysUnpaid()
     {
         const string slots = "Events/SpecialItemEvent/ScrollView/Slots/";
         PlayerSession game = await PlayerSession.Play(
@@ -731,19 +731,31 @@ public class ResidentsTests
             "frames 10\n" +
             "click " + EventBoard + slots + "00/Button\n" +
             "frames 150\n" +
+            "click " + EventBoard + "Tabs/Grid/01/Off\n" +
+            "frames 10\n" +
+            "click " + EventBoard + "Events/LuxuryItemEvent/Button\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click " + EventBoard + "Tabs/Grid/00/Off\n" +
+            "frames 10\n" +
             "click " + EventBoard + slots + "01/Button\n" +
             "frames 30\n" +
             "show\n" +
             "quit\n");
 
-        string shown = game.Output.Split("> show")[1];
+        string[] shows = game.Output.Split("> show");
+        // The luxury chest's real-money price goes to billing: nothing is bought.
+        Assert.Matches("01\n +On\n +Label \"Crystal chest\"", shows[1]);
+        Assert.Contains("billing is not available, nothing is bought", game.Log);
+        Assert.DoesNotContain("SaleItemPaymentCollectReq", game.ServerLog);
+        Assert.Single(game.ServerLog.Split("SpecialItemEventBuyReq").Skip(1));
         // The 5-crystal slot is bought (two wheat in) and sold out; the 20-crystal one, more than
         // the crystals left, opens the crystal shop.
-        Assert.Matches("00\n +Count \"Bought 1/1\"\n +Button \\[button, disabled\\]\n +Label \"Paid\"", shown);
-        Assert.Matches("01\n +Count \"Bought 0/1\"\n +Button \\[button\\]\n +Label \"20\"", shown);
-        Assert.Matches("Crystal \\[button\\]\n +Value \"5\"", shown);
+        Assert.Matches("00\n +Count \"Bought 1/1\"\n +Button \\[button, disabled\\]\n +Label \"Paid\"", shows[2]);
+        Assert.Matches("01\n +Count \"Bought 0/1\"\n +Button \\[button\\]\n +Label \"20\"", shows[2]);
+        Assert.Matches("Crystal \\[button\\]\n +Value \"5\"", shows[2]);
         Assert.Contains("SiloItemRef=101 DeltaItemCount=2", game.ServerLog);
-        Assert.Contains("  Diamond Shop Widget\n", shown);
+        Assert.Contains("  Diamond Shop Widget\n", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
