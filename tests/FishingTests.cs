@@ -380,7 +380,7 @@ public class FishingTests
         Assert.Matches("Rank \"1\"\n +Name \"Player\"\n +Weight \"4.5kg\"", closed);
         Assert.Contains("Reward [button]\n      Close [button]", closed);
         // Taken: two fish's twenty level points and thirty fame; the contest's button is gone.
-        Assert.Contains("PondFishingContestRewardCollectAck Result=Ok LevelChangeList=[AvatarLevelChangeExp(NewLevel=10 NewExp=20 NewMaxExp=30 DeltaExp=20)] FameChangeList=[FameChangePoint(NewFamePoint=30)]", game.ServerLog);
+        Assert.Contains("PondFishingContestRewardCollectAck Result=Ok LevelChangeList=[AvatarLevelChangeExp(NewLevel=10 NewExp=20 NewMaxExp=30 DeltaExp=20)] FameChangeList=[FameChangeFame(OldFameRef=1 NewFameRef=2 NewFamePoint=30)]", game.ServerLog);
         string taken = After(game.Output, "/Close\n> frames 30\n> show");
         Assert.DoesNotContain("PondFishing [button]", taken);
         Assert.Contains("UIState Normal", taken);
@@ -461,7 +461,7 @@ public class FishingTests
         // The gold float's crate, which the player cannot fill, asks for help.
         string asked = After(game.Output, "/NeedHelp\n> frames 60\n> show");
         Assert.Matches("2 \\[button\\]\n +Item\n +Cap\n +Helper\n +Icon\n", asked);
-        Assert.Contains("BoatBoxHelpCloseAck Result=OK FameChangeList=[FameChangePoint(NewFamePoint=5)]", game.ServerLog);
+        Assert.Contains("BoatBoxHelpCloseAck Result=OK FameChangeList=[FameChangeFame(OldFameRef=1 NewFameRef=2 NewFamePoint=5)]", game.ServerLog);
         Assert.Matches("1 \\[button\\]\n +Item\n +IconBG\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"\n +Help\n", asked);
         // In Ann's town her asking crate took a float: capped with the helper's photo, ten coins.
         string helped = After(game.Output, "/Help\n> frames 100\n> show");

@@ -231,6 +231,28 @@ public class SystemTests
     }
 
     [Fact]
+    public async Task AReplysFamePastARankShowsTheFameEffectAndTheHudsNewRankMark()
+    {
+        // The dragon boat's crate that Ann filled is taken in for five fame (see Jobs: Fishing):
+        // the stand-in server's second rank.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/DeliveryPot\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AirShipStuff\n" +
+            "frames 30\n" +
+            "click UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/2\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("FameChangeList=[FameChangeFame(OldFameRef=1 NewFameRef=2 NewFamePoint=5)]", game.ServerLog);
+        string shown = ShownAfter(game.Output, "frames 150");
+        Assert.Matches("Title\n +Up \"Rank up!\"\n +Name \"Local Star\"\n +Icons\n +1\n +2\n", Section(shown, "Fame Effect Widget"));
+        Assert.Matches("Ranking \\[button\\]\n +Icon \\[button\\]\n +New\n", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task APushRowsSwitchIsKeptAndTheAllowBoxSwitchesEveryRow()
     {
         PlayerSession game = await PlayerSession.Play(

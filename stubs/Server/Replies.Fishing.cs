@@ -174,12 +174,11 @@ public static partial class Replies
                 // The level points onto the avatar's, the fame onto its points.
                 PondFishingPlayer me = ContestPlayer();
                 me.Rewarded = true;
-                avatar.AvatarFame.FamePoint += me.RewardFame;
                 return new PondFishingContestRewardCollectAck
                 {
                     Result = PondFishingContestResult.Ok,
                     LevelChangeList = Level(10 * me.FishSizeList.Count),
-                    FameChangeList = new List<FameChangeBase> { new FameChangeBase { FameChangePoint = new FameChangePoint { NewFamePoint = avatar.AvatarFame.FamePoint } } },
+                    FameChangeList = Fame(me.RewardFame),
                 };
             }
             case PondFishingContestPaperReq _:
@@ -293,11 +292,10 @@ public static partial class Replies
                 // The owner takes in the helper's items: the crate is closed, five fame.
                 Boat boat = town.BoatList.Find(b => b.BoatRef == helpClose.BoatRef);
                 boat.BoxList.Find(b => b.BoxNo == helpClose.BoxNo).BoxState = BoatBoxState.Closed;
-                avatar.AvatarFame.FamePoint += 5;
                 return new BoatBoxHelpCloseAck
                 {
                     Result = BoatResult.OK,
-                    FameChangeList = new List<FameChangeBase> { new FameChangeBase { FameChangePoint = new FameChangePoint { NewFamePoint = avatar.AvatarFame.FamePoint } } },
+                    FameChangeList = Fame(5),
                     BoatChangeList = BoatChange(boat),
                 };
             }

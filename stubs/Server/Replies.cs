@@ -354,6 +354,29 @@ public static partial class Replies
         return new List<AvatarLevelChangeBase> { new AvatarLevelChangeBase { AvatarLevelChangeExp = change } };
     }
 
+    // The stand-in's fame ranks: a rank for each FamePerRank points (the Fame table has no points).
+    private const int FamePerRank = 5;
+
+    /// <summary>
+    /// Adds fame points to the avatar's; its rank is the Fame table's row of the points (the last
+    /// row for more). A new rank gives the change of rank, else the change gives the points alone.
+    /// </summary>
+    private static List<FameChangeBase> Fame(int points)
+    {
+        AvatarFame fame = avatar.AvatarFame;
+        int oldRef = fame.FameRef;
+        fame.FamePoint += points;
+        fame.FameRef = 1 + fame.FamePoint / FamePerRank;
+        while (fame.FameRef > 1 && tables.Fame[fame.FameRef] == null)
+        {
+            fame.FameRef--;
+        }
+        FameChangeBase change = fame.FameRef != oldRef
+            ? new FameChangeBase { FameChangeFame = new FameChangeFame { OldFameRef = oldRef, NewFameRef = fame.FameRef, NewFamePoint = fame.FamePoint } }
+            : new FameChangeBase { FameChangePoint = new FameChangePoint { NewFamePoint = fame.FamePoint } };
+        return new List<FameChangeBase> { change };
+    }
+
     /// <summary>Adds the deltas to the avatar's money; the change gives the money after it and the deltas.</summary>
     private static List<AvatarMoneyChangeBase> Money(int coin, int crystal, int heart)
     {
