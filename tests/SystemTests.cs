@@ -145,6 +145,16 @@ public class SystemTests
     }
 
     // Opens the coupon screen from the options' support tab and sends the code.
+    // Ann's town, from the friend list (the HUD's timed tips fill outside the player's own town).
+    const string VisitAnn = "frames 300\nclick " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\n" +
+        "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\nframes 400\n";
+
+    // The town entered, the options opened at a tab.
+    static string SettingsTab(int tab)
+    {
+        return "frames 300\nclick " + Hud + "RBSafe/H/H/Setting\nclick " + Setting + "Tabs/" + tab + "\n";
+    }
+
     static string Coupon(string code)
     {
         return "click " + Setting + "Views/4/Support/Coupon\n" +
@@ -158,9 +168,7 @@ public class SystemTests
     public async Task ACouponsGiftGoesToTheMailboxOnceAndABadCodeAlerts()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/4\n" +
+            SettingsTab(4) +
             Coupon("NOPE") + "frames 60\n" +
             Coupon("GIFT2026") + "frames 100\n" +
             Coupon("GIFT2026") +
@@ -168,6 +176,8 @@ public class SystemTests
 
         string[] shows = game.Output.Split("> show\n");
         Assert.Contains("Alert Widget\n    Label \"This code is not valid.\"", shows[1]);
+        // The support tab behind it: the build's version, the player's ID and shard.
+        Assert.Matches("UserInfo\n +Version \"P\\d.+\"\n +ID \"ID : \\w+\"\n +ShardName \"Local\"", shows[1]);
         Assert.Contains("Magnet MailBox", shows[2]);
         Assert.Contains("Alert Widget\n    Label \"This coupon was already used.\"", shows[3]);
         Assert.Contains("CouponRewardCollectAck Result=Success MailChangeList=[MailChangeAdd(NewMail(MailNo=", game.ServerLog);
@@ -256,9 +266,7 @@ public class SystemTests
     public async Task APushRowsSwitchIsKeptAndTheAllowBoxSwitchesEveryRow()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/2\n" +
+            SettingsTab(2) +
             "show\n" +
             "click " + Setting + "Views/2/ScrollPanel/Grid/9001/Box\n" +
             "click " + Setting + "Close\n" +
@@ -287,9 +295,7 @@ public class SystemTests
     public async Task TheFaqShowsItsTabsAndATabsAnswers()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/4\n" +
+            SettingsTab(4) +
             "click " + Setting + "Views/4/Support/FAQ\n" +
             "show\n" +
             "click UI Root/FAQ Widget/DRT/Tabs/Grid/Tab 1/Off\n" +
@@ -310,9 +316,7 @@ public class SystemTests
     {
         const string account = "UI Root/Account Widget/Child/";
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/3\n" +
+            SettingsTab(3) +
             "show\n" +
             "click " + Setting + "Views/3/InputID\n" +
             "click " + account + "Buttons/Submit\n" +
@@ -332,9 +336,7 @@ public class SystemTests
     public async Task TheFreeLookRemakeOpensTheAvatarChangeScreenAndItsCloseGoesBack()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/3\n" +
+            SettingsTab(3) +
             "click " + Setting + "Views/3/AvatarReset\n" +
             "click UI Root/Account Widget/Child/Buttons/Submit\n" +
             "show\n" +
@@ -394,9 +396,7 @@ public class SystemTests
     public async Task TheFirstLookRemakeIsFreeTheNextCostsCrystalsAndTooFewOpenTheCrystalShop()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/3\n" +
+            SettingsTab(3) +
             Remake() + Remake() +
             "click " + Setting + "Views/3/AvatarReset\n" +
             "show\n" +
@@ -420,17 +420,46 @@ public class SystemTests
     {
         // Ann's town, from the friend list; no bucket spent yet.
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
-            "frames 60\n" +
-            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
-            "frames 400\n" +
+            VisitAnn +
             "click " + Hud + "L/H/Grid/Watering\n" +
             "show\n" +
             "quit\n");
 
         string[] shows = game.Output.Split("> show\n");
         Assert.Contains("Label \"The buckets are full.\"", Section(shows[1], "Hudtip Watering"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AtZeroLetterPapersTheLetterTipsCrystalSkipAddsOne()
+    {
+        // The server's town data in a folder of this test's own, the avatar holding no paper.
+        string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.AppContext.BaseDirectory, "..", "..", "..", ".."));
+        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SystemTests-" + System.Guid.NewGuid());
+        System.IO.Directory.CreateDirectory(data);
+        foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(root, "stubs", "Server"), "town*.json"))
+        {
+            System.IO.File.Copy(file, System.IO.Path.Combine(data, System.IO.Path.GetFileName(file)));
+        }
+        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "town.zpaper.json"), "{ \"AvatarBag\": { \"LetterPaperInfo\": { \"LetterPaperCount\": 0, \"LetterPaperLastUpdateAt\": \"now\" } } }");
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn +
+            "click " + Hud + "L/H/Grid/Letter\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Hudtip Letter/Child/Frame/Inner1/Crystal\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n", "--data \"" + System.IO.Path.Combine(data, "town.json") + "\"");
+        System.IO.Directory.Delete(data, true);
+
+        // No paper: the skip's price and no writing; skipped: a paper, the writing open.
+        string none = Section(ShownAfter(game.Output, "click " + Hud + "L/H/Grid/Letter"), "Hudtip Letter");
+        Assert.Matches("Crystal \\[button\\]\n +Value \"\\d+\"\n +WriteButton \\[button, disabled\\]", none);
+        Assert.Contains("LetterPaperAddNowReq -> LetterPaperAddNowAck Result=Ok", game.ServerLog);
+        string one = Section(ShownAfter(game.Output, "click UI Root/Hudtip Letter/Child/Frame/Inner1/Crystal"), "Hudtip Letter");
+        Assert.DoesNotContain("Crystal", one);
+        Assert.Contains("WriteButton [button]\n", one);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -454,6 +483,29 @@ public class SystemTests
         string[] shows = game.Output.Split("> show\n");
         Assert.Matches("Name \"Corn\"\n( +.*\n)+? +Have \"x0\"", Section(shows[1], "Tooltip Storage Item"));
         Assert.Matches("Name \"Wheat\"\n( +.*\n)+? +Have \"x5\"", Section(shows[2], "Tooltip Storage Item"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ACouponMailsClothesShowTheirTooltipWhileHeld()
+    {
+        // The coupon's gift mail comes last; its third item is the shirt.
+        const string items = "UI Root/MailBox Message Widget/Child/Items/Grid/";
+        PlayerSession game = await PlayerSession.Play(
+            SettingsTab(4) +
+            Coupon("GIFT2026") + "frames 100\n" +
+            "click " + Setting + "Close\n" +
+            "click " + Hud + "RBSafe/H/SubPanel/SubMenu/4-MailBox\n" +
+            "frames 60\n" +
+            "click UI Root/MailBox Widget/Child/Panel/Scroll/Grid/Slot 5/Child/View\n" +
+            "press " + items + "02\n" +
+            "show\n" +
+            "release\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Child\n      Name \"Shirt\"\n", Section(ShownAfter(game.Output, "press " + items + "02"), "Tooltip Equipment"));
+        Assert.Equal("", Section(ShownAfter(game.Output, "release"), "Tooltip Equipment"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -490,9 +542,7 @@ public class SystemTests
     {
         string data = DeviceWithGoogleAccount("g-100");
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/3\n" +
+            SettingsTab(3) +
             "show\n" +
             "click " + Setting + "Views/3/Connect/Grid/Google\n" +
             "show\n" +

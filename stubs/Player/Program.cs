@@ -11,6 +11,8 @@
 //   drag <path> <path>  a touch pressed on the first object, moved in steps to the second and let
 //                       go there: from a UI object as NGUI's drag (UICamera.Press/Move/Release)
 //                       as well; the touch goes to the game's InputManager either way
+//   press <path>        a touch held down on the UI object at that path (UICamera.Press), until
+//   release             lets the held touch go (UICamera.Release)
 //   frames <n>          runs n frames
 //   back                the device's back key (Escape) in the next frame
 //   quit
@@ -208,8 +210,28 @@ public static class Program
                 Drag(rest);
                 Run(step);
                 return true;
+            case "press":
+            {
+                GameObject go = Find(rest);
+                Vector3 point = Vector3.zero;
+                string problem = go == null ? "no active object " + rest : (!IsUI(go) ? "not a UI object: " + rest : OnScreen(go, out point));
+                if (problem == null && !UICamera.Press(go, point))
+                {
+                    problem = "not touchable: " + rest;
+                }
+                if (problem != null)
+                {
+                    Console.WriteLine(problem);
+                }
+                Run(step);
+                return true;
+            }
+            case "release":
+                UICamera.Release();
+                Run(step);
+                return true;
             default:
-                Console.WriteLine("commands: show [all] | click <path> | type <path> <text> | tap <path> | drag <path> <path> | frames <n> | quit");
+                Console.WriteLine("commands: show [all] | click <path> | type <path> <text> | tap <path> | drag <path> <path> | press <path> | release | frames <n> | back | quit");
                 return true;
         }
     }

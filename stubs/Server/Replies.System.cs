@@ -1,7 +1,7 @@
 // Stand-in for the game's servers' logic, the system part: the options' saved choices (the town's
 // day/night state, the avatar's preferences) and a level's reward taken (the avatar's
-// RewardLevel), kept in the avatar and town in memory; the coupons: GIFT2026 puts a gift (coins
-// and two wheat) in the mailbox once, OLD2025 has expired, any other code is bad; the look
+// RewardLevel), kept in the avatar and town in memory; the coupons: GIFT2026 puts a gift (coins,
+// two wheat and a shirt) in the mailbox once, OLD2025 has expired, any other code is bad; the look
 // remade (free the first time, then for the constant's crystals); a letter paper's wait skipped
 // for the crystals the request names.
 using System;
@@ -68,6 +68,7 @@ public static partial class Replies
                     ExpireAt = DateTime.Now.AddDays(30),
                     Coin = 100,
                     Stuff = new List<RewardItem> { new RewardItem { ItemRef = 101, Count = 2 } },
+                    Equipment = new List<RewardItem> { new RewardItem { ItemRef = 11001, Count = 1 } },
                 };
                 avatar.AvatarMail.MailList.Add(gift);
                 return new CouponRewardCollectAck
