@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -47,11 +48,28 @@ public class PlayerSession
         return Process.Start(info);
     }
 
+    // The player's output, read line by line; the server is stopped at the line given.
+    static async Task<string> ReadStoppingServer(Process player, Process server, string stopLine)
+    {
+        StringBuilder output = new StringBuilder();
+        string line;
+        while ((line = await player.StandardOutput.ReadLineAsync()) != null)
+        {
+            output.Append(line).Append('\n');
+            if (line == stopLine && !server.HasExited)
+            {
+                server.Kill();
+            }
+        }
+        return output.ToString();
+    }
+
     /// <summary>
     /// Plays the commands (or, with null, runs 600 frames and shows the tree); serverArgs are
-    /// added to the server's command line, playerArgs to the player's.
+    /// added to the server's command line, playerArgs to the player's. With stopServerAt, the
+    /// server is stopped as the player begins that command.
     /// </summary>
-    public static async Task<PlayerSession> Play(string commands, string serverArgs = "", string playerArgs = "")
+    public static async Task<PlayerSession> Play(string commands, string serverArgs = "", string playerArgs = "", string stopServerAt = null)
     {
         int http = FreePort(), ds = FreePort(), ts = FreePort();
         Process server = Start(BuiltDll("stubs/Server", "Server.dll"), "--http " + http + " --ds " + ds + " --ts " + ts + " " + serverArgs);
@@ -70,7 +88,7 @@ public class PlayerSession
             string args = (commands == null ? "--frames 600 --sleep 5 --asset-bundles None" : "--sleep 5 --asset-bundles None") + " " + playerArgs;
             Process player = Start(BuiltDll("stubs/Player", "Player.dll"), args, "http://127.0.0.1:" + http);
             Task<string> errors = player.StandardError.ReadToEndAsync();
-            Task<string> tree = player.StandardOutput.ReadToEndAsync();
+            Task<string> tree = stopServerAt == null ? player.StandardOutput.ReadToEndAsync() : ReadStoppingServer(player, server, "> " + stopServerAt);
             if (commands != null)
             {
                 player.StandardInput.Write(commands.Replace("\r", ""));
@@ -82,7 +100,10 @@ public class PlayerSession
                 Assert.Fail("the player did not end");
             }
             PlayerSession session = new PlayerSession { Output = (await tree).Replace("\r", ""), Log = await errors };
-            server.Kill();
+            if (!server.HasExited)
+            {
+                server.Kill();
+            }
             server.WaitForExit(5000);
             session.ServerLog = await serverLog;
             return session;

@@ -81,6 +81,22 @@ public class SystemTests
     }
 
     [Fact]
+    public async Task TheServerLostInTownShowsTheNetworkAlertAndItsMessage()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "frames 301\n" +
+            "frames 300\n" +
+            "show\n" +
+            "quit\n", "", "", "frames 301");
+
+        string shown = ShownAfter(game.Output, "frames 300");
+        Assert.Contains("\n  Network Alert Widget\n", shown);
+        Assert.Contains("Message \"The connection to the server was lost. Connect again?\"", Section(shown, "System Message Widget"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheBackKeyInTownAsksToQuitAndYesQuits()
     {
         PlayerSession game = await PlayerSession.Play(
@@ -241,7 +257,7 @@ public class SystemTests
     }
 
     [Fact]
-    public async Task AReplysFamePastARankShowsTheFameEffectAndTheHudsNewRankMark()
+    public async Task AReplysFamePastARankShowsTheFameEffectAndTheHudsNewRankMarkAndItCloses()
     {
         // The dragon boat's crate that Ann filled is taken in for five fame (see Jobs: Fishing):
         // the stand-in server's second rank.
@@ -253,12 +269,19 @@ public class SystemTests
             "click UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/2\n" +
             "frames 150\n" +
             "show\n" +
+            "click UI Root/Fame Effect Widget/Child/Button\n" +
+            "frames 30\n" +
+            "show\n" +
             "quit\n");
 
         Assert.Contains("FameChangeList=[FameChangeFame(OldFameRef=1 NewFameRef=2 NewFamePoint=5)]", game.ServerLog);
         string shown = ShownAfter(game.Output, "frames 150");
-        Assert.Matches("Title\n +Up \"Rank up!\"\n +Name \"Local Star\"\n +Icons\n +1\n +2\n", Section(shown, "Fame Effect Widget"));
+        // Its animation played to the end: the rise's particle and the close button.
+        Assert.Matches("Title\n +Up \"Rank up!\"\n +Name \"Local Star\"\n +Icons\n +1\n +2\n +FX\n +Up\n +Button \\[button\\]", Section(shown, "Fame Effect Widget"));
         Assert.Matches("Ranking \\[button\\]\n +Icon \\[button\\]\n +New\n", shown);
+        string closed = ShownAfter(game.Output, "click UI Root/Fame Effect Widget/Child/Button");
+        Assert.Contains("Label \"The rank's rewards come to your mailbox.\"", Section(closed, "Alert Widget"));
+        Assert.EndsWith("UIState Normal", closed.TrimEnd());
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

@@ -1,7 +1,7 @@
 // Not an engine API: the player loop that the engine would run, for the host program and tests.
-// Frame() runs one frame: pending loads, Start, FixedUpdate, Update, coroutines, LateUpdate,
-// deferred Destroys, end-of-frame coroutines. Time moves by a fixed step each frame, so runs are
-// quick and repeatable.
+// Frame() runs one frame: pending loads, Start, FixedUpdate, Update, animation events,
+// coroutines, LateUpdate, deferred Destroys, end-of-frame coroutines. Time moves by a fixed step
+// each frame, so runs are quick and repeatable.
 using System;
 using System.Collections.Generic;
 
@@ -52,6 +52,7 @@ namespace UnityEngine
             RunStarts();
             RunFixedUpdates();
             CallOnRunning("Update");
+            Animation.CallEvents();
             StepCoroutines(false);
             CallOnRunning("LateUpdate");
             DestroyPending();

@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine's legacy Animation, AnimationState, AnimationClip, WrapMode, AnimationCurve and Keyframe.
-// Nothing is posed: a played clip counts as playing for its length in game time (Time.time), a looping one until
-// it is stopped. Curves evaluate with the engine's cubic Hermite interpolation between keys.
+// Stand-in for UnityEngine's legacy Animation, AnimationState, AnimationClip, AnimationEvent, WrapMode,
+// AnimationCurve and Keyframe. Nothing is posed: a played clip counts as playing for its length in game time
+// (Time.time), a looping one until it is stopped; the clip's events call their functions on the scripts of the
+// Animation's object as the play passes their times (after the frame's Update). Curves evaluate with the
+// engine's cubic Hermite interpolation between keys.
 using System;
 using System.Collections.Generic;
 
@@ -15,11 +17,19 @@ namespace UnityEngine
         ClampForever = 8,
     }
 
-    // A clip's name and length come from the view that holds it.
+    // A clip's name, length and events come from the view that holds it.
     public class AnimationClip : Object
     {
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+    }
+
+    // A function of the object's scripts called when the play passes the time.
+    public class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
     }
 
     public class AnimationState
@@ -122,6 +132,25 @@ namespace UnityEngine
 
         public bool playAutomatically { get; set; } = true;
 
+        // The clips of a view, each added under its name.
+        public AnimationClip[] animations
+        {
+            set
+            {
+                foreach (AnimationClip c in value)
+                {
+                    AddClip(c, c.name);
+                }
+            }
+        }
+
+        // The animations playing a clip with events, and the play time up to which they are called.
+        static readonly List<Animation> withEvents = new List<Animation>();
+        [NonSerialized]
+        AnimationState eventState;
+        [NonSerialized]
+        float eventTime;
+
         // The views add their clips here.
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -195,7 +224,56 @@ namespace UnityEngine
             }
             Stop();
             target.Start();
+            if (target.clip.events != null && target.clip.events.Length > 0)
+            {
+                eventState = target;
+                eventTime = -1f;
+                if (!withEvents.Contains(this))
+                {
+                    withEvents.Add(this);
+                }
+            }
             return true;
+        }
+
+        // For the engine loop, each frame: the events that the plays passed since the last frame.
+        internal static void CallEvents()
+        {
+            foreach (Animation a in withEvents.ToArray())
+            {
+                if (a.destroyed || a.eventState == null)
+                {
+                    withEvents.Remove(a);
+                }
+                else if (a.gameObject.activeInHierarchy)
+                {
+                    a.CallPassedEvents();
+                }
+            }
+        }
+
+        void CallPassedEvents()
+        {
+            AnimationState s = eventState;
+            bool playing = s.enabled;
+            float now = playing ? s.time : s.length;
+            foreach (AnimationEvent e in s.clip.events)
+            {
+                // An event may stop the play (or play another clip): the rest are not called.
+                if (eventState != s)
+                {
+                    return;
+                }
+                if (e.time > eventTime && e.time <= now)
+                {
+                    gameObject.SendMessage(e.functionName);
+                }
+            }
+            eventTime = now;
+            if (!playing && eventState == s)
+            {
+                eventState = null;
+            }
         }
 
         // There is no blending: the clip simply starts.
@@ -206,6 +284,7 @@ namespace UnityEngine
 
         public void Stop()
         {
+            eventState = null;
             foreach (AnimationState s in states.Values)
             {
                 s.enabled = false;
