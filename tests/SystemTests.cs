@@ -125,6 +125,23 @@ public class SystemTests
     }
 
     [Fact]
+    public async Task AnAvatarsEventsAtEntryShowTheEventLineWhichClosesByItself()
+    {
+        // A banner event going on; the line shows for five seconds once the town is entered.
+        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"BannerEventList\": [ { \"BannerEventRef\": 9001, \"Title\": \"Spring fair\", " +
+            "\"LinkUrl\": \"http://127.0.0.1/Fair\", \"StartAt\": \"2026-01-01\", \"EndAt\": \"2030-01-01\" } ] } }", out string data);
+        // Looked at every forty frames while the town comes (the line stays some 150 frames).
+        PlayerSession game = await PlayerSession.Play(
+            "frames 60\n" + string.Concat(Enumerable.Repeat("frames 40\nshow\n", 8)) + "frames 400\nshow\nquit\n", serverArgs);
+        System.IO.Directory.Delete(data, true);
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Contains(shows.Skip(1).Take(8), shown => Section(shown, "Notice2 Widget").Contains("Info \"New events are on. See the event board.\""));
+        Assert.Equal("", Section(shows[9], "Notice2 Widget"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheHudsFieldPointAndHeartTipsShowAndABackscreenTapClosesOne()
     {
         PlayerSession game = await PlayerSession.Play(
@@ -164,6 +181,21 @@ public class SystemTests
     // Ann's town, from the friend list (the HUD's timed tips fill outside the player's own town).
     const string VisitAnn = "frames 300\nclick " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\n" +
         "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\nframes 400\n";
+
+    // The server's town data copied into a folder of the test's own (given out), with one more
+    // part of the test's (town.ztest.json); the server's arguments for it.
+    static string TownDataWith(string part, out string folder)
+    {
+        string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.AppContext.BaseDirectory, "..", "..", "..", ".."));
+        folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SystemTests-" + System.Guid.NewGuid());
+        System.IO.Directory.CreateDirectory(folder);
+        foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(root, "stubs", "Server"), "town*.json"))
+        {
+            System.IO.File.Copy(file, System.IO.Path.Combine(folder, System.IO.Path.GetFileName(file)));
+        }
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "town.ztest.json"), part);
+        return "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"";
+    }
 
     // The town entered, the options opened at a tab.
     static string SettingsTab(int tab)
@@ -456,15 +488,8 @@ public class SystemTests
     [Fact]
     public async Task AtZeroLetterPapersTheLetterTipsCrystalSkipAddsOne()
     {
-        // The server's town data in a folder of this test's own, the avatar holding no paper.
-        string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.AppContext.BaseDirectory, "..", "..", "..", ".."));
-        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SystemTests-" + System.Guid.NewGuid());
-        System.IO.Directory.CreateDirectory(data);
-        foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(root, "stubs", "Server"), "town*.json"))
-        {
-            System.IO.File.Copy(file, System.IO.Path.Combine(data, System.IO.Path.GetFileName(file)));
-        }
-        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "town.zpaper.json"), "{ \"AvatarBag\": { \"LetterPaperInfo\": { \"LetterPaperCount\": 0, \"LetterPaperLastUpdateAt\": \"now\" } } }");
+        // The avatar holds no paper.
+        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"LetterPaperInfo\": { \"LetterPaperCount\": 0, \"LetterPaperLastUpdateAt\": \"now\" } } }", out string data);
         PlayerSession game = await PlayerSession.Play(
             VisitAnn +
             "click " + Hud + "L/H/Grid/Letter\n" +
@@ -473,7 +498,7 @@ public class SystemTests
             "click UI Root/Hudtip Letter/Child/Frame/Inner1/Crystal\n" +
             "frames 150\n" +
             "show\n" +
-            "quit\n", "--data \"" + System.IO.Path.Combine(data, "town.json") + "\"");
+            "quit\n", serverArgs);
         System.IO.Directory.Delete(data, true);
 
         // No paper: the skip's price and no writing; skipped: a paper, the writing open.
