@@ -116,6 +116,26 @@ public class SystemTests
     }
 
     [Fact]
+    public async Task AnExpiredTimeOrdersMessageSaysSoAndItsYesAsksForANewOrder()
+    {
+        // The avatar's time order expired before the start.
+        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"TimeOrder\": { \"TimeOrderRef\": 15001, \"TimeOrderState\": \"Added\", \"ExpireAt\": \"2026-01-01\", " +
+            "\"BoxList\": [ { \"BoxNo\": 1, \"ItemRef\": 101, \"ItemCount\": 2, \"BoxState\": \"Opened\" } ] } } }", out string data);
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Quest Widget/Child/ScrollView/Slots/3Time/Icon\n" +
+            "show\n" +
+            "click UI Root/Message Widget/DRT/B1/Yes\n" +
+            "frames 150\n" +
+            "quit\n", serverArgs);
+        System.IO.Directory.Delete(data, true);
+
+        Assert.Contains("Text \"The order has expired.\"\n      B1\n        Yes [button]", Section(ShownAfter(game.Output, "click UI Root/Quest Widget"), "Message Widget"));
+        Assert.Contains("TimeOrderAddReq -> TimeOrderAddAck Result=Success", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheTownsLiveNoticeShowsAtEntry()
     {
         PlayerSession game = await PlayerSession.Play("frames 300\nshow\nquit\n");
@@ -210,6 +230,30 @@ public class SystemTests
             "click UI Root/Coupon Widget/Child/BtnOK\n" +
             "frames 10\n" +
             "show\n";
+    }
+
+    [Fact]
+    public async Task AFeedbackThatEndedAlertsAtTheHudsSurveyButtonWhichHides()
+    {
+        // The feedback of town.system.json ends fifteen seconds after the server's start; the
+        // frames here take at least ten milliseconds each, so it has ended by the click.
+        string serverArgs = TownDataWith("{}", out string data);
+        string system = System.IO.Path.Combine(data, "town.system.json");
+        System.IO.File.WriteAllText(system, System.IO.File.ReadAllText(system).Replace("/Feedback\", \"StartAt\": \"2026-01-01\", \"EndAt\": \"2030-01-01\"", "/Feedback\", \"StartAt\": \"2026-01-01\", \"EndAt\": \"now+00:00:15\""));
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "show\n" +
+            "frames 1500\n" +
+            "click " + Hud + "RBSafe/H/H/Survey\n" +
+            "show\n" +
+            "quit\n", serverArgs, "--sleep 10");
+        System.IO.Directory.Delete(data, true);
+
+        Assert.Contains("Survey [button]", ShownAfter(game.Output, "frames 300"));
+        string ended = ShownAfter(game.Output, "click " + Hud + "RBSafe/H/H/Survey");
+        Assert.Contains("Label \"The survey has ended.\"", Section(ended, "Alert Widget"));
+        Assert.DoesNotContain("Survey [button]", ended);
+        Assert.DoesNotContain("[Exception]", game.Log);
     }
 
     [Fact]
