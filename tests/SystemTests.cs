@@ -81,6 +81,22 @@ public class SystemTests
     }
 
     [Fact]
+    public async Task TheServerLostInTownShowsTheNetworkAlertAndItsMessage()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "frames 301\n" +
+            "frames 300\n" +
+            "show\n" +
+            "quit\n", "", "", "frames 301");
+
+        string shown = ShownAfter(game.Output, "frames 300");
+        Assert.Contains("\n  Network Alert Widget\n", shown);
+        Assert.Contains("Message \"The connection to the server was lost. Connect again?\"", Section(shown, "System Message Widget"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheBackKeyInTownAsksToQuitAndYesQuits()
     {
         PlayerSession game = await PlayerSession.Play(
@@ -100,11 +116,48 @@ public class SystemTests
     }
 
     [Fact]
+    public async Task AnExpiredTimeOrdersMessageSaysSoAndItsYesAsksForANewOrder()
+    {
+        // The avatar's time order expired before the start.
+        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"TimeOrder\": { \"TimeOrderRef\": 15001, \"TimeOrderState\": \"Added\", \"ExpireAt\": \"2026-01-01\", " +
+            "\"BoxList\": [ { \"BoxNo\": 1, \"ItemRef\": 101, \"ItemCount\": 2, \"BoxState\": \"Opened\" } ] } } }", out string data);
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Quest Widget/Child/ScrollView/Slots/3Time/Icon\n" +
+            "show\n" +
+            "click UI Root/Message Widget/DRT/B1/Yes\n" +
+            "frames 150\n" +
+            "quit\n", serverArgs);
+        System.IO.Directory.Delete(data, true);
+
+        Assert.Contains("Text \"The order has expired.\"\n      B1\n        Yes [button]", Section(ShownAfter(game.Output, "click UI Root/Quest Widget"), "Message Widget"));
+        Assert.Contains("TimeOrderAddReq -> TimeOrderAddAck Result=Success", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheTownsLiveNoticeShowsAtEntry()
     {
         PlayerSession game = await PlayerSession.Play("frames 300\nshow\nquit\n");
 
         Assert.Matches("Notice Widget\n +Child\n +Title \"Maintenance\"\n +Info \"The servers rest", game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AnAvatarsEventsAtEntryShowTheEventLineWhichClosesByItself()
+    {
+        // A banner event going on; the line shows for five seconds once the town is entered.
+        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"BannerEventList\": [ { \"BannerEventRef\": 9001, \"Title\": \"Spring fair\", " +
+            "\"LinkUrl\": \"http://127.0.0.1/Fair\", \"StartAt\": \"2026-01-01\", \"EndAt\": \"2030-01-01\" } ] } }", out string data);
+        // Looked at every forty frames while the town comes (the line stays some 150 frames).
+        PlayerSession game = await PlayerSession.Play(
+            "frames 60\n" + string.Concat(Enumerable.Repeat("frames 40\nshow\n", 8)) + "frames 400\nshow\nquit\n", serverArgs);
+        System.IO.Directory.Delete(data, true);
+
+        string[] shows = game.Output.Split("> show\n");
+        Assert.Contains(shows.Skip(1).Take(8), shown => Section(shown, "Notice2 Widget").Contains("Info \"New events are on. See the event board.\""));
+        Assert.Equal("", Section(shows[9], "Notice2 Widget"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -145,6 +198,31 @@ public class SystemTests
     }
 
     // Opens the coupon screen from the options' support tab and sends the code.
+    // Ann's town, from the friend list (the HUD's timed tips fill outside the player's own town).
+    const string VisitAnn = "frames 300\nclick " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\n" +
+        "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\nframes 400\n";
+
+    // The server's town data copied into a folder of the test's own (given out), with one more
+    // part of the test's (town.ztest.json); the server's arguments for it.
+    static string TownDataWith(string part, out string folder)
+    {
+        string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.AppContext.BaseDirectory, "..", "..", "..", ".."));
+        folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SystemTests-" + System.Guid.NewGuid());
+        System.IO.Directory.CreateDirectory(folder);
+        foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(root, "stubs", "Server"), "town*.json"))
+        {
+            System.IO.File.Copy(file, System.IO.Path.Combine(folder, System.IO.Path.GetFileName(file)));
+        }
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "town.ztest.json"), part);
+        return "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"";
+    }
+
+    // The town entered, the options opened at a tab.
+    static string SettingsTab(int tab)
+    {
+        return "frames 300\nclick " + Hud + "RBSafe/H/H/Setting\nclick " + Setting + "Tabs/" + tab + "\n";
+    }
+
     static string Coupon(string code)
     {
         return "click " + Setting + "Views/4/Support/Coupon\n" +
@@ -155,12 +233,34 @@ public class SystemTests
     }
 
     [Fact]
+    public async Task AFeedbackThatEndedAlertsAtTheHudsSurveyButtonWhichHides()
+    {
+        // The feedback of town.system.json ends fifteen seconds after the server's start; the
+        // frames here take at least ten milliseconds each, so it has ended by the click.
+        string serverArgs = TownDataWith("{}", out string data);
+        string system = System.IO.Path.Combine(data, "town.system.json");
+        System.IO.File.WriteAllText(system, System.IO.File.ReadAllText(system).Replace("/Feedback\", \"StartAt\": \"2026-01-01\", \"EndAt\": \"2030-01-01\"", "/Feedback\", \"StartAt\": \"2026-01-01\", \"EndAt\": \"now+00:00:15\""));
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "show\n" +
+            "frames 1500\n" +
+            "click " + Hud + "RBSafe/H/H/Survey\n" +
+            "show\n" +
+            "quit\n", serverArgs, "--sleep 10");
+        System.IO.Directory.Delete(data, true);
+
+        Assert.Contains("Survey [button]", ShownAfter(game.Output, "frames 300"));
+        string ended = ShownAfter(game.Output, "click " + Hud + "RBSafe/H/H/Survey");
+        Assert.Contains("Label \"The survey has ended.\"", Section(ended, "Alert Widget"));
+        Assert.DoesNotContain("Survey [button]", ended);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task ACouponsGiftGoesToTheMailboxOnceAndABadCodeAlerts()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/4\n" +
+            SettingsTab(4) +
             Coupon("NOPE") + "frames 60\n" +
             Coupon("GIFT2026") + "frames 100\n" +
             Coupon("GIFT2026") +
@@ -168,6 +268,8 @@ public class SystemTests
 
         string[] shows = game.Output.Split("> show\n");
         Assert.Contains("Alert Widget\n    Label \"This code is not valid.\"", shows[1]);
+        // The support tab behind it: the build's version, the player's ID and shard.
+        Assert.Matches("UserInfo\n +Version \"P\\d.+\"\n +ID \"ID : \\w+\"\n +ShardName \"Local\"", shows[1]);
         Assert.Contains("Magnet MailBox", shows[2]);
         Assert.Contains("Alert Widget\n    Label \"This coupon was already used.\"", shows[3]);
         Assert.Contains("CouponRewardCollectAck Result=Success MailChangeList=[MailChangeAdd(NewMail(MailNo=", game.ServerLog);
@@ -231,12 +333,39 @@ public class SystemTests
     }
 
     [Fact]
+    public async Task AReplysFamePastARankShowsTheFameEffectAndTheHudsNewRankMarkAndItCloses()
+    {
+        // The dragon boat's crate that Ann filled is taken in for five fame (see Jobs: Fishing):
+        // the stand-in server's second rank.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "tap World/Ground/DeliveryPot\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/AirShipStuff\n" +
+            "frames 30\n" +
+            "click UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/2\n" +
+            "frames 150\n" +
+            "show\n" +
+            "click UI Root/Fame Effect Widget/Child/Button\n" +
+            "frames 30\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("FameChangeList=[FameChangeFame(OldFameRef=1 NewFameRef=2 NewFamePoint=5)]", game.ServerLog);
+        string shown = ShownAfter(game.Output, "frames 150");
+        // Its animation played to the end: the rise's particle and the close button.
+        Assert.Matches("Title\n +Up \"Rank up!\"\n +Name \"Local Star\"\n +Icons\n +1\n +2\n +FX\n +Up\n +Button \\[button\\]", Section(shown, "Fame Effect Widget"));
+        Assert.Matches("Ranking \\[button\\]\n +Icon \\[button\\]\n +New\n", shown);
+        string closed = ShownAfter(game.Output, "click UI Root/Fame Effect Widget/Child/Button");
+        Assert.Contains("Label \"The rank's rewards come to your mailbox.\"", Section(closed, "Alert Widget"));
+        Assert.EndsWith("UIState Normal", closed.TrimEnd());
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task APushRowsSwitchIsKeptAndTheAllowBoxSwitchesEveryRow()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/2\n" +
+            SettingsTab(2) +
             "show\n" +
             "click " + Setting + "Views/2/ScrollPanel/Grid/9001/Box\n" +
             "click " + Setting + "Close\n" +
@@ -265,9 +394,7 @@ public class SystemTests
     public async Task TheFaqShowsItsTabsAndATabsAnswers()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/4\n" +
+            SettingsTab(4) +
             "click " + Setting + "Views/4/Support/FAQ\n" +
             "show\n" +
             "click UI Root/FAQ Widget/DRT/Tabs/Grid/Tab 1/Off\n" +
@@ -288,9 +415,7 @@ public class SystemTests
     {
         const string account = "UI Root/Account Widget/Child/";
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/3\n" +
+            SettingsTab(3) +
             "show\n" +
             "click " + Setting + "Views/3/InputID\n" +
             "click " + account + "Buttons/Submit\n" +
@@ -310,9 +435,7 @@ public class SystemTests
     public async Task TheFreeLookRemakeOpensTheAvatarChangeScreenAndItsCloseGoesBack()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/3\n" +
+            SettingsTab(3) +
             "click " + Setting + "Views/3/AvatarReset\n" +
             "click UI Root/Account Widget/Child/Buttons/Submit\n" +
             "show\n" +
@@ -372,9 +495,7 @@ public class SystemTests
     public async Task TheFirstLookRemakeIsFreeTheNextCostsCrystalsAndTooFewOpenTheCrystalShop()
     {
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/3\n" +
+            SettingsTab(3) +
             Remake() + Remake() +
             "click " + Setting + "Views/3/AvatarReset\n" +
             "show\n" +
@@ -398,17 +519,39 @@ public class SystemTests
     {
         // Ann's town, from the friend list; no bucket spent yet.
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
-            "frames 60\n" +
-            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
-            "frames 400\n" +
+            VisitAnn +
             "click " + Hud + "L/H/Grid/Watering\n" +
             "show\n" +
             "quit\n");
 
         string[] shows = game.Output.Split("> show\n");
         Assert.Contains("Label \"The buckets are full.\"", Section(shows[1], "Hudtip Watering"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AtZeroLetterPapersTheLetterTipsCrystalSkipAddsOne()
+    {
+        // The avatar holds no paper.
+        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"LetterPaperInfo\": { \"LetterPaperCount\": 0, \"LetterPaperLastUpdateAt\": \"now\" } } }", out string data);
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn +
+            "click " + Hud + "L/H/Grid/Letter\n" +
+            "frames 30\n" +
+            "show\n" +
+            "click UI Root/Hudtip Letter/Child/Frame/Inner1/Crystal\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n", serverArgs);
+        System.IO.Directory.Delete(data, true);
+
+        // No paper: the skip's price and no writing; skipped: a paper, the writing open.
+        string none = Section(ShownAfter(game.Output, "click " + Hud + "L/H/Grid/Letter"), "Hudtip Letter");
+        Assert.Matches("Crystal \\[button\\]\n +Value \"\\d+\"\n +WriteButton \\[button, disabled\\]", none);
+        Assert.Contains("LetterPaperAddNowReq -> LetterPaperAddNowAck Result=Ok", game.ServerLog);
+        string one = Section(ShownAfter(game.Output, "click UI Root/Hudtip Letter/Child/Frame/Inner1/Crystal"), "Hudtip Letter");
+        Assert.DoesNotContain("Crystal", one);
+        Assert.Contains("WriteButton [button]\n", one);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -432,6 +575,29 @@ public class SystemTests
         string[] shows = game.Output.Split("> show\n");
         Assert.Matches("Name \"Corn\"\n( +.*\n)+? +Have \"x0\"", Section(shows[1], "Tooltip Storage Item"));
         Assert.Matches("Name \"Wheat\"\n( +.*\n)+? +Have \"x5\"", Section(shows[2], "Tooltip Storage Item"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ACouponMailsClothesShowTheirTooltipWhileHeld()
+    {
+        // The coupon's gift mail comes last; its third item is the shirt.
+        const string items = "UI Root/MailBox Message Widget/Child/Items/Grid/";
+        PlayerSession game = await PlayerSession.Play(
+            SettingsTab(4) +
+            Coupon("GIFT2026") + "frames 100\n" +
+            "click " + Setting + "Close\n" +
+            "click " + Hud + "RBSafe/H/SubPanel/SubMenu/4-MailBox\n" +
+            "frames 60\n" +
+            "click UI Root/MailBox Widget/Child/Panel/Scroll/Grid/Slot 5/Child/View\n" +
+            "press " + items + "02\n" +
+            "show\n" +
+            "release\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Child\n      Name \"Shirt\"\n", Section(ShownAfter(game.Output, "press " + items + "02"), "Tooltip Equipment"));
+        Assert.Equal("", Section(ShownAfter(game.Output, "release"), "Tooltip Equipment"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -468,9 +634,7 @@ public class SystemTests
     {
         string data = DeviceWithGoogleAccount("g-100");
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click " + Hud + "RBSafe/H/H/Setting\n" +
-            "click " + Setting + "Tabs/3\n" +
+            SettingsTab(3) +
             "show\n" +
             "click " + Setting + "Views/3/Connect/Grid/Google\n" +
             "show\n" +
