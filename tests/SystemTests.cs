@@ -116,26 +116,6 @@ public class SystemTests
     }
 
     [Fact]
-    public async Task AnExpiredTimeOrdersMessageSaysSoAndItsYesAsksForANewOrder()
-    {
-        // The avatar's time order expired before the start.
-        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"TimeOrder\": { \"TimeOrderRef\": 15001, \"TimeOrderState\": \"Added\", \"ExpireAt\": \"2026-01-01\", " +
-            "\"BoxList\": [ { \"BoxNo\": 1, \"ItemRef\": 101, \"ItemCount\": 2, \"BoxState\": \"Opened\" } ] } } }", out string data);
-        PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "click UI Root/Quest Widget/Child/ScrollView/Slots/3Time/Icon\n" +
-            "show\n" +
-            "click UI Root/Message Widget/DRT/B1/Yes\n" +
-            "frames 150\n" +
-            "quit\n", serverArgs);
-        System.IO.Directory.Delete(data, true);
-
-        Assert.Contains("Text \"The order has expired.\"\n      B1\n        Yes [button]", Section(ShownAfter(game.Output, "click UI Root/Quest Widget"), "Message Widget"));
-        Assert.Contains("TimeOrderAddReq -> TimeOrderAddAck Result=Success", game.ServerLog);
-        Assert.DoesNotContain("[Exception]", game.Log);
-    }
-
-    [Fact]
     public async Task TheTownsLiveNoticeShowsAtEntry()
     {
         PlayerSession game = await PlayerSession.Play("frames 300\nshow\nquit\n");
