@@ -86,7 +86,7 @@ public class BuildingTests
             "frames 300\n" +
             "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
             "click UI Root/PropSelect Widget/Child/Tabs/5/Off/Back\n" +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 7 World/Waypoints/fixed_2001/0\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 6 World/Waypoints/fixed_2001/0\n" +
             "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
             "frames 60\n" +
             "click UI Root/Exit Place Mode Button/Button\n" +
@@ -202,7 +202,7 @@ public class BuildingTests
             // A bench gives a field point.
             "click " + Hud + "FieldDeco\n" +
             "click UI Root/PropSelect Widget/Child/Tabs/5/Off/Back\n" +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 6 World/Waypoints/fixed_2001/0\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 5 World/Waypoints/fixed_2001/0\n" +
             "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
             "frames 60\n" +
             "click UI Root/Exit Place Mode Button/Button\n" +

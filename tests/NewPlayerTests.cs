@@ -367,7 +367,7 @@ public class NewPlayerTests
         Assert.Contains("Say3 \"[5F3214]The theme shop has something for you.", Shown(game.Output, 2));
         Assert.Contains("ThemeShopTutorialBuyReq -> ThemeShopTutorialBuyAck Result=Ok ArtifactChangeList=[ArtifactItemChangeCount(ArtifactRef=58183 DeltaItemCount=30)] TicketChangeList=[TicketItemChangeCount(TicketRef=11010 DeltaCount=-1)]", game.ServerLog);
         Assert.Contains("Say3 \"[5F3214]Pick a theme and trade its items.", Shown(game.Output, 3));
-        Assert.Contains("ArtifactItemChangeCount(ArtifactRef=58183 DeltaItemCount=-30), ArtifactItemChangeCount(ArtifactRef=10710 DeltaItemCount=1)", game.ServerLog);
+        Assert.Contains("ArtifactItemChangeCount(ArtifactRef=58183 DeltaItemCount=-30), ArtifactItemChangeCount(ArtifactRef=58184 DeltaItemCount=1)", game.ServerLog);
         Assert.Contains("tutorial 10316 Closed, next 10317", game.ServerLog);
         // Wiz tells of the uptown; four workers dig at its trees in the dust, and the trees go.
         Assert.Contains("Say3 \"[5F3214]The trees past the crossing go today.", Shown(game.Output, 4));

@@ -569,7 +569,7 @@ public class SystemTests
             "click " + Setting + "Close\n" +
             "click " + Hud + "RBSafe/H/SubPanel/SubMenu/4-MailBox\n" +
             "frames 60\n" +
-            "click UI Root/MailBox Widget/Child/Panel/Scroll/Grid/Slot 5/Child/View\n" +
+            "click UI Root/MailBox Widget/Child/Panel/Scroll/Grid/Slot 6/Child/View\n" +
             "press " + items + "02\n" +
             "show\n" +
             "release\n" +
