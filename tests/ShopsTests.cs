@@ -71,7 +71,7 @@ public class ShopsTests
             "frames 60\n" +
             "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
             "frames 150\n" +
-            "click " + Store + "/Close\n" +
+            "click " + Store + "/ClosePanel/ClosePopUp\n" +
             "frames 60\n" +
             "show\n" +
             "quit\n");
