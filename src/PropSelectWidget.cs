@@ -90,6 +90,22 @@ public class PropSelectWidget : PopupBaseSlideV
 			{
 				info.possibleCount = ManagerBase<DataManager>.Instance.GetMyAvatar().GetUnusedArtifactItemCount(refId);
 			}
+			else if (idType == IdentifierType.Ranch || idType == IdentifierType.Factory)
+			{
+				// One more opens at each OpenLevel row that the avatar's level reaches; the slot's
+				// price is the next row's.
+				List<BlueprintStorage.OpenLevelLimit> open = idType == IdentifierType.Ranch ? BlueprintStorage.Instance.GetRanchOpenValue(refId) : BlueprintStorage.Instance.GetFactoryOpenValue(refId);
+				int level = ManagerBase<DataManager>.Instance.GetMyAvatar().Level;
+				info.possibleCount = open.FindAll(a => a.level <= level).Count;
+				foreach (RanchData ranch in ManagerBase<DataManager>.Instance.GetRanches().Values)
+				{
+					info.inFieldCount += idType == IdentifierType.Ranch && ranch.RanchRef.ID == refId ? 1 : 0;
+				}
+				foreach (FactoryData factory in ManagerBase<DataManager>.Instance.GetFactoryList().Values)
+				{
+					info.inFieldCount += idType == IdentifierType.Factory && factory.FactoryRef.ID == refId ? 1 : 0;
+				}
+			}
 			props.Add(info);
 		}
 	}

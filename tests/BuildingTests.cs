@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
@@ -63,6 +65,94 @@ public class BuildingTests
         Assert.Contains("UIState Normal", shown);
         Assert.Contains("\n        FieldPoint [button]\n", shown);
         Assert.DoesNotContain("Exit Place Mode Button\n", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // town.json alone, in a folder of its own: none of its parts' trees, ranches, factories,
+    // facilities or aquarium stand yet.
+    static string BareTown()
+    {
+        string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", ".."));
+        string dir = Path.Combine(Path.GetTempPath(), "building-bare-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        File.Copy(Path.Combine(root, "stubs", "Server", "town.json"), Path.Combine(dir, "town.json"));
+        return "--data \"" + Path.Combine(dir, "town.json") + "\"";
+    }
+
+    [Fact]
+    public async Task ATreeRanchFactoryFacilityAndAquariumFromTheBuildMenuStandAndArePaid()
+    {
+        const string Place = "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 60\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_2001/0\n" + Place +
+            "click UI Root/PropSelect Widget/Child/Tabs/2/Off/Back\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_15001/0\n" + Place +
+            "click UI Root/PropSelect Widget/Child/Tabs/3/Off/Back\n" +
+            "show\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/Waypoints/fixed_1053/0\n" + Place +
+            "click UI Root/PropSelect Widget/Child/Tabs/4/Off/Back\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/Waypoints/fixed_15002/0\n" + Place +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 3 World/Waypoints/fixed_15003/0\n" + Place +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "show\n" +
+            "quit\n", BareTown());
+
+        // The food dryer's price is its OpenLevel row's: the first of four open at level 10.
+        Assert.Contains("Name \"Food Dryer\"\n            Count \"0 / 4\"\n            BlockCost\n            Price\n              IconCoin\n              Label \"50\"", game.Output);
+        foreach (string paid in new[] { "Tree -10", "Ranch -100", "Factory -50", "Facility -20", "Aquarium -50" })
+        {
+            string kind = paid.Split(' ')[0];
+            string ack = Regex.Match(game.ServerLog, kind + "AddAck .*").Value;
+            Assert.Contains(kind + "ChangeAdd(New" + kind + "(", ack);
+            Assert.Contains("DeltaCoin=" + paid.Split(' ')[1] + " ", ack);
+        }
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        foreach (string built in new[] { "AppleTree [tap]", "Ranch_01", "FoodDryer_01 [tap]", "Stand_01 [tap]", "Aquarium_01 [tap]" })
+        {
+            Assert.Contains("\n    " + built + "\n", shown);
+        }
+        MatchCollection coins = Regex.Matches(game.ServerLog, "NewCoin=(\\d+)");
+        Assert.Matches("\n    T\n      V\n        Coin \\[button\\]\n          Value \"" + coins[coins.Count - 1].Groups[1].Value + "\"", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ATreeAndTheBeautyShopMovedInTheEditModeStayThereAfterTheNextVisit()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/Edit\n" +
+            "tap World/WildGroup/AppleTree\n" +
+            "drag World/WildGroup/AppleTree World/Waypoints/fixed_2001/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 30\n" +
+            "tap World/WildGroup/BeautyShop_01\n" +
+            "drag World/WildGroup/BeautyShop_01 World/Waypoints/fixed_15003/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 30\n" +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            // To Cid's town and home again: the town is sent anew.
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+            "click UI Root/Friend Widget/Child/Tabs/1/Off/Bt\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/MyTown\n" +
+            "frames 300\n" +
+            // Their new cells are taken: a field let go there cannot be placed.
+            "click UI Root/Main HUD Widget/LB/H/Grid/Edit\n" +
+            "tap World/WildGroup/Farm_01#1\n" +
+            "drag World/WildGroup/Farm_01#1 World/Waypoints/fixed_2001/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "drag World/WildGroup/Farm_01#1 World/Waypoints/fixed_15003/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "quit\n");
+
+        Assert.Contains("TreeMoveAck Result=Success_0 TreeChangeList=[TreeChangeMove(TreeNo=1 Pos(X=4 Y=2))]", game.ServerLog);
+        Assert.Contains("BeautyShopMoveAck Result=Ok BeautyShopChangeList=[BeautyShopChangeMove(Pos(X=0 Y=-4) Direction=South)]", game.ServerLog);
+        Assert.Equal(3, Regex.Matches(game.ServerLog, "AvatarTownLoginVisitReq").Count);
+        Assert.Equal(2, Regex.Matches(game.Output, "not clickable: UI Root/MoveOutdoor Widget/Buttons/00_Place").Count);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

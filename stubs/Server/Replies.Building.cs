@@ -1,11 +1,16 @@
-// Stand-in for the game's servers' logic, the building part: a farm placed from the build menu
-// (its price spent), a field decoration or name plate bought and placed (one field point more
-// each: the tables name no field points of an artifact), a plate's text written, the house or
-// the aquarium upgraded or a site opened (its materials taken from the barn), furniture laid in
-// the house, a placed farm, the house or a piece of furniture moved in the edit mode. The town
-// kept in memory follows, so the next town visit shows the change. No game rule is checked beyond
-// what a reply needs.
+// Stand-in for the game's servers' logic, the building part: a field decoration or name plate
+// bought and placed (one field point more each: the tables name no field points of an artifact),
+// a plate's text written, the house or the aquarium upgraded or a site opened (its materials taken
+// from the barn), furniture laid in the house, a farm, tree, ranch, factory, facility or aquarium
+// built from the build menu (its price paid: the rows' prices, a ranch's or factory's from the
+// OpenLevel text table), a placed thing, the house or a piece of furniture moved in the edit
+// mode. The town kept in memory follows, so the next town visit shows the change. No game rule is
+// checked beyond what a reply needs.
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using QuavaRix;
 using Blueprint = QuavaRix.Blueprint;
 
@@ -13,6 +18,8 @@ public static partial class Replies
 {
     // The number of the last piece of furniture laid in the house.
     private static int decoItemNo;
+    // The slots of a new factory (nothing in the client names them).
+    private const short NewFactoryCapacity = 2;
 
     private static object AnswerBuilding(ReqBase req)
     {
@@ -20,38 +27,54 @@ public static partial class Replies
         {
             case FarmAddReq add:
             {
-                // A new farm gets the next free number; its coin price comes from its Farm row.
+                // A new farm's coin price comes from its Farm row.
                 Blueprint.Farm row = tables.Farm[add.FarmRef];
-                if (town.FarmList == null)
-                {
-                    town.FarmList = new List<Farm>();
-                }
-                int farmNo = 1;
-                foreach (Farm f in town.FarmList)
-                {
-                    farmNo = System.Math.Max(farmNo, f.FarmNo + 1);
-                }
-                town.FarmList.Add(new Farm { FarmNo = farmNo, FarmRef = add.FarmRef, Pos = add.Pos });
-                return new FarmAddAck
-                {
-                    Result = FarmResult.Success,
-                    MoneyChangeList = Money(row != null ? -row.Price : 0, 0, 0),
-                    FarmChangeList = new List<FarmChangeBase> { new FarmChangeBase { FarmChangeAdd = new FarmChangeAdd { FarmNo = farmNo, FarmRef = add.FarmRef, Pos = add.Pos } } },
-                };
+                return Built(add, new Farm { FarmRef = add.FarmRef, Pos = add.Pos }, Money(row != null ? -row.Price : 0, 0, 0));
             }
-            case FarmMoveReq move:
+            case TreeAddReq treeAdd:
             {
-                Farm farm = FindFarm(move.FarmNo);
-                if (farm != null)
-                {
-                    farm.Pos = move.Pos;
-                }
-                return new FarmMoveAck
-                {
-                    Result = FarmResult.Success,
-                    FarmChangeList = new List<FarmChangeBase> { new FarmChangeBase { FarmChangeMove = new FarmChangeMove { FarmNo = move.FarmNo, Pos = move.Pos } } },
-                };
+                // A new tree grows its first fruit in its CoolTime, for its Life of harvests.
+                Blueprint.Tree row = tables.Tree[treeAdd.TreeRef];
+                Tree tree = new Tree { TreeRef = treeAdd.TreeRef, Pos = treeAdd.Pos, State = QuavaRix.TreeState.Growing, FruitAt = DateTime.Now.AddMinutes(row.CoolTime), RemainCount = row.Life };
+                return Built(treeAdd, tree, Money(-row.Price, 0, 0));
             }
+            case RanchAddReq ranchAdd:
+            {
+                int standing = town.RanchList == null ? 0 : town.RanchList.FindAll(r => r.RanchRef == ranchAdd.RanchRef).Count;
+                Ranch ranch = new Ranch { RanchRef = ranchAdd.RanchRef, Pos = ranchAdd.Pos, Direction = ranchAdd.Direction, State = RanchState.Normal, BuildAt = DateTime.Now, LivestockList = new List<RanchAnimal>() };
+                return Built(ranchAdd, ranch, OpenLevelPrice("Ranch", ranchAdd.RanchRef, standing));
+            }
+            case FactoryAddReq factoryAdd:
+            {
+                int standing = town.FactoryList == null ? 0 : town.FactoryList.FindAll(f => f.FactoryRef == factoryAdd.FactoryRef).Count;
+                Factory factory = new Factory { FactoryRef = factoryAdd.FactoryRef, Pos = factoryAdd.Pos, Direction = factoryAdd.Direction, State = FactoryState.Normal, BuildAt = DateTime.Now, Capacity = NewFactoryCapacity, ProductList = new List<FactoryProduct>() };
+                return Built(factoryAdd, factory, OpenLevelPrice("Factory", factoryAdd.FactoryRef, standing));
+            }
+            case FacilityAddReq facilityAdd:
+            {
+                // A new facility waits for its materials (FacilityCompleteReq).
+                Blueprint.Facility row = tables.Facility[facilityAdd.FacilityRef];
+                Facility facility = new Facility { FacilityRef = facilityAdd.FacilityRef, Pos = facilityAdd.Pos, Direction = facilityAdd.Direction, State = FacilityState.New, BuildAt = DateTime.Now };
+                return Built(facilityAdd, facility, Money(-row.PriceCoin, -row.PriceCrystal, -row.PriceHeart));
+            }
+            case AquariumAddReq aquariumAdd:
+            {
+                Blueprint.Aquarium row = tables.Aquarium[aquariumAdd.AquariumRef];
+                Aquarium aquarium = new Aquarium { AquariumRef = aquariumAdd.AquariumRef, Pos = aquariumAdd.Pos, Direction = aquariumAdd.Direction, State = AquariumState.Normal, BuildAt = DateTime.Now, FishList = new List<Fish>() };
+                return Built(aquariumAdd, aquarium, Money(-row.Price, 0, 0));
+            }
+            case FarmMoveReq _:
+            case HouseMoveReq _:
+            case TreeMoveReq _:
+            case RanchMoveReq _:
+            case FactoryMoveReq _:
+            case FacilityMoveReq _:
+            case FieldDecoMoveReq _:
+            case NamePlateMoveReq _:
+            case SpecialtyMakerMoveReq _:
+            case AquariumMoveReq _:
+            case BeautyShopMoveReq _:
+                return Moved(req);
             case FieldDecoAddReq decoAdd:
             {
                 if (town.FieldDecoList == null)
@@ -160,16 +183,118 @@ public static partial class Replies
                     Result = FurnitureResult.Ok,
                     DecoItemChangeList = new List<DecoItemChangeBase> { new DecoItemChangeBase { DecoItemChangeMove = new DecoItemChangeMove { DecoItemNo = decoMove.DecoItemNo, Pos = decoMove.Pos, Direction = decoMove.Direction } } },
                 };
-            case HouseMoveReq houseMove:
-                town.House.Pos = houseMove.Pos;
-                town.House.Direction = houseMove.Direction;
-                return new HouseMoveAck
-                {
-                    Result = HouseResult.Ok,
-                    HouseChangeList = new List<HouseChangeBase> { new HouseChangeBase { HouseChangeMove = new HouseChangeMove { Pos = houseMove.Pos, Direction = houseMove.Direction } } },
-                };
         }
         return null;
+    }
+
+    /// <summary>
+    /// A thing built from the build menu (an XAddReq answered with an XAddAck): it stands in the
+    /// town kept, in the town's XList under the next free XNo, or as the town's only X; the ack
+    /// carries the XChangeAdd that shows it and the money change that pays for it.
+    /// </summary>
+    private static object Built(ReqBase req, object thing, List<AvatarMoneyChangeBase> price)
+    {
+        string kind = thing.GetType().Name;
+        PropertyInfo listProperty = typeof(TownBag).GetProperty(kind + "List");
+        if (listProperty != null)
+        {
+            PropertyInfo noProperty = thing.GetType().GetProperty(kind + "No");
+            IList list = (IList)listProperty.GetValue(town) ?? (IList)Activator.CreateInstance(listProperty.PropertyType);
+            int no = 1;
+            foreach (object standing in list)
+            {
+                no = Math.Max(no, (int)noProperty.GetValue(standing) + 1);
+            }
+            noProperty.SetValue(thing, no);
+            list.Add(thing);
+            listProperty.SetValue(town, list);
+        }
+        else
+        {
+            typeof(TownBag).GetProperty(kind).SetValue(town, thing);
+        }
+        // The change holds the new thing (NewX), or its fields of the same names (the farm's).
+        object add = Activator.CreateInstance(Type.GetType("QuavaRix." + kind + "ChangeAdd, " + typeof(TownBag).Assembly.FullName));
+        foreach (PropertyInfo field in add.GetType().GetProperties())
+        {
+            field.SetValue(add, field.Name == "New" + kind ? thing : thing.GetType().GetProperty(field.Name).GetValue(thing));
+        }
+        object ack = Changed(req, kind, "Add", add);
+        ack.GetType().GetProperty("MoneyChangeList").SetValue(ack, price);
+        return ack;
+    }
+
+    /// <summary>
+    /// A thing of the town moved in the edit mode (an XMoveReq: its XNo when the town has several,
+    /// its Pos, and its Direction when it turns): the town kept puts it there, and the XMoveAck
+    /// carries the XChangeMove made of the request's fields.
+    /// </summary>
+    private static object Moved(ReqBase req)
+    {
+        string kind = req.GetType().Name.Substring(0, req.GetType().Name.Length - "MoveReq".Length);
+        object thing = null;
+        PropertyInfo listProperty = typeof(TownBag).GetProperty(kind + "List");
+        if (listProperty != null)
+        {
+            object no = req.GetType().GetProperty(kind + "No").GetValue(req);
+            foreach (object standing in (IList)listProperty.GetValue(town) ?? new List<object>())
+            {
+                if (standing.GetType().GetProperty(kind + "No").GetValue(standing).Equals(no))
+                {
+                    thing = standing;
+                }
+            }
+        }
+        else
+        {
+            thing = typeof(TownBag).GetProperty(kind).GetValue(town);
+        }
+        object move = Activator.CreateInstance(Type.GetType("QuavaRix." + kind + "ChangeMove, " + typeof(TownBag).Assembly.FullName));
+        foreach (PropertyInfo field in move.GetType().GetProperties())
+        {
+            object value = req.GetType().GetProperty(field.Name).GetValue(req);
+            field.SetValue(move, value);
+            if (thing != null && field.Name != kind + "No")
+            {
+                thing.GetType().GetProperty(field.Name).SetValue(thing, value);
+            }
+        }
+        return Changed(req, kind, "Move", move);
+    }
+
+    /// <summary>The request's ack (success) with its XChangeList holding one XChangeBase of the change given (its XChangeAdd or XChangeMove).</summary>
+    private static object Changed(ReqBase req, string kind, string how, object change)
+    {
+        Type baseType = Type.GetType("QuavaRix." + kind + "ChangeBase, " + typeof(TownBag).Assembly.FullName);
+        object changeBase = Activator.CreateInstance(baseType);
+        baseType.GetProperty(kind + "Change" + how).SetValue(changeBase, change);
+        IList changes = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(baseType));
+        changes.Add(changeBase);
+        object ack = Generic(req);
+        ack.GetType().GetProperty(kind + "ChangeList").SetValue(ack, changes);
+        return ack;
+    }
+
+    /// <summary>
+    /// What one more ranch or factory of a ref costs when standing of them stand: the row of the
+    /// client's OpenLevel text table (kind, ref, level, cost, Crystal or Coin; beside the tables)
+    /// that many rows on, in the order of their levels; none past the last row.
+    /// </summary>
+    private static List<AvatarMoneyChangeBase> OpenLevelPrice(string kind, int refID, int standing)
+    {
+        List<string[]> rows = new List<string[]>();
+        foreach (string line in File.ReadAllLines(Path.Combine(Path.GetDirectoryName(tablesPath), "OpenLevel.txt")))
+        {
+            string[] row = line.Split('\t');
+            if (!line.StartsWith("#") && row.Length == 5 && row[0] == kind && int.Parse(row[1]) == refID)
+            {
+                rows.Add(row);
+            }
+        }
+        rows.Sort((a, b) => int.Parse(a[2]).CompareTo(int.Parse(b[2])));
+        int cost = standing < rows.Count ? int.Parse(rows[standing][3]) : 0;
+        bool crystal = standing < rows.Count && rows[standing][4] == "Crystal";
+        return Money(crystal ? 0 : -cost, crystal ? -cost : 0, 0);
     }
 
     /// <summary>The barn changes that take the materials (those set) away.</summary>
