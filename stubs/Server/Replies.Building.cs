@@ -40,6 +40,8 @@ public static partial class Replies
             }
             case RanchAddReq ranchAdd:
             {
+                // A new ranch or factory stands built at once (no table names a build time), its
+                // price the OpenLevel row after those of its ref standing.
                 int standing = town.RanchList == null ? 0 : town.RanchList.FindAll(r => r.RanchRef == ranchAdd.RanchRef).Count;
                 Ranch ranch = new Ranch { RanchRef = ranchAdd.RanchRef, Pos = ranchAdd.Pos, Direction = ranchAdd.Direction, State = RanchState.Normal, BuildAt = DateTime.Now, LivestockList = new List<RanchAnimal>() };
                 return Built(ranchAdd, ranch, OpenLevelPrice("Ranch", ranchAdd.RanchRef, standing));
