@@ -112,7 +112,7 @@ public class AchieveWidget : PopupBaseType1
             // records.
             currStep += (BlueprintStorage.Instance.Tables.Achievement[achievement.AchivementRef].Step - 1);
             if (achievement.State == AchievementState.Complete)
-                currStep--;
+                currStep++;
 
             // This slot may be null when only one achievement is refreshed and this group's slot
             // was never made.

@@ -395,7 +395,8 @@ public static partial class Jobs
     }
 
     /// <summary>
-    /// 이벤트 퀘스트 변경 정보를 반영합니다: new or advanced quests, and removed ones.
+    /// 이벤트 퀘스트 변경 정보를 반영합니다: new or advanced quests (an advanced one takes the
+    /// place of the one held), and removed ones. The goods held are counted again for them.
     /// </summary>
     static void ApplyQuestChanges(List<EventQuestChangeBase> changes)
     {
@@ -403,6 +404,7 @@ public static partial class Jobs
         {
             if (change.EventQuestChangeSet != null)
             {
+                QuestManager.Instance.EventQuestDataList.RemoveAll(q => q.refId == change.EventQuestChangeSet.NewEventQuest.EventQuestRef);
                 List<EventQuest> quests = new List<EventQuest> { change.EventQuestChangeSet.NewEventQuest };
                 QuestManager.Instance.SetQuestData(null, null, null, quests, QuestManager.Instance.lastEventQuestTime);
             }
@@ -411,6 +413,7 @@ public static partial class Jobs
                 QuestManager.Instance.EventQuestRemove(change.EventQuestChangeRemove.EventQuestRef);
             }
         }
+        QuestManager.Instance.lastStuffChanged = new DateTime();
         QuestManager.Instance.UpdateQuestNotification();
     }
 

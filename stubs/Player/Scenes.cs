@@ -222,8 +222,11 @@ public static class Scenes
         // The quest givers of the residents' part, the mayor (15001) and the baker (15002).
         Place("0", Obj("fixed_15001", waypoints), 6, 6);
         Place("0", Obj("fixed_15002", waypoints), -6, 6);
-        // The farmer resident (15003) walks beside its spot while at work.
+        // The residents walk beside their spots while at work: the farmer (15003, at grade A
+        // 15004) and the beekeeper (15005).
         Place("0", Obj("fixed_15003", waypoints), 0, -4);
+        Place("0", Obj("fixed_15004", waypoints), 0, -4);
+        Place("0", Obj("fixed_15005", waypoints), 3, -4);
         // A spawn point that DialogManager looks for by name (the train station is another).
         Place("TalkTree", world, 2, 10);
 

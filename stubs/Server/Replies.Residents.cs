@@ -1,6 +1,8 @@
 // The stand-in server's replies for the residents, quests and orders: a time order when the town
-// asks for one, a main quest's close (its coin, level points and goods rewards, then the next main
-// quest of the table, opened with no step done), a dropped event quest, a resident's order (placed,
+// asks for one (its boxes' coins and exp, its close's fame and goods), a main quest's close (its coin,
+// level points and goods rewards, then the next main quest of the table, opened with no step done),
+// an event quest accepted, handed in, closed with its rewards or dropped, a side quest's close, an
+// achievement's reward (its money and exp), a resident's order (placed,
 // its wait skipped, its rewards collected), a resident's work and the work slots, its grade, the
 // ticket exchange, its mission's boxes and reward; the day's stamps (free or for crystals), the
 // event and comeback stamps and their rewards, the money and goal steps' rewards, a limited offer's
@@ -66,17 +68,23 @@ public static partial class Replies
                 return new TimeOrderAcceptAck { Result = TimeOrderResult.Success, TimeOrderChangeList = TimeOrderChange() };
             case TimeOrderSupplyReq supply:
                 {
-                    // The box's goods leave storage for the stuff's coins per item; the box closes.
+                    // The box's goods leave storage for the stuff's coins and exp per item; the box closes.
                     TimeOrderBox box = avatar.TimeOrder.BoxList.Find(b => b.BoxNo == supply.BoxNo);
                     Blueprint.Stuff stuff = tables.Stuff[box.ItemRef];
                     box.BoxState = TimeOrderBoxState.Closed;
-                    TimeOrderSupplyAck ack = new TimeOrderSupplyAck { Result = TimeOrderResult.Success, MoneyChangeList = Money(stuff.TimeOrderCoin * box.ItemCount, 0, 0), TimeOrderChangeList = TimeOrderChange(), SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    TimeOrderSupplyAck ack = new TimeOrderSupplyAck { Result = TimeOrderResult.Success, LevelChangeList = Level(stuff.TimeOrderExp * box.ItemCount), MoneyChangeList = Money(stuff.TimeOrderCoin * box.ItemCount, 0, 0), TimeOrderChangeList = TimeOrderChange(), SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
                     Store(box.ItemRef, -box.ItemCount, ack.SiloChangeList, ack.BarnChangeList);
                     return ack;
                 }
             case TimeOrderCloseReq _:
-                avatar.TimeOrder.TimeOrderState = TimeOrderState.Closed;
-                return new TimeOrderCloseAck { Result = TimeOrderResult.Success, TimeOrderChangeList = TimeOrderChange() };
+                {
+                    // The order's row gives its fame and its goods.
+                    Blueprint.TimeOrder row = tables.TimeOrder[avatar.TimeOrder.TimeOrderRef];
+                    avatar.TimeOrder.TimeOrderState = TimeOrderState.Closed;
+                    TimeOrderCloseAck ack = new TimeOrderCloseAck { Result = TimeOrderResult.Success, FameChangeList = row.Fame > 0 ? Fame(row.Fame) : null, ClothBagChangeList = new List<ClothBagChangeBase>(), FurnitureChangeList = new List<FurnitureChangeBase>(), TimeOrderChangeList = TimeOrderChange() };
+                    Goods(row.EquipmentReward, row.FurnitureReward, ack.ClothBagChangeList, ack.FurnitureChangeList);
+                    return ack;
+                }
             case DwellerAddReq add:
                 {
                     // The resident joins the town for one of its tickets.
@@ -126,6 +134,7 @@ public static partial class Replies
                     {
                         Result = AchievementResult.Success,
                         MoneyChangeList = Money(row.Coin, row.Crystal, row.Heart),
+                        LevelChangeList = Level(row.Exp),
                         AchievementChangeList = new List<AchievementChangeBase> { new AchievementChangeBase { AchievementChangeSet = new AchievementChangeSet { NewAchievement = achievement } } },
                     };
                 }
@@ -257,6 +266,72 @@ public static partial class Replies
                 // The dropped quest leaves the avatar; the client has taken it off its list already.
                 avatar.EventQuestList.RemoveAll(q => q.EventQuestRef == remove.EventQuestRef);
                 return new EventQuestRemoveAck { Result = EventQuestResult.Ok };
+            case EventQuestAcceptReq accept:
+                {
+                    EventQuest quest = avatar.EventQuestList.Find(q => q.EventQuestRef == accept.EventQuestRef);
+                    quest.State = EventQuestState.Opened;
+                    return new EventQuestAcceptAck { Result = EventQuestResult.Ok, EventQuestChangeList = EventQuestChange(quest) };
+                }
+            case EventQuestNpcOrderSupplyReq supply:
+                {
+                    // The order's goods leave the silo or the barn and its step is done; with no
+                    // second step the quest waits to be closed.
+                    EventQuest quest = avatar.EventQuestList.Find(q => q.EventQuestRef == supply.EventQuestRef);
+                    Blueprint.EventQuest row = tables.EventQuest[quest.EventQuestRef];
+                    EventQuestNpcOrderSupplyAck ack = new EventQuestNpcOrderSupplyAck { Result = EventQuestResult.Ok, SiloChangeList = new List<SiloChangeBase>(), BarnChangeList = new List<BarnChangeBase>() };
+                    Store(quest.NpcOrder.ItemRef, -quest.NpcOrder.Count, ack.SiloChangeList, ack.BarnChangeList);
+                    bool first = !quest.Cond1;
+                    if (first)
+                    {
+                        quest.Cond1 = true;
+                        quest.Value1 = quest.NpcOrder.Count;
+                    }
+                    else
+                    {
+                        quest.Cond2 = true;
+                        quest.Value2 = quest.NpcOrder.Count;
+                    }
+                    quest.State = first && row.Action2 != Blueprint.EventQuestActionType.Undefined ? EventQuestState.Opened : EventQuestState.WaitForClose;
+                    ack.EventQuestChangeList = EventQuestChange(quest);
+                    return ack;
+                }
+            case EventQuestCloseReq close:
+                {
+                    // The row's rewards come in; a hand-in quest's coins and exp are the order
+                    // stuff's NpcOrderCoin and NpcOrderExp a piece, as its reward screen shows.
+                    EventQuest quest = avatar.EventQuestList.Find(q => q.EventQuestRef == close.EventQuestRef);
+                    Blueprint.EventQuest row = tables.EventQuest[close.EventQuestRef];
+                    avatar.EventQuestList.Remove(quest);
+                    bool order = row.Action1 == Blueprint.EventQuestActionType.NpcOrderSupply || row.Action2 == Blueprint.EventQuestActionType.NpcOrderSupply;
+                    Blueprint.Stuff stuff = order ? tables.Stuff[quest.NpcOrder.ItemRef] : null;
+                    int coin = !order ? row.Coin : stuff != null ? stuff.NpcOrderCoin * quest.NpcOrder.Count : 0;
+                    int exp = !order ? row.Exp : stuff != null ? stuff.NpcOrderExp * quest.NpcOrder.Count : 0;
+                    EventQuestCloseAck ack = new EventQuestCloseAck
+                    {
+                        Result = EventQuestResult.Ok,
+                        LevelChangeList = Level(exp),
+                        MoneyChangeList = Money(coin, row.Crystal, row.Heart),
+                        FameChangeList = row.Fame > 0 ? Fame(row.Fame) : null,
+                        SiloChangeList = new List<SiloChangeBase>(),
+                        BarnChangeList = new List<BarnChangeBase>(),
+                        ClothBagChangeList = new List<ClothBagChangeBase>(),
+                        FurnitureChangeList = new List<FurnitureChangeBase>(),
+                        TicketChangeList = new List<TicketChangeBase>(),
+                        ArtifactChangeList = new List<ArtifactChangeBase>(),
+                    };
+                    row.StuffReward?.ForEach(item => Store(item.ItemRef, item.Count, ack.SiloChangeList, ack.BarnChangeList));
+                    row.TicketReward?.ForEach(item => ack.TicketChangeList.Add(Ticket(item.ItemRef, item.Count)));
+                    row.ArtifactReward?.ForEach(item => ack.ArtifactChangeList.Add(Artifact(item.ItemRef, item.Count)));
+                    Goods(row.EquipmentReward, row.FurnitureReward, ack.ClothBagChangeList, ack.FurnitureChangeList);
+                    return ack;
+                }
+            case SideQuestCloseReq close:
+                {
+                    // The row's coins and exp come in; the quest is closed.
+                    Blueprint.SideQuest row = tables.SideQuest[close.SideQuestRef];
+                    avatar.SideQuest.State = SideQuestState.Closed;
+                    return new SideQuestCloseAck { Result = SideQuestResult.Ok, LevelChangeList = Level(row.Exp), MoneyChangeList = Money(row.Coin, row.Crystal, row.Heart) };
+                }
             case MainQuestNpcTalkReq talk:
                 return new MainQuestNpcTalkAck { Result = MainQuestResult.Ok, MainQuestChangeList = MainQuestStep() };
             case MainQuestFixedNpcOrderSupplyReq supply:
@@ -483,6 +558,18 @@ public static partial class Replies
         SiloItem silo = avatar.SiloInfo.SiloItemList?.Find(i => i.SiloItemRef == itemRef);
         BarnItem barn = avatar.BarnInfo.BarnItemList?.Find(i => i.BarnItemRef == itemRef);
         return (silo != null ? silo.SiloItemCount : 0) + (barn != null ? barn.BarnItemCount : 0);
+    }
+
+    private static List<EventQuestChangeBase> EventQuestChange(EventQuest quest)
+    {
+        return new List<EventQuestChangeBase> { new EventQuestChangeBase { EventQuestChangeSet = new EventQuestChangeSet { NewEventQuest = quest } } };
+    }
+
+    // A quest's or an order's goods rewards: clothes into their bags, furniture into storage.
+    private static void Goods(List<RewardItem> equipment, List<RewardItem> furniture, List<ClothBagChangeBase> bags, List<FurnitureChangeBase> stored)
+    {
+        equipment?.ForEach(item => bags.Add(ClothBagItem(item.ItemRef, item.Count)));
+        furniture?.ForEach(item => FurnitureChange(item.ItemRef, item.Count, stored));
     }
 
     private static List<TimeOrderChangeBase> TimeOrderChange()
