@@ -90,7 +90,7 @@ public class ResidentsTests
     }
 
     [Fact]
-    public async Task ATimeOrderIsAcceptedSuppliedBoxByBoxAndClosed()
+    public async Task ATimeOrderIsAcceptedSuppliedBoxByBoxAndClosedForItsExpAndFame()
     {
         const string supply = "UI Root/TimeOrder Supply Widget/Child/";
         string box(int no) =>
@@ -129,30 +129,40 @@ public class ResidentsTests
         Assert.Contains("Accept [button]", shows[1]);
         Assert.Contains("Count \"5/2\"", shows[2]);
         Assert.Contains("Count \"3/2\"", shows[2]);
-        // Both boxes handed in: the flour's 10 coins each came in, the order waits to be closed.
+        // Both boxes handed in: the flour's 10 coins and 5 exp each came in, the order waits to be
+        // closed; closed, its 5 fame raise the rank.
         Assert.Equal("BG,Icon,Complete", Badges(shows[3], "Slots", "3Time"));
         Assert.Contains("Value \"1,020\"", shows[3]);
-        Assert.Contains("TimeOrderCloseReq -> TimeOrderCloseAck Result=Success", game.ServerLog);
+        Assert.Contains("Rate \"10/", shows[3]);
+        Assert.Contains("TimeOrderCloseReq -> TimeOrderCloseAck Result=Success FameChangeList=[FameChangeFame(OldFameRef=1 NewFameRef=2 NewFamePoint=5)]", game.ServerLog);
+        Assert.Contains("Up \"Rank up!\"", shows[4]);
         Assert.DoesNotContain("3Time", shows[4]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
-    // The town's data with the time order held at login already past its expiry, in files of
-    // their own (town.json and its parts copied, the order put in town.residents.json's avatar).
-    static string ExpiredTimeOrderData()
+    // The town's data in files of their own (town.json and its parts copied), a text of the copy
+    // of town.residents.json replaced; the server's arguments that read it.
+    static string DataWith(string text, string replacement)
     {
         string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", ".."));
-        string dir = Path.Combine(Path.GetTempPath(), "residents-expired-" + Guid.NewGuid().ToString("N"));
+        string dir = Path.Combine(Path.GetTempPath(), "residents-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         foreach (string file in Directory.GetFiles(Path.Combine(root, "stubs", "Server"), "town*.json"))
         {
             File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
         }
         string residents = Path.Combine(dir, "town.residents.json");
-        File.WriteAllText(residents, File.ReadAllText(residents).Replace("\"AvatarBag\": {",
-            "\"AvatarBag\": { \"TimeOrder\": { \"TimeOrderRef\": 15001, \"TimeOrderState\": \"Added\", \"ExpireAt\": \"2026-01-01T00:00:00\", " +
-            "\"BoxList\": [ { \"BoxNo\": 1, \"ItemRef\": 101, \"ItemCount\": 2, \"BoxState\": \"Opened\" } ] },"));
+        Assert.Contains(text, File.ReadAllText(residents));
+        File.WriteAllText(residents, File.ReadAllText(residents).Replace(text, replacement));
         return "--data \"" + Path.Combine(dir, "town.json") + "\"";
+    }
+
+    // The time order held at login already past its expiry.
+    static string ExpiredTimeOrderData()
+    {
+        return DataWith("\"AvatarBag\": {",
+            "\"AvatarBag\": { \"TimeOrder\": { \"TimeOrderRef\": 15001, \"TimeOrderState\": \"Added\", \"ExpireAt\": \"2026-01-01T00:00:00\", " +
+            "\"BoxList\": [ { \"BoxNo\": 1, \"ItemRef\": 101, \"ItemCount\": 2, \"BoxState\": \"Opened\" } ] },");
     }
 
     [Fact]
@@ -229,9 +239,11 @@ public class ResidentsTests
         // The reached row (5 / 5) can be collected, the one under way (3 / 10) not.
         Assert.Matches("Text \"5 / 5\"(\n.*)*?\n +Collect\n +BG \\[button\\]\n", shows[1]);
         Assert.Matches("Text \"3 / 10\"(\n.*)*?\n +Collect\n +BG \\[button, disabled\\]\n", shows[1]);
-        // Collected: its 50 coins came in, once, and the row is complete.
+        // Collected: its 50 coins and 10 exp came in, once, the row is complete and counts.
         Assert.Contains("Value \"1,050\"", shows[2]);
+        Assert.Contains("Rate \"10/", shows[2]);
         Assert.Matches("Text \"5 / 5\"\n +Stars\n( +\\d\n)+ +Complete\n", shows[2]);
+        Assert.Matches("Result\n +Text \"1 / 2\"", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -784,6 +796,84 @@ public class ResidentsTests
         // Far from the player no one speaks; walking up to the baker, it greets in a bubble.
         Assert.DoesNotContain("BubbleTalk Widget", shows[1]);
         Assert.Contains("  BubbleTalk Widget\n    BG\n    Text \"Fresh bread today!\"\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task EventQuestsAreAcceptedHandedInAndClosedForTheirRewardsAndASideQuestForItsCoins()
+    {
+        const string talk = "frames 30\nclick UI Root/Target Action Widget/Child/Buttons/Talk\nframes 60\n";
+        const string quest = "click UI Root/Dialog Widget/Child/Buttons/0_Quest\nframes 100\n";
+        const string reward = "click UI Root/Quest Reward Widget/Child/Close\nframes 100\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap Mayor\n" + talk + "show\n" + quest +
+            "click " + Slots + "2Side/Icon\nframes 30\nshow\n" + reward +
+            "tap Baker\n" + talk + "show\n" + quest +
+            "click " + Slots + "1Main/Icon\n" + reward +
+            "tap Mayor\n" + talk + "click UI Root/Dialog Widget/Child/PageButtons/1_Next\nshow\n" + quest +
+            "tap Mayor\n" + talk + quest +
+            "click " + Slots + "15202/Icon\nframes 30\nshow\n" + reward +
+            "show\nquit\n",
+            DataWith("\"Cond1\": false, \"Value1\": 0", "\"Cond1\": true, \"Value1\": 6"));
+
+        string[] shows = game.Output.Split("> show");
+        // The mayor's done main quest, in words; the side quest's coins.
+        Assert.Contains("Say3 \"[5F3214]You have met the baker. Thank you!", shows[1]);
+        Assert.Matches("0_Quest \\[button\\]\n +Text \"OK\"", shows[1]);
+        Assert.Matches("Coin\n +Icon\n +Value \"30\"", shows[2]);
+        Assert.Contains("SideQuestCloseReq -> SideQuestCloseAck Result=Ok", game.ServerLog);
+        // The baker's event quest wants 9 wheat, 5 held: nothing is handed in.
+        Assert.Contains("Say3 \"[5F3214]Have you got the wheat?", shows[3]);
+        Assert.Matches("Buttons\n +0_Quest \\[button\\]\n +Text \"OK\"", shows[3]);
+        Assert.Single(Regex.Matches(game.ServerLog, "EventQuestNpcOrderSupplyReq"));
+        // The mayor's is accepted, its two flour handed in, and closed for the flour's coins and
+        // exp (8 and 3 a flour) and its fame.
+        Assert.Matches("Label \"Flour X2\"(\n.*)+\n +0_Quest \\[button\\]\n +Text \"Accept\"", shows[4]);
+        Assert.Contains("EventQuestAcceptAck Result=Ok EventQuestChangeList=[EventQuestChangeSet(NewEventQuest(EventQuestRef=15202 State=Opened", game.ServerLog);
+        Assert.Contains("BarnItemRef=15001 DeltaItemCount=-2", game.ServerLog);
+        Assert.Matches("Exp\n +Icon\n +Value \"6\"\n +Coin\n +Icon\n +Value \"16\"\n +Fame\n +Icon\n +Value \"2\"", shows[5]);
+        Assert.Contains("Value \"1,146\"", shows[6]);
+        Assert.Contains("EventQuestCloseAck Result=Ok LevelChangeList=[AvatarLevelChangeExp(NewLevel=10 NewExp=26", game.ServerLog);
+        Assert.DoesNotContain("15202", shows[6]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TwoResidentsAtWorkWalkInTheTown()
+    {
+        PlayerSession game = await PlayerSession.Play("frames 300\nshow\nquit\n",
+            DataWith("\"DwellerActionCapacity\": 1 }", "\"DwellerActionCapacity\": 2, \"DwellerList\": [ " +
+                "{ \"DwellerGroupRef\": 15003, \"DwellerRef\": 15003, \"ActionState\": \"Running\" }, " +
+                "{ \"DwellerGroupRef\": 15005, \"DwellerRef\": 15005, \"ActionState\": \"Running\" } ] }"));
+
+        Assert.Matches("\nFarmer( \\[tap\\])?\n  Shadow\n", game.Output);
+        Assert.Matches("\nBeekeeper( \\[tap\\])?\n  Shadow\n", game.Output);
+        Assert.DoesNotContain("Path not found", game.Log);
+    }
+
+    [Fact]
+    public async Task ATalkStepsShortcutLeadsToItsNpc()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click " + Slots + "1Main/Icon\n" +
+            "frames 30\n" +
+            "click UI Root/Quest Info Widget/Child/Actions/Grid/1/ShortCut\n" +
+            "frames 60\n" +
+            "show\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/Talk\n" +
+            "frames 200\n" +
+            "show\n" +
+            "quit\n",
+            DataWith("\"MainQuestRef\": 15001, \"State\": \"Opened\", \"Cond1\": true, \"Cond2\": true, \"Cond3\": true, \"Value1\": 1", "\"MainQuestRef\": 10500, \"State\": \"Opened\""));
+
+        string[] shows = game.Output.Split("> show");
+        // "Talk to Wiz.": the shortcut selects Wiz, whose Talk leads to the quest's words.
+        Assert.Matches("Target Action Widget\n(.*\n)+? +Talk \\[button\\]", shows[1]);
+        Assert.Contains("\nWiz [tap]\n", shows[1]);
+        Assert.Contains("Name \"Wiz\"", shows[2]);
+        Assert.Contains("Say3 \"[5F3214]Welcome! Have a look around the town.", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }
