@@ -71,7 +71,7 @@ public class BuildingUpgradeReqWidget : PopupBaseType1
 		if (lacking != null || upgradeCoin > ManagerBase<DataManager>.Instance.GetMyAvatar().Money.Coin)
 		{
 			// The payment popup takes the whole need and counts what is owned itself.
-			ManagerBase<WidgetManager>.Instance.CrystalPayment("CrystalPayment_LackGoods", lacking, upgradeCoin, 0, GOAction.New(gameObject).OnLive(SendUpgrade));
+			ManagerBase<WidgetManager>.Instance.CrystalPaymentForGoods("CrystalPayment_LackGoods", materials, upgradeCoin, 0, GOAction.New(gameObject).OnLive(SendUpgrade));
 			return;
 		}
 		SendUpgrade();

@@ -31,6 +31,9 @@ public static partial class Jobs
             else if (change.HouseChangeUpgrade != null)
             {
                 houseData.SetHouseRefID(change.HouseChangeUpgrade.HouseRef);
+                // The next grade's model stands in the old one's place.
+                BuildingManager.Instance.DestroyController(houseData.ID);
+                BuildingManager.Instance.CreateController(houseData).Spawn();
             }
         }
     }

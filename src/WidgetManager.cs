@@ -450,6 +450,14 @@ public class WidgetManager : ManagerBase<WidgetManager>
 	/// </summary>
 	public void CrystalPayment(string textKey, MaterialItem needItem, int needCoin, int overrideCrystalCost, GOAction okHandler, GOAction cancelHandler = null, int depth = 0)
 	{
+		this.CrystalPaymentForGoods(textKey, needItem != null ? new List<MaterialItem> { needItem } : new List<MaterialItem>(), needCoin, overrideCrystalCost, okHandler, cancelHandler, depth);
+	}
+
+	/// <summary>
+	/// As CrystalPayment, for several goods at once (the popup counts what is held of each).
+	/// </summary>
+	public void CrystalPaymentForGoods(string textKey, List<MaterialItem> needItems, int needCoin, int overrideCrystalCost, GOAction okHandler, GOAction cancelHandler = null, int depth = 0)
+	{
 		CrystalPaymentWidget widget = this.NewCrystalPayment();
 		widget.text = StringUtil.GetUIString(textKey);
 		widget.skipBuyMaterial = false;
@@ -458,7 +466,7 @@ public class WidgetManager : ManagerBase<WidgetManager>
 		widget.cancelHandler = cancelHandler;
 		this.SetDepth(widget, depth);
 		widget.Show();
-		widget.SetNeedGoods(needItem != null ? new List<MaterialItem> { needItem } : new List<MaterialItem>(), needCoin);
+		widget.SetNeedGoods(needItems, needCoin);
 	}
 
 	/// <summary>

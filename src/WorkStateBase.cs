@@ -6,8 +6,9 @@ using QuavaRix.Blueprint;
 /// A work mode where the player drags a finger over several world objects (fields to sow or to
 /// harvest ...) to pick them, and all the picks are sent in one request when the finger lifts.
 /// A touched object is picked when the subclass accepts it (OnCheckTarget), there is room in the
-/// storage (OnCheckStorage) and what the work uses is there (OnCheckStuff); OnAddTarget then
-/// reserves it, and what the picks give or take is counted in the asset basket.
+/// storage (OnCheckStorage, else the full storage is shown) and what the work uses is there
+/// (OnCheckStuff); OnAddTarget then reserves it, and what the picks give or take is counted in
+/// the asset basket.
 /// </summary>
 public abstract class WorkStateBase : UIStateBase
 {
@@ -88,7 +89,17 @@ public abstract class WorkStateBase : UIStateBase
 		}
 
 		StuffType storageType;
-		if (OnCheckTarget(target) == false || OnCheckStorage(target, out storageType) == false || OnCheckStuff(target) == false)
+		if (OnCheckTarget(target) == false)
+		{
+			return;
+		}
+		// A storage with no room for the pick says which one is full.
+		if (OnCheckStorage(target, out storageType) == false)
+		{
+			ManagerBase<UIManager>.Instance.StorageFull(storageType);
+			return;
+		}
+		if (OnCheckStuff(target) == false)
 		{
 			return;
 		}

@@ -4,11 +4,11 @@ using System.Threading.Tasks;
 using Xunit;
 
 // The town's production as a person plays it, on stubs/Server/town.production.json: a chicken
-// coop (Ranch_01) with two hungry chickens, one with its egg ready and one laying till 2099, and
-// two chicken feeds in the barn; two apple trees, the first ripe with three harvests left; a ripe
-// beanstalk whose sixty beans the barn cannot take; the silo and the barn at their first grade; a
-// food dryer (FoodDryer_01) of two slots, a cracker done in the first, a second one being built
-// for 45 minutes, a third whose build time is over (as a third coop's); two clams on beach slots
+// coop (Ranch_01) with three hungry chickens and one with its egg ready, and two chicken feeds in
+// the barn; two apple trees, the first ripe with three harvests left; a ripe beanstalk whose
+// sixty beans the barn cannot take; the silo and the barn at their first grade; a food dryer
+// (FoodDryer_01) of two slots, a cracker done in the first, a second one being built for 45
+// minutes, a third whose build time is over (as a third coop's); two clams on beach slots
 // (+Beach); a new fruit stand (Stand_01) of two feeds, an egg and a shell; a wild rabbit (+Animal,
 // above level 5); two jam workshops (Workshop_01), the first with its jam done, the second with
 // Ann's hand waiting; in Ann's town a growing wheat and two jam workshops.
@@ -29,15 +29,16 @@ public class ProductionTests
     }
 
     [Fact]
-    public async Task FeedingTwoChickensCollectingAnEggAndFinishingNow()
+    public async Task FeedingThreeChickensWithTwoFeedsCollectingAnEggAndFinishingNow()
     {
+        const string feed = "tap World/WildGroup/Ranch_01\n" +
+            "drag UI Root/Target Action Widget/Child/Buttons/RanchFeed World/WildGroup/Ranch_01\nframes 60\n";
         PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
+            "frames 300\n" + feed +
             "tap World/WildGroup/Ranch_01\n" +
-            "drag UI Root/Target Action Widget/Child/Buttons/RanchFeed World/WildGroup/Ranch_01\n" +
-            "frames 60\n" +
+            "show\n" + feed + "show\n" +
+            "click UI Root/CrystalPayment Widget/Child/Cancel\nframes 30\n" +
             "tap World/WildGroup/Ranch_01\n" +
-            "show\n" +
             "drag UI Root/Target Action Widget/Child/Buttons/RanchGather World/WildGroup/Ranch_01\n" +
             "frames 60\n" +
             "tap World/WildGroup/Ranch_01\n" +
@@ -49,21 +50,26 @@ public class ProductionTests
             "quit\n");
 
         string[] menus = Menus(game.Output, "Ranch");
-        // Fed: no hungry chicken is left, the fed ones lay in ten minutes; the egg is ready.
-        Assert.Matches("^RanchGather \\d+m \\d+s$", menus[0]);
+        // Two feeds fed two: the third chicken is hungry, the fed ones lay in ten minutes; the egg
+        // is ready. With no feed left, the third asks crystals for one.
+        Assert.Matches("^RanchFeed,RanchGather \\d+m \\d+s$", menus[0]);
+        Assert.Contains("Value \"[FC321D]0[-]/1\"", game.Output);
         // Collected: the egg's chicken is hungry again.
-        Assert.Matches("^RanchFeed \\d+m \\d+s$", menus[1]);
+        Assert.Matches("^RanchFeed \\d+m \\d+s$", menus[2]);
         // One crystal finished a chicken: its egg is ready.
-        Assert.Matches("^RanchFeed,RanchGather \\d+m \\d+s$", menus[2]);
+        Assert.Matches("^RanchFeed,RanchGather \\d+m \\d+s$", menus[3]);
         Assert.Contains("Crystal [button]\n          Value \"9\"", game.Output);
-        Assert.Contains("BarnItemRef=12001 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=12001 DeltaItemCount=-1)", game.ServerLog);
+        Assert.Contains("BarnItemRef=20119 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=20119 DeltaItemCount=-1)]", game.ServerLog);
+        Assert.Single(Regex.Matches(game.ServerLog, "LivestockFeedPutReq"));
         Assert.Contains("BarnItemRef=12002 DeltaItemCount=1", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
     [Fact]
-    public async Task PickingAnAppleFruitingNowAndCuttingATree()
+    public async Task PickingAnAppleFruitingNowTillTheTreeIsSpentAndCuttingATree()
     {
+        const string pick = "tap World/WildGroup/AppleTree\nclick UI Root/Target Action Widget/Child/Buttons/TreeHarvest\nframes 60\n";
+        const string fruitNow = "tap World/WildGroup/AppleTree\nclick UI Root/Target Action Widget/Info/Crystal/Button\nframes 60\n";
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "tap World/WildGroup/AppleTree\n" +
@@ -76,6 +82,9 @@ public class ProductionTests
             "frames 60\n" +
             "tap World/WildGroup/AppleTree\n" +
             "show\n" +
+            pick + fruitNow + pick +
+            "tap World/WildGroup/AppleTree\n" +
+            "show\n" +
             "tap World/WildGroup/AppleTree#2\n" +
             "click UI Root/Target Action Widget/Child/Buttons/TreeCut\n" +
             "frames 60\n" +
@@ -84,11 +93,13 @@ public class ProductionTests
 
         string[] menus = Menus(game.Output, "Tree");
         Assert.Equal("TreeHarvest,TreeCut 3/3", menus[0]);
-        // Picked: the apple went to the silo, the next fruit comes in five minutes.
+        // Picked: the apple went to the barn, the next fruit comes in five minutes.
         Assert.Matches("^TreeCut \\d+m \\d+s$", menus[1]);
-        Assert.Contains("SiloItemRef=12003 DeltaItemCount=1", game.ServerLog);
+        Assert.Contains("BarnItemRef=12003 DeltaItemCount=1", game.ServerLog);
         // One crystal: ripe again, two harvests left.
         Assert.Equal("TreeHarvest,TreeCut 2/3", menus[2]);
+        // Picked twice more, the tree is spent: no fruit time, nothing to buy.
+        Assert.Equal("TreeCut 0/3", menus[3]);
         Assert.Contains("Crystal [button]\n          Value \"9\"", game.Output);
         // The second tree is cut: one tree stands.
         string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
@@ -460,6 +471,21 @@ public class ProductionTests
         Assert.Contains("SpecialtyMakerUpgradeAck Result=Success_0", game.ServerLog);
         Assert.Contains("SpecialtyRef=12002", game.ServerLog);
         Assert.Contains("FieldPoint [button]\n          Rate \"3\"", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheWorkshopsFriendsOnlyBoxStaysOnWhenItIsOpenedAgain()
+    {
+        const string open = "tap World/WildGroup/Workshop_01\nclick UI Root/Target Action Widget/Child/Buttons/SpecialtyMakerSelect\nframes 90\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + open + open +
+            "click UI Root/Specialty Widget/Child/Inner/Setting/Friend\n" +
+            "click UI Root/Specialty Widget/Child/Close\nframes 60\n" +
+            open + "show\nquit\n");
+
+        Assert.Contains("Setting\n          Friend [button]\n            Box\n              Check\n", game.Output);
+        Assert.Contains("HanderTargetType=Friend", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

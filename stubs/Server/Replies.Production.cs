@@ -1,11 +1,12 @@
-// Stand-in replies of the town's production (issue 12): the ranch's feeding, product collecting and
-// finishing now; the trees' picking, fruiting now and cutting; the storages' upgrades; the
-// factory's products (one finished now) and slots, its and a ranch's building finished (now); the
-// shellfish gathered; a facility completed; a wild animal kicked; a specialty maker's hand lent (in
-// the town visited), its hand cool time skipped, a helper accepted, its product collected and its
-// grade raised. They change the avatar and town kept in memory and answer with the changes that the
-// client code reads (NetworkHelper*.cs, Jobs*.cs), from the request's values and the rows of the
-// blueprint tables (Production.source.json).
+// Stand-in replies of the town's production (issue 12): livestock bought, the ranch's feeding,
+// product collecting and finishing now; the trees' picking, fruiting now and cutting; the
+// storages' upgrades; the factory's products (one finished now) and slots, its and a ranch's
+// building finished (now); the shellfish gathered; a facility completed; a wild animal kicked; a
+// specialty maker's hand lent (in the town visited), its hand cool time skipped, a helper
+// accepted, who may help set, its product collected and its grade raised. They change the avatar
+// and town kept in memory and answer with the changes that the client code reads
+// (NetworkHelper*.cs, Jobs*.cs), from the request's values and the rows of the blueprint tables
+// (Production.source.json).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -20,9 +21,31 @@ public static partial class Replies
     {
         switch (req)
         {
+            case LivestockBuyReq buy:
+            {
+                // The animal bought comes into its ranch hungry, under the ranch's next number.
+                Ranch ranch = town.RanchList.Find(r => r.RanchNo == buy.RanchNo);
+                if (ranch.LivestockList == null)
+                {
+                    ranch.LivestockList = new List<RanchAnimal>();
+                }
+                short animalNo = 1;
+                foreach (RanchAnimal kept in ranch.LivestockList)
+                {
+                    animalNo = (short)Math.Max(animalNo, kept.AnimalNo + 1);
+                }
+                RanchAnimal bought = new RanchAnimal { AnimalNo = animalNo, LivestockRef = buy.LivestockRef, Pos = ranch.Pos, ProduceAt = DateTime.MaxValue };
+                ranch.LivestockList.Add(bought);
+                return new LivestockBuyAck
+                {
+                    Result = LivestockResult.Ok,
+                    LivestockChangeList = new List<LivestockChangeBase> { new LivestockChangeBase { LivestockChangeAdd = new LivestockChangeAdd { RanchNo = ranch.RanchNo, NewLivestock = bought } } },
+                };
+            }
             case LivestockFeedPutReq feed:
             {
-                // Each hungry animal eats its feed from the barn and lays after its CoolTime.
+                // Each hungry animal eats its feed from the barn and lays after its CoolTime; one
+                // whose feed the barn lacks stays hungry.
                 LivestockFeedPutAck ack = new LivestockFeedPutAck
                 {
                     Result = LivestockResult.Ok,
@@ -37,6 +60,11 @@ public static partial class Replies
                         continue;
                     }
                     Blueprint.Livestock row = tables.Livestock[animal.LivestockRef];
+                    BarnItem feedHeld = avatar.BarnInfo.BarnItemList == null ? null : avatar.BarnInfo.BarnItemList.Find(i => i.BarnItemRef == row.Feed.ItemRef);
+                    if (feedHeld == null || feedHeld.BarnItemCount < row.Feed.Count)
+                    {
+                        continue;
+                    }
                     ack.BarnChangeList.Add(Barn(row.Feed.ItemRef, -row.Feed.Count));
                     ack.LivestockChangeList.Add(Produce(target.RanchNo, animal, DateTime.Now.AddMinutes(row.CoolTime)));
                 }
@@ -127,7 +155,10 @@ public static partial class Replies
                         }
                         ack.SiloChangeList.Add(Silo(row.FruitID, row.FruitQty));
                     }
-                    ack.TreeChangeList.Add(TreeState(tree, QuavaRix.TreeState.Growing, DateTime.Now.AddMinutes(row.CoolTime), tree.RemainCount - 1));
+                    // The last harvest leaves the tree spent: no fruit time, none left (Jobs.3.cs).
+                    ack.TreeChangeList.Add(tree.RemainCount > 1
+                        ? TreeState(tree, QuavaRix.TreeState.Growing, DateTime.Now.AddMinutes(row.CoolTime), tree.RemainCount - 1)
+                        : TreeState(tree, QuavaRix.TreeState.HasFruit, tree.FruitAt, 0));
                 }
                 return ack;
             }
@@ -370,6 +401,13 @@ public static partial class Replies
                 AvatarSpecialtyMakerHandInfo handInfo = avatar.HandInfo;
                 handInfo.HandCount = (short)Math.Max(0, handInfo.HandCount - 1);
                 return new SpecialtyMakerHandAck { Result = SpecialtyResult.Success_0, HandInfo = handInfo, SpecialtyMakerChangeList = Hander(maker) };
+            }
+            case SpecialtyMakerHanderTargetReq target:
+            {
+                // The owner's choice of who may lend a hand (anyone, or friends only) is kept.
+                SpecialtyMaker maker = FindSpecialtyMaker(town, target.SpecialtyMakerNo);
+                maker.HanderTargetType = target.HanderTarget;
+                return new SpecialtyMakerHanderTargetAck { Result = SpecialtyResult.Success_0, SpecialtyMakerChangeList = Hander(maker) };
             }
             case SpecialtyMakerHanderConfirmReq confirm:
             {

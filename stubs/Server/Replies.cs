@@ -211,7 +211,7 @@ public static partial class Replies
             {
                 // A crop yields FruitQty of the stuff of its own ref (UIStateCropHarvest), into the
                 // barn for a barn stuff, else the silo; one change an item, as the client's basket
-                // takes it off once.
+                // takes it off once. A harvest that its storage cannot take answers OverflowStorage.
                 FarmCropCollectAck ack = new FarmCropCollectAck
                 {
                     Result = FarmResult.Success,
@@ -220,6 +220,7 @@ public static partial class Replies
                     BarnChangeList = new List<BarnChangeBase>(),
                 };
                 Dictionary<int, int> harvest = new Dictionary<int, int>();
+                int toBarn = 0, toSilo = 0;
                 foreach (int farmNo in collect.FarmNoList)
                 {
                     Farm farm = FindFarm(farmNo);
@@ -231,7 +232,21 @@ public static partial class Replies
                     int count;
                     harvest.TryGetValue(crop.ID, out count);
                     harvest[crop.ID] = count + crop.FruitQty;
-                    ack.FarmChangeList.Add(CropState(farmNo, 0, DateTime.MinValue, 0));
+                    Blueprint.Stuff stuff = tables.Stuff[crop.ID];
+                    toBarn += stuff != null && stuff.Type == Blueprint.StuffType.Barn ? crop.FruitQty : 0;
+                    toSilo += stuff != null && stuff.Type == Blueprint.StuffType.Barn ? 0 : crop.FruitQty;
+                }
+                if (avatar.BarnInfo.TypeCount + toBarn > avatar.BarnInfo.BarnCapacity || avatar.SiloInfo.TypeCount + toSilo > avatar.SiloInfo.SiloCapacity)
+                {
+                    return new FarmCropCollectAck { Result = FarmResult.OverflowStorage };
+                }
+                foreach (int farmNo in collect.FarmNoList)
+                {
+                    Farm farm = FindFarm(farmNo);
+                    if (farm != null && farm.CropRef != 0)
+                    {
+                        ack.FarmChangeList.Add(CropState(farmNo, 0, DateTime.MinValue, 0));
+                    }
                 }
                 foreach (KeyValuePair<int, int> item in harvest)
                 {
