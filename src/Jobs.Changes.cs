@@ -31,7 +31,8 @@ public static partial class Jobs
             else if (change.HouseChangeUpgrade != null)
             {
                 houseData.SetHouseRefID(change.HouseChangeUpgrade.HouseRef);
-                // The next grade's model stands in the old one's place.
+                // The room is found under the next grade's interior; its model stands in the old one's place.
+                DataManager.Instance.AddInterior(houseData.InteriorId, houseData.InteriorData);
                 BuildingManager.Instance.DestroyController(houseData.ID);
                 BuildingManager.Instance.CreateController(houseData).Spawn();
             }

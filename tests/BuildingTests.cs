@@ -305,7 +305,7 @@ public class BuildingTests
     }
 
     [Fact]
-    public async Task TheAquariumUpgradesForItsCoinsAndTwoMaterialsAndTheHouseThenAsksCrystalsForWhatLacks()
+    public async Task TheAquariumUpgradesAndTheHouseThenBuysBothMaterialsItLacksAndIsEnteredAndLeft()
     {
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
@@ -328,8 +328,13 @@ public class BuildingTests
             "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
             "frames 30\n" +
             "show\n" +
-            "click UI Root/CrystalPayment Widget/Child/Cancel\n" +
-            "frames 30\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\nclick UI Root/CrystalPayment Widget/Child/Count\nframes 150\n" +
+            "tap World/WildGroup/House_02\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\nframes 150\n" +
+            "show\n" +
+            "tap HouseInterior_02/Exit\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/WarpSelect\nframes 150\n" +
+            "show\n" +
             "quit\n");
 
         string before = game.Output.Substring(game.Output.IndexOf("> show"));
@@ -339,13 +344,16 @@ public class BuildingTests
         Assert.Contains("AquariumUpgradeAck Result=Success MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=900 ", game.ServerLog);
         Assert.Contains("BarnChangeList=[BarnItemChangeCount(BarnItemRef=13101 DeltaItemCount=-1), BarnItemChangeCount(BarnItemRef=13102 DeltaItemCount=-1)] AquariumChangeList=[AquariumChangeState(AquariumRef=13301", game.ServerLog);
         // At its last grade now: no upgrade button.
-        int last = game.Output.LastIndexOf("> show");
         string after = game.Output.Substring(game.Output.IndexOf("> show", game.Output.IndexOf("> show") + 1));
         after = after.Substring(0, after.IndexOf("> drag"));
         Assert.Contains("\n  Target Action Widget\n", after);
         Assert.DoesNotContain("BuildingUpgrade [button]", after);
-        Assert.Contains("Message \"Not enough goods. Pay with crystals?\"\n      Items\n        CrystalPayment Slot(Clone)\n          Icon\n          Value \"[FC321D]1[-]/2\"\n      Count [button]\n        Label \"1\"\n", game.Output.Substring(last));
-        Assert.DoesNotContain("HouseUpgradeReq", game.ServerLog);
+        // The house asks crystals for both materials, a plank and a brick, buys them and upgrades.
+        Assert.Contains("Items\n        CrystalPayment Slot(Clone)\n          Icon\n          Value \"[FC321D]1[-]/2\"\n        CrystalPayment Slot(Clone)\n          Icon\n          Value \"[FC321D]1[-]/2\"\n      Count [button]\n        Label \"2\"\n", game.Output);
+        Assert.Contains("HouseUpgradeAck Result=Ok", game.ServerLog);
+        // The bigger house stands outside, its room inside; out again, it stands in the town.
+        Assert.Contains("\nHouseInterior_02\n", game.Output);
+        Assert.Contains("\n    House_02 [tap]\n", game.Output.Substring(game.Output.LastIndexOf("> show")));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
