@@ -116,4 +116,19 @@ public class PlayerSession
             }
         }
     }
+
+    // The server's town data copied into a folder of the test's own (given out), with one more
+    // part of the test's (town.ztest.json); the server's arguments for it.
+    public static string TownDataWith(string part, out string folder)
+    {
+        string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.AppContext.BaseDirectory, "..", "..", "..", ".."));
+        folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Tests-" + System.Guid.NewGuid());
+        System.IO.Directory.CreateDirectory(folder);
+        foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(root, "stubs", "Server"), "town*.json"))
+        {
+            System.IO.File.Copy(file, System.IO.Path.Combine(folder, System.IO.Path.GetFileName(file)));
+        }
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "town.ztest.json"), part);
+        return "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"";
+    }
 }

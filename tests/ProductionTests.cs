@@ -66,6 +66,27 @@ public class ProductionTests
     }
 
     [Fact]
+    public async Task AChickenBoughtFromTheBuildMenuStandsInItsCoop()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\nframes 30\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/2/Off/Back\nframes 30\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 3 World/WildGroup/Ranch_01\nframes 30\n" +
+            "show\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 90\n" +
+            "show\n" +
+            "quit\n");
+
+        string[] shows = game.Output.Split("\n> show\n");
+        // The coop that takes it is marked while the chicken is placed; bought, it is the coop's fifth.
+        Assert.Contains("\nFX_RanchRegionGrid\n", shows[1]);
+        Assert.Contains("LivestockChangeAdd(RanchNo=1 NewLivestock(AnimalNo=5 LivestockRef=12001", game.ServerLog);
+        Assert.Equal(5, Regex.Matches(shows[2], "\n    Chicken\n").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task PickingAnAppleFruitingNowTillTheTreeIsSpentAndCuttingATree()
     {
         const string pick = "tap World/WildGroup/AppleTree\nclick UI Root/Target Action Widget/Child/Buttons/TreeHarvest\nframes 60\n";
@@ -172,6 +193,23 @@ public class ProductionTests
         // Bought and upgraded.
         Assert.Contains("Crystal [button]\n          Value \"5\"", shows[3]);
         Assert.Contains("BarnCapacityIncreaseAck Result=Success", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task WheatIntoAFullSiloShowsTheSilosFullScreen()
+    {
+        // Forty-five corn more fill the silo (fifty).
+        string serverArgs = PlayerSession.TownDataWith("{ \"AvatarBag\": { \"SiloInfo\": { \"SiloItemList\": [ { \"SiloItemRef\": 102, \"SiloItemCount\": 45 } ] } } }", out string data);
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "tap World/WildGroup/Farm_01#3\n" +
+            "drag UI Root/Target Action Widget/Child/Buttons/FarmHarvest World/WildGroup/Farm_01#3\nframes 60\n" +
+            "show\n" +
+            "quit\n", serverArgs);
+
+        Assert.Contains("Storage Full Widget\n    BG\n    Child\n      Message \"The silo is full.\"", game.Output);
+        Assert.DoesNotContain("FarmCropCollectReq", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

@@ -128,7 +128,7 @@ public class SystemTests
     public async Task AnAvatarsEventsAtEntryShowTheEventLineWhichClosesByItself()
     {
         // A banner event going on; the line shows for five seconds once the town is entered.
-        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"BannerEventList\": [ { \"BannerEventRef\": 9001, \"Title\": \"Spring fair\", " +
+        string serverArgs = PlayerSession.TownDataWith("{ \"AvatarBag\": { \"BannerEventList\": [ { \"BannerEventRef\": 9001, \"Title\": \"Spring fair\", " +
             "\"LinkUrl\": \"http://127.0.0.1/Fair\", \"StartAt\": \"2026-01-01\", \"EndAt\": \"2030-01-01\" } ] } }", out string data);
         // Looked at every forty frames while the town comes (the line stays some 150 frames).
         PlayerSession game = await PlayerSession.Play(
@@ -182,21 +182,6 @@ public class SystemTests
     const string VisitAnn = "frames 300\nclick " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\n" +
         "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\nframes 400\n";
 
-    // The server's town data copied into a folder of the test's own (given out), with one more
-    // part of the test's (town.ztest.json); the server's arguments for it.
-    static string TownDataWith(string part, out string folder)
-    {
-        string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.AppContext.BaseDirectory, "..", "..", "..", ".."));
-        folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SystemTests-" + System.Guid.NewGuid());
-        System.IO.Directory.CreateDirectory(folder);
-        foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(root, "stubs", "Server"), "town*.json"))
-        {
-            System.IO.File.Copy(file, System.IO.Path.Combine(folder, System.IO.Path.GetFileName(file)));
-        }
-        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "town.ztest.json"), part);
-        return "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"";
-    }
-
     // The town entered, the options opened at a tab.
     static string SettingsTab(int tab)
     {
@@ -217,7 +202,7 @@ public class SystemTests
     {
         // The feedback of town.system.json ends fifteen seconds after the server's start; the
         // frames here take at least ten milliseconds each, so it has ended by the click.
-        string serverArgs = TownDataWith("{}", out string data);
+        string serverArgs = PlayerSession.TownDataWith("{}", out string data);
         string system = System.IO.Path.Combine(data, "town.system.json");
         System.IO.File.WriteAllText(system, System.IO.File.ReadAllText(system).Replace("/Feedback\", \"StartAt\": \"2026-01-01\", \"EndAt\": \"2030-01-01\"", "/Feedback\", \"StartAt\": \"2026-01-01\", \"EndAt\": \"now+00:00:15\""));
         PlayerSession game = await PlayerSession.Play(
@@ -513,7 +498,7 @@ public class SystemTests
     public async Task AtZeroLetterPapersTheLetterTipsCrystalSkipAddsOne()
     {
         // The avatar holds no paper.
-        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"LetterPaperInfo\": { \"LetterPaperCount\": 0, \"LetterPaperLastUpdateAt\": \"now\" } } }", out string data);
+        string serverArgs = PlayerSession.TownDataWith("{ \"AvatarBag\": { \"LetterPaperInfo\": { \"LetterPaperCount\": 0, \"LetterPaperLastUpdateAt\": \"now\" } } }", out string data);
         PlayerSession game = await PlayerSession.Play(
             VisitAnn +
             "click " + Hud + "L/H/Grid/Letter\n" +
