@@ -38,7 +38,8 @@ public class RanchActionFeed : RanchActionBase
 	static void Feed(RanchController ranch, int feedRef, List<RanchLiveStock> fed)
 	{
 		AssetBasketData basket = new AssetBasketData();
-		ManagerBase<AssetChangesetManager>.Instance.EnqueueConsumeEffectStuffInField(basket, ranch.GetGameObject(), BlueprintStorage.Instance.Tables.Stuff[feedRef], -fed.Count, 0);
+		Stuff feed = BlueprintStorage.Instance.Tables.Stuff[feedRef];
+		ManagerBase<AssetChangesetManager>.Instance.EnqueueConsumeEffectStuffInField(basket, ranch.GetGameObject(), feed, -fed.Count, 0);
 		NetworkHelper.SendLivestockFeedPut(basket, ranch.GetData().RanchRef.ID, fed, () => { ranch.Locked = false; });
 	}
 
