@@ -134,7 +134,7 @@ public class BuildingTests
             "show\n" +
             "click UI Root/BuildingUpgrade Widget/Requirement/Child/OK\n" +
             "frames 30\n" +
-            "tap World/WildGroup/House_01\n" +
+            "tap World/WildGroup/House_02\n" +
             "show\n" +
             "quit\n");
 
@@ -142,8 +142,9 @@ public class BuildingTests
         Assert.Contains("Grade \"House\"\n        After\n          Icon\n          Grade \"Big house\"\n", before);
         Assert.Matches("Items\n          1\n            Icon\n            Count \"2/2\"\n          2\n            Icon\n            Count \"2/2\"\n", before);
         Assert.Contains("HouseUpgradeReq -> HouseUpgradeAck Result=Ok BarnChangeList=[BarnItemChangeCount(BarnItemRef=13101 DeltaItemCount=-2), BarnItemChangeCount(BarnItemRef=13102 DeltaItemCount=-2)] HouseChangeList=[HouseChangeUpgrade(HouseRef=13001)]", game.ServerLog);
-        // The house is at its last grade now: no upgrade button.
+        // The house is at its last grade now (its next model): no upgrade button.
         string after = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("\n  Target Action Widget\n", after);
         Assert.DoesNotContain("HouseUpgrade [button]", after);
         Assert.Contains("UIState Normal", after);
         Assert.DoesNotContain("[Exception]", game.Log);
