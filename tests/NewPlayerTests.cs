@@ -445,7 +445,7 @@ public class NewPlayerTests
     {
         // The bundles of stubs/Server/Assets's meta are fetched anew only when not in the
         // player's download cache.
-        foreach (string bundle in new[] { "buildingexterior", "characterequipment", "fx", "fielddeco", "prop" })
+        foreach (string bundle in new[] { "animal", "buildingexterior", "characterequipment", "factory", "fx", "fielddeco", "furniture", "gamedata", "interior", "prop", "world" })
         {
             string cached = Path.Combine(UnityEngine.Application.persistentDataPath, "AssetBundles", bundle);
             if (Directory.Exists(cached))
@@ -463,11 +463,11 @@ public class NewPlayerTests
             "frames 300\n" +
             "show\n" +
             "quit\n", "--assets \"" + Path.Combine(root, "stubs", "Server", "Assets") + "\"", "--asset-bundles WWW --step 1");
-        Assert.Contains("Text \"New data to download: 3.2MB. Download now?\"", Shown(game.Output, 1));
+        Assert.Contains("Text \"New data to download: 4.3MB. Download now?\"", Shown(game.Output, 1));
         // A frame after Yes (one frame between commands) the download screen counts the bundles
         // fetched so far.
         Assert.Contains("scene Download", Shown(game.Output, 2));
-        Assert.Matches("Total \"Checking [1-4]/5\"", Shown(game.Output, 2));
+        Assert.Matches("Total \"Checking [1-9]/11\"", Shown(game.Output, 2));
         Assert.Contains("GET /Assets/AB/fielddeco.unity3d -> 200", game.ServerLog);
         Assert.Contains("All asset bundles are ready", game.Log);
         string town = Shown(game.Output, 3);
@@ -475,5 +475,9 @@ public class NewPlayerTests
         // The town's objects come from the downloaded bundles.
         Assert.Contains("\n    House_01\n", town);
         Assert.Contains("\n    Farm_01 [tap]\n", town);
+        Assert.Contains("\n  Main HUD Widget\n", town);
+        Assert.Contains("UIState Normal", town);
+        Assert.Contains("TownLoadFinishedReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
     }
 }
