@@ -196,6 +196,25 @@ public class NewPlayerTests
     }
 
     [Fact]
+    public async Task TheRatingsOkOpensTheStoreLinkAndItsRewardGivesTheCrystals()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" +
+            "click UI Root/Rating Widget/Child/Rating/OK\n" +
+            "show\n" +
+            "click UI Root/Rating Widget/Child/Reward/Get\n" +
+            "frames 100\n" +
+            "quit\n", LessonData(10311));
+        // The hub stand-in's store link opens, then the reward panel; its crystals (the constant
+        // MarketReviewRewardCrystal, 5) come with the reply, and the lesson saves.
+        Assert.Contains("Application.OpenURL: http://", game.Log);
+        Assert.Matches("Rating Widget\n +Child\n +Reward\n +Get \\[button\\]", Shown(game.Output, 1));
+        Assert.Contains("MarketReviewRewardCollectAck Result=Success MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=900 NewCrystal=15", game.ServerLog);
+        Assert.Contains("tutorial 10311 Closed, next 10312", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheSiteLessonAsksForARatingAndSavesWhenItCloses()
     {
         const string Rating = "UI Root/Rating Widget/Child/";

@@ -9,6 +9,7 @@
 //   sign-in is not available; that file holds the device's Google account id, and after it, once linked, the
 //   user id of the game account linked to it (the hub's record, the id as the game shows it). Its status check names that account (or
 //   none), registering links it to the guest account, sign-out signs out;
+// - the store link is the hub's link for the game initialized (its game code and store), under the hub's address;
 // - dialogs and toasts are written to the log; a yes/no dialog answers "no";
 // - push switches and the language keep the value that was set.
 using System;
@@ -80,6 +81,8 @@ public static class CylarixHubPlugin
     private static string hubUrl;
     private static string hubStatUrl;
     private static string hubLanguage;
+    private static string hubGameCode;
+    private static string hubStore;
     private static string shardId;
     private static string nickName = string.Empty;
     private static int level;
@@ -107,6 +110,8 @@ public static class CylarixHubPlugin
 
     public static void Initialize(string gameCode, string gameSecret, string store, bool flagA, string appVersion, bool flagB)
     {
+        hubGameCode = gameCode;
+        hubStore = store;
         Answer(l => l.onInitialize(Reply(StatusSuccess, new JsonObject())));
     }
 
@@ -274,10 +279,11 @@ public static class CylarixHubPlugin
         Answer(l => l.onSetShardId(Reply(StatusSuccess, new JsonObject())));
     }
 
-    /// <summary>The store link needs the hub: answers that it failed.</summary>
+    /// <summary>The hub's store link of the game initialized.</summary>
     public static void StoreLinkUrl(object referrer, object listener)
     {
-        Answer(l => l.onFailedToStoreLinkUrl(Reply(StatusNotAvailable, "not available")));
+        JsonObject result = new JsonObject { ["down_url"] = hubUrl + "/store?game=" + Uri.EscapeDataString(hubGameCode ?? string.Empty) + "&store=" + Uri.EscapeDataString(hubStore ?? string.Empty) };
+        Answer(l => l.onStoreLinkUrl(Reply(StatusSuccess, result)));
     }
 
     public static void ShowEventPopupPage(bool showBottom)

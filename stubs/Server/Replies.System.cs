@@ -3,7 +3,7 @@
 // RewardLevel), kept in the avatar and town in memory; the coupons: GIFT2026 puts a gift (coins,
 // two wheat and a shirt) in the mailbox once, OLD2025 has expired, any other code is bad; the look
 // remade (free the first time, then for the constant's crystals); a letter paper's wait skipped
-// for the crystals the request names.
+// for the crystals the request names; the store review's reward (the constant's crystals).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -98,6 +98,12 @@ public static partial class Replies
                 paper.LetterPaperLastUpdateAt = DateTime.Now;
                 return new LetterPaperAddNowAck { Result = LetterResult.Ok, LetterPaperInfo = paper, MoneyChangeList = Money(0, -paperNow.CostCrystal, 0) };
             }
+            case MarketReviewRewardCollectReq:
+                return new MarketReviewRewardCollectAck
+                {
+                    Result = MarketReviewRewardCollectResult.Success,
+                    MoneyChangeList = Money(0, Constant(Blueprint.ConstantType.MarketReviewRewardCrystal), 0),
+                };
         }
         return null;
     }
