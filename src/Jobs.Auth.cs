@@ -54,6 +54,10 @@ public static partial class Jobs
 		myAvatar.Nickname		= bag.Nickname;
 		myAvatar.Level			= bag.LevelPoint;
 		myAvatar.RewardLevel	= bag.RewardLevel;
+		// The level's points, and the next level's (the UserLevel table's Exp), for the exp gauge.
+		QuavaRix.Blueprint.UserLevel nextLevel = BlueprintStorage.Instance.Tables.UserLevel[bag.LevelPoint + 1];
+		myAvatar.Stat.Exp		= bag.Exp;
+		myAvatar.Stat.MaxExp	= nextLevel != null ? nextLevel.Exp : 0;
 		myAvatar.HomeTownID		= townID;
 		myAvatar.PondFishing	= bag.PondFishing;
 

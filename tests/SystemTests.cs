@@ -257,16 +257,21 @@ public class SystemTests
     }
 
     [Fact]
-    public async Task TheHudsLevelGaugePreviewsTheNextLevel()
+    public async Task TheHudsLevelGaugeShowsTheLoginsExpAndPreviewsTheNextLevel()
     {
+        // The avatar has 12 of level 11's 30 level points at login.
+        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"Exp\": 12 } }", out string data);
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
+            "show\n" +
             "click " + Hud + "LT/H/Profile/Gauge\n" +
             "show\n" +
             "click UI Root/Level Up Widget/Child/Close\n" +
             "show\n" +
-            "quit\n");
+            "quit\n", serverArgs);
+        System.IO.Directory.Delete(data, true);
 
+        Assert.Matches("Lv\n +Value \"10\"\n +Rate \"12/30\"", ShownAfter(game.Output, "frames 300"));
         Assert.Matches("Level Up Widget\n +Child\n +Title \"Next level\"\n +Level \"Lv.11\"", ShownAfter(game.Output, "click " + Hud + "LT/H/Profile/Gauge"));
         Assert.EndsWith("UIState Normal", ShownAfter(game.Output, "click UI Root/Level Up Widget/Child/Close").TrimEnd());
         Assert.DoesNotContain("[Exception]", game.Log);

@@ -1177,6 +1177,8 @@ struct AvatarBag {
   5: i16 LevelPoint
   /// The level up to which level rewards were collected (MyAvatarData.RewardLevel).
   6: i16 RewardLevel
+  /// The level points in the avatar's level (MyAvatarData.Stat.Exp).
+  83: i32 Exp
   // SetMyData
   7: Bingo Bingo
   8: QuavaRix.Tutorial Tutorial

@@ -332,9 +332,6 @@ public static partial class Replies
         return new FarmChangeBase { FarmChangeCropState = new FarmChangeCropState { FarmNo = farmNo, CropRef = cropRef, GrowAt = growAt, HelperId = helperID } };
     }
 
-    // The avatar's level points toward its next level (the data starts it at none).
-    private static int avatarExp;
-
     /// <summary>
     /// Adds level points to the avatar's; each time they reach the next level's (the UserLevel
     /// table's Exp) the avatar goes up a level with the rest. The change gives the level, the points
@@ -342,15 +339,15 @@ public static partial class Replies
     /// </summary>
     private static List<AvatarLevelChangeBase> Level(int exp)
     {
-        avatarExp += exp;
+        avatar.Exp += exp;
         Blueprint.UserLevel next = tables.UserLevel[avatar.LevelPoint + 1];
-        while (next != null && next.Exp > 0 && avatarExp >= next.Exp)
+        while (next != null && next.Exp > 0 && avatar.Exp >= next.Exp)
         {
-            avatarExp -= next.Exp;
+            avatar.Exp -= next.Exp;
             avatar.LevelPoint++;
             next = tables.UserLevel[avatar.LevelPoint + 1];
         }
-        AvatarLevelChangeExp change = new AvatarLevelChangeExp { NewLevel = avatar.LevelPoint, NewExp = avatarExp, NewMaxExp = next != null ? next.Exp : 0, DeltaExp = exp };
+        AvatarLevelChangeExp change = new AvatarLevelChangeExp { NewLevel = avatar.LevelPoint, NewExp = avatar.Exp, NewMaxExp = next != null ? next.Exp : 0, DeltaExp = exp };
         return new List<AvatarLevelChangeBase> { new AvatarLevelChangeBase { AvatarLevelChangeExp = change } };
     }
 
