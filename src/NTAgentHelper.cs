@@ -127,8 +127,8 @@ public class NTAgentHelper
 	/// <summary>
 	/// Opens the dialog with the NPC's line (the UI string of talkID) and waits until the player
 	/// ends it. With useDialogState the town goes into the dialog mode (talk camera, HUD away);
-	/// without, the dialog shows over the screen that is open. With faceEachOther the NPC and the
-	/// player turn to each other first.
+	/// without, or while a screen is open (GUIView: the lesson goes on on that screen), the dialog
+	/// shows over it. With faceEachOther the NPC and the player turn to each other first.
 	/// </summary>
 	public static IEnumerator TalkAndWait(AgentData agent, string talkID, bool useDialogState = true, bool faceEachOther = false)
 	{
@@ -142,7 +142,7 @@ public class NTAgentHelper
 
 		int speakerRefID = (int)agent.agentID.id;
 		Identity talker = npc != null ? npc.identity : null;
-		if (useDialogState)
+		if (useDialogState && ManagerBase<UIManager>.Instance.GetCurrentState() != UIState.GUIView)
 			ManagerBase<UIManager>.Instance.ChangeState(new UIStateDialog(npc != null ? npc.GetComponent<Talk>() : null, talker, speakerRefID));
 		else
 			ManagerBase<WidgetManager>.Instance.ShowWidget(DialogWidgetID);

@@ -196,6 +196,44 @@ public class NewPlayerTests
     }
 
     [Fact]
+    public async Task TheGachaLessonWithElsTicketOnTheBoardHasTwoDrawsMadeAndSaves()
+    {
+        // The board's twelve boxes, El's ticket (2000) in the last; three draw tickets held.
+        string boxes = "";
+        for (int no = 2; no <= 12; no++)
+        {
+            boxes += ", { \"BoxNo\": " + no + ", \"BoxState\": \"NotClosed\", \"ItemType\": \"" + (no == 12 ? "Ticket\", \"ItemRef\": 2000" : "Coin\", \"ItemRef\": 0") + ", \"ItemCount\": 10, \"DisplayGrade\": 1 }";
+        }
+        string data = LessonData(10310);
+        string path = data.Substring(8, data.Length - 9);
+        File.WriteAllText(path, File.ReadAllText(path)
+            .Replace("\"DisplayGrade\": 1 }", "\"DisplayGrade\": 1 }" + boxes)
+            .Replace("{ \"TicketRef\": 11010, \"Count\": 1 }", "{ \"TicketRef\": 11010, \"Count\": 1 }, { \"TicketRef\": 11002, \"Count\": 3 }"));
+        const string End = "click UI Root/Dialog Widget/Child/PageButtons/2_End\n";
+        const string Start = "click UI Root/Gacha Widget/Panel/Left/BtnStart\nframes 400\nshow\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" + End +
+            "frames 100\n" +
+            "tap World/Ground/Gacha\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n" +
+            "frames 100\n" + End + Start + End + Start + End +
+            "click UI Root/Gacha Widget/Panel/Close\n" +
+            "frames 200\n" +
+            "tap World/Ground/CallDweller\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+            "frames 200\n" +
+            "quit\n", data);
+        // Wiz's lines go on over the open board; the draws, the board renewed, the lesson saved.
+        Assert.Contains("Say3 \"[5F3214]One more!", Shown(game.Output, 1));
+        Assert.Contains("\n  Gacha Widget\n", Shown(game.Output, 2));
+        Assert.Contains("Say3 \"[5F3214]Keep your tickets", Shown(game.Output, 2));
+        Assert.Equal(2, game.ServerLog.Split("GachaPickReq -> GachaPickAck Result=Success").Length - 1);
+        Assert.Contains("GachaRenewReq", game.ServerLog);
+        Assert.Contains("tutorial 10310 Closed, next 10311", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheRatingsOkOpensTheStoreLinkAndItsRewardGivesTheCrystals()
     {
         PlayerSession game = await PlayerSession.Play(
