@@ -459,6 +459,34 @@ public class SystemTests
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
+    [Fact]
+    public async Task TheOptionsOfferLanguagesWithStringsAndOpenTheFacebookPageAndTheTitleHoldsConsole()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            SettingsTab(1) +
+            "show\n" +
+            "click " + Setting + "Tabs/4\n" +
+            "click " + Setting + "Views/4/Support/Facebook\n" +
+            "press " + Setting + "Title\n" +
+            "frames 620\n" +
+            "release\n" +
+            "show\n" +
+            "quit\n");
+
+        // Each language offered (but English, the default strings) has its own strings.
+        string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.AppContext.BaseDirectory, "..", "..", "..", ".."));
+        MatchCollection offered = Regex.Matches(ShownAfter(game.Output, "click " + Setting + "Tabs/1"), "\n +(\\w+) \\[button\\]\n +Box");
+        Assert.NotEmpty(offered);
+        foreach (Match lang in offered)
+        {
+            Assert.True(lang.Groups[1].Value == "en" || System.IO.File.Exists(System.IO.Path.Combine(root, "src", "Resources", "Blueprint", "UIString_" + lang.Groups[1].Value + ".txt")), lang.Groups[1].Value);
+        }
+        Assert.Contains("Application.OpenURL: https://www.facebook.com/", game.Log);
+        // Held 20 seconds, the title brings up the info console.
+        Assert.Contains("\nGameInfoConsole(Clone)", ShownAfter(game.Output, "release"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
     // The look remade from the account tab: the hair stepped on, then OK and the confirmation.
     static string Remake()
     {
