@@ -537,4 +537,29 @@ public class NewPlayerTests
         Assert.Contains("TownLoadFinishedReq", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ALongDownloadShowsTheFiguresTalkInWords()
+    {
+        // A meta of a hundred bundles (an empty file each): the download lasts past the figures' coming in.
+        string assets = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
+        string bundles = "";
+        for (int no = 1; no <= 100; no++)
+        {
+            Directory.CreateDirectory(Path.Combine(assets, "AB", "prop_" + no.ToString("D3")));
+            File.WriteAllText(Path.Combine(assets, "AB", "prop_" + no.ToString("D3"), "empty.txt"), "");
+            bundles += (no > 1 ? ", " : "") + "\"prop_" + no.ToString("D3") + ".unity3d\": { \"hash\": \"" + no.ToString("x32") + "\", \"crc\": 0, \"size\": 1024 }";
+        }
+        File.WriteAllText(Path.Combine(assets, "MetaV0002.json"), "{ \"Path\": \"AB\", \"AssetBundles\": { " + bundles + " } }");
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Question Widget/Child/Buttons/Yes\n" +
+            "frames 55\n" +
+            "show\n" +
+            "quit\n", "--assets \"" + assets + "\"", "--asset-bundles WWW --step 1 --data \"" + Path.Combine(assets, "player") + "\"");
+        Directory.Delete(assets, true);
+        Assert.Contains("scene Download", Shown(game.Output, 1));
+        // A line typed in words, not its key (Download_Talk..).
+        Assert.Matches("Message \"(?!Do)[A-Z][a-z]", Shown(game.Output, 1));
+    }
 }
