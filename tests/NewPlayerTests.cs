@@ -196,6 +196,63 @@ public class NewPlayerTests
     }
 
     [Fact]
+    public async Task TheGachaLessonWithElsTicketOnTheBoardHasTwoDrawsMadeAndSaves()
+    {
+        // The board's twelve boxes, El's ticket (2000) in the last; three draw tickets held.
+        string boxes = "";
+        for (int no = 2; no <= 12; no++)
+        {
+            boxes += ", { \"BoxNo\": " + no + ", \"BoxState\": \"NotClosed\", \"ItemType\": \"" + (no == 12 ? "Ticket\", \"ItemRef\": 2000" : "Coin\", \"ItemRef\": 0") + ", \"ItemCount\": 10, \"DisplayGrade\": 1 }";
+        }
+        string data = LessonData(10310);
+        string path = data.Substring(8, data.Length - 9);
+        File.WriteAllText(path, File.ReadAllText(path)
+            .Replace("\"DisplayGrade\": 1 }", "\"DisplayGrade\": 1 }" + boxes)
+            .Replace("{ \"TicketRef\": 11010, \"Count\": 1 }", "{ \"TicketRef\": 11010, \"Count\": 1 }, { \"TicketRef\": 11002, \"Count\": 3 }"));
+        const string End = "click UI Root/Dialog Widget/Child/PageButtons/2_End\n";
+        const string Start = "click UI Root/Gacha Widget/Panel/Left/BtnStart\nframes 400\nshow\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" + End +
+            "frames 100\n" +
+            "tap World/Ground/Gacha\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n" +
+            "frames 100\n" + End + Start + End + Start + End +
+            "click UI Root/Gacha Widget/Panel/Close\n" +
+            "frames 200\n" +
+            "tap World/Ground/CallDweller\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/CallDwellerSelect\n" +
+            "frames 200\n" +
+            "quit\n", data);
+        // Wiz's lines go on over the open board; the draws, the board renewed, the lesson saved.
+        Assert.Contains("Say3 \"[5F3214]One more!", Shown(game.Output, 1));
+        Assert.Contains("\n  Gacha Widget\n", Shown(game.Output, 2));
+        Assert.Contains("Say3 \"[5F3214]Keep your tickets", Shown(game.Output, 2));
+        Assert.Equal(2, game.ServerLog.Split("GachaPickReq -> GachaPickAck Result=Success").Length - 1);
+        Assert.Contains("GachaRenewReq", game.ServerLog);
+        Assert.Contains("tutorial 10310 Closed, next 10311", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheRatingsOkOpensTheStoreLinkAndItsRewardGivesTheCrystals()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" +
+            "click UI Root/Rating Widget/Child/Rating/OK\n" +
+            "show\n" +
+            "click UI Root/Rating Widget/Child/Reward/Get\n" +
+            "frames 100\n" +
+            "quit\n", LessonData(10311));
+        // The hub stand-in's store link opens, then the reward panel; its crystals (the constant
+        // MarketReviewRewardCrystal, 5) come with the reply, and the lesson saves.
+        Assert.Contains("Application.OpenURL: http://", game.Log);
+        Assert.Matches("Rating Widget\n +Child\n +Reward\n +Get \\[button\\]", Shown(game.Output, 1));
+        Assert.Contains("MarketReviewRewardCollectAck Result=Success MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=900 NewCrystal=15", game.ServerLog);
+        Assert.Contains("tutorial 10311 Closed, next 10312", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheSiteLessonAsksForARatingAndSavesWhenItCloses()
     {
         const string Rating = "UI Root/Rating Widget/Child/";
@@ -445,7 +502,7 @@ public class NewPlayerTests
     {
         // The bundles of stubs/Server/Assets's meta are fetched anew only when not in the
         // player's download cache.
-        foreach (string bundle in new[] { "buildingexterior", "characterequipment", "fx", "fielddeco", "prop" })
+        foreach (string bundle in new[] { "animal", "buildingexterior", "characterequipment", "factory", "fx", "fielddeco", "furniture", "gamedata", "interior", "prop", "world" })
         {
             string cached = Path.Combine(UnityEngine.Application.persistentDataPath, "AssetBundles", bundle);
             if (Directory.Exists(cached))
@@ -463,11 +520,11 @@ public class NewPlayerTests
             "frames 300\n" +
             "show\n" +
             "quit\n", "--assets \"" + Path.Combine(root, "stubs", "Server", "Assets") + "\"", "--asset-bundles WWW --step 1");
-        Assert.Contains("Text \"New data to download: 3.2MB. Download now?\"", Shown(game.Output, 1));
+        Assert.Contains("Text \"New data to download: 4.3MB. Download now?\"", Shown(game.Output, 1));
         // A frame after Yes (one frame between commands) the download screen counts the bundles
         // fetched so far.
         Assert.Contains("scene Download", Shown(game.Output, 2));
-        Assert.Matches("Total \"Checking [1-4]/5\"", Shown(game.Output, 2));
+        Assert.Matches("Total \"Checking [1-9]/11\"", Shown(game.Output, 2));
         Assert.Contains("GET /Assets/AB/fielddeco.unity3d -> 200", game.ServerLog);
         Assert.Contains("All asset bundles are ready", game.Log);
         string town = Shown(game.Output, 3);
@@ -475,5 +532,34 @@ public class NewPlayerTests
         // The town's objects come from the downloaded bundles.
         Assert.Contains("\n    House_01\n", town);
         Assert.Contains("\n    Farm_01 [tap]\n", town);
+        Assert.Contains("\n  Main HUD Widget\n", town);
+        Assert.Contains("UIState Normal", town);
+        Assert.Contains("TownLoadFinishedReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ALongDownloadShowsTheFiguresTalkInWords()
+    {
+        // A meta of a hundred bundles (an empty file each): the download lasts past the figures' coming in.
+        string assets = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
+        string bundles = "";
+        for (int no = 1; no <= 100; no++)
+        {
+            Directory.CreateDirectory(Path.Combine(assets, "AB", "prop_" + no.ToString("D3")));
+            File.WriteAllText(Path.Combine(assets, "AB", "prop_" + no.ToString("D3"), "empty.txt"), "");
+            bundles += (no > 1 ? ", " : "") + "\"prop_" + no.ToString("D3") + ".unity3d\": { \"hash\": \"" + no.ToString("x32") + "\", \"crc\": 0, \"size\": 1024 }";
+        }
+        File.WriteAllText(Path.Combine(assets, "MetaV0002.json"), "{ \"Path\": \"AB\", \"AssetBundles\": { " + bundles + " } }");
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" +
+            "click UI Root/Question Widget/Child/Buttons/Yes\n" +
+            "frames 55\n" +
+            "show\n" +
+            "quit\n", "--assets \"" + assets + "\"", "--asset-bundles WWW --step 1 --data \"" + Path.Combine(assets, "player") + "\"");
+        Directory.Delete(assets, true);
+        Assert.Contains("scene Download", Shown(game.Output, 1));
+        // A line typed in words, not its key (Download_Talk..).
+        Assert.Matches("Message \"(?!Do)[A-Z][a-z]", Shown(game.Output, 1));
     }
 }

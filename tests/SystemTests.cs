@@ -242,16 +242,21 @@ public class SystemTests
     }
 
     [Fact]
-    public async Task TheHudsLevelGaugePreviewsTheNextLevel()
+    public async Task TheHudsLevelGaugeShowsTheLoginsExpAndPreviewsTheNextLevel()
     {
+        // The avatar has 12 of level 11's 30 level points at login.
+        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"Exp\": 12 } }", out string data);
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
+            "show\n" +
             "click " + Hud + "LT/H/Profile/Gauge\n" +
             "show\n" +
             "click UI Root/Level Up Widget/Child/Close\n" +
             "show\n" +
-            "quit\n");
+            "quit\n", serverArgs);
+        System.IO.Directory.Delete(data, true);
 
+        Assert.Matches("Lv\n +Value \"10\"\n +Rate \"12/30\"", ShownAfter(game.Output, "frames 300"));
         Assert.Matches("Level Up Widget\n +Child\n +Title \"Next level\"\n +Level \"Lv.11\"", ShownAfter(game.Output, "click " + Hud + "LT/H/Profile/Gauge"));
         Assert.EndsWith("UIState Normal", ShownAfter(game.Output, "click UI Root/Level Up Widget/Child/Close").TrimEnd());
         Assert.DoesNotContain("[Exception]", game.Log);
@@ -436,6 +441,34 @@ public class SystemTests
         string shown = ShownAfter(game.Output, "click " + Hud + "LT/H/FieldPoint");
         Assert.Contains("Title \"メンテナンス\"", shown);
         Assert.Contains("Desc \"畑ポイントは", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheOptionsOfferLanguagesWithStringsAndOpenTheFacebookPageAndTheTitleHoldsConsole()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            SettingsTab(1) +
+            "show\n" +
+            "click " + Setting + "Tabs/4\n" +
+            "click " + Setting + "Views/4/Support/Facebook\n" +
+            "press " + Setting + "Title\n" +
+            "frames 620\n" +
+            "release\n" +
+            "show\n" +
+            "quit\n");
+
+        // Each language offered (but English, the default strings) has its own strings.
+        string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.AppContext.BaseDirectory, "..", "..", "..", ".."));
+        MatchCollection offered = Regex.Matches(ShownAfter(game.Output, "click " + Setting + "Tabs/1"), "\n +(\\w+) \\[button\\]\n +Box");
+        Assert.NotEmpty(offered);
+        foreach (Match lang in offered)
+        {
+            Assert.True(lang.Groups[1].Value == "en" || System.IO.File.Exists(System.IO.Path.Combine(root, "src", "Resources", "Blueprint", "UIString_" + lang.Groups[1].Value + ".txt")), lang.Groups[1].Value);
+        }
+        Assert.Contains("Application.OpenURL: https://www.facebook.com/", game.Log);
+        // Held 20 seconds, the title brings up the info console.
+        Assert.Contains("\nGameInfoConsole(Clone)", ShownAfter(game.Output, "release"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
