@@ -245,7 +245,7 @@ public class SystemTests
     public async Task TheHudsLevelGaugeShowsTheLoginsExpAndPreviewsTheNextLevel()
     {
         // The avatar has 12 of level 11's 30 level points at login.
-        string serverArgs = TownDataWith("{ \"AvatarBag\": { \"Exp\": 12 } }", out string data);
+        string serverArgs = PlayerSession.TownDataWith("{ \"AvatarBag\": { \"Exp\": 12 } }", out string data);
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "show\n" +
