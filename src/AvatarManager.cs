@@ -11,8 +11,16 @@ public class AvatarManager : ManagerBase<AvatarManager>
 	private readonly Dictionary<long, AvatarData> avatars = new Dictionary<long, AvatarData>();
 	private PlayerCharacter player;
 
+	/// <summary>
+	/// The town is left: the visitors' characters go (their markers with them); the player's stays.
+	/// </summary>
 	public override void UnloadTown()
 	{
+		foreach (var avatar in avatars.Values)
+		{
+			if (avatar.Character != null && avatar != GetMyAvatar())
+				Object.Destroy(avatar.Character.gameObject);
+		}
 		avatars.Clear();
 		player = null;
 	}

@@ -380,12 +380,14 @@ public static class GameManager
 	}
 
 	/// <summary>
-	/// Unloads what the outdoor and indoor managers hold, when the town is left for another.
+	/// Unloads what the outdoor and indoor managers hold, when the town is left for another, and
+	/// the avatars in it (the visitors, registered with the town's managers).
 	/// </summary>
 	public static void UnloadPlaces()
 	{
 		UnloadTownManagers(SceneType.Outdoor);
 		UnloadIndoor();
+		ManagerBase<AvatarManager>.Instance.UnloadTown();
 	}
 
 	/// <summary>

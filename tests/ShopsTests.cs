@@ -535,4 +535,35 @@ public class ShopsTests
         Assert.DoesNotContain("BtnRestart", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AThreeItemDrawIsPickedWhileAPieceNotHeldAndASkipForTooFewCrystalsAreRefused()
+    {
+        const string Shop = "UI Root/Ticket Shop Widget/Child/Slots/1/Child/Button\n";
+        const string Box = "UI Root/RandomBox Widget/Child";
+        string buy = "click " + Shop + "click " + Shop + "frames 100\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
+            "click " + Store + "/C/Ticket/Shop\nframes 60\n" + buy + buy + buy +
+            "click UI Root/Ticket Shop Widget/Child/Close\nframes 30\nclick UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/SelectPick/2\nframes 300\n" +
+            "click UI Root/Prop Theme Pick Widget/Child/BG\nframes 30\n" +
+            "click " + Store + "/PickSetList/Grid/Slot 0/Detail\n" +
+            "click " + Store + "/L/ItemList/Grid/Item 1/Child/Exchange\nframes 30\n" +
+            "click " + Store + "/ClosePanel/ClosePopUp\nframes 30\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/2-RandomBox\n" +
+            "drag " + Box + "/Boxes/Scroll/Grid/0 " + Box + "/Working\n" +
+            "click " + Box + "/Working/Open\nframes 30\n" +
+            "click " + Box + "/Working/Skip\nframes 60\n" +
+            "show\nquit\n");
+
+        // Three theme tickets bought (one crystal left): the second pick draws three items.
+        Assert.Matches("ThemeShopEventBuyAck Result=Ok ArtifactChangeList=\\[(ArtifactItemChangeCount\\(ArtifactRef=[0-9]+ DeltaItemCount=1\\)(, )?){3}\\]", game.ServerLog);
+        // No lamp is held: its exchange is refused; one crystal is too few for the skip.
+        Assert.Contains("ThemeShopExchangeAck Result=UnderflowArtifact", game.ServerLog);
+        Assert.Contains("RandomBoxCoolTimeSkipAck Result=UnderflowCrystal", game.ServerLog);
+        Assert.Equal("1", Money(game.Output, "> show", "Crystal"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

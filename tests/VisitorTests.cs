@@ -104,4 +104,22 @@ public class VisitorTests
         Assert.Matches("Grid\n +1\n +Child\n +Frame \\[button\\]\n +SALE\n +Icon\n +Count \"2\"\n +Trade\n +Label \"Ann\"\n", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AFriendsTownShowsNoneOfTheHomeTownsVisitorsAndHomeShowsThemAgain()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 60\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 1/FriendView/Button\nframes 400\nshow\n" +
+            "click " + Hud + "LB/H/MyTown\nframes 400\nshow\nquit\n");
+
+        string[] shows = game.Output.Split("> show");
+        // In Bob's town: neither Ann nor Cid, nor Ann's marker.
+        Assert.DoesNotContain("\nAvatar 16", shows[1]);
+        Assert.DoesNotContain("Friend Locator Widget", shows[1]);
+        // Home again, they are there.
+        Assert.Contains("\nAvatar 1600 [tap]\n", shows[2]);
+        Assert.Contains("\nAvatar 1602 [tap]\n", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -13,7 +13,7 @@ enum RanchState { Normal = 0, WaitForBuild = 1 }
 enum RandomBoxState { Closed = 0, Opening = 1, Open = 2 }
 enum RandomBoxOpenResult { Success = 0 }
 enum RandomBoxRewardCollectResult { Success = 0 }
-enum RandomBoxCoolTimeSkipResult { Success = 0 }
+enum RandomBoxCoolTimeSkipResult { Success = 0, UnderflowCrystal = 1 }
 enum RankingResult { Success = 0 }
 enum RoadShopResult { Ok = 0, UnderflowCrystal = 1, OverflowStuff = 2 }
 /// Undefined is the unset state, an item still for sale.

@@ -121,7 +121,7 @@ struct TownNameChangeAck (cs.base = "AckBase") {
 
 // ---- Theme shop ----
 
-enum ThemeShopResult { Ok = 0 }
+enum ThemeShopResult { Ok = 0, UnderflowArtifact = 1 }
 
 struct ThemeShopEvent {
     1: i32 ThemeShopEventRef

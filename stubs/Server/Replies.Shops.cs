@@ -4,7 +4,8 @@
 // sales, slots, take-backs, income and adverts, a buy in a
 // visited town's, the ticket shop, the random box's opening and
 // reward, the billing box's deliveries, the chance shop's offer). Prices come from the blueprint rows;
-// crystals too few for a crystal price answer UnderflowCrystal. Real money is never taken here.
+// crystals too few for a crystal price answer UnderflowCrystal, a theme piece not held
+// UnderflowArtifact. Real money is never taken here.
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -60,8 +61,14 @@ public static partial class Replies
             }
             case ThemeShopExchangeReq exchange:
             {
-                // The exchange's items go, its reward comes.
+                // The exchange's items go, its reward comes; fewer unused items than the row's
+                // ItemQty (the store's IsCompletePieceCheck count) are refused.
                 Blueprint.ThemeShopExchange row = tables.ThemeShopExchange[exchange.ThemeShopExchangeRef];
+                ArtifactItem held = avatar.ArtifactInfo?.ArtifactItemList?.Find(i => i.ArtifactRef == row.ItemID);
+                if (held == null || held.ItemCount < row.ItemQty)
+                {
+                    return new ThemeShopExchangeAck { Result = ThemeShopResult.UnderflowArtifact };
+                }
                 return new ThemeShopExchangeAck
                 {
                     Result = ThemeShopResult.Ok,
@@ -70,8 +77,8 @@ public static partial class Replies
             }
             case ThemeShopEventBuyReq pickBuy:
             {
-                // The event's ticket price of the pick is spent; the pick's RewardQty set items of its
-                // group (the first ones, one each) are drawn.
+                // The event's ticket price of the pick is spent; the pick's RewardQty set items are
+                // drawn at random from its group (a set drawn twice gives two).
                 Blueprint.ThemeShopPick pick = tables.ThemeShopPick[pickBuy.ThemeShopPickRef];
                 ThemeShopEvent shopEvent = avatar.ThemeShopEventList.Find(e => e.ThemeShopEventRef == pickBuy.ThemeShopEventRef);
                 Blueprint.ThemeShop shop = tables.ThemeShop[shopEvent.ThemeShopRef];
@@ -83,13 +90,15 @@ public static partial class Replies
                     TicketChangeList = new List<TicketChangeBase> { Ticket(pick.CostTicketID, -cost) },
                     PickedSetItemRefList = new List<int>(),
                 };
-                foreach (Blueprint.ThemeShopPickSet set in tables.ThemeShopPickSet.Records.Values)
+                List<Blueprint.ThemeShopPickSet> group = new List<Blueprint.ThemeShopPickSet>(tables.ThemeShopPickSet.Records.Values).FindAll(set => set.Group == pick.Group && set.RewardType == Blueprint.ThemeShopItemType.Artifact);
+                for (int i = 0; i < pick.RewardQty; i++)
                 {
-                    if (set.Group == pick.Group && ack.PickedSetItemRefList.Count < pick.RewardQty && set.RewardType == Blueprint.ThemeShopItemType.Artifact)
+                    Blueprint.ThemeShopPickSet set = group[Random.Shared.Next(group.Count)];
+                    if (!ack.PickedSetItemRefList.Contains(set.ID))
                     {
                         ack.PickedSetItemRefList.Add(set.ID);
-                        ack.ArtifactChangeList.Add(Artifact(set.RewardID, 1));
                     }
+                    ack.ArtifactChangeList.Add(Artifact(set.RewardID, 1));
                 }
                 return ack;
             }
@@ -240,6 +249,10 @@ public static partial class Replies
             }
             case RandomBoxCoolTimeSkipReq skip:
                 // The crystals end the wait now.
+                if (avatar.Money.Crystal < skip.CostCrystal)
+                {
+                    return new RandomBoxCoolTimeSkipAck { Result = RandomBoxCoolTimeSkipResult.UnderflowCrystal };
+                }
                 avatar.RandomBox.ExpireAt = DateTime.Now;
                 return new RandomBoxCoolTimeSkipAck
                 {
