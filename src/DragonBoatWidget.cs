@@ -122,11 +122,11 @@ public class DragonBoatWidget : PopupBaseType1
 	}
 
 	/// <summary>
-	/// Fills the selected crate of a resident's boat for them.
+	/// Fills the selected crate of a resident's boat for them, from the storage, when it holds enough.
 	/// </summary>
 	public void OnClickHelp()
 	{
-		if (selectedCell == null)
+		if (selectedCell == null || !selectedCell.hasEnoughStuffs)
 		{
 			return;
 		}

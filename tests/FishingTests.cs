@@ -260,31 +260,27 @@ public class FishingTests
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
+    // Joins the contest, lands the pond's carp (each drag holds the reel for a moment, the line
+    // slackens between them; seven land it) and opens the contest.
+    static readonly string JoinAndLandACarp =
+        "click UI Root/Main HUD Widget/RUnsafe/H/PondFishing\n" +
+        "click UI Root/Pond Fishing Widget/Child/Contest/Join\n" +
+        "click UI Root/Pond Fishing Widget/Child/Close\n" +
+        "frames 30\n" +
+        "tap World/Ground/Pond\n" +
+        "click UI Root/Target Action Widget/Child/Buttons/PondSelect\n" +
+        "frames 10\n" +
+        "show\n" +
+        string.Concat(System.Linq.Enumerable.Repeat("drag UI Root/Pond Fishing Reel Widget UI Root/Pond Fishing Reel Widget/Child/Tension\n", 7)) +
+        "frames 30\n" +
+        "click UI Root/Main HUD Widget/RUnsafe/H/PondFishing\n" +
+        "frames 30\n" +
+        "show\n";
+
     [Fact]
     public async Task AFishReeledInFromThePondJoinsThePlayersContestRecord()
     {
-        string reel = "";
-        for (int i = 0; i < 7; i++)
-        {
-            // Each drag holds the reel for a moment; the line slackens between them.
-            reel += "drag UI Root/Pond Fishing Reel Widget UI Root/Pond Fishing Reel Widget/Child/Tension\n";
-        }
-        PlayerSession game = await PlayerSession.Play(
-            "frames 100\n" +
-            "click UI Root/Main HUD Widget/RUnsafe/H/PondFishing\n" +
-            "click UI Root/Pond Fishing Widget/Child/Contest/Join\n" +
-            "click UI Root/Pond Fishing Widget/Child/Close\n" +
-            "frames 30\n" +
-            "tap World/Ground/Pond\n" +
-            "click UI Root/Target Action Widget/Child/Buttons/PondSelect\n" +
-            "frames 10\n" +
-            "show\n" +
-            reel +
-            "frames 30\n" +
-            "click UI Root/Main HUD Widget/RUnsafe/H/PondFishing\n" +
-            "frames 30\n" +
-            "show\n" +
-            "quit\n");
+        PlayerSession game = await PlayerSession.Play("frames 100\n" + JoinAndLandACarp + "quit\n");
 
         // The carp bit: the reel's gauges show.
         string reeling = After(game.Output, "/PondSelect\n> frames 10\n> show");
@@ -413,17 +409,18 @@ public class FishingTests
             "show\n" +
             "quit\n");
 
-        // The new boat's two crates took the two floats: it sails for ten minutes, a crystal to skip.
+        // The new boat's two crates took the held goods they asked: it sails for its order's eight
+        // to ten minutes, a crystal to skip.
         string sailing = After(game.Output, "/Supply\n> frames 100\n> show");
         Assert.Matches("RemainTime\n +Button-Skip \\[button\\]\n +Qty \"1\"\n +Label \"Back in \\d+m", sailing);
         // Skipped: back with its two fillets to take.
         string back = After(game.Output, "/Button-Skip\n> frames 600\n> show");
         Assert.Contains("Crystal [button]\n          Value \"9\"", back);
         Assert.Matches("Boat-Receive\n( +.*\n)*? +Count \"2\"\n( +.*\n)*? +Button-Reward \\[button\\]", back);
-        // Taken into the barn; the boat asks for floats again, of which none is left.
+        // The order's reward (two fillets) taken into the barn; the boat asks for its goods again.
         Assert.Contains("BoatRewardCollectAck Result=OK BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=2)]", game.ServerLog);
         string taken = After(game.Output, "/Button-Reward\n> frames 600\n> show");
-        Assert.Matches("2\n +Exist\n +Boat-Send\n( +.*\n)*? +Count \"\\[FC321D\\]0\\[-\\]/1\"", taken);
+        Assert.Matches("2\n +Exist\n +Boat-Send\n", taken);
         Assert.DoesNotContain("Button-Reward", taken);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
@@ -524,6 +521,46 @@ public class FishingTests
         Assert.DoesNotContain("  Raft Locator Widget\n    Child\n", shows[2]);
         Assert.DoesNotContain("  DragonBoat Locator Widget\n    Child\n", shows[3]);
         Assert.Contains("  Raft Locator Widget\n    Child\n      BG\n", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // Boat 2 with a crate of two wheat (the silo holds five), and Cole in the contest with 1.0 kg.
+    const string WheatCrateAndCole = "{ \"TownBag\": { " +
+        "\"BoatList\": [ { \"BoatRef\": 2, \"BoatState\": 1, \"BoxList\": [ { \"BoxNo\": 1, \"BoxState\": \"Open\", \"HelpState\": 1, \"HelperId\": 0, \"ItemRef\": 101, \"ItemCount\": 2 } ] } ], " +
+        "\"PondFishingContest\": { \"PlayerList\": [ { \"PlayerId\": 1103, \"Nickname\": \"Cole\", \"Rank\": 3, \"FishSizeList\": [ 1000 ], \"RewardFame\": 0, \"Rewarded\": false } ] } } }";
+
+    [Fact]
+    public async Task AWheatCrateTakesFromTheSiloAndAFriendsGoldFloatCrateIsNotHelpedWithoutOne()
+    {
+        const string Boats = "UI Root/DragonBoat Widget/Child/Boats/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\n" +
+            "click " + Boats + "2/Exist/Boat-Send/ItemGrid/0\nclick UI Root/DragonBoat Widget/Child/ActionMenu/Supply\nframes 30\n" +
+            "click UI Root/DragonBoat Widget/Child/Close\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\nframes 100\n" +
+            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\nframes 400\n" +
+            "tap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\n" +
+            "click " + Boats + "1/Exist/Boat-Send/ItemGrid/1\nclick UI Root/DragonBoat Widget/Child/HelpMenu/Help\nframes 60\nquit\n",
+            SystemTests.TownDataWith(WheatCrateAndCole, out _));
+
+        // The wheat left the silo; Ann's gold float crate asks for help, but the player holds none.
+        Assert.Contains("BoatBoxSupplyAck Result=OK SiloChangeList=[SiloItemChangeCount(SiloItemRef=101 DeltaItemCount=-2)]", game.ServerLog);
+        Assert.DoesNotContain("BoatBoxSupplyHelpReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AGoldFloatNotHeldIsNotCastAndALandedCarpRanksThePlayerAboveALighterCatch()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            Cast.Replace("14001", "14002") + "click UI Root/Fishing Rod Widget/Child/Close\nframes 30\n" + JoinAndLandACarp + "quit\n",
+            SystemTests.TownDataWith(WheatCrateAndCole, out _));
+
+        Assert.DoesNotContain("FishingReq", game.ServerLog);
+        // Joined fourth, the 1.5 kg carp puts the player third, over Cole's 1.0 kg.
+        string contest = After(game.Output, "/RUnsafe/H/PondFishing\n> frames 30\n> show");
+        Assert.Matches("Rank \"3\"\n +Name \"Player\"\n +Weight \"1.5kg\"", contest);
+        Assert.Matches("Rank \"4\"\n +Name \"Cole\"\n +Weight \"1.0kg\"", contest);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

@@ -184,7 +184,7 @@ public class SystemTests
 
     // The server's town data copied into a folder of the test's own (given out), with one more
     // part of the test's (town.ztest.json); the server's arguments for it.
-    static string TownDataWith(string part, out string folder)
+    internal static string TownDataWith(string part, out string folder)
     {
         string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.AppContext.BaseDirectory, "..", "..", "..", ".."));
         folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SystemTests-" + System.Guid.NewGuid());

@@ -3,11 +3,13 @@
 // book; a fillet puts fillets into the barn and takes the fish out of the net; a kept fish moves
 // from the net into the aquarium's tank of its habitat (a full tank says so), and a release takes
 // it out; a fish book grade's reward gives its crystals; the pond contest takes the player in and
-// gives its paper; in the pond the carp bites, and a landed one joins the contest record; the raft
+// gives its paper; in the pond the carp bites, and a landed one joins the contest record (the
+// players ranked by the weight of their fish); the raft
 // comes now for crystals, takes the items of a box, asks for help (a friend's asking box is filled
 // for ten coins, a helped box is taken in), and leaves with its coins; a dragon boat is added for
-// its coins and its crates take their items, the last one sending it off for ten minutes (or
-// crystals) to bring two fillets; a crate asks for help, a friend's crate that asks is filled for
+// its coins with the crates of its order (BoatOrder, by the boat's Lv) and its crates take their
+// items (from the barn or the silo), the last one sending it off for the order's minutes (or
+// crystals) to bring a reward drawn from BoatOrderReward; a crate asks for help, a friend's crate that asks is filled for
 // ten coins, and a helped crate is taken in for five fame; the aquarium's fish make an hour's
 // coins, told with each fish kept or released and paid once; a fish feed in a friend's aquarium
 // spends one and pays ten coins; a closed contest's reward (in the town where the player stands)
@@ -15,6 +17,7 @@
 // newest fish (AvatarBag.FishKeepnet).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using QuavaRix;
 using Blueprint = QuavaRix.Blueprint;
 
@@ -142,7 +145,7 @@ public static partial class Replies
             }
             case PondFishingContestJoinReq _:
             {
-                // The player enters the contest last, with no fish yet.
+                // The player enters the contest with no fish yet, ranked by weight.
                 PondFishingContest contest = town.PondFishingContest;
                 if (contest == null || contest.WillCloseAt <= DateTime.Now)
                 {
@@ -150,7 +153,8 @@ public static partial class Replies
                 }
                 if (contest.PlayerList.Find(p => p.PlayerId == avatarID) == null)
                 {
-                    contest.PlayerList.Add(new PondFishingPlayer { PlayerId = avatarID, Nickname = avatar.Nickname, Rank = (short)(contest.PlayerList.Count + 1), FishSizeList = new List<int>(), RewardFame = 0, Rewarded = false });
+                    contest.PlayerList.Add(new PondFishingPlayer { PlayerId = avatarID, Nickname = avatar.Nickname, FishSizeList = new List<int>(), RewardFame = 0, Rewarded = false });
+                    RankContest(contest);
                 }
                 return new PondFishingContestJoinAck { Result = PondFishingContestResult.Ok, PondFishingContestChangeList = ContestChange() };
             }
@@ -202,16 +206,8 @@ public static partial class Replies
                 // the silo; the box is closed.
                 RaftColumn column = town.Raft.Columns.Find(c => c.ColumnNo == supply.BoxNo % 10);
                 town.Raft.Boxes.Find(b => b.BoxNo == supply.BoxNo).BoxState = RaftBoxState.Closed;
-                RaftBoxSupplyAck ack = new RaftBoxSupplyAck { Result = RaftResult.Success, RaftChangeList = RaftChange() };
-                if (tables.Stuff[column.ItemRef].Type == Blueprint.StuffType.Barn)
-                {
-                    ack.BarnChangeList = new List<BarnChangeBase> { Barn(column.ItemRef, -column.ItemCount) };
-                }
-                else
-                {
-                    ack.SiloChangeList = new List<SiloChangeBase> { Silo(column.ItemRef, -column.ItemCount) };
-                }
-                return ack;
+                TakeStuff(column.ItemRef, column.ItemCount, out List<BarnChangeBase> barn, out List<SiloChangeBase> silo);
+                return new RaftBoxSupplyAck { Result = RaftResult.Success, RaftChangeList = RaftChange(), BarnChangeList = barn, SiloChangeList = silo };
             }
             case RaftBoxNeedHelpReq needHelp:
                 town.Raft.Boxes.Find(b => b.BoxNo == needHelp.BoxNo).HelpState = RaftBoxHelpState.NeedHelp;
@@ -225,11 +221,13 @@ public static partial class Replies
                 RaftBox box = raft.Boxes.Find(b => b.BoxNo == help.BoxNo);
                 box.BoxState = RaftBoxState.Closed;
                 box.HelperId = avatarID;
+                TakeStuff(column.ItemRef, column.ItemCount, out List<BarnChangeBase> barn, out List<SiloChangeBase> silo);
                 return new RaftBoxSupplyHelpAck
                 {
                     Result = RaftResult.Success,
                     MoneyChangeList = Money(10, 0, 0),
-                    BarnChangeList = new List<BarnChangeBase> { Barn(column.ItemRef, -column.ItemCount) },
+                    BarnChangeList = barn,
+                    SiloChangeList = silo,
                     RaftChangeList = new List<RaftChangeBase> { new RaftChangeBase { RaftChangeSet = new RaftChangeSet { NewRaft = raft } } },
                 };
             }
@@ -249,17 +247,13 @@ public static partial class Replies
                 return new RaftCloseAck { Result = RaftResult.Success, RaftChangeList = RaftChange(), MoneyChangeList = Money(close.RewardCoin, 0, 0) };
             case BoatAddReq add:
             {
-                // A new boat for its coins, asking a float in each of its two crates.
+                // A new boat for its coins, with the crates of its order.
                 Blueprint.Boat row = tables.Boat[add.BoatRef];
                 if (avatar.Money.Coin < row.PriceCoin)
                 {
                     return new BoatAddAck { Result = BoatResult.UnderflowMoney };
                 }
-                Boat boat = new Boat { BoatRef = add.BoatRef, BoatState = (BoatState)1, BoxList = new List<BoatBox>() };
-                for (short no = 1; no <= 2; no++)
-                {
-                    boat.BoxList.Add(new BoatBox { BoxNo = no, BoxState = BoatBoxState.Open, HelpState = (BoatBoxHelpState)1, HelperId = 0, ItemRef = 14001, ItemCount = 1 });
-                }
+                Boat boat = new Boat { BoatRef = add.BoatRef, BoatState = (BoatState)1, BoxList = OrderBoxes(tables.BoatOrder[row.Lv]) };
                 // A town with no boats yet (a new player's) has no list: it starts as an empty one.
                 town.BoatList ??= new List<Boat>();
                 town.BoatList.Add(boat);
@@ -267,18 +261,23 @@ public static partial class Replies
             }
             case BoatBoxSupplyReq supply:
             {
-                // The crate takes its items from the barn and is closed.
+                // The crate takes its items from the barn or the silo and is closed.
                 Boat boat = town.BoatList.Find(b => b.BoatRef == supply.BoatRef);
                 BoatBox box = boat.BoxList.Find(b => b.BoxNo == supply.BoxNo);
                 box.BoxState = BoatBoxState.Closed;
                 if (boat.BoxList.TrueForAll(b => b.BoxState == BoatBoxState.Closed))
                 {
-                    // All filled, the boat sails for ten minutes and brings two fillets.
+                    // All filled, the boat sails for its order's minutes and brings a reward drawn
+                    // from the BoatOrderReward rows by their RandomRatio.
+                    Blueprint.BoatOrder order = tables.BoatOrder[tables.Boat[boat.BoatRef].Lv];
                     boat.BoatState = BoatState.SupplyDone;
-                    boat.RewardAt = DateTime.Now.AddMinutes(10);
-                    boat.RewardList = new List<RewardItem> { new RewardItem { ItemRef = FishFilletRef, Count = 2 } };
+                    boat.RewardAt = DateTime.Now.AddMinutes(Random.Shared.Next(order.BoatRewardCoolTimeMinuteMin, order.BoatRewardCoolTimeMinuteMax + 1));
+                    int draw = Random.Shared.Next(tables.BoatOrderReward.Records.Values.Sum(r => r.RandomRatio));
+                    Blueprint.BoatOrderReward reward = tables.BoatOrderReward.Records.Values.First(r => (draw -= r.RandomRatio) < 0);
+                    boat.RewardList = new List<RewardItem> { new RewardItem { ItemRef = reward.RewardItemId, Count = reward.Qty } };
                 }
-                return new BoatBoxSupplyAck { Result = BoatResult.OK, BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) }, BoatChangeList = BoatChange(boat) };
+                TakeStuff(box.ItemRef, box.ItemCount, out List<BarnChangeBase> barn, out List<SiloChangeBase> silo);
+                return new BoatBoxSupplyAck { Result = BoatResult.OK, BarnChangeList = barn, SiloChangeList = silo, BoatChangeList = BoatChange(boat) };
             }
             case BoatBoxNeedHelpReq needHelp:
             {
@@ -307,11 +306,13 @@ public static partial class Replies
                 BoatBox box = boat.BoxList.Find(b => b.BoxNo == help.BoxNo);
                 box.BoxState = BoatBoxState.Closed;
                 box.HelperId = avatarID;
+                TakeStuff(box.ItemRef, box.ItemCount, out List<BarnChangeBase> barn, out List<SiloChangeBase> silo);
                 return new BoatBoxSupplyHelpAck
                 {
                     Result = BoatResult.OK,
                     MoneyChangeList = Money(10, 0, 0),
-                    BarnChangeList = new List<BarnChangeBase> { Barn(box.ItemRef, -box.ItemCount) },
+                    BarnChangeList = barn,
+                    SiloChangeList = silo,
                     BoatChangeList = BoatChange(boat),
                 };
             }
@@ -349,11 +350,12 @@ public static partial class Replies
                 return new PondFishingPlayBeginAck { Result = PondFishingContestResult.Ok, FishRef = 14101, FishSize = 1500 };
             case PondFishingPlayEndReq end:
             {
-                // A landed fish joins the player's contest record.
+                // A landed fish joins the player's contest record; the players are ranked again.
                 PondFishingPlayer me = town.PondFishingContest.PlayerList.Find(p => p.PlayerId == avatarID);
                 if (end.PlayResult == PondFishingPlayResult.Catch && me != null)
                 {
                     me.FishSizeList.Add(end.FishSize);
+                    RankContest(town.PondFishingContest);
                 }
                 return new PondFishingPlayEndAck { Result = PondFishingContestResult.Ok, PondFishingContestChangeList = ContestChange() };
             }
@@ -414,6 +416,50 @@ public static partial class Replies
     {
         PondFishingContest contest = (visitedTown ?? town).PondFishingContest;
         return contest == null ? null : contest.PlayerList.Find(p => p.PlayerId == avatarID);
+    }
+
+    /// <summary>Ranks the contest's players by the weight of their fish, the heaviest first (equal
+    /// weights share a rank).</summary>
+    private static void RankContest(PondFishingContest contest)
+    {
+        foreach (PondFishingPlayer player in contest.PlayerList)
+        {
+            player.Rank = (short)(1 + contest.PlayerList.Count(p => p.FishSizeList.Sum() > player.FishSizeList.Sum()));
+        }
+    }
+
+    /// <summary>The crates of a boat's order: MaxItemQty goods, no good twice, each asked as many as
+    /// are worth the order's value (between ValueMin and ValueMax, in the goods' Price), of those
+    /// held in that number (InvenCheckPml in a thousand orders) or of any.</summary>
+    private static List<BoatBox> OrderBoxes(Blueprint.BoatOrder order)
+    {
+        int value = Random.Shared.Next(order.ValueMin, order.ValueMax + 1);
+        bool held = Random.Shared.Next(1000) < order.InvenCheckPml;
+        List<Blueprint.Stuff> goods = tables.Stuff.Records.Values.Where(s => s.Price > 0 && (!held || Held(s.ID) >= Math.Max(1, value / s.Price))).ToList();
+        List<BoatBox> boxes = new List<BoatBox>();
+        for (short no = 1; no <= order.MaxItemQty && goods.Count > 0; no++)
+        {
+            Blueprint.Stuff good = goods[Random.Shared.Next(goods.Count)];
+            goods.Remove(good);
+            boxes.Add(new BoatBox { BoxNo = no, BoxState = BoatBoxState.Open, HelpState = (BoatBoxHelpState)1, HelperId = 0, ItemRef = good.ID, ItemCount = Math.Max(1, value / good.Price) });
+        }
+        return boxes;
+    }
+
+    /// <summary>Takes count of an item from the barn or the silo, as its Stuff row says: the change
+    /// of the one that holds it, the other null.</summary>
+    private static void TakeStuff(int itemRef, int count, out List<BarnChangeBase> barn, out List<SiloChangeBase> silo)
+    {
+        barn = null;
+        silo = null;
+        if (tables.Stuff[itemRef].Type == Blueprint.StuffType.Barn)
+        {
+            barn = new List<BarnChangeBase> { Barn(itemRef, -count) };
+        }
+        else
+        {
+            silo = new List<SiloChangeBase> { Silo(itemRef, -count) };
+        }
     }
 
     /// <summary>A boat of the town as it stands, as its change.</summary>

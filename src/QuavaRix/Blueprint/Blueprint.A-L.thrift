@@ -212,6 +212,15 @@ struct BoatTable (cs.base = "TBase, TAbstractBase") {
   1: map<i32, Boat> Records (cs.indexer)
 }
 
+/// Its records are BoatOrder rows, keyed by their Lv (a boat's Lv).
+struct BoatOrderTable (cs.base = "TBase, TAbstractBase") {
+  1: map<i32, BoatOrder> Records (cs.indexer)
+}
+
+struct BoatOrderRewardTable (cs.base = "TBase, TAbstractBase") {
+  1: map<i32, BoatOrderReward> Records (cs.indexer)
+}
+
 struct ChanceShop {
   1: i32 ChanceShopID
   2: ChanceShopAction Action

@@ -564,6 +564,8 @@ struct Tables {
   79: UserLevelTable UserLevel
   80: WareHouseTable WareHouse
   81: RoseTicketShopTable RoseTicketShop
+  82: BoatOrderTable BoatOrder
+  83: BoatOrderRewardTable BoatOrderReward
 }
 
 namespace csharp QuavaRix.Blueprint.L10N
