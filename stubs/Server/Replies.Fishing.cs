@@ -4,12 +4,12 @@
 // from the net into the aquarium's tank of its habitat (a full tank says so), and a release takes
 // it out; a fish book grade's reward gives its crystals; the pond contest takes the player in and
 // gives its paper; in the pond the carp bites, and a landed one joins the contest record (the
-// players ranked by the weight of their fish); the raft
-// comes now for crystals, takes the items of a box, asks for help (a friend's asking box is filled
-// for ten coins, a helped box is taken in), and leaves with its coins; a dragon boat is added for
-// its coins with the crates of its order (BoatOrder, by the boat's Lv) and its crates take their
-// items (from the barn or the silo), the last one sending it off for the order's minutes (or
-// crystals) to bring a reward drawn from BoatOrderReward; a crate asks for help, a friend's crate that asks is filled for
+// players ranked by the weight of their fish); the raft comes now for crystals, takes the items of
+// a box, asks for help (a friend's asking box is filled for ten coins, a helped box is taken in),
+// and leaves with its coins; a dragon boat is added for its coins with the crates of its order
+// (BoatOrder, by the boat's Lv) and its crates take their items (from the barn or the silo), the
+// last one sending it off for the order's minutes (or crystals) to bring a reward drawn from
+// BoatOrderReward; a crate asks for help, a friend's crate that asks is filled for
 // ten coins, and a helped crate is taken in for five fame; the aquarium's fish make an hour's
 // coins, told with each fish kept or released and paid once; a fish feed in a friend's aquarium
 // spends one and pays ten coins; a closed contest's reward (in the town where the player stands)
