@@ -399,6 +399,9 @@ public class FishingTests
             "frames 60\n" +
             "click " + Boat + "/Exist/Boat-Send/ItemGrid/1\n" +
             "click UI Root/DragonBoat Widget/Child/ActionMenu/Supply\n" +
+            "frames 60\n" +
+            "click " + Boat + "/Exist/Boat-Send/ItemGrid/2\n" +
+            "click UI Root/DragonBoat Widget/Child/ActionMenu/Supply\n" +
             "frames 100\n" +
             "show\n" +
             "click " + Boat + "/RemainTime/Button-Skip\n" +
@@ -409,16 +412,16 @@ public class FishingTests
             "show\n" +
             "quit\n");
 
-        // The new boat's two crates took the held goods they asked: it sails for its order's eight
-        // to ten minutes, a crystal to skip.
+        // The new boat's three crates (its BoatOrder row's) took the held goods they asked: it sails
+        // for its order's eight to ten minutes, a crystal to skip.
         string sailing = After(game.Output, "/Supply\n> frames 100\n> show");
         Assert.Matches("RemainTime\n +Button-Skip \\[button\\]\n +Qty \"1\"\n +Label \"Back in \\d+m", sailing);
-        // Skipped: back with its two fillets to take.
+        // Skipped: back with its reward to take.
         string back = After(game.Output, "/Button-Skip\n> frames 600\n> show");
         Assert.Contains("Crystal [button]\n          Value \"9\"", back);
-        Assert.Matches("Boat-Receive\n( +.*\n)*? +Count \"2\"\n( +.*\n)*? +Button-Reward \\[button\\]", back);
-        // The order's reward (two fillets) taken into the barn; the boat asks for its goods again.
-        Assert.Contains("BoatRewardCollectAck Result=OK BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=2)]", game.ServerLog);
+        Assert.Matches("Boat-Receive\n( +.*\n)*? +Count \"3\"\n( +.*\n)*? +Button-Reward \\[button\\]", back);
+        // The order's reward (three fillets) taken into the barn; the boat asks for its goods again.
+        Assert.Contains("BoatRewardCollectAck Result=OK BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=3)]", game.ServerLog);
         string taken = After(game.Output, "/Button-Reward\n> frames 600\n> show");
         Assert.Matches("2\n +Exist\n +Boat-Send\n", taken);
         Assert.DoesNotContain("Button-Reward", taken);
