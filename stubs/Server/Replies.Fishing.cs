@@ -206,8 +206,9 @@ public static partial class Replies
                 // the silo; the box is closed.
                 RaftColumn column = town.Raft.Columns.Find(c => c.ColumnNo == supply.BoxNo % 10);
                 town.Raft.Boxes.Find(b => b.BoxNo == supply.BoxNo).BoxState = RaftBoxState.Closed;
-                TakeStuff(column.ItemRef, column.ItemCount, out List<BarnChangeBase> barn, out List<SiloChangeBase> silo);
-                return new RaftBoxSupplyAck { Result = RaftResult.Success, RaftChangeList = RaftChange(), BarnChangeList = barn, SiloChangeList = silo };
+                RaftBoxSupplyAck ack = new RaftBoxSupplyAck { Result = RaftResult.Success, RaftChangeList = RaftChange(), BarnChangeList = new List<BarnChangeBase>(), SiloChangeList = new List<SiloChangeBase>() };
+                Store(column.ItemRef, -column.ItemCount, ack.SiloChangeList, ack.BarnChangeList);
+                return ack;
             }
             case RaftBoxNeedHelpReq needHelp:
                 town.Raft.Boxes.Find(b => b.BoxNo == needHelp.BoxNo).HelpState = RaftBoxHelpState.NeedHelp;
@@ -221,15 +222,16 @@ public static partial class Replies
                 RaftBox box = raft.Boxes.Find(b => b.BoxNo == help.BoxNo);
                 box.BoxState = RaftBoxState.Closed;
                 box.HelperId = avatarID;
-                TakeStuff(column.ItemRef, column.ItemCount, out List<BarnChangeBase> barn, out List<SiloChangeBase> silo);
-                return new RaftBoxSupplyHelpAck
+                RaftBoxSupplyHelpAck ack = new RaftBoxSupplyHelpAck
                 {
                     Result = RaftResult.Success,
                     MoneyChangeList = Money(10, 0, 0),
-                    BarnChangeList = barn,
-                    SiloChangeList = silo,
+                    BarnChangeList = new List<BarnChangeBase>(),
+                    SiloChangeList = new List<SiloChangeBase>(),
                     RaftChangeList = new List<RaftChangeBase> { new RaftChangeBase { RaftChangeSet = new RaftChangeSet { NewRaft = raft } } },
                 };
+                Store(column.ItemRef, -column.ItemCount, ack.SiloChangeList, ack.BarnChangeList);
+                return ack;
             }
             case RaftBoxHelpCloseReq helpClose:
                 // The owner takes in the helper's items: the box is closed.
@@ -276,8 +278,9 @@ public static partial class Replies
                     Blueprint.BoatOrderReward reward = tables.BoatOrderReward.Records.Values.First(r => (draw -= r.RandomRatio) < 0);
                     boat.RewardList = new List<RewardItem> { new RewardItem { ItemRef = reward.RewardItemId, Count = reward.Qty } };
                 }
-                TakeStuff(box.ItemRef, box.ItemCount, out List<BarnChangeBase> barn, out List<SiloChangeBase> silo);
-                return new BoatBoxSupplyAck { Result = BoatResult.OK, BarnChangeList = barn, SiloChangeList = silo, BoatChangeList = BoatChange(boat) };
+                BoatBoxSupplyAck ack = new BoatBoxSupplyAck { Result = BoatResult.OK, BarnChangeList = new List<BarnChangeBase>(), SiloChangeList = new List<SiloChangeBase>(), BoatChangeList = BoatChange(boat) };
+                Store(box.ItemRef, -box.ItemCount, ack.SiloChangeList, ack.BarnChangeList);
+                return ack;
             }
             case BoatBoxNeedHelpReq needHelp:
             {
@@ -306,15 +309,16 @@ public static partial class Replies
                 BoatBox box = boat.BoxList.Find(b => b.BoxNo == help.BoxNo);
                 box.BoxState = BoatBoxState.Closed;
                 box.HelperId = avatarID;
-                TakeStuff(box.ItemRef, box.ItemCount, out List<BarnChangeBase> barn, out List<SiloChangeBase> silo);
-                return new BoatBoxSupplyHelpAck
+                BoatBoxSupplyHelpAck ack = new BoatBoxSupplyHelpAck
                 {
                     Result = BoatResult.OK,
                     MoneyChangeList = Money(10, 0, 0),
-                    BarnChangeList = barn,
-                    SiloChangeList = silo,
+                    BarnChangeList = new List<BarnChangeBase>(),
+                    SiloChangeList = new List<SiloChangeBase>(),
                     BoatChangeList = BoatChange(boat),
                 };
+                Store(box.ItemRef, -box.ItemCount, ack.SiloChangeList, ack.BarnChangeList);
+                return ack;
             }
             case BoatRewardCoolTimeSkipReq skip:
             {
@@ -444,22 +448,6 @@ public static partial class Replies
             boxes.Add(new BoatBox { BoxNo = no, BoxState = BoatBoxState.Open, HelpState = (BoatBoxHelpState)1, HelperId = 0, ItemRef = good.ID, ItemCount = Math.Max(1, value / good.Price) });
         }
         return boxes;
-    }
-
-    /// <summary>Takes count of an item from the barn or the silo, as its Stuff row says: the change
-    /// of the one that holds it, the other null.</summary>
-    private static void TakeStuff(int itemRef, int count, out List<BarnChangeBase> barn, out List<SiloChangeBase> silo)
-    {
-        barn = null;
-        silo = null;
-        if (tables.Stuff[itemRef].Type == Blueprint.StuffType.Barn)
-        {
-            barn = new List<BarnChangeBase> { Barn(itemRef, -count) };
-        }
-        else
-        {
-            silo = new List<SiloChangeBase> { Silo(itemRef, -count) };
-        }
     }
 
     /// <summary>A boat of the town as it stands, as its change.</summary>

@@ -220,6 +220,7 @@ public static partial class Replies
                     BarnChangeList = new List<BarnChangeBase>(),
                 };
                 Dictionary<int, int> harvest = new Dictionary<int, int>();
+                List<int> harvested = new List<int>();
                 int toBarn = 0, toSilo = 0;
                 foreach (int farmNo in collect.FarmNoList)
                 {
@@ -232,6 +233,7 @@ public static partial class Replies
                     int count;
                     harvest.TryGetValue(crop.ID, out count);
                     harvest[crop.ID] = count + crop.FruitQty;
+                    harvested.Add(farmNo);
                     Blueprint.Stuff stuff = tables.Stuff[crop.ID];
                     toBarn += stuff != null && stuff.Type == Blueprint.StuffType.Barn ? crop.FruitQty : 0;
                     toSilo += stuff != null && stuff.Type == Blueprint.StuffType.Barn ? 0 : crop.FruitQty;
@@ -240,13 +242,9 @@ public static partial class Replies
                 {
                     return new FarmCropCollectAck { Result = FarmResult.OverflowStorage };
                 }
-                foreach (int farmNo in collect.FarmNoList)
+                foreach (int farmNo in harvested)
                 {
-                    Farm farm = FindFarm(farmNo);
-                    if (farm != null && farm.CropRef != 0)
-                    {
-                        ack.FarmChangeList.Add(CropState(farmNo, 0, DateTime.MinValue, 0));
-                    }
+                    ack.FarmChangeList.Add(CropState(farmNo, 0, DateTime.MinValue, 0));
                 }
                 foreach (KeyValuePair<int, int> item in harvest)
                 {
