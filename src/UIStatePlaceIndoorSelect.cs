@@ -11,6 +11,9 @@ using QuavaRix.Blueprint;
 /// </summary>
 public class UIStatePlaceIndoorSelect : UIStatePlaceBase
 {
+	public const string FurnitureModeButtonID = "Furniture Mode Button";
+	public const string FurnitureOnOffButtonID = "Furniture OnOff Button";
+
 	private readonly bool switched;
 
 	private FurnitureController targetCtrl;
@@ -46,6 +49,10 @@ public class UIStatePlaceIndoorSelect : UIStatePlaceBase
 			GameManager.Scene.CameraController.ApplyPreset(E_CAMERA_STATE.Indoor);
 		}
 		ManagerBase<InputManager>.Instance.SetParams(null, GetMaxTouchDistance(), GetTouchLayerMask());
+		// The mode button switches between this mode and the floor pieces' (Etc) one.
+		ManagerBase<WidgetManager>.Instance.GetWidget<FurnitureModeButton>(FurnitureModeButtonID).SetEtcMode(GetState() == UIState.PlaceIndoorSelectEtc);
+		ManagerBase<WidgetManager>.Instance.ShowWidget(FurnitureModeButtonID);
+		ManagerBase<WidgetManager>.Instance.ShowWidget(FurnitureOnOffButtonID);
 		FurnitureController target = this.targetCtrl;
 		this.targetCtrl = null;
 		if (target != null)
@@ -57,6 +64,8 @@ public class UIStatePlaceIndoorSelect : UIStatePlaceBase
 	public override void Leave()
 	{
 		this.ResetPlaceProp();
+		ManagerBase<WidgetManager>.Instance.HideWidget(FurnitureModeButtonID);
+		ManagerBase<WidgetManager>.Instance.HideWidget(FurnitureOnOffButtonID);
 		base.Leave();
 	}
 
@@ -161,8 +170,7 @@ public class UIStatePlaceIndoorSelect : UIStatePlaceBase
 	}
 
 	/// <summary>
-	/// Puts the picked piece down where it was moved and sends the move to the server; the piece
-	/// takes its new cell when the server's change comes.
+	/// Puts the picked piece down on its new cell and sends the move to the server.
 	/// </summary>
 	public void OkPlace()
 	{
@@ -179,6 +187,9 @@ public class UIStatePlaceIndoorSelect : UIStatePlaceBase
 		};
 		GameManager.SceneMain.StartCoroutine(PlaceFx(this.posData.AreaSize.Width, default(Vector3)));
 		NetworkHelper.SendDecoItemMove(this.targetInstance.id, pos, this.posData.Direction, this.targetCtrl);
+		// The ack leaves the piece as it is (no event): it takes its new cell here.
+		this.targetCtrl.GetData().SetPos(pos, this.posData.Direction);
+		this.targetCtrl.Relocate(this.posData.GridPos);
 		this.Release();
 	}
 

@@ -396,6 +396,39 @@ public class BuildingTests
     }
 
     [Fact]
+    public async Task TheModeButtonMovesARugThatStaysAndTheOnOffButtonHidesAndShowsTheFurniture()
+    {
+        const string Rugs = "click UI Root/Main HUD Widget/LB/H/HomeDeco\nframes 30\nclick UI Root/Place Indoor Widget/Child/Scroll/Grid/13201\n";
+        PlayerSession game = await PlayerSession.Play(
+            ToTheHouse + "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\nframes 150\n" +
+            Rugs + "drag Rug_01 HouseInterior_01/Spot\nclick UI Root/MoveIndoor Widget/Buttons/00_Place\nframes 150\n" +
+            "click UI Root/Exit Place Mode Button/Button\nframes 30\n" +
+            "drag HouseInterior_01/Exit HouseInterior_01/Spot2\ndrag HouseInterior_01/Exit HouseInterior_01/Spot2\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/Edit\nframes 30\n" +
+            "click UI Root/Furniture Mode Button/Button\nframes 30\n" +
+            "tap Rug_01\ndrag Rug_01 HouseInterior_01/Spot3\nclick UI Root/MoveIndoor Widget/Buttons/00_Place\nframes 150\n" +
+            "click UI Root/Furniture OnOff Button/Button\nshow\nclick UI Root/Furniture OnOff Button/Button\nshow\n" +
+            "click UI Root/Exit Place Mode Button/Button\nframes 30\n" +
+            // Out of the house and in again: the rug's new cell is taken, its old one free.
+            "drag HouseInterior_01/Spot2 HouseInterior_01/Spot3\ntap HouseInterior_01/Exit\n" +
+            "click UI Root/Target Action Widget/Child/Buttons/WarpSelect\nframes 150\n" +
+            "tap World/WildGroup/House_01\nclick UI Root/Target Action Widget/Child/Buttons/BuildingEnter\nframes 150\n" +
+            Rugs + "drag Rug_01#2 HouseInterior_01/Spot3\nclick UI Root/MoveIndoor Widget/Buttons/00_Place\n" +
+            "drag Rug_01#2 HouseInterior_01/Spot\nclick UI Root/MoveIndoor Widget/Buttons/00_Place\nframes 150\n" +
+            "show\nquit\n");
+
+        Assert.Contains("DecoItemMoveReq Pos(X=1 Y=1 Z=0) -> DecoItemMoveAck Result=Ok", game.ServerLog);
+        Assert.Contains("not clickable: UI Root/MoveIndoor Widget/Buttons/00_Place", game.Output);
+        Assert.Equal(2, Regex.Matches(game.ServerLog, "DecoItemAddReq Pos\\(X=3 Y=3 Z=0\\)").Count);
+        string[] shows = game.Output.Split("> show");
+        Assert.DoesNotContain("\nRug_01 [tap]\n", shows[1]);
+        Assert.Contains("UIState PlaceIndoorSelectEtc", shows[2]);
+        Assert.Contains("\nRug_01 [tap]\n", shows[2]);
+        Assert.Equal(2, Regex.Matches(shows[3], "\nRug_01 \\[tap\\]\n").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheAquariumUpgradesAndTheHouseThenBuysBothMaterialsItLacksAndIsEnteredAndLeft()
     {
         PlayerSession game = await PlayerSession.Play(
