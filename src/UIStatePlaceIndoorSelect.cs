@@ -102,6 +102,8 @@ public class UIStatePlaceIndoorSelect : UIStatePlaceBase
 					this.touchedObject = rayHit.collider.gameObject;
 				}
 			}
+			// The picked piece is dragged from there too.
+			this.dragTarget = this.touchedObject != null && this.targetCtrl != null && FindController(this.touchedObject) == this.targetCtrl;
 		}
 		lastTargetDragPos = screenPos;
 		return InputResult.Override;

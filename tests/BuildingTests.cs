@@ -396,35 +396,38 @@ public class BuildingTests
     }
 
     [Fact]
-    public async Task TheModeButtonMovesARugThatStaysAndTheOnOffButtonHidesAndShowsTheFurniture()
+    public async Task TheModeButtonMovesARugFromUnderTheChairAndItStaysAndTheOnOffButtonHidesAndShowsTheFurniture()
     {
-        const string Rugs = "click UI Root/Main HUD Widget/LB/H/HomeDeco\nframes 30\nclick UI Root/Place Indoor Widget/Child/Scroll/Grid/13201\n";
+        const string HomeDeco = "click UI Root/Main HUD Widget/LB/H/HomeDeco\nframes 30\nclick UI Root/Place Indoor Widget/Child/Scroll/Grid/";
         PlayerSession game = await PlayerSession.Play(
             ToTheHouse + "click UI Root/Target Action Widget/Child/Buttons/BuildingEnter\nframes 150\n" +
-            Rugs + "drag Rug_01 HouseInterior_01/Spot\nclick UI Root/MoveIndoor Widget/Buttons/00_Place\nframes 150\n" +
-            "click UI Root/Exit Place Mode Button/Button\nframes 30\n" +
+            HomeDeco + "13201\ndrag Rug_01 HouseInterior_01/Spot\nclick UI Root/MoveIndoor Widget/Buttons/00_Place\nframes 150\n" +
+            "click UI Root/Place Indoor Widget/Child/Scroll/Grid/13202\ndrag Chair_01 HouseInterior_01/Spot\n" +
+            "click UI Root/MoveIndoor Widget/Buttons/00_Place\nframes 150\nclick UI Root/Exit Place Mode Button/Button\nframes 30\n" +
             "drag HouseInterior_01/Exit HouseInterior_01/Spot2\ndrag HouseInterior_01/Exit HouseInterior_01/Spot2\n" +
             "click UI Root/Main HUD Widget/LB/H/Grid/Edit\nframes 30\n" +
-            "click UI Root/Furniture Mode Button/Button\nframes 30\n" +
-            "tap Rug_01\ndrag Rug_01 HouseInterior_01/Spot3\nclick UI Root/MoveIndoor Widget/Buttons/00_Place\nframes 150\n" +
+            // The floor pieces' mode picks the rug under the chair.
+            "click UI Root/Furniture Mode Button/Button\nframes 30\ntap Chair_01\ndrag Chair_01 HouseInterior_01/Spot3\n" +
+            "click UI Root/MoveIndoor Widget/Buttons/00_Place\nframes 150\n" +
             "click UI Root/Furniture OnOff Button/Button\nshow\nclick UI Root/Furniture OnOff Button/Button\nshow\n" +
             "click UI Root/Exit Place Mode Button/Button\nframes 30\n" +
             // Out of the house and in again: the rug's new cell is taken, its old one free.
             "drag HouseInterior_01/Spot2 HouseInterior_01/Spot3\ntap HouseInterior_01/Exit\n" +
             "click UI Root/Target Action Widget/Child/Buttons/WarpSelect\nframes 150\n" +
             "tap World/WildGroup/House_01\nclick UI Root/Target Action Widget/Child/Buttons/BuildingEnter\nframes 150\n" +
-            Rugs + "drag Rug_01#2 HouseInterior_01/Spot3\nclick UI Root/MoveIndoor Widget/Buttons/00_Place\n" +
+            HomeDeco + "13201\ndrag Rug_01#2 HouseInterior_01/Spot3\nclick UI Root/MoveIndoor Widget/Buttons/00_Place\n" +
             "drag Rug_01#2 HouseInterior_01/Spot\nclick UI Root/MoveIndoor Widget/Buttons/00_Place\nframes 150\n" +
-            "show\nquit\n");
+            "quit\n");
 
-        Assert.Contains("DecoItemMoveReq Pos(X=1 Y=1 Z=0) -> DecoItemMoveAck Result=Ok", game.ServerLog);
+        Assert.Contains("DecoItemMoveReq Pos(X=1 Y=1 Z=0) -> DecoItemMoveAck Result=Ok DecoItemChangeList=[DecoItemChangeMove(DecoItemNo=1 ", game.ServerLog);
         Assert.Contains("not clickable: UI Root/MoveIndoor Widget/Buttons/00_Place", game.Output);
-        Assert.Equal(2, Regex.Matches(game.ServerLog, "DecoItemAddReq Pos\\(X=3 Y=3 Z=0\\)").Count);
+        Assert.Equal(3, Regex.Matches(game.ServerLog, "DecoItemAddReq Pos\\(X=3 Y=3 Z=0\\)").Count);
         string[] shows = game.Output.Split("> show");
         Assert.DoesNotContain("\nRug_01 [tap]\n", shows[1]);
+        Assert.DoesNotContain("\nChair_01 [tap]\n", shows[1]);
         Assert.Contains("UIState PlaceIndoorSelectEtc", shows[2]);
         Assert.Contains("\nRug_01 [tap]\n", shows[2]);
-        Assert.Equal(2, Regex.Matches(shows[3], "\nRug_01 \\[tap\\]\n").Count);
+        Assert.Contains("\nChair_01 [tap]\n", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
