@@ -429,6 +429,30 @@ public class FishingTests
     }
 
     [Fact]
+    public async Task ABoatsRewardTakenBringsANewOrderOfWhatTheTownsFactoriesMake()
+    {
+        // Boat 1's other two crates filled: its float's crate sends it off.
+        PlayerSession.TownDataWith("{}", out string folder);
+        string fishing = System.IO.Path.Combine(folder, "town.fishing.json");
+        System.IO.File.WriteAllText(fishing, System.IO.File.ReadAllText(fishing)
+            .Replace("{ \"BoxNo\": 2, \"BoxState\": \"Open\"", "{ \"BoxNo\": 2, \"BoxState\": \"Closed\"")
+            .Replace("{ \"BoxNo\": 3, \"BoxState\": \"Open\"", "{ \"BoxNo\": 3, \"BoxState\": \"Closed\""));
+        const string Boat = "UI Root/DragonBoat Widget/Child/Boats/1";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\n" +
+            "click " + Boat + "/Exist/Boat-Send/ItemGrid/0\nclick UI Root/DragonBoat Widget/Child/ActionMenu/Supply\nframes 300\n" +
+            "click " + Boat + "/RemainTime/Button-Skip\nframes 600\n" +
+            "click " + Boat + "/Button-Reward\nframes 600\nshow\nquit\n",
+            "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"");
+
+        // Its next order is drawn from its row (Lv 2, FactoryCheckPml 1000): the cracker that the
+        // town's food dryer makes, none held.
+        Assert.Contains("BoatRewardCollectAck Result=OK BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=3)] BoatChangeList=[BoatChangeSet(NewBoat(BoatRef=1 BoatState=1 BoxList=[BoxNo=1 BoxState=Open HelpState=1 HelperId=0 ItemRef=12005 ItemCount=1]", game.ServerLog);
+        Assert.Matches("ItemGrid\n +0 \\[button\\]\n +Item\n +IconBG\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"\n +2\n", After(game.Output, "/Button-Reward\n> frames 600\n> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task ADragonBoatsHelpedCrateIsTakenInAnotherAsksForHelpAndAFriendsIsFilled()
     {
         const string Boats = "UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/";
@@ -457,16 +481,18 @@ public class FishingTests
             "show\n" +
             "quit\n");
 
-        // The crate that Ann filled is taken in (five fame): closed with her photo, no more asking.
+        // The crate that Ann filled is taken in (its order's OwnerFame, six): closed with her photo, no more asking.
         // The gold float's crate, which the player cannot fill, asks for help.
         string asked = After(game.Output, "/NeedHelp\n> frames 60\n> show");
         Assert.Matches("2 \\[button\\]\n +Item\n +Cap\n +Helper\n +Icon\n", asked);
-        Assert.Contains("BoatBoxHelpCloseAck Result=OK FameChangeList=[FameChangeFame(OldFameRef=1 NewFameRef=2 NewFamePoint=5)]", game.ServerLog);
+        Assert.Contains("BoatBoxHelpCloseAck Result=OK FameChangeList=[FameChangeFame(OldFameRef=1 NewFameRef=2 NewFamePoint=6)]", game.ServerLog);
         Assert.Matches("1 \\[button\\]\n +Item\n +IconBG\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"\n +Help\n", asked);
-        // In Ann's town her asking crate took a float: capped with the helper's photo, ten coins.
+        // In Ann's town her asking crate took a float: capped with the helper's photo; the order's
+        // helper rewards: three fame, two hearts and a farmer's ticket.
         string helped = After(game.Output, "/Help\n> frames 100\n> show");
         Assert.Matches("0 \\[button\\]\n +Item\n +Cap\n +Helper\n", helped);
-        Assert.Contains("Coin [button]\n          Value \"1,010\"", helped);
+        Assert.Contains("Heart [button]\n          Value \"12\"", helped);
+        Assert.Contains("TicketChangeList=[TicketItemChangeCount(TicketRef=15001 DeltaCount=1)] FameChangeList=[FameChangePoint(NewFamePoint=9)]", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

@@ -246,9 +246,23 @@ public class NewPlayerTests
         // The hub stand-in's store link opens, then the reward panel; its crystals (the constant
         // MarketReviewRewardCrystal, 5) come with the reply, and the lesson saves.
         Assert.Contains("Application.OpenURL: http://", game.Log);
-        Assert.Matches("Rating Widget\n +Child\n +Reward\n +Get \\[button\\]", Shown(game.Output, 1));
+        Assert.Matches("Rating Widget\n +Child\n +Reward\n +Item\n +Value \"5\"\n +Get \\[button\\]", Shown(game.Output, 1));
         Assert.Contains("MarketReviewRewardCollectAck Result=Success MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=900 NewCrystal=15", game.ServerLog);
         Assert.Contains("tutorial 10311 Closed, next 10312", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task WithoutAReviewOptionTheRatingShowsNoCrystalsAndItsGetGivesNone()
+    {
+        string data = LessonData(10311);
+        string path = data.Substring(8, data.Length - 9);
+        File.WriteAllText(path, File.ReadAllText(path).Replace("\"ReviewReward\", \"Active\": true", "\"ReviewReward\", \"Active\": false"));
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\nshow\nclick UI Root/Rating Widget/Child/Rating/OK\nclick UI Root/Rating Widget/Child/Reward/Get\nframes 100\nquit\n", data);
+        // The avatar's ReviewReward option for Google Play is spent: no crystals shown, none given.
+        Assert.Matches("Rating\n +Msg\n +Label \"Do you enjoy the town\\? Rate it in the store!\"\n +OK \\[button\\]", Shown(game.Output, 1));
+        Assert.Contains("MarketReviewRewardCollectAck Result=Success (", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

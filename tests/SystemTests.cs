@@ -305,7 +305,7 @@ public class SystemTests
     [Fact]
     public async Task AReplysFamePastARankShowsTheFameEffectAndTheHudsNewRankMarkAndItCloses()
     {
-        // The dragon boat's crate that Ann filled is taken in for five fame (see Jobs: Fishing):
+        // The dragon boat's crate that Ann filled is taken in for six fame (see Jobs: Fishing):
         // the stand-in server's second rank.
         PlayerSession game = await PlayerSession.Play(
             "frames 100\n" +
@@ -320,7 +320,7 @@ public class SystemTests
             "show\n" +
             "quit\n");
 
-        Assert.Contains("FameChangeList=[FameChangeFame(OldFameRef=1 NewFameRef=2 NewFamePoint=5)]", game.ServerLog);
+        Assert.Contains("FameChangeList=[FameChangeFame(OldFameRef=1 NewFameRef=2 NewFamePoint=6)]", game.ServerLog);
         string shown = ShownAfter(game.Output, "frames 150");
         // Its animation played to the end: the rise's particle and the close button.
         Assert.Matches("Title\n +Up \"Rank up!\"\n +Name \"Local Star\"\n +Icons\n +1\n +2\n +FX\n +Up\n +Button \\[button\\]", Section(shown, "Fame Effect Widget"));

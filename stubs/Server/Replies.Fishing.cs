@@ -9,8 +9,9 @@
 // and leaves with its coins; a dragon boat is added for its coins with the crates of its order
 // (BoatOrder, by the boat's Lv) and its crates take their items (from the barn or the silo), the
 // last one sending it off for the order's minutes (or crystals) to bring a reward drawn from
-// BoatOrderReward; a crate asks for help, a friend's crate that asks is filled for
-// ten coins, and a helped crate is taken in for five fame; the aquarium's fish make an hour's
+// BoatOrderReward, its next order drawn when the reward is taken; a crate asks for help, a
+// friend's crate that asks is filled for its order's helper rewards (fame, hearts, a ticket), and
+// a helped crate is taken in for its order's owner fame; the aquarium's fish make an hour's
 // coins, told with each fish kept or released and paid once; a fish feed in a friend's aquarium
 // spends one and pays ten coins; a closed contest's reward (in the town where the player stands)
 // gives its fame and ten level points a fish. The keep net is kept here; the town visit sends its
@@ -271,7 +272,7 @@ public static partial class Replies
                 {
                     // All filled, the boat sails for its order's minutes and brings a reward drawn
                     // from the BoatOrderReward rows by their RandomRatio.
-                    Blueprint.BoatOrder order = tables.BoatOrder[tables.Boat[boat.BoatRef].Lv];
+                    Blueprint.BoatOrder order = Order(boat);
                     boat.BoatState = BoatState.SupplyDone;
                     boat.RewardAt = DateTime.Now.AddMinutes(Random.Shared.Next(order.BoatRewardCoolTimeMinuteMin, order.BoatRewardCoolTimeMinuteMax + 1));
                     int draw = Random.Shared.Next(tables.BoatOrderReward.Records.Values.Sum(r => r.RandomRatio));
@@ -291,28 +292,31 @@ public static partial class Replies
             }
             case BoatBoxHelpCloseReq helpClose:
             {
-                // The owner takes in the helper's items: the crate is closed, five fame.
+                // The owner takes in the helper's items: the crate is closed, the order's owner fame.
                 Boat boat = town.BoatList.Find(b => b.BoatRef == helpClose.BoatRef);
                 boat.BoxList.Find(b => b.BoxNo == helpClose.BoxNo).BoxState = BoatBoxState.Closed;
                 return new BoatBoxHelpCloseAck
                 {
                     Result = BoatResult.OK,
-                    FameChangeList = Fame(5),
+                    FameChangeList = Fame(Order(boat).OwnerFame),
                     BoatChangeList = BoatChange(boat),
                 };
             }
             case BoatBoxSupplyHelpReq help:
             {
                 // A resident's crate (the town visited last) takes the helper's items and is
-                // closed with the helper's id; the helper earns ten coins.
+                // closed with the helper's id; the helper earns the order's fame, hearts and ticket.
                 Boat boat = visitedTown.BoatList.Find(b => b.BoatRef == help.BoatRef);
                 BoatBox box = boat.BoxList.Find(b => b.BoxNo == help.BoxNo);
                 box.BoxState = BoatBoxState.Closed;
                 box.HelperId = avatarID;
+                Blueprint.BoatOrder order = Order(boat);
                 BoatBoxSupplyHelpAck ack = new BoatBoxSupplyHelpAck
                 {
                     Result = BoatResult.OK,
-                    MoneyChangeList = Money(10, 0, 0),
+                    MoneyChangeList = Money(0, 0, order.HelperRewardHeart),
+                    FameChangeList = Fame(order.HelperFame),
+                    TicketChangeList = new List<TicketChangeBase> { Ticket(order.HelperRewardTicket.ItemRef, order.HelperRewardTicket.Count) },
                     BarnChangeList = new List<BarnChangeBase>(),
                     SiloChangeList = new List<SiloChangeBase>(),
                     BoatChangeList = BoatChange(boat),
@@ -333,7 +337,7 @@ public static partial class Replies
             }
             case BoatRewardCollectReq collect:
             {
-                // Its rewards into the barn; the boat asks its floats again.
+                // Its rewards into the barn; the boat asks a new order drawn from its row.
                 Boat boat = town.BoatList.Find(b => b.BoatRef == collect.BoatRef);
                 BoatRewardCollectAck ack = new BoatRewardCollectAck { Result = BoatResult.OK, BarnChangeList = new List<BarnChangeBase>() };
                 foreach (RewardItem item in boat.RewardList)
@@ -342,10 +346,7 @@ public static partial class Replies
                 }
                 boat.BoatState = (BoatState)1;
                 boat.RewardList = new List<RewardItem>();
-                foreach (BoatBox box in boat.BoxList)
-                {
-                    box.BoxState = BoatBoxState.Open;
-                }
+                boat.BoxList = OrderBoxes(Order(boat));
                 ack.BoatChangeList = BoatChange(boat);
                 return ack;
             }
@@ -432,14 +433,24 @@ public static partial class Replies
         }
     }
 
+    /// <summary>The order of a boat: the BoatOrder row of its Lv.</summary>
+    private static Blueprint.BoatOrder Order(Boat boat)
+    {
+        return tables.BoatOrder[tables.Boat[boat.BoatRef].Lv];
+    }
+
     /// <summary>The crates of a boat's order: MaxItemQty goods, no good twice, each asked as many as
     /// are worth the order's value (between ValueMin and ValueMax, in the goods' Price), of those
-    /// held in that number (InvenCheckPml in a thousand orders) or of any.</summary>
+    /// held in that number (InvenCheckPml in a thousand orders) or of any, and of those that the
+    /// town's factories make (their types' recipes) in FactoryCheckPml in a thousand.</summary>
     private static List<BoatBox> OrderBoxes(Blueprint.BoatOrder order)
     {
         int value = Random.Shared.Next(order.ValueMin, order.ValueMax + 1);
         bool held = Random.Shared.Next(1000) < order.InvenCheckPml;
-        List<Blueprint.Stuff> goods = tables.Stuff.Records.Values.Where(s => s.Price > 0 && (!held || Held(s.ID) >= Math.Max(1, value / s.Price))).ToList();
+        bool made = Random.Shared.Next(1000) < order.FactoryCheckPml;
+        List<Blueprint.FactoryType> factories = (town.FactoryList ?? new List<Factory>()).Select(f => tables.Factory[f.FactoryRef].Type).ToList();
+        List<Blueprint.Stuff> goods = tables.Stuff.Records.Values.Where(s => s.Price > 0 && (!held || Held(s.ID) >= Math.Max(1, value / s.Price))
+            && (!made || (tables.FactoryRecipe[s.ID] != null && factories.Contains(tables.FactoryRecipe[s.ID].Type)))).ToList();
         List<BoatBox> boxes = new List<BoatBox>();
         for (short no = 1; no <= order.MaxItemQty && goods.Count > 0; no++)
         {

@@ -3,7 +3,8 @@
 // RewardLevel), kept in the avatar and town in memory; the coupons: GIFT2026 puts a gift (coins,
 // two wheat and a shirt) in the mailbox once, OLD2025 has expired, any other code is bad; the look
 // remade (free the first time, then for the constant's crystals); a letter paper's wait skipped
-// for the crystals the request names; the store review's reward (the constant's crystals).
+// for the crystals the request names; the store review's reward (the constant's crystals, once,
+// while the avatar holds an active ReviewReward option for the request's market).
 using System;
 using System.Collections.Generic;
 using QuavaRix;
@@ -98,12 +99,21 @@ public static partial class Replies
                 paper.LetterPaperLastUpdateAt = DateTime.Now;
                 return new LetterPaperAddNowAck { Result = LetterResult.Ok, LetterPaperInfo = paper, MoneyChangeList = Money(0, -paperNow.CostCrystal, 0) };
             }
-            case MarketReviewRewardCollectReq:
+            case MarketReviewRewardCollectReq review:
+            {
+                // Without the option (or once it is collected) nothing is given.
+                MarketOption option = avatar.MarketOptionList?.Find(o => o.MarketType == review.Type && o.OptionType == MarketOptionType.ReviewReward && o.Active);
+                if (option == null)
+                {
+                    return new MarketReviewRewardCollectAck { Result = MarketReviewRewardCollectResult.Success };
+                }
+                option.Active = false;
                 return new MarketReviewRewardCollectAck
                 {
                     Result = MarketReviewRewardCollectResult.Success,
                     MoneyChangeList = Money(0, Constant(Blueprint.ConstantType.MarketReviewRewardCrystal), 0),
                 };
+            }
         }
         return null;
     }
