@@ -481,8 +481,8 @@ public class FishingTests
             "show\n" +
             "quit\n");
 
-        // The crate that Ann filled is taken in (its order's OwnerFame, six): closed with her photo, no more asking.
-        // The gold float's crate, which the player cannot fill, asks for help.
+        // The crate that Ann filled is taken in (its order's OwnerFame, six): closed with her photo,
+        // no more asking. The gold float's crate, which the player cannot fill, asks for help.
         string asked = After(game.Output, "/NeedHelp\n> frames 60\n> show");
         Assert.Matches("2 \\[button\\]\n +Item\n +Cap\n +Helper\n +Icon\n", asked);
         Assert.Contains("BoatBoxHelpCloseAck Result=OK FameChangeList=[FameChangeFame(OldFameRef=1 NewFameRef=2 NewFamePoint=6)]", game.ServerLog);
