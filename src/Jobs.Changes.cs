@@ -173,7 +173,7 @@ public static partial class Jobs
         LaboratoryData data = new LaboratoryData().Set(laboratory.LaboratoryNo, laboratory.LaboratoryRef, laboratory.Pos, laboratory.Direction);
         data.SetBuildingState(laboratory.BuildAt, laboratory.State);
         DataManager.Instance.AddBuilding(data);
-        BuildingManager.Instance.CreateController(data);
+        BuildingManager.Instance.CreateController(data).Spawn();
         yield break;
     }
 
@@ -212,7 +212,6 @@ public static partial class Jobs
                     State = state.State,
                     BuildAt = state.BuildAt,
                 }));
-                BuildingManager.Instance.FindController(labID).Spawn();
             }
             else if (change.LaboratoryChangeMove != null)
             {
@@ -231,9 +230,10 @@ public static partial class Jobs
     /// </summary>
     public static IEnumerator ApplyCraftShopInfo(CraftShop craftShop)
     {
-        // A town has one craft shop: its instance number is 0, its ref gives the interior.
+        // A town has one craft shop: its ref is its instance number (as the town's spawn spot names
+        // it, AuthCtxStart) and gives the interior; 0 is the build menu's placement copy.
         Blueprint.CraftShop craftShopRef = BlueprintStorage.Instance.Tables.CraftShop[craftShop.CraftShopRef];
-        CraftShopData shopData = new CraftShopData().Set(0, craftShop.CraftShopRef, craftShop.Pos, craftShop.Direction);
+        CraftShopData shopData = new CraftShopData().Set(craftShop.CraftShopRef, craftShop.CraftShopRef, craftShop.Pos, craftShop.Direction);
         shopData.SetBuildingState(craftShop.BuildAt, craftShop.State);
 
         CraftShopInteriorData interiorData = new CraftShopInteriorData(shopData.InteriorId, craftShopRef);
@@ -241,7 +241,7 @@ public static partial class Jobs
 
         DataManager.Instance.AddBuilding(shopData);
         DataManager.Instance.AddInterior(shopData.InteriorId, interiorData);
-        BuildingManager.Instance.CreateController(shopData);
+        BuildingManager.Instance.CreateController(shopData).Spawn();
         yield break;
     }
 

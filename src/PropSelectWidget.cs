@@ -4,9 +4,9 @@ using QuavaRix.Blueprint;
 
 /// <summary>
 /// The outdoor build menu: a reused grid of PropSelectSlot cells for the open tab ("Child/Tabs/1"
-/// to "5": farms and trees, ranches and livestock, factories and workshops, facilities and
-/// aquariums, field decorations; the buttons are "Tabs/N/Off/Back"). A slot is dragged out onto
-/// the field to place its item.
+/// to "5": farms and trees, ranches and livestock, factories, the specialty makers held, the
+/// laboratory and the craft shop, facilities and aquariums, field decorations; the buttons are
+/// "Tabs/N/Off/Back"). A slot is dragged out onto the field to place its item.
 /// </summary>
 public class PropSelectWidget : PopupBaseSlideV
 {
@@ -64,6 +64,8 @@ public class PropSelectWidget : PopupBaseSlideV
 				break;
 			case 3:
 				Add(props, IdentifierType.Factory, tables.Factory.Records.Keys);
+				// Specialty makers are won (prop store, theme draw), not bought here: those held.
+				Add(props, IdentifierType.SpecialtyMaker, new List<int>(tables.Specialty.Records.Keys).FindAll(a => ManagerBase<DataManager>.Instance.GetMyAvatar().GetUnusedSpecialtyMakerCount(a) > 0));
 				Add(props, IdentifierType.Laboratory, tables.Laboratory.Records.Keys);
 				Add(props, IdentifierType.CraftShop, tables.CraftShop.Records.Keys);
 				break;

@@ -118,6 +118,22 @@ public class BuildingTests
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
+    // To Cid's town and home again (the town is sent anew), then in the edit mode a field let go on
+    // (4,2) and on (0,-4): taken by what was moved there, it cannot be placed.
+    const string VisitAndLetAFieldGoOnTheCells =
+        "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
+        "click UI Root/Friend Widget/Child/Tabs/1/Off/Bt\n" +
+        "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
+        "frames 300\n" +
+        "click UI Root/Main HUD Widget/LB/H/MyTown\n" +
+        "frames 300\n" +
+        "click UI Root/Main HUD Widget/LB/H/Grid/Edit\n" +
+        "tap World/WildGroup/Farm_01#1\n" +
+        "drag World/WildGroup/Farm_01#1 World/Waypoints/fixed_2001/0\n" +
+        "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+        "drag World/WildGroup/Farm_01#1 World/Waypoints/fixed_15003/0\n" +
+        "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n";
+
     [Fact]
     public async Task ATreeAndTheBeautyShopMovedInTheEditModeStayThereAfterTheNextVisit()
     {
@@ -133,25 +149,72 @@ public class BuildingTests
             "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
             "frames 30\n" +
             "click UI Root/Exit Place Mode Button/Button\n" +
-            // To Cid's town and home again: the town is sent anew.
-            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/A-Friend\n" +
-            "click UI Root/Friend Widget/Child/Tabs/1/Off/Bt\n" +
-            "click UI Root/Friend Widget/Child/Panel/Scroll/Grid/Slot 0/FriendView/Button\n" +
-            "frames 300\n" +
-            "click UI Root/Main HUD Widget/LB/H/MyTown\n" +
-            "frames 300\n" +
-            // Their new cells are taken: a field let go there cannot be placed.
-            "click UI Root/Main HUD Widget/LB/H/Grid/Edit\n" +
-            "tap World/WildGroup/Farm_01#1\n" +
-            "drag World/WildGroup/Farm_01#1 World/Waypoints/fixed_2001/0\n" +
-            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
-            "drag World/WildGroup/Farm_01#1 World/Waypoints/fixed_15003/0\n" +
-            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            VisitAndLetAFieldGoOnTheCells +
             "quit\n");
 
         Assert.Contains("TreeMoveAck Result=Success_0 TreeChangeList=[TreeChangeMove(TreeNo=1 Pos(X=4 Y=2))]", game.ServerLog);
         Assert.Contains("BeautyShopMoveAck Result=Ok BeautyShopChangeList=[BeautyShopChangeMove(Pos(X=0 Y=-4) Direction=South)]", game.ServerLog);
         Assert.Equal(3, Regex.Matches(game.ServerLog, "AvatarTownLoginVisitReq").Count);
+        Assert.Equal(2, Regex.Matches(game.Output, "not clickable: UI Root/MoveOutdoor Widget/Buttons/00_Place").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TwoJamWorkshopsDrawnFromAThemeSetAreListedAndOneStandsFromTheBuildMenu()
+    {
+        const string JamSet = "{ \"AvatarBag\": { \"ThemeShopEventList\": [ { \"ThemeShopEventRef\": 13001, \"ThemeShopRef\": 13001, " +
+            "\"StartAt\": \"2026-01-01T00:00:00\", \"EndAt\": \"2030-01-01T00:00:00\", \"CostTicketQtyPick1\": 1, \"CostTicketQtyPick2\": 1 } ] } }";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
+            "click UI Root/Prop Store Widget/Child/PickSetList/Grid/Slot 0/SelectPick/1\n" +
+            "frames 300\n" +
+            "click UI Root/Prop Theme Pick Widget/Child/BG\n" +
+            "click UI Root/Prop Store Widget/Child/ClosePanel/ClosePopUp\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/3/Off/Back\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_2001/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "frames 60\n" +
+            "show\n" +
+            "quit\n", PlayerSession.TownDataWith(JamSet, out _));
+
+        Assert.Contains("SpecialtyChangeList=[SpecialtyItemChangeCount(SpecialtyRef=12001 DeltaItemCount=1), SpecialtyItemChangeCount(SpecialtyRef=12001 DeltaItemCount=1)]", game.ServerLog);
+        Assert.Contains("SpecialtyMakerAddReq Pos(X=4 Y=2) -> SpecialtyMakerAddAck Result=Success_0", game.ServerLog);
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Equal(3, Regex.Matches(shown, "\n    Workshop_01 \\[tap\\]\n").Count);
+        Assert.Contains("Name \"Jam Workshop\"\n            BlockCost\n            Collected\n              Level\n                Label \"1\"\n              Label \"1\"", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ALaboratoryAndACraftShopFromTheBuildMenuArePaidAndStayWhereTheyAreMoved()
+    {
+        const string Place = "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 60\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/3/Off/Back\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_15001/0\n" + Place +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 2 World/Waypoints/fixed_15002/0\n" + Place +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            "click UI Root/Main HUD Widget/LB/H/Grid/Edit\n" +
+            "tap World/WildGroup/Laboratory_01\n" +
+            "drag World/WildGroup/Laboratory_01 World/Waypoints/fixed_2001/0\n" + Place +
+            "tap World/WildGroup/CraftShop_01\n" +
+            "drag World/WildGroup/CraftShop_01 World/Waypoints/fixed_15003/0\n" + Place +
+            "click UI Root/Exit Place Mode Button/Button\n" +
+            VisitAndLetAFieldGoOnTheCells +
+            "show\n" +
+            "quit\n");
+
+        Assert.Matches("LaboratoryAddAck Result=Ok MoneyChangeList=\\[.*DeltaCoin=-150 .*LaboratoryChangeAdd", game.ServerLog);
+        Assert.Matches("CraftShopAddAck Result=Ok MoneyChangeList=\\[.*DeltaCoin=-120 .*CraftShopChangeAdd", game.ServerLog);
+        Assert.Contains("LaboratoryMoveAck Result=Success_0 LaboratoryChangeList=[LaboratoryChangeMove(LaboratoryNo=1 Pos(X=4 Y=2) Direction=South)]", game.ServerLog);
+        Assert.Contains("CraftShopMoveAck Result=Ok CraftShopChangeList=[CraftShopChangeMove(Pos(X=0 Y=-4) Direction=South)]", game.ServerLog);
+        string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Contains("\n    Laboratory_01 [tap]\n", shown);
+        Assert.Contains("\n    CraftShop_01 [tap]\n", shown);
         Assert.Equal(2, Regex.Matches(game.Output, "not clickable: UI Root/MoveOutdoor Widget/Buttons/00_Place").Count);
         Assert.DoesNotContain("[Exception]", game.Log);
     }

@@ -1,11 +1,11 @@
 // Stand-in for the game's servers' logic, the building part: a field decoration or name plate
 // bought and placed (one field point more each: the tables name no field points of an artifact),
 // a plate's text written, the house or the aquarium upgraded or a site opened (its materials taken
-// from the barn), furniture laid in the house, a farm, tree, ranch, factory, facility or aquarium
-// built from the build menu (its price paid: the rows' prices, a ranch's or factory's from the
-// OpenLevel text table), a placed thing, the house or a piece of furniture moved in the edit
-// mode. The town kept in memory follows, so the next town visit shows the change. No game rule is
-// checked beyond what a reply needs.
+// from the barn), furniture laid in the house, a farm, tree, ranch, factory, facility, aquarium,
+// laboratory or craft shop built from the build menu (its price paid: the rows' prices, a ranch's
+// or factory's from the OpenLevel text table), a specialty maker held placed, a placed thing, the
+// house or a piece of furniture moved in the edit mode. The town kept in memory follows, so the
+// next town visit shows the change. No game rule is checked beyond what a reply needs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -65,6 +65,31 @@ public static partial class Replies
                 Aquarium aquarium = new Aquarium { AquariumRef = aquariumAdd.AquariumRef, Pos = aquariumAdd.Pos, Direction = aquariumAdd.Direction, State = AquariumState.Normal, BuildAt = DateTime.Now, FishList = new List<Fish>() };
                 return Built(aquariumAdd, aquarium, Money(-row.Price, 0, 0));
             }
+            case LaboratoryAddReq labAdd:
+            {
+                // The town's one laboratory or craft shop stands built at once, its coin price
+                // its row's.
+                Laboratory lab = new Laboratory { LaboratoryNo = 1, LaboratoryRef = labAdd.LaboratoryRef, Pos = labAdd.Pos, Direction = labAdd.Direction, State = LaboratoryState.Normal, BuildAt = DateTime.Now };
+                return Built(labAdd, lab, Money(-tables.Laboratory[labAdd.LaboratoryRef].Price, 0, 0));
+            }
+            case CraftShopAddReq craftAdd:
+            {
+                CraftShop craft = new CraftShop { CraftShopRef = craftAdd.CraftShopRef, Pos = craftAdd.Pos, Direction = craftAdd.Direction, State = CraftShopState.Normal, BuildAt = DateTime.Now };
+                return Built(craftAdd, craft, Money(-tables.CraftShop[craftAdd.CraftShopRef].Price, 0, 0));
+            }
+            case SpecialtyMakerAddReq makerAdd:
+            {
+                // A maker held leaves the avatar's specialty items and stands making its row's
+                // Stuff, its field points added to the town's.
+                Blueprint.Specialty row = tables.Specialty[makerAdd.SpecialtyRef];
+                SpecialtyMaker maker = new SpecialtyMaker { SpecialtyRef = makerAdd.SpecialtyRef, Pos = makerAdd.Pos, Direction = makerAdd.Direction, ProductRef = row.Stuff.ItemRef, FinishAt = DateTime.Now.AddMinutes(row.ProcessTime) };
+                SpecialtyMakerAddAck ack = (SpecialtyMakerAddAck)Built(makerAdd, maker, null);
+                ack.SpecialtyChangeList = new List<SpecialtyChangeBase> { Specialty(makerAdd.SpecialtyRef, -1) };
+                ack.FieldPointChangeList = FieldPoint(row.FieldPoint);
+                return ack;
+            }
+            case LaboratoryMoveReq _:
+            case CraftShopMoveReq _:
             case FarmMoveReq _:
             case HouseMoveReq _:
             case TreeMoveReq _:
@@ -222,7 +247,7 @@ public static partial class Replies
             field.SetValue(add, field.Name == "New" + kind ? thing : thing.GetType().GetProperty(field.Name).GetValue(thing));
         }
         object ack = Changed(req, kind, "Add", add);
-        ack.GetType().GetProperty("MoneyChangeList").SetValue(ack, price);
+        ack.GetType().GetProperty("MoneyChangeList")?.SetValue(ack, price);
         return ack;
     }
 
@@ -254,7 +279,9 @@ public static partial class Replies
         object move = Activator.CreateInstance(Type.GetType("QuavaRix." + kind + "ChangeMove, " + typeof(TownBag).Assembly.FullName));
         foreach (PropertyInfo field in move.GetType().GetProperties())
         {
-            object value = req.GetType().GetProperty(field.Name).GetValue(req);
+            // The laboratory's move names no number: the change takes the one standing.
+            PropertyInfo asked = req.GetType().GetProperty(field.Name);
+            object value = asked != null ? asked.GetValue(req) : thing.GetType().GetProperty(field.Name).GetValue(thing);
             field.SetValue(move, value);
             if (thing != null && field.Name != kind + "No")
             {
@@ -297,6 +324,23 @@ public static partial class Replies
         int cost = standing < rows.Count ? int.Parse(rows[standing][3]) : 0;
         bool crystal = standing < rows.Count && rows[standing][4] == "Crystal";
         return Money(crystal ? 0 : -cost, crystal ? -cost : 0, 0);
+    }
+
+    /// <summary>Adds delta of a specialty maker held to the avatar's specialty items.</summary>
+    private static SpecialtyChangeBase Specialty(int specialtyRef, int delta)
+    {
+        if (avatar.SpecialtyItemList == null)
+        {
+            avatar.SpecialtyItemList = new List<SpecialtyItem>();
+        }
+        SpecialtyItem item = avatar.SpecialtyItemList.Find(i => i.SpecialtyRef == specialtyRef);
+        if (item == null)
+        {
+            item = new SpecialtyItem { SpecialtyRef = specialtyRef };
+            avatar.SpecialtyItemList.Add(item);
+        }
+        item.ItemCount = Math.Max(0, item.ItemCount + delta);
+        return new SpecialtyChangeBase { SpecialtyItemChangeCount = new SpecialtyItemChangeCount { SpecialtyRef = specialtyRef, DeltaItemCount = delta } };
     }
 
     /// <summary>The barn changes that take the materials (those set) away.</summary>

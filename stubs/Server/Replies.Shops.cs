@@ -78,7 +78,8 @@ public static partial class Replies
             case ThemeShopEventBuyReq pickBuy:
             {
                 // The event's ticket price of the pick is spent; the pick's RewardQty set items are
-                // drawn at random from its group (a set drawn twice gives two).
+                // drawn at random from its group (a set drawn twice gives two; a specialty set's
+                // maker is held, as the build menu lists it).
                 Blueprint.ThemeShopPick pick = tables.ThemeShopPick[pickBuy.ThemeShopPickRef];
                 ThemeShopEvent shopEvent = avatar.ThemeShopEventList.Find(e => e.ThemeShopEventRef == pickBuy.ThemeShopEventRef);
                 Blueprint.ThemeShop shop = tables.ThemeShop[shopEvent.ThemeShopRef];
@@ -90,7 +91,7 @@ public static partial class Replies
                     TicketChangeList = new List<TicketChangeBase> { Ticket(pick.CostTicketID, -cost) },
                     PickedSetItemRefList = new List<int>(),
                 };
-                List<Blueprint.ThemeShopPickSet> group = new List<Blueprint.ThemeShopPickSet>(tables.ThemeShopPickSet.Records.Values).FindAll(set => set.Group == pick.Group && set.RewardType == Blueprint.ThemeShopItemType.Artifact);
+                List<Blueprint.ThemeShopPickSet> group = new List<Blueprint.ThemeShopPickSet>(tables.ThemeShopPickSet.Records.Values).FindAll(set => set.Group == pick.Group && set.RewardType != Blueprint.ThemeShopItemType.Ticket);
                 for (int i = 0; i < pick.RewardQty; i++)
                 {
                     Blueprint.ThemeShopPickSet set = group[Random.Shared.Next(group.Count)];
@@ -98,7 +99,15 @@ public static partial class Replies
                     {
                         ack.PickedSetItemRefList.Add(set.ID);
                     }
-                    ack.ArtifactChangeList.Add(Artifact(set.RewardID, 1));
+                    if (set.RewardType == Blueprint.ThemeShopItemType.Specialty)
+                    {
+                        ack.SpecialtyChangeList = ack.SpecialtyChangeList ?? new List<SpecialtyChangeBase>();
+                        ack.SpecialtyChangeList.Add(Specialty(set.RewardID, 1));
+                    }
+                    else
+                    {
+                        ack.ArtifactChangeList.Add(Artifact(set.RewardID, 1));
+                    }
                 }
                 return ack;
             }
