@@ -217,7 +217,7 @@ public static partial class Replies
     /// <summary>
     /// A thing built from the build menu (an XAddReq answered with an XAddAck): it stands in the
     /// town kept, in the town's XList under the next free XNo, or as the town's only X; the ack
-    /// carries the XChangeAdd that shows it and the money change that pays for it.
+    /// carries the XChangeAdd that shows it and the money change that pays for it (where it has one).
     /// </summary>
     private static object Built(ReqBase req, object thing, List<AvatarMoneyChangeBase> price)
     {
