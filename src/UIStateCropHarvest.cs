@@ -156,7 +156,11 @@ public class UIStateCropHarvest : WorkStateBase
 					ManagerBase<AssetChangesetManager>.Instance.Flush();
 				}
 			}
-			ManagerBase<UIManager>.Instance.ChangeToBasicState();
+			// A silo that filled during the drag has put its full screen up meanwhile: it stays.
+			if (ManagerBase<UIManager>.Instance.GetUIStateBase() == this)
+			{
+				ManagerBase<UIManager>.Instance.ChangeToBasicState();
+			}
 		});
 	}
 }

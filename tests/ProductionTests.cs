@@ -196,20 +196,34 @@ public class ProductionTests
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
+    // FarmHarvest of the third field dragged over to lastField, on the town data with that part.
+    static Task<PlayerSession> HarvestDrag(string townPart, string lastField)
+    {
+        return PlayerSession.Play("frames 300\ntap World/WildGroup/Farm_01#3\n" +
+            "drag UI Root/Target Action Widget/Child/Buttons/FarmHarvest World/WildGroup/" + lastField + "\nframes 60\nshow\nquit\n",
+            PlayerSession.TownDataWith(townPart, out string data));
+    }
+
     [Fact]
     public async Task WheatIntoAFullSiloShowsTheSilosFullScreen()
     {
         // Forty-five corn more fill the silo (fifty).
-        string serverArgs = PlayerSession.TownDataWith("{ \"AvatarBag\": { \"SiloInfo\": { \"SiloItemList\": [ { \"SiloItemRef\": 102, \"SiloItemCount\": 45 } ] } } }", out string data);
-        PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "tap World/WildGroup/Farm_01#3\n" +
-            "drag UI Root/Target Action Widget/Child/Buttons/FarmHarvest World/WildGroup/Farm_01#3\nframes 60\n" +
-            "show\n" +
-            "quit\n", serverArgs);
+        PlayerSession game = await HarvestDrag("{ \"AvatarBag\": { \"SiloInfo\": { \"SiloItemList\": [ { \"SiloItemRef\": 102, \"SiloItemCount\": 45 } ] } } }", "Farm_01#3");
 
         Assert.Contains("Storage Full Widget\n    BG\n    Child\n      Message \"The silo is full.\"", game.Output);
         Assert.DoesNotContain("FarmCropCollectReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AHarvestDragThatFillsTheSiloHarvestsTheFirstAndShowsTheSilosFullScreen()
+    {
+        // Forty-two corn more leave room for one field's two wheat; a fourth field is ripe too.
+        PlayerSession game = await HarvestDrag("{ \"AvatarBag\": { \"SiloInfo\": { \"SiloItemList\": [ { \"SiloItemRef\": 102, \"SiloItemCount\": 42 } ] } }, " +
+            "\"TownBag\": { \"FarmList\": [ { \"FarmNo\": 4, \"FarmRef\": 1, \"Pos\": { \"X\": 16, \"Y\": 10 }, \"CropRef\": 101, \"GrowAt\": \"2026-01-01T00:00:00\" } ] } }", "Farm_01#4");
+
+        Assert.Contains("FarmCropCollectReq FarmNoList=[3] -> FarmCropCollectAck Result=Success", game.ServerLog);
+        Assert.Contains("Storage Full Widget\n    BG\n    Child\n      Message \"The silo is full.\"\n      Upgrade [button]", game.Output);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
