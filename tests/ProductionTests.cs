@@ -66,23 +66,34 @@ public class ProductionTests
     }
 
     [Fact]
-    public async Task AChickenBoughtFromTheBuildMenuStandsInItsCoop()
+    public async Task AChickenBoughtFromTheBuildMenuStandsInItsCoopForItsRowsPrice()
     {
+        // 100 coins; the fifth chicken costs 60 (its OpenLevel row), the sixth 80.
+        const string buy = "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 3 World/WildGroup/Ranch_01\nframes 30\n";
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "click UI Root/Main HUD Widget/LB/H/FieldDeco\nframes 30\n" +
-            "click UI Root/PropSelect Widget/Child/Tabs/2/Off/Back\nframes 30\n" +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 3 World/WildGroup/Ranch_01\nframes 30\n" +
-            "show\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/2/Off/Back\nframes 30\nshow\n" +
+            buy + "show\n" +
             "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 90\n" +
             "show\n" +
-            "quit\n");
+            // The camera followed the chicken: dragged back, the coop is on the screen again.
+            "drag World/WildGroup/Farm_01#1 World/WildGroup/BeautyShop_01\n" + buy +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 30\nshow\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\nclick UI Root/CrystalPayment Widget/Child/Count\nframes 90\n" +
+            "quit\n", PlayerSession.TownDataWith("{ \"AvatarBag\": { \"Money\": { \"Coin\": 100 } } }", out string data));
 
         string[] shows = game.Output.Split("\n> show\n");
         // The coop that takes it is marked while the chicken is placed; bought, it is the coop's fifth.
-        Assert.Contains("\nFX_RanchRegionGrid\n", shows[1]);
-        Assert.Contains("LivestockChangeAdd(RanchNo=1 NewLivestock(AnimalNo=5 LivestockRef=12001", game.ServerLog);
-        Assert.Equal(5, Regex.Matches(shows[2], "\n    Chicken\n").Count);
+        Assert.Contains("Name \"Chicken\"\n            BlockCost\n            Price\n              IconCoin\n              Label \"60\"", shows[1]);
+        Assert.Contains("\nFX_RanchRegionGrid\n", shows[2]);
+        Assert.Contains("DeltaCoin=-60 DeltaCrystal=0 DeltaHeart=0)] LivestockChangeList=[LivestockChangeAdd(RanchNo=1 NewLivestock(AnimalNo=5 LivestockRef=12001", game.ServerLog);
+        Assert.Equal(5, Regex.Matches(shows[3], "\n    Chicken\n").Count);
+        // The sixth's 80 coins, 40 held: the missing 40 are bought with crystals, then the chicken.
+        Assert.Contains("Label \"80\"", shows[3]);
+        Assert.Contains("Value \"[FC321D]40[-]/80\"", shows[4]);
+        Assert.Contains("CoinBuyNowReq", game.ServerLog);
+        Assert.Contains("DeltaCoin=-80 DeltaCrystal=0 DeltaHeart=0)] LivestockChangeList=[LivestockChangeAdd(RanchNo=1 NewLivestock(AnimalNo=6", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

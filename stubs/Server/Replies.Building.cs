@@ -280,7 +280,8 @@ public static partial class Replies
     /// <summary>
     /// What one more ranch or factory of a ref costs when standing of them stand: the row of the
     /// client's OpenLevel text table (kind, ref, level, cost, Crystal or Coin; beside the tables)
-    /// that many rows on, in the order of their levels; none past the last row.
+    /// that many rows on, in the order of their levels; none past the last row (an animal past it
+    /// costs the last row's, as DataHelper.calcCurrentLiveStockPrice prices it).
     /// </summary>
     private static List<AvatarMoneyChangeBase> OpenLevelPrice(string kind, int refID, int standing)
     {
@@ -294,6 +295,10 @@ public static partial class Replies
             }
         }
         rows.Sort((a, b) => int.Parse(a[2]).CompareTo(int.Parse(b[2])));
+        if (kind == "Livestock" && standing >= rows.Count && rows.Count > 0)
+        {
+            standing = rows.Count - 1;
+        }
         int cost = standing < rows.Count ? int.Parse(rows[standing][3]) : 0;
         bool crystal = standing < rows.Count && rows[standing][4] == "Crystal";
         return Money(crystal ? 0 : -cost, crystal ? -cost : 0, 0);

@@ -9,6 +9,7 @@
 // (Production.source.json).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using QuavaRix;
 using Blueprint = QuavaRix.Blueprint;
 
@@ -23,7 +24,9 @@ public static partial class Replies
         {
             case LivestockBuyReq buy:
             {
-                // The animal bought comes into its ranch hungry, under the ranch's next number.
+                // The animal bought comes into its ranch hungry, under the ranch's next number; its
+                // price is the Livestock row after those of its ref kept in all ranches.
+                int owned = town.RanchList.Sum(r => r.LivestockList == null ? 0 : r.LivestockList.Count(a => a.LivestockRef == buy.LivestockRef));
                 Ranch ranch = town.RanchList.Find(r => r.RanchNo == buy.RanchNo);
                 if (ranch.LivestockList == null)
                 {
@@ -39,6 +42,7 @@ public static partial class Replies
                 return new LivestockBuyAck
                 {
                     Result = LivestockResult.Ok,
+                    MoneyChangeList = OpenLevelPrice("Livestock", buy.LivestockRef, owned),
                     LivestockChangeList = new List<LivestockChangeBase> { new LivestockChangeBase { LivestockChangeAdd = new LivestockChangeAdd { RanchNo = ranch.RanchNo, NewLivestock = bought } } },
                 };
             }
