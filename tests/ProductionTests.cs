@@ -239,7 +239,7 @@ public class ProductionTests
     }
 
     [Fact]
-    public async Task TheFactoryGivesItsCrackerMakesOneOfTwoWheatAndBuysASlot()
+    public async Task TheFactoryGivesItsCrackerMakesOneOfTwoWheatBuysASlotAndIsShortOfAThird()
     {
         const string factory = "UI Root/Factory Widget/Child/";
         PlayerSession game = await PlayerSession.Play(
@@ -258,6 +258,8 @@ public class ProductionTests
             "click " + factory + "Products/2/Expand\n" +
             "frames 30\n" +
             "show\n" +
+            "drag " + factory + "Recipes/Grid/0 " + factory + "Products/1\nframes 30\n" +
+            "drag " + factory + "Recipes/Grid/0 " + factory + "Products/2\nframes 10\nshow\n" +
             "quit\n");
 
         string[] shows = game.Output.Split("\n> show\n");
@@ -273,6 +275,8 @@ public class ProductionTests
         // A third slot for two crystals.
         Assert.Contains("2 [button]\n        3 [button]\n          Expand [button]", shows[3]);
         Assert.Contains("Crystal [button]\n          Value \"8\"", shows[3]);
+        // A second cracker leaves one wheat: a third is short of it, and the alert says so.
+        Assert.Contains("Alert Widget\n    Label \"Not enough materials.\"", shows[4]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
