@@ -66,23 +66,34 @@ public class ProductionTests
     }
 
     [Fact]
-    public async Task AChickenBoughtFromTheBuildMenuStandsInItsCoop()
+    public async Task AChickenBoughtFromTheBuildMenuStandsInItsCoopForItsRowsPrice()
     {
+        // 100 coins; the fifth chicken costs 60 (its OpenLevel row), the sixth 80.
+        const string buy = "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 3 World/WildGroup/Ranch_01\nframes 30\n";
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "click UI Root/Main HUD Widget/LB/H/FieldDeco\nframes 30\n" +
-            "click UI Root/PropSelect Widget/Child/Tabs/2/Off/Back\nframes 30\n" +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 3 World/WildGroup/Ranch_01\nframes 30\n" +
-            "show\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/2/Off/Back\nframes 30\nshow\n" +
+            buy + "show\n" +
             "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 90\n" +
             "show\n" +
-            "quit\n");
+            // The camera followed the chicken: dragged back, the coop is on the screen again.
+            "drag World/WildGroup/Farm_01#1 World/WildGroup/BeautyShop_01\n" + buy +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 30\nshow\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\nclick UI Root/CrystalPayment Widget/Child/Count\nframes 90\n" +
+            "quit\n", PlayerSession.TownDataWith("{ \"AvatarBag\": { \"Money\": { \"Coin\": 100 } } }", out string data));
 
         string[] shows = game.Output.Split("\n> show\n");
         // The coop that takes it is marked while the chicken is placed; bought, it is the coop's fifth.
-        Assert.Contains("\nFX_RanchRegionGrid\n", shows[1]);
-        Assert.Contains("LivestockChangeAdd(RanchNo=1 NewLivestock(AnimalNo=5 LivestockRef=12001", game.ServerLog);
-        Assert.Equal(5, Regex.Matches(shows[2], "\n    Chicken\n").Count);
+        Assert.Contains("Name \"Chicken\"\n            BlockCost\n            Price\n              IconCoin\n              Label \"60\"", shows[1]);
+        Assert.Contains("\nFX_RanchRegionGrid\n", shows[2]);
+        Assert.Contains("DeltaCoin=-60 DeltaCrystal=0 DeltaHeart=0)] LivestockChangeList=[LivestockChangeAdd(RanchNo=1 NewLivestock(AnimalNo=5 LivestockRef=12001", game.ServerLog);
+        Assert.Equal(5, Regex.Matches(shows[3], "\n    Chicken\n").Count);
+        // The sixth's 80 coins, 40 held: the missing 40 are bought with crystals, then the chicken.
+        Assert.Contains("Label \"80\"", shows[3]);
+        Assert.Contains("Value \"[FC321D]40[-]/80\"", shows[4]);
+        Assert.Contains("CoinBuyNowReq", game.ServerLog);
+        Assert.Contains("DeltaCoin=-80 DeltaCrystal=0 DeltaHeart=0)] LivestockChangeList=[LivestockChangeAdd(RanchNo=1 NewLivestock(AnimalNo=6", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
@@ -196,17 +207,19 @@ public class ProductionTests
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
+    // FarmHarvest of the third field dragged over to lastField, on the town data with that part.
+    static Task<PlayerSession> HarvestDrag(string townPart, string lastField)
+    {
+        return PlayerSession.Play("frames 300\ntap World/WildGroup/Farm_01#3\n" +
+            "drag UI Root/Target Action Widget/Child/Buttons/FarmHarvest World/WildGroup/" + lastField + "\nframes 60\nshow\nquit\n",
+            PlayerSession.TownDataWith(townPart, out string data));
+    }
+
     [Fact]
     public async Task WheatIntoAFullSiloShowsTheSilosFullScreen()
     {
         // Forty-five corn more fill the silo (fifty).
-        string serverArgs = PlayerSession.TownDataWith("{ \"AvatarBag\": { \"SiloInfo\": { \"SiloItemList\": [ { \"SiloItemRef\": 102, \"SiloItemCount\": 45 } ] } } }", out string data);
-        PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "tap World/WildGroup/Farm_01#3\n" +
-            "drag UI Root/Target Action Widget/Child/Buttons/FarmHarvest World/WildGroup/Farm_01#3\nframes 60\n" +
-            "show\n" +
-            "quit\n", serverArgs);
+        PlayerSession game = await HarvestDrag("{ \"AvatarBag\": { \"SiloInfo\": { \"SiloItemList\": [ { \"SiloItemRef\": 102, \"SiloItemCount\": 45 } ] } } }", "Farm_01#3");
 
         Assert.Contains("Storage Full Widget\n    BG\n    Child\n      Message \"The silo is full.\"", game.Output);
         Assert.DoesNotContain("FarmCropCollectReq", game.ServerLog);
@@ -214,7 +227,19 @@ public class ProductionTests
     }
 
     [Fact]
-    public async Task TheFactoryGivesItsCrackerMakesOneOfTwoWheatAndBuysASlot()
+    public async Task AHarvestDragThatFillsTheSiloHarvestsTheFirstAndShowsTheSilosFullScreen()
+    {
+        // Forty-two corn more leave room for one field's two wheat; a fourth field is ripe too.
+        PlayerSession game = await HarvestDrag("{ \"AvatarBag\": { \"SiloInfo\": { \"SiloItemList\": [ { \"SiloItemRef\": 102, \"SiloItemCount\": 42 } ] } }, " +
+            "\"TownBag\": { \"FarmList\": [ { \"FarmNo\": 4, \"FarmRef\": 1, \"Pos\": { \"X\": 16, \"Y\": 10 }, \"CropRef\": 101, \"GrowAt\": \"2026-01-01T00:00:00\" } ] } }", "Farm_01#4");
+
+        Assert.Contains("FarmCropCollectReq FarmNoList=[3] -> FarmCropCollectAck Result=Success", game.ServerLog);
+        Assert.Contains("Storage Full Widget\n    BG\n    Child\n      Message \"The silo is full.\"\n      Upgrade [button]", game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFactoryGivesItsCrackerMakesOneOfTwoWheatBuysASlotAndIsShortOfAThird()
     {
         const string factory = "UI Root/Factory Widget/Child/";
         PlayerSession game = await PlayerSession.Play(
@@ -233,6 +258,8 @@ public class ProductionTests
             "click " + factory + "Products/2/Expand\n" +
             "frames 30\n" +
             "show\n" +
+            "drag " + factory + "Recipes/Grid/0 " + factory + "Products/1\nframes 30\n" +
+            "drag " + factory + "Recipes/Grid/0 " + factory + "Products/2\nframes 10\nshow\n" +
             "quit\n");
 
         string[] shows = game.Output.Split("\n> show\n");
@@ -248,6 +275,8 @@ public class ProductionTests
         // A third slot for two crystals.
         Assert.Contains("2 [button]\n        3 [button]\n          Expand [button]", shows[3]);
         Assert.Contains("Crystal [button]\n          Value \"8\"", shows[3]);
+        // A second cracker leaves one wheat: a third is short of it, and the alert says so.
+        Assert.Contains("Alert Widget\n    Label \"Not enough materials.\"", shows[4]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
