@@ -300,7 +300,13 @@ public static class Scenes
         unbroken.dragons = new List<Transform> { Obj("Dragon1", unbroken.gameObject).transform, Obj("Dragon2", unbroken.gameObject).transform };
         foreach (Transform dragon in unbroken.dragons)
         {
-            Obj("Model", dragon.gameObject, typeof(Animation), typeof(TraitDeliveryDragon));
+            // Its clips (a 2 s ready and 4 s start to leave, a 4 s end to land, whose rider stands at
+            // its points) and its idle.
+            GameObject model = Obj("Model", dragon.gameObject, typeof(Animation), typeof(TraitDeliveryDragon));
+            model.GetComponent<Animation>().animations = new[] { new AnimationClip { name = "ready01", length = 2f }, new AnimationClip { name = "start", length = 4f },
+                new AnimationClip { name = "end", length = 4f }, new AnimationClip { name = "idle01", length = 1f, wrapMode = WrapMode.Loop } };
+            Obj("start_Point", model);
+            Obj("end_Point", model);
         }
         // Its model tells its locator whether it is on the screen.
         ground.deliveryPot.transform.Find("Model").gameObject.AddComponent<TraitVisibility>();
