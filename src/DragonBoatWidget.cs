@@ -32,12 +32,13 @@ public class DragonBoatWidget : PopupBaseType1
 		}
 	}
 
+	// An init moves the boat into view at once (no slide), which shows a due reward's button.
 	private void UpdateBoat(int index, bool isInit)
 	{
 		Transform view = viewTransform.Find("Boats/" + index);
 		if (view != null)
 		{
-			view.GetComponent<DragonBoat>().SetBoatData(index, BlueprintStorage.Instance.Tables.Boat[index], false, isInit);
+			view.GetComponent<DragonBoat>().SetBoatData(index, BlueprintStorage.Instance.Tables.Boat[index], isInit, isInit);
 		}
 	}
 
