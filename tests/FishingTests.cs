@@ -453,6 +453,38 @@ public class FishingTests
     }
 
     [Fact]
+    public async Task ABoatAwayAtLoginShowsItsTimeAndItsDragonLandsWhenItIsBack()
+    {
+        // Boat 2 away for eight minutes; boat 1 back twenty seconds after the server starts.
+        string data = PlayerSession.TownDataWith("{ \"TownBag\": { \"BoatList\": [ { \"BoatRef\": 2, \"BoatState\": 0, \"RewardAt\": \"now+00:08:00\", \"BoxList\": [] } ] } }", out string folder);
+        string fishing = System.IO.Path.Combine(folder, "town.fishing.json");
+        System.IO.File.WriteAllText(fishing, System.IO.File.ReadAllText(fishing).Replace("\"BoatState\": 1,", "\"BoatState\": 0, \"RewardAt\": \"now+00:00:20\", \"RewardList\": [ { \"ItemRef\": 14201, \"Count\": 3 } ],"));
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\nshow\nframes 3000\nshow\nquit\n", data);
+
+        Assert.Matches("2\n +Exist\n( +.*\n)*? +RemainTime\n +Button-Skip \\[button\\]\n +Qty \"1\"\n +Label \"Back in [78]m", After(game.Output, "/AirShipStuff\n> frames 30\n> show"));
+        // Boat 1's dragon landed with its rider; its reward is there to take.
+        Assert.Matches("1\n +Exist\n( +.*\n)*? +Button-Reward \\[button\\]\n +2\n", After(game.Output, "> frames 3000\n> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ABoatBackBeforeTheWidgetOpensShowsItsRewardToTake()
+    {
+        const string Boat = "UI Root/DragonBoat Widget/Child/Boats/2";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\n" +
+            "click " + Boat + "/Button-Reward\nframes 300\nshow\nquit\n",
+            PlayerSession.TownDataWith("{ \"TownBag\": { \"BoatList\": [ { \"BoatRef\": 2, \"BoatState\": 0, \"RewardAt\": \"2026-01-01T00:00:00\", \"BoxList\": [], " +
+                "\"RewardList\": [ { \"ItemRef\": 14201, \"Count\": 3 } ] } ] } }", out _));
+
+        // Taken into the barn; the boat asks its new order.
+        Assert.Contains("BoatRewardCollectAck Result=OK BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=3)]", game.ServerLog);
+        Assert.Matches("2\n +Exist\n +Boat-Send\n", After(game.Output, "/Button-Reward\n> frames 300\n> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task ADragonBoatsHelpedCrateIsTakenInAnotherAsksForHelpAndAFriendsIsFilled()
     {
         const string Boats = "UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/";
