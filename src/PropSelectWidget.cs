@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using QuavaRix.Blueprint;
 
@@ -99,14 +100,9 @@ public class PropSelectWidget : PopupBaseSlideV
 				List<BlueprintStorage.OpenLevelLimit> open = idType == IdentifierType.Ranch ? BlueprintStorage.Instance.GetRanchOpenValue(refId) : BlueprintStorage.Instance.GetFactoryOpenValue(refId);
 				int level = ManagerBase<DataManager>.Instance.GetMyAvatar().Level;
 				info.possibleCount = open.FindAll(a => a.level <= level).Count;
-				foreach (RanchData ranch in ManagerBase<DataManager>.Instance.GetRanches().Values)
-				{
-					info.inFieldCount += idType == IdentifierType.Ranch && ranch.RanchRef.ID == refId ? 1 : 0;
-				}
-				foreach (FactoryData factory in ManagerBase<DataManager>.Instance.GetFactoryList().Values)
-				{
-					info.inFieldCount += idType == IdentifierType.Factory && factory.FactoryRef.ID == refId ? 1 : 0;
-				}
+				info.inFieldCount = idType == IdentifierType.Ranch
+					? ManagerBase<DataManager>.Instance.GetRanches().Values.Count(a => a.RanchRef.ID == refId)
+					: ManagerBase<DataManager>.Instance.GetFactoryList().Values.Count(a => a.FactoryRef.ID == refId);
 			}
 			props.Add(info);
 		}
