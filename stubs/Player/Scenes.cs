@@ -336,7 +336,8 @@ public static class Scenes
 
     // The slot markers under World/FieldSlot that ConfigureTownJob collects: a FieldSlot for each
     // record of the FieldSlot table (sites, beach spots for shellfish, ...), placed in rows south
-    // of the town's centre, and four AnimalSlots where wild animals may stand. Each has a flat collider
+    // of the town's centre, and four AnimalSlots where wild animals may stand (far enough south-east
+    // of the delivery pot that a wandering animal never goes behind it). Each has a flat collider
     // on the ground and a blank model.
     static void BuildSlots(GameObject parent)
     {
@@ -350,7 +351,7 @@ public static class Scenes
         }
         for (int a = 0; a < 4; a++)
         {
-            Marker("AnimalSlot_" + (a + 1), parent, 14 + 4 * (a % 2), -10 + 4 * (a / 2), typeof(AnimalSlot)).GetComponent<AnimalSlot>().slotIndex = a + 1;
+            Marker("AnimalSlot_" + (a + 1), parent, 14 + 4 * (a % 2), -10 - 4 * (a / 2), typeof(AnimalSlot)).GetComponent<AnimalSlot>().slotIndex = a + 1;
         }
     }
 
