@@ -19,8 +19,12 @@ public static partial class Jobs
     public static IEnumerator ApplyHouseInfo(House house)
     {
         HouseData houseData = new HouseData().Set(house.HouseRef, house.Pos, house.Direction);
-        // The room inside, as the shops and the aquarium have theirs.
+        // The room inside, as the shops and the aquarium have theirs: the house's furniture and coverings.
         HouseInteriorData interiorData = new HouseInteriorData();
+        interiorData.SetDecoItems(house.DecoList);
+        interiorData.AddWallpapers(house.WallPaperList ?? new List<WallPaper>());
+        interiorData.AddLinoleums(house.LinoleumList ?? new List<Linoleum>());
+        interiorData.AddParitions(house.PartitionList ?? new List<Partition>());
         houseData.SetInteriorData(interiorData);
         DataManager.Instance.AddBuilding(houseData);
         DataManager.Instance.AddInterior(houseData.InteriorId, interiorData);

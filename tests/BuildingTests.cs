@@ -459,6 +459,31 @@ public class BuildingTests
     }
 
     [Fact]
+    public async Task TheHousesKeptRoomIsThereAtLoginAndALoginIntoTheHouseSeatsThePlayerOnTheChair()
+    {
+        // A player seldom seen logs in into the house: its chair at (1,1), a rug at (5,3), a wallpaper.
+        const string Room = "{ \"AvatarBag\": { \"LoginFreq\": \"Rarely\" }, \"TownBag\": { \"House\": { \"DecoList\": [ " +
+            "{ \"ItemNo\": 1, \"ItemRef\": 13202, \"Pos\": { \"X\": 1, \"Y\": 1 }, \"Direction\": \"South\" }, " +
+            "{ \"ItemNo\": 2, \"ItemRef\": 13201, \"Pos\": { \"X\": 5, \"Y\": 3 }, \"Direction\": \"South\" } ], " +
+            "\"WallPaperList\": [ { \"SlotNo\": 1, \"FurnitureRef\": 13203 } ] } } }";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nshow\n" +
+            // The second rug onto the first one's cell: refused.
+            "click UI Root/Main HUD Widget/LB/H/HomeDeco\nframes 30\nclick UI Root/Place Indoor Widget/Child/Scroll/Grid/13201\n" +
+            "drag Rug_01#2 HouseInterior_01/Spot2\nclick UI Root/MoveIndoor Widget/Buttons/00_Place\n" +
+            "quit\n", PlayerSession.TownDataWith(Room, out string folder));
+        Directory.Delete(folder, true);
+
+        string shown = game.Output.Substring(game.Output.IndexOf("> show"));
+        Assert.Matches("\nHouseInterior_01\n(  .*\n)*  Wall_1\n    Wallpaper_01\n", shown);
+        Assert.Contains("\nChair_01 [tap]\n  Model\n  Seat\nRug_01 [tap]\n", shown);
+        Assert.Contains("not clickable: UI Root/MoveIndoor Widget/Buttons/00_Place", game.Output);
+        // The player's spawn in the house: on the chair's cell.
+        Assert.Contains("InteriorType=29 HouseId=1 CurPos(X=1 Y=1)", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheModeButtonMovesARugFromUnderTheChairAndItStaysAndTheOnOffButtonHidesAndShowsTheFurniture()
     {
         const string HomeDeco = "click UI Root/Main HUD Widget/LB/H/HomeDeco\nframes 30\nclick UI Root/Place Indoor Widget/Child/Scroll/Grid/";

@@ -1203,10 +1203,15 @@ struct GoalAchieveEventRewardCollectAck (cs.base = "AckBase") {
 
 // ---- House ----
 
+/// The town's house and its room: the furniture laid in it and the coverings of its slots.
 struct House {
   1: i32 HouseRef
   2: GrPos Pos
   3: Blueprint.Direction Direction
+  4: list<DecoItem> DecoList
+  5: list<WallPaper> WallPaperList
+  6: list<Linoleum> LinoleumList
+  7: list<Partition> PartitionList
 }
 
 struct HouseChangeBase {

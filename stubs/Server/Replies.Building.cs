@@ -16,8 +16,6 @@ using Blueprint = QuavaRix.Blueprint;
 
 public static partial class Replies
 {
-    // The number of the last piece of furniture laid in the house.
-    private static int decoItemNo;
     // The slots of a new factory (nothing in the client names them).
     private const short NewFactoryCapacity = 2;
 
@@ -179,9 +177,16 @@ public static partial class Replies
             }
             case DecoItemAddReq deco:
             {
-                // A piece of furniture leaves the storage and lies in the house under the next
-                // number (the town data holds no room, so the room's pieces are not kept).
-                DecoItem item = new DecoItem { ItemNo = ++decoItemNo, ItemRef = deco.FurnitureRef, Pos = deco.Pos, Direction = deco.Direction };
+                // A piece of furniture leaves the storage and lies in the house kept under the
+                // next number.
+                town.House.DecoList = town.House.DecoList ?? new List<DecoItem>();
+                int no = 1;
+                foreach (DecoItem laid in town.House.DecoList)
+                {
+                    no = Math.Max(no, laid.ItemNo + 1);
+                }
+                DecoItem item = new DecoItem { ItemNo = no, ItemRef = deco.FurnitureRef, Pos = deco.Pos, Direction = deco.Direction };
+                town.House.DecoList.Add(item);
                 List<FurnitureChangeBase> furniture = new List<FurnitureChangeBase>();
                 FurnitureChange(deco.FurnitureRef, -1, furniture);
                 return new DecoItemAddAck
@@ -205,6 +210,9 @@ public static partial class Replies
                 };
             }
             case DecoItemMoveReq decoMove:
+                DecoItem moved = town.House.DecoList.Find(d => d.ItemNo == decoMove.DecoItemNo);
+                moved.Pos = decoMove.Pos;
+                moved.Direction = decoMove.Direction;
                 return new DecoItemMoveAck
                 {
                     Result = FurnitureResult.Ok,
