@@ -104,6 +104,12 @@ public class PropSelectWidget : PopupBaseSlideV
 					? ManagerBase<DataManager>.Instance.GetRanches().Values.Count(a => a.RanchRef.ID == refId)
 					: ManagerBase<DataManager>.Instance.GetFactoryList().Values.Count(a => a.FactoryRef.ID == refId);
 			}
+			else if (idType == IdentifierType.Laboratory || idType == IdentifierType.CraftShop)
+			{
+				// A town has one of each (TownBag.Laboratory, TownBag.CraftShop).
+				info.possibleCount = 1;
+				info.inFieldCount = idType == IdentifierType.Laboratory ? ManagerBase<DataManager>.Instance.ExistLaboratory(refId) : ManagerBase<DataManager>.Instance.ExistCraftShop(refId);
+			}
 			props.Add(info);
 		}
 	}

@@ -220,6 +220,28 @@ public class BuildingTests
     }
 
     [Fact]
+    public async Task WithALaboratoryAndACraftShopStandingTheBuildMenuPlacesNoSecond()
+    {
+        const string Both = "{ \"TownBag\": { \"Laboratory\": { \"LaboratoryNo\": 1, \"LaboratoryRef\": 13401, \"Pos\": { \"X\": 6, \"Y\": 6 } }, " +
+            "\"CraftShop\": { \"CraftShopRef\": 13501, \"Pos\": { \"X\": 0, \"Y\": -4 } } } }";
+        const string Place = "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 60\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/3/Off/Back\n" +
+            "show\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_15002/0\n" + Place +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 2 World/Waypoints/fixed_15002/0\n" + Place +
+            "quit\n", PlayerSession.TownDataWith(Both, out _));
+
+        // Each slot counts its one standing of one; neither is dragged out.
+        Assert.Matches("Name \"Laboratory\"\n +Count \"1 / 1\"\n( +.*\n)*? +Slot 2 \\[trigger\\]\n +Icon\n +Name .*\n +Count \"1 / 1\"", game.Output);
+        Assert.DoesNotMatch("LaboratoryAddReq|CraftShopAddReq", game.ServerLog);
+        Assert.Equal(2, Regex.Matches(game.Output, "no active object UI Root/MoveOutdoor Widget/Buttons/00_Place").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheHudsFieldPointsButtonShowsItsTip()
     {
         PlayerSession game = await PlayerSession.Play(
