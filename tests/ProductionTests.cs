@@ -98,6 +98,22 @@ public class ProductionTests
     }
 
     [Fact]
+    public async Task ACowBoughtFromTheBuildMenuIntoACowshedCostsItsRowsPrice()
+    {
+        // A cowshed (Ranch_01#4) with one cow: the second costs 40 (its OpenLevel row).
+        string cowshed = PlayerSession.TownDataWith("{ \"TownBag\": { \"RanchList\": [ { \"RanchNo\": 4, \"RanchRef\": 1008, \"Pos\": { \"X\": 16, \"Y\": 14 }, " +
+            "\"LivestockList\": [ { \"AnimalNo\": 1, \"LivestockRef\": 5955, \"Pos\": { \"X\": 16, \"Y\": 14 } } ] } ] } }", out _);
+        PlayerSession game = await PlayerSession.Play("frames 300\nclick UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/2/Off/Back\nframes 30\nshow\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 2 World/WildGroup/Ranch_01#4\nframes 30\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 90\nquit\n", cowshed);
+
+        Assert.Contains("Name \"Cow\"\n            BlockCost\n            Price\n              IconCoin\n              Label \"40\"", game.Output);
+        Assert.Contains("DeltaCoin=-40 DeltaCrystal=0 DeltaHeart=0)] LivestockChangeList=[LivestockChangeAdd(RanchNo=4 NewLivestock(AnimalNo=2 LivestockRef=5955", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task PickingAnAppleFruitingNowTillTheTreeIsSpentAndCuttingATree()
     {
         const string pick = "tap World/WildGroup/AppleTree\nclick UI Root/Target Action Widget/Child/Buttons/TreeHarvest\nframes 60\n";
