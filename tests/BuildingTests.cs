@@ -159,11 +159,13 @@ public class BuildingTests
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
+    // The jam set's theme event: its first draw button costs a ticket, its second two.
+    const string JamSet = "{ \"AvatarBag\": { \"ThemeShopEventList\": [ { \"ThemeShopEventRef\": 13001, \"ThemeShopRef\": 13001, " +
+        "\"StartAt\": \"2026-01-01T00:00:00\", \"EndAt\": \"2030-01-01T00:00:00\", \"CostTicketQtyPick1\": 1, \"CostTicketQtyPick2\": 2 } ] } }";
+
     [Fact]
     public async Task TwoJamWorkshopsDrawnFromAThemeSetAreListedAndOneStandsFromTheBuildMenu()
     {
-        const string JamSet = "{ \"AvatarBag\": { \"ThemeShopEventList\": [ { \"ThemeShopEventRef\": 13001, \"ThemeShopRef\": 13001, " +
-            "\"StartAt\": \"2026-01-01T00:00:00\", \"EndAt\": \"2030-01-01T00:00:00\", \"CostTicketQtyPick1\": 1, \"CostTicketQtyPick2\": 1 } ] } }";
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "click UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
@@ -184,6 +186,19 @@ public class BuildingTests
         string shown = game.Output.Substring(game.Output.LastIndexOf("> show"));
         Assert.Equal(3, Regex.Matches(shown, "\n    Workshop_01 \\[tap\\]\n").Count);
         Assert.Contains("Name \"Jam Workshop\"\n            BlockCost\n            Collected\n              Level\n                Label \"1\"\n              Label \"1\"", shown);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheJamSetsSecondDrawButtonChargesItsOwnTicketsAndDrawsItsOwnCount()
+    {
+        PlayerSession game = await PlayerSession.Play("frames 300\nclick UI Root/Main HUD Widget/LB/H/Grid/PropShop\nshow\n" +
+            "click UI Root/Prop Store Widget/Child/PickSetList/Grid/Slot 0/SelectPick/2\nframes 300\nquit\n", PlayerSession.TownDataWith(JamSet, out _));
+
+        // Each button shows its price and its draw's count (the pick rows 13001 and 13002).
+        Assert.Contains("1 [button]\n                Count \"1\"\n              BG1\n                Count \"2\"\n              2 [button]\n                Count \"2\"\n              BG2\n                Count \"5\"", game.Output);
+        Assert.Contains("TicketChangeList=[TicketItemChangeCount(TicketRef=11010 DeltaCount=-2)]", game.ServerLog);
+        Assert.Equal(5, Regex.Matches(game.ServerLog, "SpecialtyRef=12001 DeltaItemCount=1").Count);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
