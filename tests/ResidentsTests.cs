@@ -193,6 +193,25 @@ public class ResidentsTests
     }
 
     [Fact]
+    public async Task AnOrderNearItsEndAndTheHeldGachaTicketsTellTheTimeLeftInWords()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            OpenTheEventBoard +
+            "click " + EventBoard + "Categories/2/Off\n" +
+            "click " + EventBoard + "Tabs/Grid/01/Off\n" +
+            "frames 10\n" +
+            "show\n" +
+            "quit\n", DataWith("\"AvatarBag\": {",
+            "\"AvatarBag\": { \"TimeOrder\": { \"TimeOrderRef\": 15001, \"TimeOrderState\": \"Accepted\", \"ExpireAt\": \"now+62\", " +
+            "\"BoxList\": [ { \"BoxNo\": 1, \"ItemRef\": 101, \"ItemCount\": 2, \"BoxState\": \"Opened\" } ] },"));
+
+        // The accepted order ends in an hour; the gacha tickets bought a day and a half ago run five more days.
+        Assert.Matches("3Time\n(.*\n)*? +Time\n +Label \"1 hour left\"", game.Output);
+        Assert.Contains("Label \"Tickets for 5 more days\"", game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task AResidentIsInvitedAtTheCallDwellerPostForATicket()
     {
         PlayerSession game = await PlayerSession.Play(
