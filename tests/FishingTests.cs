@@ -387,6 +387,7 @@ public class FishingTests
     public async Task AFilledDragonBoatSailsComesBackForACrystalAndBringsItsReward()
     {
         const string Boat = "UI Root/DragonBoat Widget/Child/Boats/2";
+        // At level 1 the order is BoatOrder's first row's: held goods.
         PlayerSession game = await PlayerSession.Play(
             "frames 100\n" +
             "tap World/Ground/DeliveryPot\n" +
@@ -410,7 +411,7 @@ public class FishingTests
             "click " + Boat + "/Button-Reward\n" +
             "frames 600\n" +
             "show\n" +
-            "quit\n");
+            "quit\n", LevelOne(out _));
 
         // The new boat's three crates (its BoatOrder row's) took the held goods they asked: it sails
         // for its order's eight to ten minutes, a crystal to skip.
@@ -445,11 +446,57 @@ public class FishingTests
             "click " + Boat + "/Button-Reward\nframes 600\nshow\nquit\n",
             "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"");
 
-        // Its next order is drawn from its row (Lv 2, FactoryCheckPml 1000): the cracker that the
-        // town's food dryer makes, none held.
+        // Its next order is drawn from the row of the avatar's level (10: row 2, FactoryCheckPml
+        // 1000): the cracker that the town's food dryer makes, none held.
         Assert.Contains("BoatRewardCollectAck Result=OK BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=3)] BoatChangeList=[BoatChangeSet(NewBoat(BoatRef=1 BoatState=1 BoxList=[BoxNo=1 BoxState=Open HelpState=1 HelperId=0 ItemRef=12005 ItemCount=1]", game.ServerLog);
         Assert.Matches("ItemGrid\n +0 \\[button\\]\n +Item\n +IconBG\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"\n +2\n", After(game.Output, "/Button-Reward\n> frames 600\n> show"));
         Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // The server's data with the avatar at level 1; its folder given out.
+    static string LevelOne(out string folder)
+    {
+        string data = PlayerSession.TownDataWith("{}", out folder);
+        string town = System.IO.Path.Combine(folder, "town.json");
+        System.IO.File.WriteAllText(town, System.IO.File.ReadAllText(town).Replace("\"LevelPoint\": 10,", "\"LevelPoint\": 1,"));
+        return data;
+    }
+
+    // The boats shown in the town of that data with no boat (town.fishing.json left out), where the
+    // first boat is added at login.
+    static async Task<PlayerSession> OpenBoatsWithNoBoat(string data, string folder)
+    {
+        System.IO.File.Delete(System.IO.Path.Combine(folder, "town.fishing.json"));
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\nshow\nquit\n", data);
+        Assert.DoesNotContain("[Exception]", game.Log);
+        return game;
+    }
+
+    [Fact]
+    public async Task ALevelOnePlayerWithNoBoatGetsBoat1AndMayBuildBoat2()
+    {
+        string data = LevelOne(out string folder);
+        PlayerSession game = await OpenBoatsWithNoBoat(data, folder);
+
+        // The first boat added at login is boat 1, with a crate; boat 2 may be built next.
+        Assert.Contains("BoatChangeList=[BoatChangeSet(NewBoat(BoatRef=1 BoatState=1 BoxList=[BoxNo=1 ", game.ServerLog);
+        Assert.Matches("Boats\n +1\n +Exist\n( +.*\n)*? +2\n +Empty\n +Button-Build \\[button\\]", After(game.Output, "/AirShipStuff\n> frames 30\n> show"));
+    }
+
+    [Fact]
+    public async Task ANewBoatsOrderHasCratesWhenTheTownsOnlyFactoryIsStillBuilding()
+    {
+        // The food dryer not built yet: nothing that the town makes passes the order's row (level
+        // 10: FactoryCheckPml 1000).
+        string data = PlayerSession.TownDataWith("{ \"TownBag\": { \"FactoryList\": [ { \"FactoryNo\": 1, \"FactoryRef\": 12001, \"Pos\": { \"X\": 26, \"Y\": 8 }, " +
+            "\"Direction\": \"South\", \"State\": \"WaitForBuild\", \"BuildAt\": \"now+00:10:00\", \"Capacity\": 2 } ] } }", out string folder);
+        System.IO.File.Delete(System.IO.Path.Combine(folder, "town.production.json"));
+        PlayerSession game = await OpenBoatsWithNoBoat(data, folder);
+
+        // The check is not made: boat 1 asks the row's three crates of other goods.
+        Assert.Matches("NewBoat\\(BoatRef=1 BoatState=1 BoxList=\\[BoxNo=1 .*BoxNo=3 ", game.ServerLog);
+        Assert.Matches("ItemGrid\n +0 \\[button\\]\n( +.*\n){4} +1 \\[button\\]\n( +.*\n){4} +2 \\[button\\]", After(game.Output, "/AirShipStuff\n> frames 30\n> show"));
     }
 
     [Fact]

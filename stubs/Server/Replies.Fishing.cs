@@ -7,7 +7,7 @@
 // players ranked by the weight of their fish); the raft comes now for crystals, takes the items of
 // a box, asks for help (a friend's asking box is filled for ten coins, a helped box is taken in),
 // and leaves with its coins; a dragon boat is added for its coins with the crates of its order
-// (BoatOrder, by the boat's Lv) and its crates take their items (from the barn or the silo), the
+// (BoatOrder, by the avatar's level) and its crates take their items (from the barn or the silo), the
 // last one sending it off for the order's minutes (or crystals) to bring a reward drawn from
 // BoatOrderReward, its next order drawn when the reward is taken; a crate asks for help, a
 // friend's crate that asks is filled for its order's helper rewards (fame, hearts, a ticket), and
@@ -256,7 +256,7 @@ public static partial class Replies
                 {
                     return new BoatAddAck { Result = BoatResult.UnderflowMoney };
                 }
-                Boat boat = new Boat { BoatRef = add.BoatRef, BoatState = (BoatState)1, BoxList = OrderBoxes(tables.BoatOrder[row.Lv]) };
+                Boat boat = new Boat { BoatRef = add.BoatRef, BoatState = (BoatState)1, BoxList = OrderBoxes(Order(town)) };
                 // A town with no boats yet (a new player's) has no list: it starts as an empty one.
                 town.BoatList ??= new List<Boat>();
                 town.BoatList.Add(boat);
@@ -272,7 +272,7 @@ public static partial class Replies
                 {
                     // All filled, the boat sails for its order's minutes and brings a reward drawn
                     // from the BoatOrderReward rows by their RandomRatio.
-                    Blueprint.BoatOrder order = Order(boat);
+                    Blueprint.BoatOrder order = Order(town);
                     boat.BoatState = BoatState.SupplyDone;
                     boat.RewardAt = DateTime.Now.AddMinutes(Random.Shared.Next(order.BoatRewardCoolTimeMinuteMin, order.BoatRewardCoolTimeMinuteMax + 1));
                     int draw = Random.Shared.Next(tables.BoatOrderReward.Records.Values.Sum(r => r.RandomRatio));
@@ -298,7 +298,7 @@ public static partial class Replies
                 return new BoatBoxHelpCloseAck
                 {
                     Result = BoatResult.OK,
-                    FameChangeList = Fame(Order(boat).OwnerFame),
+                    FameChangeList = Fame(Order(town).OwnerFame),
                     BoatChangeList = BoatChange(boat),
                 };
             }
@@ -310,7 +310,7 @@ public static partial class Replies
                 BoatBox box = boat.BoxList.Find(b => b.BoxNo == help.BoxNo);
                 box.BoxState = BoatBoxState.Closed;
                 box.HelperId = avatarID;
-                Blueprint.BoatOrder order = Order(boat);
+                Blueprint.BoatOrder order = Order(visitedTown);
                 BoatBoxSupplyHelpAck ack = new BoatBoxSupplyHelpAck
                 {
                     Result = BoatResult.OK,
@@ -346,7 +346,7 @@ public static partial class Replies
                 }
                 boat.BoatState = (BoatState)1;
                 boat.RewardList = new List<RewardItem>();
-                boat.BoxList = OrderBoxes(Order(boat));
+                boat.BoxList = OrderBoxes(Order(town));
                 ack.BoatChangeList = BoatChange(boat);
                 return ack;
             }
@@ -433,24 +433,30 @@ public static partial class Replies
         }
     }
 
-    /// <summary>The order of a boat: the BoatOrder row of its Lv.</summary>
-    private static Blueprint.BoatOrder Order(Boat boat)
+    /// <summary>The order of a town's boats: the last BoatOrder row at or below its avatar's level
+    /// (a visited town's, its resident's).</summary>
+    private static Blueprint.BoatOrder Order(TownBag owner)
     {
-        return tables.BoatOrder[tables.Boat[boat.BoatRef].Lv];
+        int level = owner == town ? avatar.LevelPoint : owner.Resident.LevelPoint;
+        return tables.BoatOrder.Records.Values.Where(o => o.Lv <= level).MaxBy(o => o.Lv);
     }
 
     /// <summary>The crates of a boat's order: MaxItemQty goods, no good twice, each asked as many as
     /// are worth the order's value (between ValueMin and ValueMax, in the goods' Price), of those
     /// held in that number (InvenCheckPml in a thousand orders) or of any, and of those that the
-    /// town's factories make (their types' recipes) in FactoryCheckPml in a thousand.</summary>
+    /// town's built factories make (their types' recipes) in FactoryCheckPml in a thousand; a check
+    /// that leaves no goods is not made, so that the order has crates.</summary>
     private static List<BoatBox> OrderBoxes(Blueprint.BoatOrder order)
     {
         int value = Random.Shared.Next(order.ValueMin, order.ValueMax + 1);
         bool held = Random.Shared.Next(1000) < order.InvenCheckPml;
         bool made = Random.Shared.Next(1000) < order.FactoryCheckPml;
-        List<Blueprint.FactoryType> factories = (town.FactoryList ?? new List<Factory>()).Select(f => tables.Factory[f.FactoryRef].Type).ToList();
-        List<Blueprint.Stuff> goods = tables.Stuff.Records.Values.Where(s => s.Price > 0 && (!held || Held(s.ID) >= Math.Max(1, value / s.Price))
-            && (!made || (tables.FactoryRecipe[s.ID] != null && factories.Contains(tables.FactoryRecipe[s.ID].Type)))).ToList();
+        List<Blueprint.FactoryType> factories = (town.FactoryList ?? new List<Factory>()).Where(f => f.State != FactoryState.WaitForBuild).Select(f => tables.Factory[f.FactoryRef].Type).ToList();
+        List<Blueprint.Stuff> goods = tables.Stuff.Records.Values.Where(s => s.Price > 0).ToList();
+        List<Blueprint.Stuff> passed = goods.Where(s => !held || Held(s.ID) >= Math.Max(1, value / s.Price)).ToList();
+        goods = passed.Count > 0 ? passed : goods;
+        passed = goods.Where(s => !made || (tables.FactoryRecipe[s.ID] != null && factories.Contains(tables.FactoryRecipe[s.ID].Type))).ToList();
+        goods = passed.Count > 0 ? passed : goods;
         List<BoatBox> boxes = new List<BoatBox>();
         for (short no = 1; no <= order.MaxItemQty && goods.Count > 0; no++)
         {
