@@ -284,7 +284,7 @@ public class FishingTests
 
         // The carp bit: the reel's gauges show.
         string reeling = After(game.Output, "/PondSelect\n> frames 10\n> show");
-        Assert.Matches("Pond Fishing Reel Widget\n +Child\n +Distance\n +Tension\n", reeling);
+        Assert.Matches("Pond Fishing Reel Widget\n +Child\n +Distance \\[bar [\\d.]+\\]\n +Tension \\[bar [\\d.]+\\]\n", reeling);
         Assert.Contains("UIState PondFishing", reeling);
         // Landed, its 1.5 kg are the player's in the contest.
         string contest = After(game.Output, "/RUnsafe/H/PondFishing\n> frames 30\n> show");

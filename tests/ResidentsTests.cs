@@ -563,11 +563,11 @@ public class ResidentsTests
         string[] shows = game.Output.Split("> show");
         // The flour box is in, the wheat box wants two (five held); the reward not yet claimable.
         Assert.Matches("1 \\[button\\]\n +Frame\n +Open\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/2\"\n +2 \\[button\\]\n +Frame\n +Close\n", shows[1]);
-        Assert.Matches("Item\n +Icon\n +Count \"5\"\n +Gage\n +Value \"0/2\"", shows[1]);
+        Assert.Matches("Item\n +Icon\n +Count \"5\"\n +Gage \\[bar 0.00\\]\n +Value \"0/2\"", shows[1]);
         Assert.DoesNotContain("Button [button]", shows[1].Substring(0, shows[1].IndexOf("Slots")));
         // Two wheat handed in: the gauge is full, the box closed, the reward's button lit.
         Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
-        Assert.Matches("Gage\n +Value \"2/2\"\n +Complete\n", shows[2]);
+        Assert.Matches("Gage \\[bar 1.00\\]\n +Value \"2/2\"\n +Complete\n", shows[2]);
         Assert.Matches("On\n +Reward\n +Grade\n +Button \\[button\\]", shows[2]);
         // Claimed: the straw hat comes into the bag, the mission is done.
         Assert.Contains("ClothBagChangeItemCount(EquipmentRef=15001 DeltaItemCount=1)", game.ServerLog);
@@ -688,11 +688,11 @@ public class ResidentsTests
 
         string[] shows = game.Output.Split("> show");
         // Step 1 reached (150 of 100), step 2 not yet (of 500).
-        Assert.Matches("Goal \"100/100\"\n +Gauge\n +RewardButton \\[button\\]\n", shows[1]);
-        Assert.Matches("Goal \"150/500\"\n +Gauge\n +RewardButton \\[button, disabled\\]\n", shows[1]);
+        Assert.Matches("Goal \"100/100\"\n +Gauge \\[bar 1.00\\]\n +RewardButton \\[button\\]\n", shows[1]);
+        Assert.Matches("Goal \"150/500\"\n +Gauge \\[bar 0.30\\]\n +RewardButton \\[button, disabled\\]\n", shows[1]);
         // Both first steps taken, a hundred coins each; the goal event's step shows it.
         Assert.Contains("MoneyAchieveEventRef=15001 ActionValue=150 RewardStep=1", game.ServerLog);
-        Assert.Matches("Goal \"10/10\"\n +Gauge\n +Rewarded\n", shows[2]);
+        Assert.Matches("Goal \"10/10\"\n +Gauge \\[bar 1.00\\]\n +Rewarded\n", shows[2]);
         Assert.Matches("Coin \\[button\\]\n +Value \"1,200\"", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
@@ -724,7 +724,7 @@ public class ResidentsTests
         Assert.Contains("billing is not available, nothing is bought", game.Log);
         Assert.DoesNotContain("SaleItemPaymentCollectReq", game.ServerLog);
         Assert.Matches("Desc\n(.*\n)*? +Button \\[button\\]\n +Label\n", shown);
-        Assert.Matches("Goal \"0/1\"\n +Gauge\n +RewardButton \\[button, disabled\\]\n", shown);
+        Assert.Matches("Goal \"0/1\"\n +Gauge \\[bar 0.00\\]\n +RewardButton \\[button, disabled\\]\n", shown);
         // The payment tab's first-purchase offer leads to the crystal shop, whose pack is not bought.
         Assert.Matches("PaymentFirstEvent\n(.*\n)*? +Button \\[button\\]\n +Label \"Buy crystals\"", shows[2]);
         Assert.Contains("  Diamond Shop Widget\n", shows[3]);

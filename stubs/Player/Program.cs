@@ -2,7 +2,8 @@
 // the first scene, runs the frames) and lets a person drive the screens from typed commands, one
 // per line on standard input, since nothing is drawn:
 //   show                the active objects as a tree, with UILabel texts, [on]/[off] toggles,
-//                       [button]/[trigger], and [tap] on the world objects that a tap hits
+//                       [bar 0.40] bars' shares, [button]/[trigger], and [tap] on the world
+//                       objects that a tap hits
 //   show all            every object, the inactive ones marked
 //   click <path>        a tap on the UI object at that path (UICamera.Click)
 //   type <path> <text>  sets the UIInput's value, then submits it
@@ -463,6 +464,11 @@ public static class Program
         if (toggle != null)
         {
             sb.Append(toggle.value ? " [on]" : " [off]");
+        }
+        UIProgressBar bar = go.GetComponent<UIProgressBar>();
+        if (bar != null)
+        {
+            sb.Append(" [bar ").Append(bar.value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
         }
         UIButton button = go.GetComponent<UIButton>();
         if (button != null)
