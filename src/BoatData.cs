@@ -26,8 +26,26 @@ public class BoatData
 	/// </summary>
 	public bool IsTutorial { get; set; }
 
+	/// <summary>
+	/// A boat that sails with this change leaves now, for the minutes to its reward. Before it
+	/// sails (and when away at login) a trip takes up to its order's longest: the BoatOrder row of
+	/// the resident's level, the last row at or below it.
+	/// </summary>
 	public void Set(Boat boat)
 	{
+		if (BoatState != BoatState.SupplyDone && boat.BoatState == BoatState.SupplyDone)
+		{
+			DepartAt = ManagerBase<NetworkManager>.Instance.Now;
+			TradingTimeMinute = (int)Math.Ceiling((boat.RewardAt - DepartAt).TotalMinutes);
+		}
+		else if (boat.BoatState != BoatState.SupplyDone || TradingTimeMinute == 0)
+		{
+			foreach (QuavaRix.Blueprint.BoatOrder order in BlueprintStorage.Instance.Tables.BoatOrder.Records.Values)
+			{
+				if (order.Lv <= ManagerBase<DataManager>.Instance.GetResident().Level)
+					TradingTimeMinute = order.BoatRewardCoolTimeMinuteMax;
+			}
+		}
 		BoatRef = boat.BoatRef;
 		BoatState = boat.BoatState;
 		BoxList = boat.BoxList ?? new List<BoatBox>();

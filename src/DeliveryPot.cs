@@ -250,7 +250,8 @@ public class DeliveryPot : MonoBehaviour, EventListener
 
     /// <summary>
     /// Asks the server for the first boat whose level fits the resident, and only when the player
-    /// has no boats. lockedAdd blocks resending until the reply callback clears it.
+    /// has no boats. lockedAdd blocks resending until the reply callback clears it, after the
+    /// reply's boat is shown on the pot.
     /// </summary>
     private void TryToAddFirstBoat()
     {
@@ -269,6 +270,7 @@ public class DeliveryPot : MonoBehaviour, EventListener
                 if (boatRecord.Lv <= ManagerBase<DataManager>.Instance.GetResident().Level ) {
                     lockedAdd = true;
                     NetworkHelper.SendAddBoat(boatRecord.ID, GOAction.New(gameObject).OnLive(() => {
+                        SetDragonAdded();
                         lockedAdd = false;
                     }));
                     break;

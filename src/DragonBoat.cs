@@ -690,6 +690,8 @@ public class DragonBoat : MonoBehaviour {
 						widget.WaitingEnd();
 						transform.Find("RemainTime").gameObject.SetActive(false);
 						isLockKey = false;
+						boat.CoolTimeSkipped = true;
+						GameManager.Scene.GetGround().deliveryPot.SetDragonCall(dragonBoatIndex);
 					}),
 					GOAction.New().OnAlways(()=>{
 						widget.WaitingEnd();

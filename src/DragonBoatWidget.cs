@@ -49,6 +49,7 @@ public class DragonBoatWidget : PopupBaseType1
 		{
 			WaitingEnd();
 			UpdateBoat(boatIndex, true);
+			GameManager.Scene.GetGround().deliveryPot.SetDragonAdded();
 		}));
 	}
 
@@ -87,7 +88,8 @@ public class DragonBoatWidget : PopupBaseType1
 	}
 
 	/// <summary>
-	/// Fills the selected crate of my boat from the storage.
+	/// Fills the selected crate of my boat from the storage; its last sends the boat off, and its
+	/// dragon leaves the delivery pot.
 	/// </summary>
 	public void OnClickSupply()
 	{
@@ -101,6 +103,10 @@ public class DragonBoatWidget : PopupBaseType1
 		{
 			WaitingEnd();
 			UpdateBoat(curTabIndex, false);
+			if (ManagerBase<DataManager>.Instance.GetBoatData(curTabIndex).BoatState == QuavaRix.BoatState.SupplyDone)
+			{
+				GameManager.Scene.GetGround().deliveryPot.SetDragonLeave(curTabIndex);
+			}
 		}));
 	}
 

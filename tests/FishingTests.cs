@@ -429,6 +429,32 @@ public class FishingTests
     }
 
     [Fact]
+    public async Task TheDeliveryPotFollowsItsBoatBuiltSentOffAndCalledBack()
+    {
+        const string Boat = "UI Root/DragonBoat Widget/Child/Boats/2/";
+        string fill = "";
+        for (int crate = 0; crate < 3; crate++)
+        {
+            // The first crate filled, a click on it shows its tooltip.
+            fill += "click " + Boat + "Exist/Boat-Send/ItemGrid/" + crate + "\nclick UI Root/DragonBoat Widget/Child/ActionMenu/Supply\nframes 60\n" +
+                (crate == 0 ? "click " + Boat + "Exist/Boat-Send/ItemGrid/0\nshow\n" : "");
+        }
+        PlayerSession game = await PlayerSession.Play("frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\n" +
+            "click " + Boat + "Empty/Button-Build\nframes 60\nshow\n" + fill + "frames 1200\nshow\nclick " + Boat + "RemainTime/Button-Skip\nframes 300\nshow\nquit\n");
+
+        // Built: its note and its dragon are on the pot at once.
+        Assert.Contains("        Paper2\n        Dragon1\n", After(game.Output, "/Button-Build\n> frames 60\n> show"));
+        Assert.Contains("        Dragon2\n          Model\n", After(game.Output, "/Button-Build\n> frames 60\n> show"));
+        // A filled crate tells the trip's minutes, the longest of its order's row.
+        Assert.Contains("Label \"The trip takes up to 10 minutes.\"", After(game.Output, "/ItemGrid/0\n> show"));
+        // Its last crate sends it off: its dragon leaves; the wait skipped, it comes back.
+        Assert.Contains("        Dragon2\n    FishGuidebook", After(game.Output, "> frames 1200\n> show"));
+        Assert.Matches("Depart\n(.*\n)*\\[Log\\] CoolTime Skipped & Arrive\n", game.Log);
+        Assert.Contains("        Dragon2\n          Model\n", After(game.Output, "/Button-Skip\n> frames 300\n> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task ABoatsRewardTakenBringsANewOrderOfWhatTheTownsFactoriesMake()
     {
         // Boat 1's other two crates filled: its float's crate sends it off.
@@ -463,6 +489,8 @@ public class FishingTests
             "frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\nshow\nframes 3000\nshow\nquit\n", data);
 
         Assert.Matches("2\n +Exist\n( +.*\n)*? +RemainTime\n +Button-Skip \\[button\\]\n +Qty \"1\"\n +Label \"Back in [78]m", After(game.Output, "/AirShipStuff\n> frames 30\n> show"));
+        // Its bar shows the share of its trip still left (of its order's longest, ten minutes).
+        Assert.Matches("Back in [78]m\"\n +Progress \\[bar 0\\.[78]\\d\\]", After(game.Output, "/AirShipStuff\n> frames 30\n> show"));
         // Boat 1's dragon landed with its rider; its reward is there to take.
         Assert.Matches("1\n +Exist\n( +.*\n)*? +Button-Reward \\[button\\]\n +2\n", After(game.Output, "> frames 3000\n> show"));
         Assert.DoesNotContain("[Exception]", game.Log);
