@@ -433,6 +433,7 @@ public class FishingTests
     public async Task TheDeliveryPotFollowsItsBoatBuiltSentOffAndCalledBack()
     {
         const string Boat = "UI Root/DragonBoat Widget/Child/Boats/2/";
+        // At level 1 the order is BoatOrder's first row's: held goods.
         string fill = "";
         for (int crate = 0; crate < 3; crate++)
         {
@@ -441,7 +442,8 @@ public class FishingTests
                 (crate == 0 ? "click " + Boat + "Exist/Boat-Send/ItemGrid/0\nshow\n" : "");
         }
         PlayerSession game = await PlayerSession.Play("frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\n" +
-            "click " + Boat + "Empty/Button-Build\nframes 60\nshow\n" + fill + "frames 1200\nshow\nclick " + Boat + "RemainTime/Button-Skip\nframes 300\nshow\nquit\n");
+            "click " + Boat + "Empty/Button-Build\nframes 60\nshow\n" + fill + "frames 1200\nshow\nclick " + Boat + "RemainTime/Button-Skip\nframes 300\nshow\nquit\n",
+            LevelOne(out _));
 
         // Built: its note and its dragon are on the pot at once.
         Assert.Contains("        Paper2\n        Dragon1\n", After(game.Output, "/Button-Build\n> frames 60\n> show"));
