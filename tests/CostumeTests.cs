@@ -87,4 +87,28 @@ public class CostumeTests
         Assert.Contains("UIState Normal", shows[4]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AHeldClosetOrBagItemShowsItsTooltip()
+    {
+        const string Closet = "press UI Root/Closet Cabinet Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/RBSafe/H/SubPanel/SubMenu/7-ClothBag\n" +
+            Closet + "Cabinet/Grid/Item 0\n" +
+            "show\n" +
+            "release\n" +
+            Closet + "Bag/Grid/Item 1\n" +
+            "show\n" +
+            "release\n" +
+            "show\n" +
+            "quit\n");
+
+        // town.shops.json: the dress in the closet, a shirt and two coats in the bag.
+        string[] shows = game.Output.Split("> show");
+        Assert.Contains("Tooltip Equipment\n    Child\n      Name \"Dress\"\n", shows[1]);
+        Assert.Contains("Tooltip Equipment\n    Child\n      Name \"Coat\"\n", shows[2]);
+        Assert.DoesNotContain("Tooltip Equipment\n    Child", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -587,10 +587,25 @@ public class ResidentsTests
         // Two wheat handed in: the gauge is full, the box closed, the reward's button lit.
         Assert.Contains("SiloItemRef=101 DeltaItemCount=-2", game.ServerLog);
         Assert.Matches("Gage \\[bar 1.00\\]\n +Value \"2/2\"\n +Complete\n", shows[2]);
-        Assert.Matches("On\n +Reward\n +Grade\n +Button \\[button\\]", shows[2]);
+        Assert.Matches("On\n +Reward \\[button\\]\n +Grade\n +Button \\[button\\]", shows[2]);
         // Claimed: the straw hat comes into the bag, the mission is done.
         Assert.Contains("ClothBagChangeItemCount(EquipmentRef=15001 DeltaItemCount=1)", game.ServerLog);
         Assert.Matches("Dweller Mission Slot\\(Clone\\)\n +Off\n", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ATapOnAMissionsRewardShowsItsTooltip()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" + InviteTheFarmerFromItsDetail +
+            "click UI Root/Dweller Detail Widget/Child/Mission\n" +
+            "frames 30\n" +
+            "click UI Root/Dweller Mission Widget/Child/Missions/Grid/Dweller Mission Slot(Clone)/On/Reward\n" +
+            "show\n" +
+            "quit\n");
+
+        Assert.Contains("Tooltip Message\n    Child\n      Label \"Fill every box of the mission to get this reward.\"\n", game.Output);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

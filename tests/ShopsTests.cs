@@ -195,8 +195,8 @@ public class ShopsTests
         // A coat went to the closet, then the dress came into the bag.
         string last = game.Output.Substring(game.Output.LastIndexOf("> show"));
         Assert.Contains("UIState MyCostume", last);
-        Assert.Equal(3, Regex.Matches(Regex.Match(last, "\n +Bag\n( {8,}.*\n)*").Value, "Item \\d+\n +Frame\n +Deco").Count);
-        Assert.Equal(1, Regex.Matches(Regex.Match(last, "\n +Cabinet\n( {8,}.*\n)*").Value, "Item \\d+\n +Frame\n +Deco").Count);
+        Assert.Equal(3, Regex.Matches(Regex.Match(last, "\n +Bag\n( {8,}.*\n)*").Value, "Item \\d+ \\[trigger\\]\n +Frame\n +Deco").Count);
+        Assert.Equal(1, Regex.Matches(Regex.Match(last, "\n +Cabinet\n( {8,}.*\n)*").Value, "Item \\d+ \\[trigger\\]\n +Frame\n +Deco").Count);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
