@@ -484,10 +484,7 @@ public class FishingTests
     // The server's data with the avatar at level 1; its folder given out.
     static string LevelOne(out string folder)
     {
-        string data = PlayerSession.TownDataWith("{}", out folder);
-        string town = System.IO.Path.Combine(folder, "town.json");
-        System.IO.File.WriteAllText(town, System.IO.File.ReadAllText(town).Replace("\"LevelPoint\": 10,", "\"LevelPoint\": 1,"));
-        return data;
+        return PlayerSession.TownDataAtLevel(1, out folder);
     }
 
     // The boats shown in the town of that data with no boat (town.fishing.json left out), where the

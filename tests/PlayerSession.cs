@@ -131,4 +131,13 @@ public class PlayerSession
         System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "town.ztest.json"), part);
         return "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"";
     }
+
+    // The same with no part of the test's, the avatar at the level given (town.json's 10).
+    public static string TownDataAtLevel(int level, out string folder)
+    {
+        string data = TownDataWith("{}", out folder);
+        string town = System.IO.Path.Combine(folder, "town.json");
+        System.IO.File.WriteAllText(town, System.IO.File.ReadAllText(town).Replace("\"LevelPoint\": 10,", "\"LevelPoint\": " + level + ","));
+        return data;
+    }
 }

@@ -566,4 +566,25 @@ public class ShopsTests
         Assert.Equal("1", Money(game.Output, "> show", "Crystal"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task AtLevelTwelveTheCoinPacksBillingBoxAndCrystalPriceFollowTheLevelsRow()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick UI Root/Main HUD Widget/T/V/Coin\nshow\nclick UI Root/Coin Shop Widget/Child/Close\n" +
+            "click UI Root/Main HUD Widget/LT/V/BillingBox\nshow\n" +
+            "click UI Root/Billing Box Widget/Child/Panel/Scroll/Grid/Slot 0/Child/Collect\nframes 200\n" +
+            "click UI Root/Billing Box Widget/Child/Close\n" + OpenGardenSet() +
+            "click " + Store + "/L/ItemList/Grid/Item 3\nclick " + Store + "/R/Buttons/Buy\nshow\nquit\n", PlayerSession.TownDataAtLevel(12, out _));
+
+        string[] shows = game.Output.Split("> show");
+        // Level 12's row: packs of 1,200 and 3,600 coins; the box's pack gives 3,600.
+        Assert.Contains("Name \"Coin 1,200\"", shows[1]);
+        Assert.Contains("Name \"Coin 3,600\"", shows[1]);
+        Assert.Contains("Title \"Coin 3600\"", shows[2]);
+        Assert.Contains("BillingCollectAck Result=Success MoneyChangeList=[AvatarMoneyChangeMoney(NewCoin=4600", game.ServerLog);
+        // The statue (5,000) lacks 400 of the 4,600 coins: 40 crystals at 10 coins a crystal.
+        Assert.Matches("CrystalPayment Widget\n(.*\n)*? +Count \\[button\\]\n +Label \"40\"", shows[3]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
