@@ -110,6 +110,12 @@ public class PropSelectWidget : PopupBaseSlideV
 				info.possibleCount = 1;
 				info.inFieldCount = idType == IdentifierType.Laboratory ? ManagerBase<DataManager>.Instance.ExistLaboratory(refId) : ManagerBase<DataManager>.Instance.ExistCraftShop(refId);
 			}
+			else if (idType == IdentifierType.Aquarium)
+			{
+				// A town has one aquarium (TownBag.Aquarium), of any grade of its group.
+				info.possibleCount = 1;
+				info.inFieldCount = ManagerBase<DataManager>.Instance.ExistAquarium(BlueprintStorage.Instance.Tables.Aquarium[refId].GroupID);
+			}
 			props.Add(info);
 		}
 	}

@@ -257,6 +257,25 @@ public class BuildingTests
     }
 
     [Fact]
+    public async Task WithTheAquariumStandingTheBuildMenuPlacesNoSecond()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
+            "click UI Root/PropSelect Widget/Child/Tabs/4/Off/Back\n" +
+            "show\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 3 World/Waypoints/fixed_15003/0\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
+            "quit\n");
+
+        // Fishing's aquarium stands: both grades' slots count it, and neither is dragged out.
+        Assert.Equal(2, Regex.Matches(game.Output, "Name \"(Big aquarium|Aquarium)\"\n +Count \"1 / 1\"").Count);
+        Assert.DoesNotContain("AquariumAddReq", game.ServerLog);
+        Assert.Contains("no active object UI Root/MoveOutdoor Widget/Buttons/00_Place", game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
     public async Task TheHudsFieldPointsButtonShowsItsTip()
     {
         PlayerSession game = await PlayerSession.Play(
