@@ -88,7 +88,7 @@ public class DragonBoatWidget : PopupBaseType1
 	}
 
 	/// <summary>
-	/// Fills the selected crate of my boat from the storage; its last sends the boat off, and its
+	/// Fills the selected crate of my boat from the storage; its last slides the boat off, and its
 	/// dragon leaves the delivery pot.
 	/// </summary>
 	public void OnClickSupply()
@@ -102,10 +102,14 @@ public class DragonBoatWidget : PopupBaseType1
 		NetworkHelper.SendBoatBoxSupply(curTabIndex, selectedCell.itemInfo.BoxNo, GOAction.New(gameObject).OnLive(() =>
 		{
 			WaitingEnd();
-			UpdateBoat(curTabIndex, false);
 			if (ManagerBase<DataManager>.Instance.GetBoatData(curTabIndex).BoatState == QuavaRix.BoatState.SupplyDone)
 			{
+				viewTransform.Find("Boats/" + curTabIndex).GetComponent<DragonBoat>().MoveOutViewForSend();
 				GameManager.Scene.GetGround().deliveryPot.SetDragonLeave(curTabIndex);
+			}
+			else
+			{
+				UpdateBoat(curTabIndex, false);
 			}
 		}));
 	}

@@ -461,24 +461,47 @@ public class FishingTests
     public async Task ABoatsRewardTakenBringsANewOrderOfWhatTheTownsFactoriesMake()
     {
         // Boat 1's other two crates filled: its float's crate sends it off.
-        PlayerSession.TownDataWith("{}", out string folder);
-        string fishing = System.IO.Path.Combine(folder, "town.fishing.json");
-        System.IO.File.WriteAllText(fishing, System.IO.File.ReadAllText(fishing)
-            .Replace("{ \"BoxNo\": 2, \"BoxState\": \"Open\"", "{ \"BoxNo\": 2, \"BoxState\": \"Closed\"")
-            .Replace("{ \"BoxNo\": 3, \"BoxState\": \"Open\"", "{ \"BoxNo\": 3, \"BoxState\": \"Closed\""));
         const string Boat = "UI Root/DragonBoat Widget/Child/Boats/1";
         PlayerSession game = await PlayerSession.Play(
             "frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\n" +
             "click " + Boat + "/Exist/Boat-Send/ItemGrid/0\nclick UI Root/DragonBoat Widget/Child/ActionMenu/Supply\nframes 300\n" +
             "click " + Boat + "/RemainTime/Button-Skip\nframes 600\n" +
             "click " + Boat + "/Button-Reward\nframes 600\nshow\nquit\n",
-            "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"");
+            BoatOneWithItsFloatCrateLast());
 
         // Its next order is drawn from the row of the avatar's level (10: row 2, FactoryCheckPml
         // 1000): the cracker that the town's food dryer makes, none held.
         Assert.Contains("BoatRewardCollectAck Result=OK BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=3)] BoatChangeList=[BoatChangeSet(NewBoat(BoatRef=1 BoatState=1 BoxList=[BoxNo=1 BoxState=Open HelpState=1 HelperId=0 ItemRef=12005 ItemCount=1]", game.ServerLog);
         Assert.Matches("ItemGrid\n +0 \\[button\\]\n +Item\n +IconBG\n +Icon\n +Count \"\\[FC321D\\]0\\[-\\]/1\"\n +2\n", After(game.Output, "/Button-Reward\n> frames 600\n> show"));
         Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheLastCrateFilledSlidesTheBoatOutAndThenShowsItsTrip()
+    {
+        // Boat 1's float crate is its last open one.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\n" +
+            "click UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/0\nclick UI Root/DragonBoat Widget/Child/ActionMenu/Supply\nshow\nframes 150\nshow\nquit\n",
+            BoatOneWithItsFloatCrateLast());
+
+        // The loading boat stays in view while it slides out (four seconds); then the slot shows it sailing.
+        string sliding = After(game.Output, "/Supply\n> show");
+        Assert.Matches("1\n +Exist\n +Boat-Send\n", sliding);
+        Assert.DoesNotContain("Back in", sliding);
+        Assert.Matches("1\n +Exist\n +Boat-Receive\n( +.*\n)*? +RemainTime\n( +.*\n)*? +Label \"Back in", After(game.Output, "> frames 150\n> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // The server's data with boat 1's other two crates filled (closed): its float's crate is the last.
+    static string BoatOneWithItsFloatCrateLast()
+    {
+        PlayerSession.TownDataWith("{}", out string folder);
+        string fishing = System.IO.Path.Combine(folder, "town.fishing.json");
+        System.IO.File.WriteAllText(fishing, System.IO.File.ReadAllText(fishing)
+            .Replace("{ \"BoxNo\": 2, \"BoxState\": \"Open\"", "{ \"BoxNo\": 2, \"BoxState\": \"Closed\"")
+            .Replace("{ \"BoxNo\": 3, \"BoxState\": \"Open\"", "{ \"BoxNo\": 3, \"BoxState\": \"Closed\""));
+        return "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"";
     }
 
     // The server's data with the avatar at level 1; its folder given out.
