@@ -211,7 +211,7 @@ public class GachaWidget : PopupBaseType1
 
         double remainTime = (ManagerBase<NetworkManager>.Instance.Now - purchaseInfo.StartAt).TotalMinutes / saleItemRef.CoolTime;
 
-        if (purchaseInfo.LastRewardTurn >= Mathf.CeilToInt((float)remainTime))
+        if (purchaseInfo.LastRewardTurn >= (int)Math.Ceiling(remainTime))
             return false;
 
         return true;

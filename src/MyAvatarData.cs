@@ -1040,7 +1040,7 @@ public class MyAvatarData : AvatarData {
 		var diff = (ManagerBase<NetworkManager>.Instance.Now - AvatarGachaPeriodTicketShop.StartAt).TotalMinutes / tb.CoolTime;
 		// With TurnQty 7 and diff 1.5, this gives 7 - 2 = 5. The result goes negative once the
 		// purchase has outlasted all its turns, and the caller receives that value unchanged.
-		var reamin = tb.TurnQty - UnityEngine.Mathf.CeilToInt((float)diff);
+		var reamin = tb.TurnQty - (int)Math.Ceiling(diff);
 
 		return reamin;
 	}

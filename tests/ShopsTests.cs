@@ -471,16 +471,18 @@ public class ShopsTests
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
+    // The gacha board opened from the machine and shown, and its period tickets' button.
+    const string GachaBoardShown = "frames 300\n" +
+        "tap World/Ground/Gacha\n" +
+        "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n" +
+        "frames 150\n" +
+        "show\n";
+    const string Free = "UI Root/Gacha Widget/Panel/Right/FreeTicket/BtnFree";
+
     [Fact]
     public async Task PeriodTicketsOfTheRunningDayAreTakenOnce()
     {
-        const string Free = "UI Root/Gacha Widget/Panel/Right/FreeTicket/BtnFree";
-        PlayerSession game = await PlayerSession.Play(
-            "frames 300\n" +
-            "tap World/Ground/Gacha\n" +
-            "click UI Root/Target Action Widget/Child/Buttons/GachaSelect\n" +
-            "frames 150\n" +
-            "show\n" +
+        PlayerSession game = await PlayerSession.Play(GachaBoardShown +
             "click " + Free + "\n" +
             "frames 200\n" +
             "click " + Free + "\n" +
@@ -497,6 +499,28 @@ public class ShopsTests
         Assert.Matches("\n +Ticket\n +Number \"5\"\n", shows[2]);
         Assert.Matches("BtnFree \\[button, disabled\\]\n +Timer \"11h 5\\dm\"", shows[2]);
         Assert.Contains("not clickable: " + Free, game.Output);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task ThePeriodTicketsOfANewDayAreTakenOnceItBeginsWithTheBoardOpen()
+    {
+        // The second day, taken, ends twenty seconds after the server's start.
+        const string SecondDayTaken = "{ \"AvatarBag\": { \"AvatarGachaPeriodTicketShop\": " +
+            "{ \"SaleItemRef\": 11001, \"StartAt\": \"now+-1.23:59:40\", \"LastRewardTurn\": 2 } } }";
+        PlayerSession game = await PlayerSession.Play(GachaBoardShown +
+            "frames 2000\n" +
+            "click " + Free + "\n" +
+            "frames 150\n" +
+            "show\n" +
+            "quit\n", PlayerSession.TownDataWith(SecondDayTaken, out _));
+
+        string[] shows = game.Output.Split("> show");
+        Assert.Matches("BtnFree \\[button, disabled\\]\n +Timer \"\\d+s\"", shows[1]);
+        // The third day began on the open board: its two tickets taken, four days left.
+        Assert.Contains("GachaPeriodTicketShopCollectReq", game.ServerLog);
+        Assert.Matches("\n +Ticket\n +Number \"5\"\n", shows[2]);
+        Assert.Contains("Label \"4 days of tickets left\"", shows[2]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
