@@ -101,6 +101,11 @@ public class BlueprintStorage : MetaDataManager
         return GetOpenValue("Factory", factoryRef);
     }
 
+    public List<OpenLevelLimit> GetFarmOpenValue(int farmRef)
+    {
+        return GetOpenValue("Farm", farmRef);
+    }
+
     public List<OpenLevelLimit> GetLivestockOpenValue(int livestockRef)
     {
         return GetOpenValue("Livestock", livestockRef);

@@ -59,6 +59,12 @@ public class PropManageData
 		DataManager dataManager = ManagerBase<DataManager>.Instance;
 		foreach (FarmData farm in dataManager.GetFarms().Values)
 			AddPlaced(IdentifierType.Farm, farm.FarmRef.ID);
+		// A field may stand for each OpenLevel row of its ref that the avatar's level reaches.
+		foreach (int farmRef in BlueprintStorage.Instance.Tables.Farm.Records.Keys)
+		{
+			PropCount count = Get(IdentifierType.Farm, farmRef);
+			count.possible = System.Math.Max(count.possible, BlueprintStorage.Instance.GetFarmOpenValue(farmRef).FindAll(a => a.level <= dataManager.GetMyAvatar().Level).Count);
+		}
 		foreach (TreeData tree in dataManager.GetTrees().Values)
 			AddPlaced(IdentifierType.Tree, tree.TreeRef.ID);
 		foreach (RanchData ranch in dataManager.GetRanches().Values)

@@ -96,6 +96,8 @@ public class T_BuyLivestock : TutorialBase, ICutscene
                 }
                 else
                 {
+                    if (showHudShopButton == false)
+                        ShowShopButton();
                     CutsceneUITrigger.SetExclusiveTouchTarget(mainHud.GetFieldDecoTarget().gameObject, true, 0f, false, null);
                 }
 

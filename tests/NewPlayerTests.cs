@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -136,6 +137,47 @@ public class NewPlayerTests
         // lesson asks for the name.
         Assert.Contains("tutorial 10304 Closed, next 10305", game.ServerLog);
         Assert.Contains("One more thing: what is your name?", Shown(game.Output, 3));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    // A lesson's data with the cows or fields numbered 2 and 3 taken out.
+    static string LessonDataWithout(int tutorialRef, string numbered)
+    {
+        string data = LessonData(tutorialRef);
+        string path = data.Substring(8, data.Length - 9);
+        File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), ",\\s*\\{ \"" + numbered + "\": [23],[^{}]*\\{[^{}]*\\}[^{}]*\\}", ""));
+        return data;
+    }
+
+    [Fact]
+    public async Task TheBuyingLessonWithOneCowTakesTwoPurchasesAndSavesWhenThreeStand()
+    {
+        const string Buy = "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 2 World/WildGroup/Ranch_01\nframes 30\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 120\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\nclick UI Root/Dialog Widget/Child/PageButtons/2_End\nframes 200\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\nframes 30\nclick UI Root/PropSelect Widget/Child/Tabs/2/Off/Back\nframes 30\n" + Buy +
+            // The HUD's build button is back after the first cow.
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\nframes 30\n" + Buy +
+            "frames 200\nquit\n", LessonDataWithout(10302, "AnimalNo"));
+        // The cows of 40 and 50 coins (the Livestock rows of OpenLevel.txt), then the save.
+        Assert.Matches("DeltaCoin=-40 .*NewLivestock\\(AnimalNo=2(.*\n)+.*DeltaCoin=-50 .*NewLivestock\\(AnimalNo=3(.*\n)+.*tutorial 10302 Closed, next 10303", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFieldLessonWithTwoFieldsLeftHasBothPlacedAndSaves()
+    {
+        // The level opens three fields (OpenLevel's Farm rows); the town has one. After the first,
+        // the next field waits at its side for its place button.
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\nclick UI Root/Dialog Widget/Child/PageButtons/2_End\nframes 200\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\nframes 60\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/Waypoints/fixed_2001/0\nframes 30\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 120\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 300\n" +
+            "click UI Root/Dialog Widget/Child/PageButtons/2_End\nframes 200\nquit\n", LessonDataWithout(10304, "FarmNo"));
+        Assert.Matches("FarmAddReq Pos\\(X=4 Y=2\\) -> FarmAddAck Result=Success(.*\n)+.*FarmAddReq Pos\\(X=4 Y=4\\) -> FarmAddAck Result=Success(.*\n)+.*tutorial 10304 Closed, next 10305", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

@@ -247,7 +247,7 @@ public class ProductionTests
     {
         // Forty-two corn more leave room for one field's two wheat; a fourth field is ripe too.
         PlayerSession game = await HarvestDrag("{ \"AvatarBag\": { \"SiloInfo\": { \"SiloItemList\": [ { \"SiloItemRef\": 102, \"SiloItemCount\": 42 } ] } }, " +
-            "\"TownBag\": { \"FarmList\": [ { \"FarmNo\": 4, \"FarmRef\": 1, \"Pos\": { \"X\": 16, \"Y\": 10 }, \"CropRef\": 101, \"GrowAt\": \"2026-01-01T00:00:00\" } ] } }", "Farm_01#4");
+            "\"TownBag\": { \"FarmList\": [ { \"FarmNo\": 4, \"FarmRef\": 1009, \"Pos\": { \"X\": 16, \"Y\": 10 }, \"CropRef\": 101, \"GrowAt\": \"2026-01-01T00:00:00\" } ] } }", "Farm_01#4");
 
         Assert.Contains("FarmCropCollectReq FarmNoList=[3] -> FarmCropCollectAck Result=Success", game.ServerLog);
         Assert.Contains("Storage Full Widget\n    BG\n    Child\n      Message \"The silo is full.\"\n      Upgrade [button]", game.Output);
