@@ -8,6 +8,9 @@ using Xunit;
 // fields at (10,10), (12,10) and (14,10), the house at (20,20), 1000 coins) and town.building.json.
 public class BuildingTests
 {
+    // A thing dragged out of the build menu or moved in the field, placed where it was let go.
+    const string PlaceOutdoor = "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 60\n";
+
     // The farms that the town shows in the show that starts at that command.
     static int Farms(string output, string command)
     {
@@ -82,19 +85,18 @@ public class BuildingTests
     [Fact]
     public async Task ATreeRanchFactoryFacilityAndAquariumFromTheBuildMenuStandAndArePaid()
     {
-        const string Place = "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 60\n";
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_2001/0\n" + Place +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_2001/0\n" + PlaceOutdoor +
             "click UI Root/PropSelect Widget/Child/Tabs/2/Off/Back\n" +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_15001/0\n" + Place +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_15001/0\n" + PlaceOutdoor +
             "click UI Root/PropSelect Widget/Child/Tabs/3/Off/Back\n" +
             "show\n" +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/Waypoints/fixed_1053/0\n" + Place +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/Waypoints/fixed_1053/0\n" + PlaceOutdoor +
             "click UI Root/PropSelect Widget/Child/Tabs/4/Off/Back\n" +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/Waypoints/fixed_15002/0\n" + Place +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 3 World/Waypoints/fixed_15003/0\n" + Place +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/Waypoints/fixed_15002/0\n" + PlaceOutdoor +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 3 World/Waypoints/fixed_15003/0\n" + PlaceOutdoor +
             "click UI Root/Exit Place Mode Button/Button\n" +
             "show\n" +
             "quit\n", BareTown());
@@ -205,19 +207,18 @@ public class BuildingTests
     [Fact]
     public async Task ALaboratoryAndACraftShopFromTheBuildMenuArePaidAndStayWhereTheyAreMoved()
     {
-        const string Place = "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 60\n";
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
             "click UI Root/PropSelect Widget/Child/Tabs/3/Off/Back\n" +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_15001/0\n" + Place +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 2 World/Waypoints/fixed_15002/0\n" + Place +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_15001/0\n" + PlaceOutdoor +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 2 World/Waypoints/fixed_15002/0\n" + PlaceOutdoor +
             "click UI Root/Exit Place Mode Button/Button\n" +
             "click UI Root/Main HUD Widget/LB/H/Grid/Edit\n" +
             "tap World/WildGroup/Laboratory_01\n" +
-            "drag World/WildGroup/Laboratory_01 World/Waypoints/fixed_2001/0\n" + Place +
+            "drag World/WildGroup/Laboratory_01 World/Waypoints/fixed_2001/0\n" + PlaceOutdoor +
             "tap World/WildGroup/CraftShop_01\n" +
-            "drag World/WildGroup/CraftShop_01 World/Waypoints/fixed_15003/0\n" + Place +
+            "drag World/WildGroup/CraftShop_01 World/Waypoints/fixed_15003/0\n" + PlaceOutdoor +
             "click UI Root/Exit Place Mode Button/Button\n" +
             VisitAndLetAFieldGoOnTheCells +
             "show\n" +
@@ -239,14 +240,13 @@ public class BuildingTests
     {
         const string Both = "{ \"TownBag\": { \"Laboratory\": { \"LaboratoryNo\": 1, \"LaboratoryRef\": 13401, \"Pos\": { \"X\": 6, \"Y\": 6 } }, " +
             "\"CraftShop\": { \"CraftShopRef\": 13501, \"Pos\": { \"X\": 0, \"Y\": -4 } } } }";
-        const string Place = "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 60\n";
         PlayerSession game = await PlayerSession.Play(
             "frames 300\n" +
             "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
             "click UI Root/PropSelect Widget/Child/Tabs/3/Off/Back\n" +
             "show\n" +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_15002/0\n" + Place +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 2 World/Waypoints/fixed_15002/0\n" + Place +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 1 World/Waypoints/fixed_15002/0\n" + PlaceOutdoor +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 2 World/Waypoints/fixed_15002/0\n" + PlaceOutdoor +
             "quit\n", PlayerSession.TownDataWith(Both, out _));
 
         // Each slot counts its one standing of one; neither is dragged out.
