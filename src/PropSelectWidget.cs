@@ -72,7 +72,8 @@ public class PropSelectWidget : PopupBaseSlideV
 				break;
 			case 4:
 				Add(props, IdentifierType.Facility, tables.Facility.Records.Keys);
-				Add(props, IdentifierType.Aquarium, tables.Aquarium.Records.Keys);
+				// A grade above the first is reached by the upgrade (BuildingUpgradeWidget), not built.
+				Add(props, IdentifierType.Aquarium, tables.Aquarium.Records.Values.Where(a => a.Grade == 1).Select(a => a.ID));
 				break;
 			default:
 				Add(props, IdentifierType.FieldDeco, tables.Artifact.Records.Keys);

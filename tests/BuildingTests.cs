@@ -96,7 +96,7 @@ public class BuildingTests
             "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/Waypoints/fixed_1053/0\n" + PlaceOutdoor +
             "click UI Root/PropSelect Widget/Child/Tabs/4/Off/Back\n" +
             "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/Waypoints/fixed_15002/0\n" + PlaceOutdoor +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 3 World/Waypoints/fixed_15003/0\n" + PlaceOutdoor +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 2 World/Waypoints/fixed_15003/0\n" + PlaceOutdoor +
             "click UI Root/Exit Place Mode Button/Button\n" +
             "show\n" +
             "quit\n", BareTown());
@@ -264,12 +264,14 @@ public class BuildingTests
             "click UI Root/Main HUD Widget/LB/H/FieldDeco\n" +
             "click UI Root/PropSelect Widget/Child/Tabs/4/Off/Back\n" +
             "show\n" +
-            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 3 World/Waypoints/fixed_15003/0\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 2 World/Waypoints/fixed_15003/0\n" +
             "click UI Root/MoveOutdoor Widget/Buttons/00_Place\n" +
             "quit\n");
 
-        // Fishing's aquarium stands: both grades' slots count it, and neither is dragged out.
-        Assert.Equal(2, Regex.Matches(game.Output, "Name \"(Big aquarium|Aquarium)\"\n +Count \"1 / 1\"").Count);
+        // Fishing's aquarium stands: its slot counts it and is not dragged out; the grade above is
+        // the upgrade's, not the menu's.
+        Assert.Matches("Name \"Aquarium\"\n +Count \"1 / 1\"", game.Output);
+        Assert.DoesNotContain("Big aquarium", game.Output);
         Assert.DoesNotContain("AquariumAddReq", game.ServerLog);
         Assert.Contains("no active object UI Root/MoveOutdoor Widget/Buttons/00_Place", game.Output);
         Assert.DoesNotContain("[Exception]", game.Log);

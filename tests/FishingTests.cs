@@ -417,10 +417,12 @@ public class FishingTests
         // for its order's eight to ten minutes, a crystal to skip.
         string sailing = After(game.Output, "/Supply\n> frames 100\n> show");
         Assert.Matches("RemainTime\n +Button-Skip \\[button\\]\n +Qty \"1\"\n +Label \"Back in \\d+m", sailing);
+        // Its reward slots hold no crate's label (Free, Help, Close, Helper).
+        Assert.Matches("Boat-Receive\n +Dragon\n +ItemGrid\n +0 \\[button\\]\n +Item\n +Cap\n +IconBG\n +Icon\n +Count\n +1 \\[button\\]", sailing);
         // Skipped: back with its reward to take.
         string back = After(game.Output, "/Button-Skip\n> frames 600\n> show");
         Assert.Contains("Crystal [button]\n          Value \"9\"", back);
-        Assert.Matches("Boat-Receive\n( +.*\n)*? +Count \"3\"\n( +.*\n)*? +Button-Reward \\[button\\]", back);
+        Assert.Matches("Boat-Receive\n +Dragon\n +ItemGrid\n +0 \\[button\\]\n +Item\n +Cap\n +IconBG\n +Icon\n +Count \"3\"\n +Button-Reward \\[button\\]", back);
         // The order's reward (three fillets) taken into the barn; the boat asks for its goods again.
         Assert.Contains("BoatRewardCollectAck Result=OK BarnChangeList=[BarnItemChangeCount(BarnItemRef=14201 DeltaItemCount=3)]", game.ServerLog);
         string taken = After(game.Output, "/Button-Reward\n> frames 600\n> show");
@@ -490,6 +492,25 @@ public class FishingTests
         Assert.Matches("1\n +Exist\n +Boat-Send\n", sliding);
         Assert.DoesNotContain("Back in", sliding);
         Assert.Matches("1\n +Exist\n +Boat-Receive\n( +.*\n)*? +RemainTime\n( +.*\n)*? +Label \"Back in", After(game.Output, "> frames 150\n> show"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheHelpedCrateTakenInLastSendsTheBoat()
+    {
+        // Boat 1's own two crates filled: the crate that Ann filled is taken in last.
+        PlayerSession.TownDataWith("{}", out string folder);
+        string fishing = System.IO.Path.Combine(folder, "town.fishing.json");
+        System.IO.File.WriteAllText(fishing, System.IO.File.ReadAllText(fishing)
+            .Replace("{ \"BoxNo\": 1, \"BoxState\": \"Open\"", "{ \"BoxNo\": 1, \"BoxState\": \"Closed\"")
+            .Replace("{ \"BoxNo\": 2, \"BoxState\": \"Open\"", "{ \"BoxNo\": 2, \"BoxState\": \"Closed\""));
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\n" +
+            "click UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/2\nframes 60\nshow\nquit\n",
+            "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"");
+
+        Assert.Contains("BoatBoxHelpCloseAck Result=OK", game.ServerLog);
+        Assert.Matches("1\n +Exist\n +Boat-Receive\n( +.*\n)*? +RemainTime\n( +.*\n)*? +Label \"Back in", After(game.Output, "/ItemGrid/2\n> frames 60\n> show"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 

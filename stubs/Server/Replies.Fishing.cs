@@ -268,17 +268,7 @@ public static partial class Replies
                 Boat boat = town.BoatList.Find(b => b.BoatRef == supply.BoatRef);
                 BoatBox box = boat.BoxList.Find(b => b.BoxNo == supply.BoxNo);
                 box.BoxState = BoatBoxState.Closed;
-                if (boat.BoxList.TrueForAll(b => b.BoxState == BoatBoxState.Closed))
-                {
-                    // All filled, the boat sails for its order's minutes and brings a reward drawn
-                    // from the BoatOrderReward rows by their RandomRatio.
-                    Blueprint.BoatOrder order = Order(town);
-                    boat.BoatState = BoatState.SupplyDone;
-                    boat.RewardAt = DateTime.Now.AddMinutes(Random.Shared.Next(order.BoatRewardCoolTimeMinuteMin, order.BoatRewardCoolTimeMinuteMax + 1));
-                    int draw = Random.Shared.Next(tables.BoatOrderReward.Records.Values.Sum(r => r.RandomRatio));
-                    Blueprint.BoatOrderReward reward = tables.BoatOrderReward.Records.Values.First(r => (draw -= r.RandomRatio) < 0);
-                    boat.RewardList = new List<RewardItem> { new RewardItem { ItemRef = reward.RewardItemId, Count = reward.Qty } };
-                }
+                SailWhenFilled(boat);
                 BoatBoxSupplyAck ack = new BoatBoxSupplyAck { Result = BoatResult.OK, BarnChangeList = new List<BarnChangeBase>(), SiloChangeList = new List<SiloChangeBase>(), BoatChangeList = BoatChange(boat) };
                 Store(box.ItemRef, -box.ItemCount, ack.SiloChangeList, ack.BarnChangeList);
                 return ack;
@@ -295,6 +285,7 @@ public static partial class Replies
                 // The owner takes in the helper's items: the crate is closed, the order's owner fame.
                 Boat boat = town.BoatList.Find(b => b.BoatRef == helpClose.BoatRef);
                 boat.BoxList.Find(b => b.BoxNo == helpClose.BoxNo).BoxState = BoatBoxState.Closed;
+                SailWhenFilled(boat);
                 return new BoatBoxHelpCloseAck
                 {
                     Result = BoatResult.OK,
@@ -465,6 +456,22 @@ public static partial class Replies
             boxes.Add(new BoatBox { BoxNo = no, BoxState = BoatBoxState.Open, HelpState = (BoatBoxHelpState)1, HelperId = 0, ItemRef = good.ID, ItemCount = Math.Max(1, value / good.Price) });
         }
         return boxes;
+    }
+
+    /// <summary>A boat of the town whose crates are all filled (closed) sails for its order's
+    /// minutes and brings a reward drawn from the BoatOrderReward rows by their RandomRatio.</summary>
+    private static void SailWhenFilled(Boat boat)
+    {
+        if (!boat.BoxList.TrueForAll(b => b.BoxState == BoatBoxState.Closed))
+        {
+            return;
+        }
+        Blueprint.BoatOrder order = Order(town);
+        boat.BoatState = BoatState.SupplyDone;
+        boat.RewardAt = DateTime.Now.AddMinutes(Random.Shared.Next(order.BoatRewardCoolTimeMinuteMin, order.BoatRewardCoolTimeMinuteMax + 1));
+        int draw = Random.Shared.Next(tables.BoatOrderReward.Records.Values.Sum(r => r.RandomRatio));
+        Blueprint.BoatOrderReward reward = tables.BoatOrderReward.Records.Values.First(r => (draw -= r.RandomRatio) < 0);
+        boat.RewardList = new List<RewardItem> { new RewardItem { ItemRef = reward.RewardItemId, Count = reward.Qty } };
     }
 
     /// <summary>A boat of the town as it stands, as its change.</summary>
