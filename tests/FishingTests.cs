@@ -469,7 +469,7 @@ public class FishingTests
             "click " + Boat + "/Exist/Boat-Send/ItemGrid/0\nclick UI Root/DragonBoat Widget/Child/ActionMenu/Supply\nframes 300\n" +
             "click " + Boat + "/RemainTime/Button-Skip\nframes 600\n" +
             "click " + Boat + "/Button-Reward\nframes 600\nshow\nquit\n",
-            BoatOneWithItsFloatCrateLast());
+            BoatOneWithCratesClosed(2, 3));
 
         // Its next order is drawn from the row of the avatar's level (10: row 2, FactoryCheckPml
         // 1000): the cracker that the town's food dryer makes, none held.
@@ -485,7 +485,7 @@ public class FishingTests
         PlayerSession game = await PlayerSession.Play(
             "frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\n" +
             "click UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/0\nclick UI Root/DragonBoat Widget/Child/ActionMenu/Supply\nshow\nframes 150\nshow\nquit\n",
-            BoatOneWithItsFloatCrateLast());
+            BoatOneWithCratesClosed(2, 3));
 
         // The loading boat stays in view while it slides out (four seconds); then the slot shows it sailing.
         string sliding = After(game.Output, "/Supply\n> show");
@@ -499,29 +499,25 @@ public class FishingTests
     public async Task TheHelpedCrateTakenInLastSendsTheBoat()
     {
         // Boat 1's own two crates filled: the crate that Ann filled is taken in last.
-        PlayerSession.TownDataWith("{}", out string folder);
-        string fishing = System.IO.Path.Combine(folder, "town.fishing.json");
-        System.IO.File.WriteAllText(fishing, System.IO.File.ReadAllText(fishing)
-            .Replace("{ \"BoxNo\": 1, \"BoxState\": \"Open\"", "{ \"BoxNo\": 1, \"BoxState\": \"Closed\"")
-            .Replace("{ \"BoxNo\": 2, \"BoxState\": \"Open\"", "{ \"BoxNo\": 2, \"BoxState\": \"Closed\""));
         PlayerSession game = await PlayerSession.Play(
             "frames 100\ntap World/Ground/DeliveryPot\nclick UI Root/Target Action Widget/Child/Buttons/AirShipStuff\nframes 30\n" +
             "click UI Root/DragonBoat Widget/Child/Boats/1/Exist/Boat-Send/ItemGrid/2\nframes 60\nshow\nquit\n",
-            "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"");
+            BoatOneWithCratesClosed(1, 2));
 
         Assert.Contains("BoatBoxHelpCloseAck Result=OK", game.ServerLog);
         Assert.Matches("1\n +Exist\n +Boat-Receive\n( +.*\n)*? +RemainTime\n( +.*\n)*? +Label \"Back in", After(game.Output, "/ItemGrid/2\n> frames 60\n> show"));
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 
-    // The server's data with boat 1's other two crates filled (closed): its float's crate is the last.
-    static string BoatOneWithItsFloatCrateLast()
+    // The server's data with two of boat 1's crates filled (closed): the third is the last open one
+    // (2 and 3 closed: its float's crate; 1 and 2 closed: the crate that Ann filled).
+    static string BoatOneWithCratesClosed(int first, int second)
     {
         PlayerSession.TownDataWith("{}", out string folder);
         string fishing = System.IO.Path.Combine(folder, "town.fishing.json");
         System.IO.File.WriteAllText(fishing, System.IO.File.ReadAllText(fishing)
-            .Replace("{ \"BoxNo\": 2, \"BoxState\": \"Open\"", "{ \"BoxNo\": 2, \"BoxState\": \"Closed\"")
-            .Replace("{ \"BoxNo\": 3, \"BoxState\": \"Open\"", "{ \"BoxNo\": 3, \"BoxState\": \"Closed\""));
+            .Replace("{ \"BoxNo\": " + first + ", \"BoxState\": \"Open\"", "{ \"BoxNo\": " + first + ", \"BoxState\": \"Closed\"")
+            .Replace("{ \"BoxNo\": " + second + ", \"BoxState\": \"Open\"", "{ \"BoxNo\": " + second + ", \"BoxState\": \"Closed\""));
         return "--data \"" + System.IO.Path.Combine(folder, "town.json") + "\"";
     }
 
