@@ -123,9 +123,9 @@ public class AchieveSlot : MonoBehaviour {
         
         foreach (Transform t in transform.Find("Child/Stars"))
         {
-            // Star children must be named by integers; a star is on when its index is below Step,
+            // Star children must be named by integers; a star is on when its index is below Step - 1,
             // so Step 3 lights stars 0 and 1, and all are on once complete.
-            bool toggle = int.Parse(t.gameObject.name) < achieveRef.Step || achievement.State == AchievementState.Complete;
+            bool toggle = int.Parse(t.gameObject.name) < achieveRef.Step - 1 || achievement.State == AchievementState.Complete;
             t.GetComponent<UISprite>().spriteName = toggle ? "Achie_Star01" : "Achie_Star01Off";
         }
 
