@@ -86,6 +86,7 @@ public class AgentData
 							initialState = state,
 							lastUpdateTime = Time.time,
 						};
+			execStack.Add( currentExec );
 		}
 		currentExec.currentSeqContexts.Clear();
 		currentExec.currentState = state;
