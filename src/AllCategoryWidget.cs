@@ -130,10 +130,13 @@ public class AllCategoryWidget : PopupBaseType1
                 }
 
                 totalCount = equipmentList.Count;
-                // haveCount is the size of the owned list, not the number of listed items owned.
-                // Owned IDs that fail the filter still count, so the ratio can go above 1. For
-                // example, 12 owned out of 10 listed gives 1.2.
-                haveCount = myAvatar.ClothRecord == null? 0 : myAvatar.ClothRecord.ClothList.Count;
+                // haveCount is the number of listed items owned, so the ratio stays within 0 to 1.
+                if (myAvatar.ClothRecord != null) {
+                    foreach (var equip in equipmentList) {
+                        if (myAvatar.ClothRecord.ClothList.Contains (equip.ID))
+                            haveCount++;
+                    }
+                }
 
                 // An empty list gives 0 rather than dividing by zero. For example, 3 owned of 12
                 // listed gives 0.25.
@@ -171,7 +174,12 @@ public class AllCategoryWidget : PopupBaseType1
 				}
 
 				totalCount = furnitureList.Count;
-				haveCount = myAvatar.FurnitureRecord == null? 0 : myAvatar.FurnitureRecord.FurnitureList.Count;
+				if (myAvatar.FurnitureRecord != null) {
+					foreach (var furn in furnitureList) {
+						if (myAvatar.FurnitureRecord.FurnitureList.Contains (furn.ID))
+							haveCount++;
+					}
+				}
 
                 furnitureRecordValue = totalCount == 0? 0f : (haveCount / (float)totalCount);
                 break;
@@ -208,7 +216,12 @@ public class AllCategoryWidget : PopupBaseType1
 				}
 
 				totalCount = artifactList.Count;
-				haveCount = myAvatar.ArtifactRecord == null? 0 : myAvatar.ArtifactRecord.ArtifactList.Count;
+				if (myAvatar.ArtifactRecord != null) {
+					foreach (var arti in artifactList) {
+						if (myAvatar.ArtifactRecord.ArtifactList.Contains (arti.ID))
+							haveCount++;
+					}
+				}
 
                 artifactRecordValue = totalCount == 0? 0f : (haveCount / (float)totalCount);
                 break;
@@ -310,8 +323,8 @@ public class AllCategoryWidget : PopupBaseType1
         MyAvatarData myAvatar = ManagerBase<DataManager>.Instance.GetMyAvatar ();
 
         // Sub-tab index 0 to 5 maps to Furniture, WallFurniture, Linoleum, Wallpaper, Window and
-        // Partition. Unlike the totals in InitTab, these counts only include listed items, so they
-        // stay within 0 to 1.
+        // Partition. As in InitTab, these counts only include listed items, so they stay within
+        // 0 to 1.
         foreach (var obj in furnitureList) {
             if (curFurnitureIndex == 0) {
                 if (obj.Fillter == FurnitureFillterType.Furniture) {
