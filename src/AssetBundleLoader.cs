@@ -607,10 +607,9 @@ public class AssetBundleLoader : MonoBehaviour
             // 設置アセットモードOBB、かつ内蔵アセットで、内蔵アセットを使用する時
             if (GameConfig.Build.UseObb && !builtinMode && buildInBundle)
             {
-                // This branch passes the server record's hash, crc and size, while the branch
-                // below passes the built-in values picked above.
+                // This branch, like the branch below, passes the built-in values picked above.
                 MetaAssetBundleRefs[GetAssetBundleIndex(bundleType, bundleNumber)] = new AssetBundleRefObb(builtInUrl, buildInBundleDir,
-                    Path.GetFileNameWithoutExtension(rec.assetBundleName), Hash128.Parse(rec.hash), rec.crc, rec.size);
+                    Path.GetFileNameWithoutExtension(rec.assetBundleName), Hash128.Parse(hash), crc, size);
             }
             // 設置アセット。
             else if (buildInBundle)
