@@ -141,8 +141,8 @@ public class AvatarMaker : MonoBehaviour
         player.isOutdoor = true;
         player.useGravity = false;
         player.ImmediatePartsLoading = true;
-        // Passes the method argument, not this.gender.
-        player.InitBones("human", gender);
+        // Passes this.gender, so an undefined argument uses the Female fallback.
+        player.InitBones("human", this.gender);
         player.InitAnimation("human_select");
         player.ForceUpdatePhysics();
 
