@@ -271,7 +271,7 @@ public class BeautyShopWidget : PopupBaseSlideH
         Transform grids = this.uiTable.transform.Find("0/View/Bright/Panel/Grids");
 
         // The brightness row shows only the current hue's group. Slots left over from a larger
-        // group stay in the grid and are not hidden here.
+        // group stay in the grid and are hidden here.
         List<HairColor> presets = this.hairColorPresets[this.hues[this.currentHueIndex].HueGroup];
         for (int i = 0; i < presets.Count; i++)
         {
@@ -283,6 +283,7 @@ public class BeautyShopWidget : PopupBaseSlideH
                 t = NGUITools.AddChild(grids.gameObject, this.colorSlotPrefab).transform;
             }
             t.name = i.ToString("D2");
+            t.gameObject.SetActive(true);
             t.GetComponent<UISprite>().color = hairColorRef.GUIColor.ToUnityRGB();
             Transform selected = t.transform.Find("Selected");
             selected.gameObject.SetActive(this.currentBrightnessIndex == i);
@@ -291,6 +292,11 @@ public class BeautyShopWidget : PopupBaseSlideH
             EventDelegate ed = new EventDelegate(this, "OnSelectHairBrightness");
             ed.parameters[0] = new EventDelegate.Parameter() { obj = t.gameObject, field = "gameObject" };
             EventDelegate.Set(uiEventTrigger.onClick, ed);
+        }
+        foreach (Transform slot in grids)
+        {
+            if (int.Parse(slot.name) >= presets.Count)
+                slot.gameObject.SetActive(false);
         }
 
         grids.GetComponent<UIGrid>().repositionNow = true;
