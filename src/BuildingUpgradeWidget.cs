@@ -58,6 +58,11 @@ public class BuildingUpgradeWidget : PopupBaseType1
 		for (int i = 0; i < grid.transform.childCount; ++i)
 			grid.transform.GetChild(i).gameObject.SetActive(false);
 
+		materials.Clear();
+		upgradeCoin = 0;
+		nextShopRef = null;
+		nextHouseRef = null;
+
 		if (targetBuildingType == IdentifierType.Shop)
 			ResetLayoutShop();
 		else if (targetBuildingType == IdentifierType.House)
