@@ -118,9 +118,10 @@ public class CharacterWidgetHolder : MonoBehaviour
 				if(ui2Ds.TryGetValue(widgetID, out widget))
 				{
 					widget.GetComponent<AvatarLocatorWidget>().Hide();
-					// The entry is removed without destroying the object, so the next Show spawns
+					// The entry is removed and the object destroyed, so the next Show spawns
 					// a new widget.
 					ui2Ds.Remove(widgetID);
+					Destroy(widget);
 				}
 				break;
 			case "Friend Locator Widget":
@@ -128,6 +129,7 @@ public class CharacterWidgetHolder : MonoBehaviour
 				{
 					widget.GetComponent<FriendLocatorWidget>().Hide();
 					ui2Ds.Remove(widgetID);
+					Destroy(widget);
 				}
 				break;
 		}
