@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// 채팅 메세지
 /// </summary>
-public class ChattingMessage : MonoBehaviour
+public class ChattingMessage
 {
     private string mUserId;
     private string mNickName;
