@@ -75,7 +75,11 @@ public class CoinShopWidget : PopupBaseType1
 
 					Transform target = slots.Find(slotId.ToString());
 
-					if (target == null) continue;
+					if (target == null)
+					{
+						++slotId;
+						continue;
+					}
 
 					target.gameObject.SetActive(true);
 					// The icon name comes from slot position, e.g. slot 0 uses "Coin01" and slot
