@@ -52,6 +52,7 @@ public class CraftShopWidget : PopupBaseType1
 		UpdateTitle();
 		UpdateTabIcon();
 		// The view always reopens on tab 1.
+		selectedDesign = null;
 		ChangeTab(1);
 	}
 
@@ -150,10 +151,9 @@ public class CraftShopWidget : PopupBaseType1
 
 		for (int i = 0; i < designList.Count; ++i)
 		{
-			// Each item's Index is its position in designList, and the selection compares against
-			// that position. With no current selection the first item is flagged. Otherwise the
-			// item at the same position as before is flagged, so a kept selection is matched by
-			// position, not by recipe ID.
+			// Each item's Index is its position in designList. OnClickTab and OnUpdateView clear
+			// the selection before the list is rebuilt, so the first item is flagged here and
+			// selected below.
 			recipeGrid.AddItem(new CraftShopItemData(i, designList[i],(selectedDesign == null) ? (i == 0) : (i == selectedDesign.Index)   ), false);
 		}
 
