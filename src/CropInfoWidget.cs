@@ -37,6 +37,10 @@ public class CropInfoWidget : PopupBaseType0
 		{
 			tButtonEnabler.enableButton = !farmCtrl.Locked;
 		}
+		else
+		{
+			return;
+		}
 		// Already grown means nothing to skip, so the popup closes instead of starting the
 		// countdown.
 		if (farmCtrl.GetData().GrowAt < ManagerBase<NetworkManager>.Instance.Now)
