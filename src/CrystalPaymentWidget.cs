@@ -185,12 +185,11 @@ public class CrystalPaymentWidget : PopupBaseType1
 			}
 			else
 			{
-				// Up to three buy requests are sent; the barn request only runs okHandler when no
-				// seed request follows, but the seed and coin requests both get okHandler.
+				// Up to three buy requests are sent; only the last request sent runs okHandler.
 				if (lackItem.Count != 0)
 				{
 					NetworkHelper.SendBarnMaterialItemBuy(lackItem, crystalLackBarn, GOAction.New().OnAlways(() => {
-						if (lackSeed.Count == 0 && okHandler != null)
+						if (lackSeed.Count == 0 && lackCoin <= 0 && okHandler != null)
 						{
 							okHandler.Do();
 						}
@@ -201,7 +200,12 @@ public class CrystalPaymentWidget : PopupBaseType1
 				
 				if (lackSeed.Count != 0)
 				{
-					NetworkHelper.SendSiloMaterialItemBuy(lackSeed, crystalLackSilo, okHandler, GOAction.New().OnAlways(() => {
+					NetworkHelper.SendSiloMaterialItemBuy(lackSeed, crystalLackSilo, GOAction.New().OnAlways(() => {
+						if (lackCoin <= 0 && okHandler != null)
+						{
+							okHandler.Do();
+						}
+					}), GOAction.New().OnAlways(() => {
 						ShowDiamondShop();
 					}));
 				}
