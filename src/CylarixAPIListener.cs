@@ -37,11 +37,11 @@ class CylarixAPIListener : CylarixAPIInterface
     string result = string.Empty;
 
     // Both fields are optional and default to 0 and an empty string. A body that is not a JSON
-    // object leaves responseData null, and the first lookup throws.
-    if(true == responseData.ContainsKey("statusCode"))
+    // object leaves responseData null, and both fields keep their defaults.
+    if(null != responseData && true == responseData.ContainsKey("statusCode"))
       statusCode = (long)responseData["statusCode"];
 
-    if(true == responseData.ContainsKey("result"))
+    if(null != responseData && true == responseData.ContainsKey("result"))
       result = (string)responseData["result"];
 
     parent.SetInitCallbackResult(CylarixHubMain.CylarixAPIResult.FAILED, (int)statusCode, result);
@@ -122,7 +122,7 @@ class CylarixAPIListener : CylarixAPIInterface
     string result = string.Empty;
 
     // The parse is wrapped so malformed JSON still reports FAILED, with status 0 and an empty
-    // result. A failure in onFailedToInitialize is not caught the same way.
+    // result. onFailedToInitialize checks for a body that is not a JSON object instead.
     try
     {
       Dictionary<string, object> responseData = Json.Deserialize(msg) as Dictionary<string, object>;
