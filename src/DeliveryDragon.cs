@@ -51,6 +51,7 @@ public class DeliveryDragon : MonoBehaviour
 
         GOHelper.GetComponent<TraitCoroutineQ>(gameObject).StopAll();
         GOHelper.GetComponent<TraitTimeTrigger>(gameObject).StopAll();
+        GOHelper.DisableAlpha(gameObject);
 
         state = DragonState.None;
     }
@@ -198,7 +199,7 @@ public class DeliveryDragon : MonoBehaviour
         // plus half the start clip. With a 2 s ready and 4 s start clip, that window is 4 s.
         if (data.IsTutorial || (NetworkManager.Instance.Now.Subtract( departAt ).TotalSeconds < (clipReadyLength + clipStartLength / 2f))) {
             Debug.Log("Depart");
-            if (PlayReady()) {
+            if (PlayReady() || state == DragonState.Ready || state == DragonState.Start) {
                 // The arrival is scheduled one end-clip length before the reward time, so the
                 // landing finishes just as the reward comes due.
                 GOHelper.GetComponent<TraitTimeTrigger>(gameObject).Run(
@@ -238,8 +239,7 @@ public class DeliveryDragon : MonoBehaviour
     }
 
     /// <summary>
-    /// Departure can only begin from None or Idle; returns false otherwise, so the caller schedules
-    /// no arrival.
+    /// Departure can only begin from None or Idle; returns false otherwise.
     /// </summary>
     private bool PlayReady()
     {
