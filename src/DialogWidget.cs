@@ -298,6 +298,11 @@ public class DialogWidget : WidgetBase
 			buttons[0].GetComponentInChildren<UILabel>().text = labels[0];
 			buttons[1].SetActive(true);
 			buttons[1].GetComponentInChildren<UILabel>().text = labels[1];
+			if(buttons[0] != yesButton) {
+				int tmp = this.indexes[0];
+				this.indexes[0] = this.indexes[1];
+				this.indexes[1] = tmp;
+			}
 		}
 		
 		parent.Find("Buttons").GetComponent<UIGrid>().repositionNow = true;
@@ -403,6 +408,26 @@ public class DialogWidget : WidgetBase
 		}
 	}
 
+	// Finds the first opener such as "[E" from the given position. The third character picks the
+	// target: ':' is the talker, ';' is the listener (the player character). Any other character
+	// means this pass finds no tag of this kind.
+	private int FindCharacterTag(string opener, int from, out bool listener)
+	{
+		listener = false;
+		int found = unescapedText.IndexOf(opener, from);
+		if(found == -1)
+			return -1;
+		switch(unescapedText[found + 2]) {
+		case ':':
+			return found;
+		case ';':
+			listener = true;
+			return found;
+		default:
+			return -1;
+		}
+	}
+
 	void UnescapeText()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -435,71 +460,37 @@ public class DialogWidget : WidgetBase
 			int type0Start = -1, type1Start = -1, type2Start = -1, type3Start = -1;
 			int tagLength = 0;
 
-			// "[:" style tags are looked for first, so when both kinds appear, a later style tag
-			// is taken before an earlier emotion, face or action tag, and the skipped text ends up
-			// after it.
+			// Every kind of tag is looked for, and the one that opens earliest in the text is
+			// taken in this pass.
 			start = type0Start = unescapedText.IndexOf("[:", searchStartPos);
 			tagLength = 2;
 
 			#region 캐릭터 감정 표현 태그 "[E...]" 처리
-			bool listener = false;
-			if(start == -1) {
-				start = type1Start = unescapedText.IndexOf("[E", searchStartPos);
+			bool listener = false, tagListener;
+			int tagStart = FindCharacterTag("[E", searchStartPos, out tagListener);
+			if(tagStart != -1 && (start == -1 || tagStart < start)) {
+				start = type1Start = tagStart;
+				type0Start = -1;
 				tagLength = 3;
-				if(start != -1) {
-					// The third character picks the target: ':' is the talker, ';' is the listener
-					// (the player character). Any other character means this pass finds no tag of
-					// this kind.
-					switch(unescapedText[start + tagLength - 1]) {
-					case ':':
-						listener = false;
-						break;
-					case ';':
-						listener = true;
-						break;
-					default:
-						start = -1;
-						break;
-					}
-				}
+				listener = tagListener;
 			}
 			#endregion
 			#region 캐릭터 표정 표현 태그 "[F...]" 처리
-			if(start == -1) {
-				start = type2Start = unescapedText.IndexOf("[F", searchStartPos);
+			tagStart = FindCharacterTag("[F", searchStartPos, out tagListener);
+			if(tagStart != -1 && (start == -1 || tagStart < start)) {
+				start = type2Start = tagStart;
+				type0Start = type1Start = -1;
 				tagLength = 3;
-				if(start != -1) {
-					switch(unescapedText[start + tagLength - 1]) {
-					case ':':
-						listener = false;
-						break;
-					case ';':
-						listener = true;
-						break;
-					default:
-						start = -1;
-						break;
-					}
-				}
+				listener = tagListener;
 			}
 			#endregion
 			#region 캐릭터 액션 태그 "[A...]" 처리
-			if(start == -1) {
-				start = type3Start = unescapedText.IndexOf("[A", searchStartPos);
+			tagStart = FindCharacterTag("[A", searchStartPos, out tagListener);
+			if(tagStart != -1 && (start == -1 || tagStart < start)) {
+				start = type3Start = tagStart;
+				type0Start = type1Start = type2Start = -1;
 				tagLength = 3;
-				if(start != -1) {
-					switch(unescapedText[start + tagLength - 1]) {
-					case ':':
-						listener = false;
-						break;
-					case ';':
-						listener = true;
-						break;
-					default:
-						start = -1;
-						break;
-					}
-				}
+				listener = tagListener;
 			}
 			#endregion
 
@@ -665,17 +656,19 @@ public class DialogWidget : WidgetBase
 			if(currentCharIndexForAllPages >= itag.pos) {
 				if(itag.tag == InlineTags.Emotion) {
 					var iTagEmo = itag as InlineTagEmotion;
-					// When the talker speaks, this needs a non-null talker with a CharacterBase. A
-					// speaker shown only through speakerRefID has talker null.
-					CharacterBase cb = iTagEmo.listener ? AvatarManager.Instance.GetPlayerCharacter() : talker.GetComponent<CharacterBase>();
-					CharacterHelper.ExpressEmotion(cb, iTagEmo.emotionState.ToString(), false);
+					// When the talker speaks, the tag has an effect only if talker has a
+					// CharacterBase. A speaker shown only through speakerRefID has talker null.
+					CharacterBase cb = iTagEmo.listener ? AvatarManager.Instance.GetPlayerCharacter() : (talker != null ? talker.GetComponent<CharacterBase>() : null);
+					if(cb != null)
+						CharacterHelper.ExpressEmotion(cb, iTagEmo.emotionState.ToString(), false);
 
 					++inlineTagIndex;
 				}
 				else if(itag.tag == InlineTags.FacialExpr) {
 					var iTagFacialExpr = itag as InlineTagFacialExpr;
-					CharacterBase cb = iTagFacialExpr.listener ? AvatarManager.Instance.GetPlayerCharacter() : talker.GetComponent<CharacterBase>();
-					cb.ChangeFacialExpression(iTagFacialExpr.expr);
+					CharacterBase cb = iTagFacialExpr.listener ? AvatarManager.Instance.GetPlayerCharacter() : (talker != null ? talker.GetComponent<CharacterBase>() : null);
+					if(cb != null)
+						cb.ChangeFacialExpression(iTagFacialExpr.expr);
 
 					++inlineTagIndex;
 				}
@@ -917,8 +910,8 @@ public class DialogWidget : WidgetBase
 			return false;
 		}
 		
-		// The pattern has no start anchor and allows zero matches, so every string matches it.
-		if(!System.Text.RegularExpressions.Regex.IsMatch(name, @"[0-9a-zA-Zㄱ-ㅎ가-힣一-龥]*$")) // 닉네임 필터링
+		// The whole name must consist of digits, Latin letters, Hangul, CJK ideographs and spaces.
+		if(!System.Text.RegularExpressions.Regex.IsMatch(name, @"^[0-9a-zA-Zㄱ-ㅎ가-힣一-龥 ]*$")) // 닉네임 필터링
 		{
 			WidgetManager.Instance.Alert(AlertMessageType.Prohibition, "Alert_NickNamePattern");
 			return false;
