@@ -39,6 +39,7 @@ public class DragDropEmotionSlot : TDragDropItem
     protected override void OnDragDropRelease(GameObject surface)
     {
         base.OnDragDropRelease(surface);
+        cloneObject.SetActive(true);
         ManagerBase<UIManager>.Instance.ItemDragRelease();
 
         // Turns the drop position into a scene ray; only objects within 100 units can be hit.
