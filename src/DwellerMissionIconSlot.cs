@@ -25,27 +25,23 @@ public class DwellerMissionIconSlot : MonoBehaviour
         // The player's resident is matched by group, not by ID, so one owned resident serves the
         // icons of every grade in its group.
         myDweller = town.Dwellers.Find(obj => obj.DwellerRef.GroupID == dwellerRef.GroupID);
-        // With no owned resident in the group, the view is left as the prefab had it; OnClickIcon
+        // With no owned resident in the group, every grade shows the off background; OnClickIcon
         // then opens the detail widget.
-        if (myDweller == null)
-        {
-            return;
-        }
         transform.Find("Frame").GetComponent<UIDragScrollView>().scrollView = scrollView;
         transform.Find("Face").GetComponent<UITexture>().mainTexture = ResourceHelper.GetNpcIconTexture(BlueprintStorage.Instance.Tables.Npc[dwellerRef.ID].Name + "_" + dwellerRef.Grade);
         // A grade's face is lit only if the player's resident of the same group has reached at
         // least that grade; otherwise the off background and material are used.
-        if (dwellerRef.Grade == DwellerGradeType.S && (int)dwellerRef.Grade <= (int)myDweller.DwellerRef.Grade)
+        if (dwellerRef.Grade == DwellerGradeType.S && myDweller != null && (int)dwellerRef.Grade <= (int)myDweller.DwellerRef.Grade)
         {
             transform.Find("Face/BG").GetComponent<UISprite>().spriteName = bgS;
             transform.Find("Face").GetComponent<UITexture>().material = Resources.Load<Material>("Materials/DwellerFaceOn");
         }
-        else if (dwellerRef.Grade == DwellerGradeType.A && (int)dwellerRef.Grade <= (int)myDweller.DwellerRef.Grade)
+        else if (dwellerRef.Grade == DwellerGradeType.A && myDweller != null && (int)dwellerRef.Grade <= (int)myDweller.DwellerRef.Grade)
         {
             transform.Find("Face/BG").GetComponent<UISprite>().spriteName = bgA;
             transform.Find("Face").GetComponent<UITexture>().material = Resources.Load<Material>("Materials/DwellerFaceOn");
         }
-        else if (dwellerRef.Grade == DwellerGradeType.B && (int)dwellerRef.Grade <= (int)myDweller.DwellerRef.Grade)
+        else if (dwellerRef.Grade == DwellerGradeType.B && myDweller != null && (int)dwellerRef.Grade <= (int)myDweller.DwellerRef.Grade)
         {
             transform.Find("Face/BG").GetComponent<UISprite>().spriteName = bgB;
             transform.Find("Face").GetComponent<UITexture>().material = Resources.Load<Material>("Materials/DwellerFaceOn");
@@ -67,14 +63,14 @@ public class DwellerMissionIconSlot : MonoBehaviour
             }
         }
         // No missions for this grade counts as finished, so the badge is hidden.
-        bool isCompleted = myMissions.Count == 0;
+        bool isCompleted = true;
         for (int i = 0; i < myMissions.Count; i++)
         {
-            // Any mission still Open hides the badge; the badge shows only when missions exist and
-            // none of them is Open.
+            // Any mission still Open shows the badge; the badge is hidden when none of them is
+            // Open.
             if (myMissions[i].State == MissionState.Open)
             {
-                isCompleted = true;
+                isCompleted = false;
                 break;
             }
         }
