@@ -92,11 +92,32 @@ public class DwellerMissionWidget : PopupBaseType1
 
     private void ResetMissionView()
     {
+        int rowCount = 0;
+        for (int j = 0; j < dwellerMissions.Count; j++)
+        {
+            if (DataManager.Instance.GetTown().DwellerMissions.Find(obj => obj.MissionRef == dwellerMissions[j].ID) != null)
+            {
+                rowCount++;
+            }
+        }
+        bool reuseRows = missionGrid.childCount == rowCount;
+        if (!reuseRows)
+        {
+            // Rows of an earlier pass are removed first; unparented at once, since Destroy only
+            // takes effect at the end of the frame and Reposition below counts the children.
+            for (int c = missionGrid.childCount - 1; c >= 0; c--)
+            {
+                Transform child = missionGrid.GetChild(c);
+                child.parent = null;
+                Destroy(child.gameObject);
+            }
+        }
+        int row = 0;
         for (int i = 0; i < dwellerMissions.Count; i++)
         {
-            // Existing rows are reused only when the row count equals the mission count; otherwise
-            // new rows are appended, so a count mismatch adds rows each refresh.
-            if(missionGrid.childCount == dwellerMissions.Count)
+            // Existing rows are reused when their count equals the number of missions with saved
+            // state; otherwise they were removed above and a new set is added.
+            if(reuseRows)
             {
                 QuavaRix.DwellerMission myMisstion = DataManager.Instance.GetTown().DwellerMissions.Find(obj => obj.MissionRef == dwellerMissions[i].ID);
                 // Missions with no saved state get no row, which shifts later missions' rows down.
@@ -104,7 +125,7 @@ public class DwellerMissionWidget : PopupBaseType1
                 {
                     continue;
                 }
-                GameObject slotObj = missionGrid.GetChild(i).gameObject;
+                GameObject slotObj = missionGrid.GetChild(row++).gameObject;
                 DwellerMissionSlot slot = slotObj.GetComponent<DwellerMissionSlot>();
                 slot.SetMissionSlot(myDweller == null ? 0 : myDweller.GroupID, dwellerMissions[i], myMisstion);
             }
