@@ -95,6 +95,8 @@ public class DwellerOrderSlot : UIReuseScrollViewCell
 
     void UpdateLockedView()
     {
+        StopAllCoroutines();
+        needCoroutine = false;
         transform.Find("Locked").gameObject.SetActive(true);
         transform.Find("Owned").gameObject.SetActive(false);
         transform.Find("Face/Off").gameObject.SetActive(false);
