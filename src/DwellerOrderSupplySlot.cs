@@ -50,7 +50,7 @@ public class DwellerOrderSupplySlot : MonoBehaviour
         // only for a clear downward pull.
         transform.GetComponent<DragDropDwellerOrderSlot>().enabled = false;
         // The scroll position is saved so the panel can spring back here once the item drag ends.
-        startOffset = new Vector3(-scrollView.panel.finalClipRegion.x, scrollView.transform.localRotation.y, 0);
+        startOffset = new Vector3(-scrollView.panel.finalClipRegion.x, scrollView.transform.localPosition.y, 0);
     }
 
 
