@@ -348,6 +348,7 @@ public class EventData
         MyAvatarData avatarData = ManagerBase<DataManager>.Instance.GetMyAvatar();
 
         isNew = false;
+        ExpireAt = DateTime.MaxValue;
 
         var sb = new StringBuilder();
         sb.Append(EventType.ToString());
