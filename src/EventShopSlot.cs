@@ -87,6 +87,7 @@ public class EventShopSlot : MonoBehaviour
     public void UpdateSeasonSlot(QuavaRix.SeasonShopEventSlot seasonSlot)
     {
         this.seasonSlot = seasonSlot;
+        this.slot = null;
 
         Transform itemSlot = transform.Find("Child/Item/Icon");
         itemSlot.GetComponent<TItemView>().SetItem(seasonSlot.Coin, seasonSlot.Crystal, seasonSlot.Heart, seasonSlot.Stuff, seasonSlot.Equipment, seasonSlot.Furniture, seasonSlot.Artifact, seasonSlot.Ticket);
