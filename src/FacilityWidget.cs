@@ -113,20 +113,19 @@ public class FacilityWidget : PopupBaseType1
 	}
 
 	/// <summary>
-	/// Reads all three materials directly, so a null material here throws even though the view
-	/// hides that slot.
+	/// Skips null materials, matching the slots the view hides.
 	/// </summary>
 	void UpdateAvailability()
 	{
 		bool availability = true;
 
-		if (stuffStorage.FindItemByRefID (facilityData.FacilityRef.Material1.ItemRef) < facilityData.FacilityRef.Material1.Count)
+		if (facilityData.FacilityRef.Material1 != null && stuffStorage.FindItemByRefID (facilityData.FacilityRef.Material1.ItemRef) < facilityData.FacilityRef.Material1.Count)
 			availability = false;
 
-		if (stuffStorage.FindItemByRefID (facilityData.FacilityRef.Material2.ItemRef) < facilityData.FacilityRef.Material2.Count)
+		if (facilityData.FacilityRef.Material2 != null && stuffStorage.FindItemByRefID (facilityData.FacilityRef.Material2.ItemRef) < facilityData.FacilityRef.Material2.Count)
 			availability = false;
 
-		if (stuffStorage.FindItemByRefID (facilityData.FacilityRef.Material3.ItemRef) < facilityData.FacilityRef.Material3.Count)
+		if (facilityData.FacilityRef.Material3 != null && stuffStorage.FindItemByRefID (facilityData.FacilityRef.Material3.ItemRef) < facilityData.FacilityRef.Material3.Count)
 			availability = false;
 
 		viewTransform.Find ("Button").GetComponent<TButtonEnabler> ().enableButton = availability;
