@@ -59,7 +59,13 @@ public class FameRewardInfoWidget : PopupBaseType1 {
 		{	
 			FamePaymentBonus paymentBonus = null;
 
-			// Adds new slots on every view update without removing the existing ones.
+			// Removes the slots of an earlier view update before adding new ones.
+			for(int c = uiGrid.transform.childCount - 1; c >= 0; c--) {
+				Transform child = uiGrid.transform.GetChild(c);
+				child.parent = null;
+				Destroy(child.gameObject);
+			}
+
 			for(short i=0; i< fameList.Count; i++) {
 				GameObject slot = NGUITools.AddChild(uiGrid.gameObject, rewardSlot);
 				slot.name = i.ToString();
