@@ -60,7 +60,7 @@ public class FameStatue : PhysicalObject, EventListener
         if (!GameManager.IsTownActive()) {
             return;
         }
-        statueObj = (transform.GetChild(0) != null) ? transform.GetChild(0).gameObject : null;
+        statueObj = (transform.childCount > 0) ? transform.GetChild(0).gameObject : null;
         DestroyStatue();
         QuavaRix.Blueprint.Fame fame = BlueprintStorage.Instance.Tables.Fame[ManagerBase<DataManager>.Instance.GetResident().FameRef];
         if (fame == null || ManagerBase<DataManager>.Instance.GetTown().ID == -1) {
