@@ -104,10 +104,11 @@ public class FingerWidget : MonoBehaviour
   /// </summary>
   private void Start()
   {
-    // Hide and Show toggle this object, so it must be set before UpdatePosition runs.
+    // Hide and Show toggle the hand (Child/Finger), not the widget, so Update keeps running while
+    // the target is inactive; it must be set before UpdatePosition runs.
     if (selfTarget == null)
     {
-      selfTarget = transform;
+      selfTarget = transform.Find("Child/Finger");
     }
 
     if (!dragMode)
@@ -332,6 +333,11 @@ public class FingerWidget : MonoBehaviour
 
   private void OnEnable()
   {
+    // A hand hidden over an inactive target shows again with the widget.
+    if (selfTarget != null)
+    {
+      Show();
+    }
     if (mode == EMode.PRESS && pressLoop == null)
     {
       pressLoop = StartCoroutine(PressLoop());
