@@ -213,7 +213,7 @@ public class FishGuidebookPageSlot : MonoBehaviour
     short sizeGrade = short.Parse(slot.name);
     // The request is sent only when the amount is showing, meaning the reward is claimable and not
     // yet claimed.
-    if (slot.transform.Find("On/Qty").gameObject.activeSelf)
+    if (slot.transform.Find("On/Qty/Value").gameObject.activeInHierarchy)
     { 
       NetworkHelper.SendFishGuideBookRewardCollect(frontData.fishRef.ID, sizeGrade, GUIUtil.UIWorldToUIScreenPoint(slot.transform.position));
     }
