@@ -116,7 +116,17 @@ public class FishGuidebookWidget : PopupBaseType1
 
   private void PrepagePages()
   {
-    // The list is cleared, but page objects created earlier are not destroyed here.
+    // Page objects created earlier are destroyed before the list is cleared; unparented at once,
+    // since Destroy only takes effect at the end of the frame and the organizer counts the sheets
+    // under the anchor.
+    foreach (FishGuidebookPageSlot oldPage in pages)
+    {
+      if (oldPage != null)
+      {
+        oldPage.transform.parent = null;
+        Destroy(oldPage.gameObject);
+      }
+    }
     pages.Clear();
 
     Transform anchor = viewTransform.Find("Pages");
