@@ -391,7 +391,8 @@ public class FriendRecommendWidget : PopupBaseType1
 		else 
 		{
 			CylarixHubMain.Instance.RequestStoreLinkUrl();
-			StartCoroutine(WaitForUrl());
+			StopCoroutine("WaitForUrl");
+			StartCoroutine("WaitForUrl");
 		}
 	}
 
@@ -493,17 +494,18 @@ public class FriendRecommendWidget : PopupBaseType1
 			}
 		}		
 		isRewardCoolTime = false;
-		// This line reads reward without a null check, unlike the block above.
-		if(maxCnt <= reward.InvitationCount)
+		// A missing invitation record counts as zero invitations.
+		var invitationCount = reward != null ? reward.InvitationCount : 0;
+		if(maxCnt <= invitationCount)
 		{
 			rewardLabel.text = StringUtil.GetUIString("Receive");
 			progressBar.gameObject.SetActive(false);
 			rewardBG.gameObject.SetActive(true);
 		}
-		else if (reward.InvitationCount < maxCnt )
+		else if (invitationCount < maxCnt )
 		{
-			rewardLabel.text = reward.InvitationCount + "/" + maxCnt;
-			progressBar.value = reward.InvitationCount / maxCnt;
+			rewardLabel.text = invitationCount + "/" + maxCnt;
+			progressBar.value = invitationCount / maxCnt;
 			rewardBG.gameObject.SetActive(false);
 			progressBar.gameObject.SetActive(true);
 		}
