@@ -111,6 +111,7 @@ public class FriendSlot : UIReuseScrollViewCell
 		}
 		else
 		{
+			this.fameIcons.gameObject.SetActive(true);
 			// Sprite name is the fame icon plus "_30"; stars past IconCount are hidden, and an
 			// unparsable count hides them all.
 			StringBuilder sb = new StringBuilder(fame.FameIcon);
