@@ -328,12 +328,12 @@ public class FrontendSceneMain : MonoBehaviour
                 // failure branch below is taken.
                 GameManager.EntryMeta = null;
 
-                if (entryMetas.ContainsKey(key_revision))
+                if (entryMetas != null && entryMetas.ContainsKey(key_revision))
                 {
                     GameManager.EntryMeta = EntryMetaInfo.FromJson(entryMetas[key_revision] as Dictionary<string, object>);
                     GameManager.EntryMetaUpdatedAt = DateTime.Now;
                 }
-                else if (entryMetas.ContainsKey(key_default))
+                else if (entryMetas != null && entryMetas.ContainsKey(key_default))
                 {
                     GameManager.EntryMeta = EntryMetaInfo.FromJson(entryMetas[key_default] as Dictionary<string, object>);
                     GameManager.EntryMetaUpdatedAt = DateTime.Now;
@@ -655,14 +655,17 @@ public class FrontendSceneMain : MonoBehaviour
 
     UniRx.IObservable<SystemResult> GetObservable_ConnectEntryServerIfAccountSwitched()
     {
-        // The comparison happens when Phase 2 is built, which is before Concat runs any step. It
-        // therefore sees the user ID as it was at that moment, not after the account checks.
-        if (GameManager.Account.UserID != startUserID)
+        // The comparison is deferred until Concat reaches this step, so it sees the user ID as it
+        // is after the account checks.
+        return Observable.Defer<SystemResult>(() =>
         {
-            return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
-                GameObservable.ConnectEntryServer(observer, cancellationToken, 0));
-        }
-        return Observable.Empty<SystemResult>();
+            if (GameManager.Account.UserID != startUserID)
+            {
+                return Observable.FromCoroutine<SystemResult>((observer, cancellationToken) =>
+                    GameObservable.ConnectEntryServer(observer, cancellationToken, 0));
+            }
+            return Observable.Empty<SystemResult>();
+        });
     }
 
     UniRx.IObservable<SystemResult> GetObservable_WaitForPauseFlag()
@@ -827,6 +830,11 @@ public class FrontendSceneMain : MonoBehaviour
                     BlueprintStorage.Instance.Reset();
                 }
                 progressView.gameObject.SetActive(false);
+                if (loader.GetState() == AssetBundleLoader.LoaderStates.AssetBundle_Failed)
+                {
+                    observer.OnError(new SystemResultException(loader.GetResult()));
+                    yield break;
+                }
             }
             else if (GameConfig.Build.UseAssetBundleFromWWW || mixedUsingOta)
             {

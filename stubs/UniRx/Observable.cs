@@ -1,4 +1,4 @@
-// Stand-in for UniRx's Observable factory methods that the game calls: Create, Empty, Concat and
+// Stand-in for UniRx's Observable factory methods that the game calls: Create, Empty, Concat, Defer and
 // FromCoroutine (the coroutine runs on a hidden MonoBehaviour that outlives scene loads).
 using System;
 using System.Collections;
@@ -32,6 +32,12 @@ namespace UniRx
                 throw new ArgumentNullException(nameof(sources));
             }
             return new ConcatObservable<TSource>(sources);
+        }
+
+        /// <summary>Each subscription calls the factory and subscribes to the stream it makes.</summary>
+        public static IObservable<T> Defer<T>(Func<IObservable<T>> observableFactory)
+        {
+            return new CreateObservable<T>(observer => observableFactory().Subscribe(observer));
         }
 
         /// <summary>Each subscription starts the coroutine with the observer; disposing cancels it.</summary>
