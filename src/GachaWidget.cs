@@ -316,7 +316,7 @@ public class GachaWidget : PopupBaseType1
         var list = ManagerBase<DataManager>.Instance.GetMyAvatar().GachaNoti;
         // FindIndex gives -1 when lastNoti is null or no longer in the list, so the loop below
         // then starts at 0.
-        int lastIndex = list.FindIndex(obj => obj.Equals(lastNoti));
+        int lastIndex = list.FindIndex(obj => obj != null && obj.Equals(lastNoti));
         // If the new entries would run the 99-based row numbering out, the history is cleared and
         // rebuilt from the start.
         if (historyIndex < list.Count - lastIndex)
