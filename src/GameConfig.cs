@@ -263,7 +263,11 @@ public static class GameConfig {
     }
 
 	public static bool IsSupportedNaverCafe() {
-		int versionCode = int.Parse(SystemInfo.operatingSystem.Substring(SystemInfo.operatingSystem.IndexOf("-") + 1, 3));
+		int dashIndex = SystemInfo.operatingSystem.IndexOf("-");
+		if (dashIndex < 0) {
+			return false;
+		}
+		int versionCode = int.Parse(SystemInfo.operatingSystem.Substring(dashIndex + 1, 3));
         return (versionCode >= 16);
 	}
 
