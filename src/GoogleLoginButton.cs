@@ -3,6 +3,7 @@ using UnityEngine;
 public class GoogleLoginButton : MonoBehaviour
 {
     bool isLogin = false;
+    bool isApplied = false;
 
     void Update()
     {
@@ -10,9 +11,10 @@ public class GoogleLoginButton : MonoBehaviour
         // goes with true.
         var loginStatus = (!CylarixHubMain.IsLoginBasicExternalAccount());
         // The sprite and label are changed only when the state flips, not on every frame.
-        if (isLogin == loginStatus)
+        if (isApplied && isLogin == loginStatus)
             return;
 
+        isApplied = true;
         isLogin = loginStatus;
 
         var sprite = transform.GetComponent<UISprite>();
