@@ -2432,12 +2432,13 @@ public class LoginEventWidget : PopupBaseType1
                     texture.mainTexture = null;
                     WaitingStart();
                     int tab = currentTab;
+                    PayEvent requestedPayEvent = currentPayEvent;
                     GameManager.Tools.imageDownloader.Download(currentPayEvent.imageUrl, GOAction<Texture2D>.New(texture.gameObject).OnLive((a) =>
                     {
                         if (a != null)
                         {
                             texture.mainTexture = a;
-                            currentPayEvent.texture = a;
+                            requestedPayEvent.texture = a;
                         }
                         WaitingEnd(tab);
                     }), true);
