@@ -142,7 +142,7 @@ public class MagnetItem : MonoBehaviour
 
         
         transform.Find("Icon").gameObject.SetActive(true);
-        transform.Find("Label").gameObject.SetActive(true);
+        transform.Find("Label").gameObject.SetActive(value > 1);
 
         UISpriteAnimation spriteAnim = null;
         if (stuffRare != QuavaRix.Blueprint.StuffRare.Undefined)
