@@ -83,6 +83,8 @@ public class MailBoxSlot : UIReuseScrollViewCell
         transform.Find("Child/Texture").GetComponent<UITexture>().mainTexture = null;
         transform.Find("Child/Icon").GetComponent<UISprite>().spriteName = string.Empty;
         transform.Find("Child/Item/Grade").gameObject.SetActive(false);
+        transform.Find("Child/Item").GetComponent<UITexture>().mainTexture = null;
+        transform.Find("Child/Item/Count").GetComponent<UILabel>().text = string.Empty;
 
         // Each reward block overwrites the same icon and count, so with several kinds the last one
         // wins; the multi-gift override below hides that.
