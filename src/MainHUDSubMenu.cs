@@ -496,8 +496,8 @@ public class MainHUDSubMenu : MonoBehaviour {
 	}
 
 	private bool IsFishKeepnetEnable() {
-		// Keepnet is read without a null check here, unlike in UpdateNewIcons.
-		return avatarData.Level >= BlueprintStorage.Instance.GetActionPermitLevel(PermitActionType.Fishing) && avatarData.Keepnet.Count > 0;
+		// Keepnet is null-checked here, as in UpdateNewIcons.
+		return avatarData.Level >= BlueprintStorage.Instance.GetActionPermitLevel(PermitActionType.Fishing) && avatarData.Keepnet != null && avatarData.Keepnet.Count > 0;
 	}
 
 	private bool IsNewRandomBox() {
