@@ -260,7 +260,7 @@ public class MinigameFarmSlot : MonoBehaviour {
 
         if (wildPig.gameObject.activeSelf)
         {
-            farmScore += 5;
+            farmScore += SCORE_WILD_PIG;
             SetWildPig(false);
             // Dismissing the boar only restarts its timer; growth keeps its value.
             InitWildPigGauge();
@@ -269,7 +269,7 @@ public class MinigameFarmSlot : MonoBehaviour {
 
         if (currentFarmState == FarmState.Corn)
         {
-            farmScore += 15;
+            farmScore += SCORE_FRAM;
             SetFarmImage(FarmState.Empty);
             InitFarmGuage();
             InitWildPigGauge();
@@ -282,8 +282,7 @@ public class MinigameFarmSlot : MonoBehaviour {
         scoreLabel.alpha = 1f;
         scoreLabel.gameObject.SetActive(true);
 
-        // The label shows the SCORE constants, while farmScore adds 5 or 15, so the shown and
-        // stored values differ.
+        // The label shows the SCORE constants, which are the same values farmScore adds.
         if (wildPig.gameObject.activeSelf)
         {
             scoreLabel.text = "+" + SCORE_WILD_PIG;
