@@ -293,10 +293,10 @@ public class MovieController : MonoBehaviour
 				break;
 			case E_MOVIE_ACTION.Npc_Style:
 				{
-					// Because of the OR, a set npcRefID with an empty value still reaches Split;
+					// Both npcRefID and value must be set before value reaches Split;
 					// value is a semicolon list of outfit IDs, e.g. "12;40" applies 12 then 40
 					// after a reset.
-					if (movie.npcRefID != 0 || !string.IsNullOrEmpty(movie.value))
+					if (movie.npcRefID != 0 && !string.IsNullOrEmpty(movie.value))
 					{
 						var styles = movie.value.Split(';');
 						var agent = NTAgentHelper.GetAgent(movie.npcRefID);
@@ -313,7 +313,7 @@ public class MovieController : MonoBehaviour
 				break;
 			case E_MOVIE_ACTION.Npc_Anim:
 				{
-					if (movie.npcRefID != 0 || !string.IsNullOrEmpty(movie.value))
+					if (movie.npcRefID != 0 && !string.IsNullOrEmpty(movie.value))
 					{
 						var agent = NTAgentHelper.GetAgent(movie.npcRefID);
 						agent.character.InitAnimation(new string[] { "human", "human_movie" });
