@@ -926,9 +926,8 @@ public class MyAvatarData : AvatarData {
 		foreach(var clothBag in ClothBagList) {
 			if(bagType == clothBag.ClothBagType) {
 				var ClotheBagItem	= BlueprintStorage.Instance.Tables.ClothBag[clothBag.ClothBagRef];
-				// This is overwritten, not summed, so if several bags share a type only the last
-				// bag's capacity is used, while item counts from all of them add up.
-				totalCapacity = ClotheBagItem.Capacity;
+				// Capacities and item counts of all bags sharing this type are summed.
+				totalCapacity += ClotheBagItem.Capacity;
 				if(clothBag.ItemList != null) {
 					for(int i = 0; i < clothBag.ItemList.Count; ++i) {
 						var clothBagItem = clothBag.ItemList[i];
