@@ -351,10 +351,11 @@ public class NpcData
         if (targetObject != null)
         {
             // A positive distance places the NPC short of the object, on an approach point,
-            // instead of on top of it.
+            // instead of on top of it; before the NPC object exists the approach is taken from the
+            // object itself.
             if (target.distance > 0)
             {
-                physicPos = SceneHelper.GetApproachPos(npc.gameObject, targetObject, target.distance);
+                physicPos = SceneHelper.GetApproachPos(npc != null ? npc.gameObject : targetObject, targetObject, target.distance);
             }
             else
             {
