@@ -79,8 +79,9 @@ public class OneToOneChatWidget : PopupBaseType1
         // 슬롯 하나 만들기
         if (childCount >= MaxSlotCount)
         {
-            // chatDatas keeps growing, so the loop only reaches slots 000 to 099 and shows the
-            // first 100 messages, not the newest.
+            // Drops the oldest messages so the slots 000 to 099 show the newest ones.
+            while (chatDatas.Count > childCount)
+                chatDatas.RemoveAt(0);
             RefreshChatData();
         }
         else
