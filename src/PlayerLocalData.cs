@@ -5,6 +5,7 @@ using System.IO;
 using QuavaRix;
 using Blueprint = QuavaRix.Blueprint;
 using System.Text;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -158,7 +159,7 @@ public class PlayerLocalData
         if (PlayerPrefs.HasKey(keyStr))
         {
             // Expects the "x,y,z" text written by SetData(Key, Vector3).
-            QuavaRix.Vector3f result = (QuavaRix.Vector3f)(Convert.ChangeType(new QuavaRix.ConvertibleString(PlayerPrefs.GetString(keyStr)), typeof(QuavaRix.Vector3f)));
+            QuavaRix.Vector3f result = (QuavaRix.Vector3f)(Convert.ChangeType(new QuavaRix.ConvertibleString(PlayerPrefs.GetString(keyStr)), typeof(QuavaRix.Vector3f), CultureInfo.InvariantCulture));
             return new Vector3(result.X, result.Y, result.Z);
         }
 
@@ -175,7 +176,7 @@ public class PlayerLocalData
         {
             if (PlayerPrefs.HasKey(keyStr))
             {
-                QuavaRix.Vector2f result = (QuavaRix.Vector2f)(Convert.ChangeType(new QuavaRix.ConvertibleString(PlayerPrefs.GetString(keyStr)), typeof(QuavaRix.Vector2f)));
+                QuavaRix.Vector2f result = (QuavaRix.Vector2f)(Convert.ChangeType(new QuavaRix.ConvertibleString(PlayerPrefs.GetString(keyStr)), typeof(QuavaRix.Vector2f), CultureInfo.InvariantCulture));
                 return new Vector2(result.X, result.Y);
             }
         }
@@ -255,12 +256,12 @@ public class PlayerLocalData
 
     public void SetData(Key key, Vector3 value)
     {
-        PlayerPrefs.SetString(key.ToString(), string.Format("{0},{1},{2}", value.x, value.y, value.z));
+        PlayerPrefs.SetString(key.ToString(), string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", value.x, value.y, value.z));
     }
 
     public void SetData(Key key, Vector2 value)
     {
-        PlayerPrefs.SetString(key.ToString(), string.Format("{0},{1}", value.x, value.y));
+        PlayerPrefs.SetString(key.ToString(), string.Format(CultureInfo.InvariantCulture, "{0},{1}", value.x, value.y));
     }
 
     /// <summary>
