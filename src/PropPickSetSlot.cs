@@ -130,7 +130,10 @@ public class PropPickSetSlot : UIReuseScrollViewCell
     {
         // Without an event the Sale and Time tags keep whatever state they had.
         if (pickData.ThemeShopEvent == null)
+        {
+            isTimer = false;
             return;
+        }
 
         TimeSpan diff = pickData.ThemeShopEvent.EndAt - ManagerBase<NetworkManager>.Instance.Now;
         // Tags are hidden once the end time is reached, even if the event flags them.
