@@ -51,6 +51,11 @@ public static class BlueprintExtensions
         return BlueprintStorage.Instance.Tables.L10N.ChatChannel[record.ID];
     }
 
+    public static Blueprint.L10N.CraftShop L10N(this Blueprint.CraftShop record)
+    {
+        return BlueprintStorage.Instance.Tables.L10N.CraftShop[record.ID];
+    }
+
     public static Blueprint.L10N.Crop L10N(this Blueprint.Crop record)
     {
         return BlueprintStorage.Instance.Tables.L10N.Crop[record.ID];

@@ -79,6 +79,10 @@ public class PropSelectSlot : UIReuseScrollViewCell
 
 		this.fieldPointLimit = 0;
 
+		this.priceCoin = 0;
+		this.priceCrystal = 0;
+		this.priceHeart = 0;
+
 		this.propCount.gameObject.SetActive(false);
 
 		this.levelLockView.SetActive(false);
@@ -506,6 +510,8 @@ public class PropSelectSlot : UIReuseScrollViewCell
 	{
 		QuavaRix.Blueprint.CraftShop table = BlueprintStorage.Instance.Tables.CraftShop[propInfo.refId];
 
+		this.propName.text = table.L10N().ExtName;
+
 		int count = ManagerBase<DataManager>.Instance.ExistCraftShop(table.ID);
 		if(count == 0)
 		{
@@ -610,7 +616,7 @@ public class PropSelectSlot : UIReuseScrollViewCell
 			this.priceView.SetActive(!isLevelLock);
 		}
 
-		// Heart price is not touched here; it keeps whatever value an earlier call left.
+		// Heart price is not touched here; it keeps the zero set in UpdateView.
 		priceCoin = nextInfo.isCrystal ? 0 : nextInfo.cost;
 		priceCrystal = nextInfo.isCrystal ? nextInfo.cost : 0;
 	}

@@ -783,6 +783,15 @@ struct ChatChannel {
   2: string ChannelName
 }
 
+struct CraftShopTable (cs.base = "TBase, TAbstractBase") {
+  1: map<i32, CraftShop> Records (cs.indexer)
+}
+
+struct CraftShop {
+  1: i32 ID (cs.attribute = "ProtoPrimaryKey")
+  2: string ExtName
+}
+
 struct CropTable (cs.base = "TBase, TAbstractBase") {
   1: map<i32, Crop> Records (cs.indexer)
 }

@@ -609,6 +609,7 @@ struct Tables {
   35: TimeOrderStringTable TimeOrderString
   36: TreeTable Tree
   37: WareHouseTable WareHouse
+  38: CraftShopTable CraftShop
 }
 
 struct MailTable (cs.base = "TBase, TAbstractBase") {
