@@ -336,6 +336,7 @@ public class PropStoreWidget : PopupBaseType1
         // The previous preview is hidden before a new one is shown, so two models never share the
         // render texture.
         maskStore3D.transform.parent.GetComponent<PropStoreLookView>().HidePropView();
+        viewTransform.Find("R/Buttons").gameObject.SetActive(true);
 
         if (itemType == StoreItemType.ARTIFACT)
         {
@@ -384,7 +385,7 @@ public class PropStoreWidget : PopupBaseType1
         maskStore3D.transform.parent.GetComponent<PropStoreLookView>().HidePropView();
         maskStore3D.transform.GetComponent<UITexture>().mainTexture = null;
         viewTransform.Find("R/Label").GetComponent<UILabel>().text = string.Empty;
-        // The buttons are hidden for an empty list, and StoreItemView never shows them again.
+        // The buttons are hidden for an empty list, and StoreItemView shows them again.
         viewTransform.Find("R/Buttons").gameObject.SetActive(false);
     }
 
