@@ -61,7 +61,7 @@ namespace QuavaRix.Blueprint
                   // Add throws on a duplicate id, so the whole read fails.
                   Records.Add(_key7, _val8);
                 }
-                iprot.ReadSetEnd();
+                iprot.ReadMapEnd();
               } else { 
                 Thrift.Protocol.TProtocolUtil.Skip(iprot, field.Type);
               }
