@@ -66,7 +66,7 @@ namespace QuavaRix.Blueprint
                   // Add throws on a duplicate key, so the whole read fails.
                   Records.Add(_key22, _val23);
                 }
-                iprot.ReadSetEnd();
+                iprot.ReadMapEnd();
               } else { 
                 Thrift.Protocol.TProtocolUtil.Skip(iprot, field.Type);
               }
