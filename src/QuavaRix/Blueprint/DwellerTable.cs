@@ -65,7 +65,7 @@ namespace QuavaRix.Blueprint
                   // Add throws on a duplicate id, so the whole read fails.
                   Records.Add(_key47, _val48);
                 }
-                iprot.ReadSetEnd();
+                iprot.ReadMapEnd();
               } else { 
                 Thrift.Protocol.TProtocolUtil.Skip(iprot, field.Type);
               }
