@@ -173,7 +173,7 @@ public class RealTimeNotice : TBase
                   _val3 = ip.ReadString();
                   Title.Add(_key2, _val3);
                 }
-                ip.ReadSetEnd();
+                ip.ReadMapEnd();
               }
             } else { 
               TProtocolUtil.Skip(ip, field.Type);
@@ -192,7 +192,7 @@ public class RealTimeNotice : TBase
                   _val7 = ip.ReadString();
                   Content.Add(_key6, _val7);
                 }
-                ip.ReadSetEnd();
+                ip.ReadMapEnd();
               }
             } else { 
               TProtocolUtil.Skip(ip, field.Type);
