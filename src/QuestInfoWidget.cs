@@ -503,6 +503,10 @@ public class QuestInfoWidget : PopupBaseTooltip
             }
 
             QuestShortCut sc = BlueprintStorage.Instance.Tables.QuestShortCut[strAction2];
+            if (sc == null)
+            {
+                return;
+            }
             // Shortcuts are tried in order and the first that succeeds stops the rest. When all
             // three fail, indoor players get an arrow to the warp, and outdoor players get the
             // alert only if the record has one.
