@@ -139,6 +139,9 @@ public class RaftBoxSlot : MonoBehaviour
 		if (raftWidget.btnLock == true)
 			return;
 
+		if (box == null)
+			return;
+
 		// Visitors cannot touch the owner's own box, only boxes that ask for help, and they cannot
 		// touch boxes that are already helped.
 		if (ManagerBase<DataManager>.Instance.IsInMyTown() == false && box.HelpState == RaftBoxHelpState.Active)
