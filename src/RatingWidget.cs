@@ -19,8 +19,8 @@ public class RatingWidget : PopupBaseType1
     MarketType currentMarket;
 
     /// <summary>
-    /// Set while the store link is being fetched. Every button except OnGetReward does nothing
-    /// until the link arrives.
+    /// Set while the store link is being fetched. Every button except OnGetReward and OnCancelClick
+    /// does nothing until the link arrives; OnCancelClick ends the wait and closes the popup.
     /// </summary>
     bool waitUrl = false;
 
@@ -82,7 +82,7 @@ public class RatingWidget : PopupBaseType1
             return;
 
         if (waitUrl == true)
-            return;
+            waitUrl = false;
 
         ManagerBase<UIManager>.Instance.ChangeToBasicState();
     }
@@ -125,8 +125,8 @@ public class RatingWidget : PopupBaseType1
     }
 
     /// <summary>
-    /// Polls once per frame and never times out. If no link ever arrives, waitUrl stays true and
-    /// the buttons stay blocked.
+    /// Polls once per frame and never times out. The wait ends when a link arrives or when
+    /// cancel clears waitUrl.
     /// </summary>
     IEnumerator WaitForUrl()
     {
