@@ -140,10 +140,9 @@ public class ResourceManager : ManagerBase<ResourceManager>, IUpdatable
         // The three passes run in order and at most one runs per frame. The near distance pass
         // comes first. Visibility runs only when distance found nothing in the last second. The
         // far pass runs at most every 0.2 seconds.
-        if (distanceCullIdleTime <= Mathf.Epsilon)
+        if (cameraController != null && distanceCullIdleTime <= Mathf.Epsilon)
         {
-            // Reads the camera controller without a null check, even though the line above allows
-            // for it being null.
+            // Reads the camera controller, which the condition above has checked for null.
             CullByDistance(cameraController.GetLookAtPos());
             if (cullingStackCount > 0)
                 ProcessCulledResource();
@@ -158,7 +157,7 @@ public class ResourceManager : ManagerBase<ResourceManager>, IUpdatable
             else
                 visibilityCullIdleTime = 1;
         }
-        else if (culledFarDistByCameraAt + 0.2f < Time.realtimeSinceStartup)
+        else if (cameraController != null && culledFarDistByCameraAt + 0.2f < Time.realtimeSinceStartup)
         {
             // For this one pass the distance is widened to 25 and then restored, so the near
             // distance keeps its own growth.
