@@ -63,9 +63,10 @@ public class RoadShopSlot : MonoBehaviour {
 	{
         slotState = SlotState.SALE;
 		SetView();
-        // npcShopItem is set after SetView, but shopItem is left as is. OnClickBuy relies on
+        // npcShopItem is set after SetView, and shopItem is cleared. OnClickBuy relies on
         // shopItem being null to pick the npc path.
         this.npcShopItem = npcShopItem;
+        this.shopItem = null;
 
         priceButton.gameObject.SetActive(true);
         priceButton.transform.Find("Icon").GetComponent<UISprite>().spriteName = npcShopItem.MoneyType == NpcTownRoadShopItemMoneyType.Coin ? "Main_BgWealth_IcGoldB" : "Main_BgWealth_IcDiaB";
