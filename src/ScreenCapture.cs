@@ -81,8 +81,10 @@ public class ScreenCapture : MonoBehaviour
 
 	private bool CheckAOSPermission()
 	{
-		// This calls into the Android player activity, so it is valid only on Android; the capture
-		// methods call it on every platform.
+		// This calls into the Android player activity only on Android; the capture
+		// methods call it on every platform, and other platforms need no permission.
+		if(Application.platform != RuntimePlatform.Android)
+			return true;
 		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		return activity.Call<bool>("CheckPermission");
