@@ -539,11 +539,14 @@ public class SettingWidget : PopupBaseType1
             return;
         }
 
-        // Toggling back to the saved value leaves any earlier pending entry in place; it is
-        // filtered out on close.
+        // Toggling back to the saved value drops any earlier pending entry.
         if (value != savedPreferences[type])
         {
             changedPreferences[type] = value;
+        }
+        else
+        {
+            changedPreferences.Remove(type);
         }
     }
 
