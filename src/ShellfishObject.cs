@@ -66,9 +66,10 @@ public class ShellfishObject : FieldObject
 		{
 			// The callback is tied to this GameObject, so the model is set up only if the object
 			// is still alive.
-			ResourceHelper.CreateWildObjectAsync(bundleNumber, resName, transform, GOAction<GameObject>.New(gameObject).OnLive(
+			asyncOpID = ResourceHelper.CreateWildObjectAsync(bundleNumber, resName, transform, GOAction<GameObject>.New(gameObject).OnLive(
 				(go) =>
 				{
+					asyncOpID = 0;
 					SetupModelObject(go);
 				}));
 		}
