@@ -116,12 +116,17 @@ public class SiteManager : ManagerBase<SiteManager>, EventListener
 	}
 
 	/// <summary>
-	/// Returns the first site in the dictionary, or null when there are none.
+	/// Returns the first site in the dictionary that is not opened, or null when there are none.
 	/// </summary>
 	public GameObject GetNotOpenSite()
 	{
 		foreach(var item in sites)
 		{
+			if (item.Value == null || openedSites.Contains(item.Value.GetSiteData().SlotId))
+			{
+				continue;
+			}
+
 			return item.Value.GetGameObject();
 		}
 
