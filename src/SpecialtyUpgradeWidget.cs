@@ -43,7 +43,7 @@ public class SpecialtyUpgradeWidget : PopupBaseType1
 
         currentRef = specialtyData.SpecialtyMakerRef;
         // nextRef is null when the maker is at its top grade; UpdateAllMaterialItems then returns
-        // early, but UpdateAvailability reads nextRef directly.
+        // early, and UpdateAvailability leaves the upgrade disabled.
         nextRef = BlueprintStorage.Instance.GetNextSpecialty(currentRef.GroupID, currentRef.Grade);
 
         UpdateAllMaterialItems();
@@ -90,14 +90,14 @@ public class SpecialtyUpgradeWidget : PopupBaseType1
     // check all cost requirenments are satisfied
     private void UpdateAvailability()
     {
-        upgradable = true;
+        upgradable = nextRef != null;
 
         // A null material counts as satisfied. FindItemByRefID is used here as the quantity held.
-        if (nextRef.Material1 != null && matStorageData.FindItemByRefID(nextRef.Material1.ItemRef) < nextRef.Material1.Count)
+        if (upgradable && nextRef.Material1 != null && matStorageData.FindItemByRefID(nextRef.Material1.ItemRef) < nextRef.Material1.Count)
             upgradable = false;
-        if (nextRef.Material2 != null && matStorageData.FindItemByRefID(nextRef.Material2.ItemRef) < nextRef.Material2.Count)
+        if (upgradable && nextRef.Material2 != null && matStorageData.FindItemByRefID(nextRef.Material2.ItemRef) < nextRef.Material2.Count)
             upgradable = false;
-        if (nextRef.Material3 != null && matStorageData.FindItemByRefID(nextRef.Material3.ItemRef) < nextRef.Material3.Count)
+        if (upgradable && nextRef.Material3 != null && matStorageData.FindItemByRefID(nextRef.Material3.ItemRef) < nextRef.Material3.Count)
             upgradable = false;
 
         // CapacityLocked doubles as the in-flight flag for an upgrade request, so the button stays
