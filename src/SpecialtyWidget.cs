@@ -36,6 +36,7 @@ public class SpecialtyWidget : PopupBaseType1
 
     private bool timeOver;
     private int lemurTweenID;
+    private int iconDefaultHeight;
 
     protected override void Start()
     {
@@ -485,7 +486,10 @@ public class SpecialtyWidget : PopupBaseType1
     {
         var iconFTex = viewTransform.Find("UpPanel/Item/Icon").GetComponent<UITexture>();
         float uvHeight = 0f;
-        int defaultHeight = iconFTex.height;
+        // The full height is read once, before any run has shrunk the icon.
+        if (iconDefaultHeight == 0)
+            iconDefaultHeight = iconFTex.height;
+        int defaultHeight = iconDefaultHeight;
 
         while (true)
         {
