@@ -477,6 +477,7 @@ public class StorageWidget : PopupBaseType1
         // The default always starts at the maximum, so plus starts disabled and minus enabled.
         btnPlus.isEnabled = false;
         btnMinus.isEnabled = true;
+        packageSelectItem.Find("Item/Button-Select").GetComponent<UIButton>().isEnabled = packageSlotData.UsedCount > 0;
 
         itemIcon.mainTexture = ResourceHelper.GetItemIconTextureByName(data.TextureName);
     }
