@@ -86,6 +86,8 @@ public class SystemMessageWidget : PopupBaseType1
 	{
 		// set variables
 		messageCount = 1;
+		callbackFired = false;
+		result = Result.None;
 		// Both the button-enable delay and the auto-close delay are measured from this moment, so
 		// re-showing the popup restarts both timers.
 		startTime = Time.time;
