@@ -287,6 +287,7 @@ public class TSpriteAnimation : MonoBehaviour
         endFrame = startFrame + framesPerSet[currentSet];
         // Starts one frame before the set, so that a forward step in NextFrame shows startFrame
         // first.
+        frameInc = 1;
         currentFrame = startFrame - 1;
         playing = true;
         NextFrame();
