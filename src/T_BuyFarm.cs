@@ -157,8 +157,8 @@ public class T_BuyFarm : TutorialBase, ICutscene
                 else
                 {
                     // Passes farmCtrls[0], which the current PlayAnimation does not use. An empty
-                    // list would throw here.
-                    StartAnim(PlayAnimation(farmCtrls[0], mainHud));
+                    // list passes null instead.
+                    StartAnim(PlayAnimation(farmCtrls.Count > 0 ? farmCtrls[0] : null, mainHud));
                 }
 
                 // While placing, the recommendation is shown only until a new farm exists. After
