@@ -214,6 +214,7 @@ public class TargetActionInfoView : MonoBehaviour
 			TimeSpan span = treeCtrl.GetData().FruitAt - ManagerBase<NetworkManager>.Instance.Now;
 			remainedTime.text = StringUtil.GetFullTimeSpanString(span);
 			crystalCount.gameObject.SetActive(true);
+			crystalCount.transform.parent.Find("Free").gameObject.SetActive(false);
 			// The crystal price is recalculated every frame from the remaining time, so it falls
 			// as the timer runs.
 			crystalCount.text = DataHelper.CalcCrystalOnSkipProductionTime(treeCtrl.GetData().FruitAt).ToString();
