@@ -14,8 +14,7 @@ public class TicketShopSlot : MonoBehaviour {
 	
 	public void UpdateSlot(TicketShopItem slot, int index, Action nextFunc)
 	{
-		// A record without a ticket leaves the slot unset, so OnClickBuy would then find slot
-		// null.
+		// A record without a ticket leaves the slot unset; OnClickBuy then ignores the click.
 		if(slot.Ticket == null)
 			return;
 		
@@ -79,6 +78,9 @@ public class TicketShopSlot : MonoBehaviour {
 	
 	public void OnClickBuy()
 	{
+		if(slot == null)
+			return;
+		
 		if(slot.CostCrystal > 0)
 		{
 			MyAvatarData avatar = DataManager.Instance.GetMyAvatar();
