@@ -12,6 +12,9 @@ public class TooltipActionButton: PopupBaseTooltip
 	int refID;
 
 	const float fixedHeight = 15f;
+
+	bool labelPosSaved;
+	Vector3 timePos, timeTextPos, havePos, haveTextPos;
 	
 	public void UpdateView(Transform target, int refId)
 	{
@@ -40,12 +43,19 @@ public class TooltipActionButton: PopupBaseTooltip
 			System.TimeSpan timeSpan = System.TimeSpan.FromMinutes(cropRef.CoolTime);
 			
 			viewTransform.Find("Sub/Time").GetComponent<UILabel>().text = StringUtil.GetFullTimeSpanString(timeSpan);
-			// The offsets are added on every update and never undone, so each further refresh
-			// moves the labels another 15.
-			viewTransform.Find("Sub/Time").localPosition += new Vector3(0f, fixedHeight, 0f);
-			viewTransform.Find("Sub/TimeText").localPosition += new Vector3(0f, fixedHeight, 0f);
-			viewTransform.Find("Sub/Have").localPosition -= new Vector3(0f, fixedHeight, 0f);
-			viewTransform.Find("Sub/HaveText").localPosition -= new Vector3(0f, fixedHeight, 0f);
+			// The offsets are applied to the original label positions, so a refresh does not move them further.
+			if(!labelPosSaved)
+			{
+				timePos = viewTransform.Find("Sub/Time").localPosition;
+				timeTextPos = viewTransform.Find("Sub/TimeText").localPosition;
+				havePos = viewTransform.Find("Sub/Have").localPosition;
+				haveTextPos = viewTransform.Find("Sub/HaveText").localPosition;
+				labelPosSaved = true;
+			}
+			viewTransform.Find("Sub/Time").localPosition = timePos + new Vector3(0f, fixedHeight, 0f);
+			viewTransform.Find("Sub/TimeText").localPosition = timeTextPos + new Vector3(0f, fixedHeight, 0f);
+			viewTransform.Find("Sub/Have").localPosition = havePos - new Vector3(0f, fixedHeight, 0f);
+			viewTransform.Find("Sub/HaveText").localPosition = haveTextPos - new Vector3(0f, fixedHeight, 0f);
 		}
 		else
 		{
