@@ -445,7 +445,7 @@ public class TraitPropFXActorCoPlay : TraitPropFX
     }
 
     /// <summary>
-    /// Returns true when no anim set is configured. Otherwise it returns whether a parent Identity
+    /// Returns true when no anim set is configured or the actor already has the clip. Otherwise it returns whether a parent Identity
     /// exists, which is what the anim-set registration depends on.
     /// </summary>
     public bool EnsureActorAnimationLoaded(CharacterBase actor, string actorAnimSet, string clipName)
@@ -453,7 +453,8 @@ public class TraitPropFXActorCoPlay : TraitPropFX
         if (string.IsNullOrEmpty(actorAnimSet))
             return true;
 
-        actor.HasAnimation(actorAnimSet, clipName);
+        if (actor.HasAnimation(actorAnimSet, clipName))
+            return true;
 
         var fieldDeco = GetComponentInParent<Identity>();
         if (fieldDeco != null)
