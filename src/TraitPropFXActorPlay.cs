@@ -222,7 +222,8 @@ public class TraitPropFXActorPlay : TraitPropFX
         if (string.IsNullOrEmpty(actorAnimSet))
             return true;
 
-        actor.HasAnimation(actorAnimSet, clipName);
+        if (actor.HasAnimation(actorAnimSet, clipName))
+            return true;
 
         var fieldDeco = GetComponentInParent<Identity>();
         if (fieldDeco != null)
