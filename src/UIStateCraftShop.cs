@@ -59,7 +59,7 @@ public class UIStateCraftShop : UIStateBase
 			nPC.MoveToTransform(component2.transform, false, delegate
 			{
 				// If the action point was deactivated while the NPC walked there, nothing plays
-				// and no reward is shown.
+				// and the reward is shown straight away.
 				if (GOHelper.IsActive(component.actionPoint))
 				{
 					ManagerBase<UIManager>.Instance.DeselectObject();
@@ -78,11 +78,17 @@ public class UIStateCraftShop : UIStateBase
 				else
 				{
 					ManagerBase<UIManager>.Instance.DeselectObject();
+					this.RewardItem();
 				}
 			}, delegate
 			{
 				ManagerBase<UIManager>.Instance.DeselectObject();
+				this.RewardItem();
 			});
+		}
+		else
+		{
+			this.RewardItem();
 		}
 	}
 
