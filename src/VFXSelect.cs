@@ -111,8 +111,14 @@ public class VFXSelect : MonoBehaviour
             return;
         }
 
+        Renderer rend = GetComponent<Renderer>();
+        if (playing && rend.sharedMaterial != originalMaterial)
+        {
+            Destroy(rend.sharedMaterial);
+        }
+
         playing = false;
-        GetComponent<Renderer>().material = originalMaterial;
+        rend.material = originalMaterial;
     }
 
     private void OnDisable()
