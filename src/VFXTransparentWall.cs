@@ -260,6 +260,11 @@ public class VFXTransparentWall : MonoBehaviour
     /// </summary>
     public void Restore(VFXTransparentWall vfx)
     {
+        if (renderers == null)
+        {
+            return;
+        }
+
         SetState(vfx.state, true);
         this.alpha = vfx.alpha;
         UpdateAlpha();
