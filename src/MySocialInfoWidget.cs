@@ -527,7 +527,7 @@ public class MySocialInfoWidget : PopupBaseType1
 
 		// 정규식 체크
 		// 알파벳 및 한글 대소문자, 숫자만 입력됨.
-		if ( !System.Text.RegularExpressions.Regex.IsMatch(name, @"[0-9a-zA-Zㄱ-ㅎ가-힣一-龥]*$") )
+		if ( !System.Text.RegularExpressions.Regex.IsMatch(name, @"^[0-9a-zA-Zㄱ-ㅎ가-힣一-龥 ]*$") )
 		{
 			ManagerBase<WidgetManager>.Instance.Alert(AlertMessageType.Prohibition, "Alert_NickNamePattern");
 			return;
