@@ -107,7 +107,7 @@ public class MagnetTicket : MonoBehaviour
 		spriteAnim.gameObject.SetActive(true);
 		spriteAnim.Play();
 
-		transform.Find("Label").gameObject.SetActive(true);
+		transform.Find("Label").gameObject.SetActive(value > 1);
 
 		float t = 0f;
 		while (true)
