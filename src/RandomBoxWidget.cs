@@ -58,7 +58,7 @@ public class RandomBoxSlot : MonoBehaviour
 		// OnDrag.
 		transform.GetComponent<DragDropRandomBoxSlot>().enabled = false;
 		// The scroll offset is saved here so the list can spring back to it once a drag-out ends.
-		startOffset = new Vector3(-scrollView.panel.finalClipRegion.x, scrollView.transform.localRotation.y, 0.0f);
+		startOffset = new Vector3(-scrollView.panel.finalClipRegion.x, scrollView.transform.localPosition.y, 0.0f);
 		
 		TooltipStorageItem tooltip = ManagerBase<WidgetManager>.Instance.ShowWidget("Tooltip Storage Item") as TooltipStorageItem;
 		tooltip.UpdateViewHideCount(ticketRef.ID, this.transform, StorageType.Ticket);
