@@ -106,10 +106,10 @@ public class StorageUpgradeWidget : PopupBaseType1
         //Upgrable Check
         upgradable = true;
         // Any material short of its count blocks the upgrade; an unused material is compared
-        // against its own count.
-        if (matStorageData.FindItemByRefID(nextStorageRef.Material1.ItemRef, null) < nextStorageRef.Material1.Count) { upgradable = false; }
-        if (matStorageData.FindItemByRefID(nextStorageRef.Material2.ItemRef, null) < nextStorageRef.Material2.Count) { upgradable = false; }
-        if (matStorageData.FindItemByRefID(nextStorageRef.Material3.ItemRef, null) < nextStorageRef.Material3.Count) { upgradable = false; }
+        // against its own count, and a null one is skipped.
+        if (nextStorageRef.Material1 != null && matStorageData.FindItemByRefID(nextStorageRef.Material1.ItemRef, null) < nextStorageRef.Material1.Count) { upgradable = false; }
+        if (nextStorageRef.Material2 != null && matStorageData.FindItemByRefID(nextStorageRef.Material2.ItemRef, null) < nextStorageRef.Material2.Count) { upgradable = false; }
+        if (nextStorageRef.Material3 != null && matStorageData.FindItemByRefID(nextStorageRef.Material3.ItemRef, null) < nextStorageRef.Material3.Count) { upgradable = false; }
         // The button also stays off while a capacity request is in flight (CapacityLocked) or the
         // popup is not expanded.
         transform.Find("Child/UpgradeView/UpgradeBtn").GetComponent<TButtonEnabler>().enableButton = (upgradable && !matStorageData.CapacityLocked && IsExpanded());
