@@ -285,7 +285,8 @@ public class TraitPropFXActorNPlay : TraitPropFX
         if (string.IsNullOrEmpty(animSplayInfo.animSet))
             return true;
 
-        actor.HasAnimation(animSplayInfo.animSet, clipName);
+        if (actor.HasAnimation(animSplayInfo.animSet, clipName))
+            return true;
 
         var fieldDeco = GetComponentInParent<Identity>();
         if (fieldDeco != null)
