@@ -250,7 +250,7 @@ public class BuildingTests
             "quit\n", PlayerSession.TownDataWith(Both, out _));
 
         // Each slot counts its one standing of one; neither is dragged out.
-        Assert.Matches("Name \"Laboratory\"\n +Count \"1 / 1\"\n( +.*\n)*? +Slot 2 \\[trigger\\]\n +Icon\n +Name .*\n +Count \"1 / 1\"", game.Output);
+        Assert.Matches("Name \"Laboratory\"\n +Count \"1 / 1\"\n( +.*\n)*? +Slot 2 \\[trigger\\]\n +Icon\n +Name \"Craft shop\"\n +Count \"1 / 1\"", game.Output);
         Assert.DoesNotMatch("LaboratoryAddReq|CraftShopAddReq", game.ServerLog);
         Assert.Equal(2, Regex.Matches(game.Output, "no active object UI Root/MoveOutdoor Widget/Buttons/00_Place").Count);
         Assert.DoesNotContain("[Exception]", game.Log);
@@ -658,6 +658,42 @@ public class BuildingTests
         Assert.DoesNotContain("House Locator Widget\n    Child", shown);
         Assert.Contains("BuildingEnter [button]", shown);
         Assert.Equal(1, Regex.Matches(game.Output, "House_01 is off the screen").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheAquariumLackingAPlankAndCoinsIsUpgradedOnceAfterBothAreBought()
+    {
+        string data = PlayerSession.TownDataWith("{}", out string folder);
+        string town = System.IO.Path.Combine(folder, "town.json");
+        System.IO.File.WriteAllText(town, System.IO.File.ReadAllText(town).Replace("\"Coin\": 1000", "\"Coin\": 60"));
+        string building = System.IO.Path.Combine(folder, "town.building.json");
+        System.IO.File.WriteAllText(building, System.IO.File.ReadAllText(building)
+            .Replace("{ \"BarnItemRef\": 13101, \"BarnItemCount\": 2 }", "{ \"BarnItemRef\": 13101, \"BarnItemCount\": 0 }"));
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\ntap World/WildGroup/Aquarium_01\nclick UI Root/Target Action Widget/Child/Buttons/BuildingUpgrade\nframes 30\n" +
+            "click UI Root/BuildingUpgrade Widget/Child/Button\nframes 10\nclick UI Root/BuildingUpgrade Widget/Requirement/Child/OK\nframes 30\n" +
+            "click UI Root/CrystalPayment Widget/Child/Count\nclick UI Root/CrystalPayment Widget/Child/Count\nframes 150\nquit\n", data);
+
+        // The upgrade goes out once, after the plank and the coins are both bought.
+        Assert.Matches("BarnItemBuyNowReq(.*\n)+.*CoinBuyNowReq(.*\n)+.*AquariumUpgradeReq", game.ServerLog);
+        Assert.Single(Regex.Matches(game.ServerLog, "AquariumUpgradeReq"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AThemeSetWithoutExchangesLeavesTheNextSetsBuyButton()
+    {
+        const string Store = "UI Root/Prop Store Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick UI Root/Main HUD Widget/LB/H/Grid/PropShop\n" +
+            "click " + Store + "PickSetList/Grid/Slot 0/Detail\nclick " + Store + "L/Back\n" +
+            "click " + Store + "PickSetList/Grid/Slot 1/Detail\nclick " + Store + "L/ItemList/Grid/Item 0\n" +
+            "click " + Store + "R/Buttons/Buy\nframes 60\nquit\n", PlayerSession.TownDataWith(JamSet, out _));
+
+        // The jam set has nothing to exchange; the garden set after it sells its bench.
+        Assert.DoesNotContain("no active object " + Store + "R/Buttons/Buy", game.Output);
+        Assert.Contains("ArtifactItemBuyReq", game.ServerLog);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
 }

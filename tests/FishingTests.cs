@@ -738,4 +738,18 @@ public class FishingTests
         Assert.Matches("Rank \"4\"\n +Name \"Cole\"\n +Weight \"1.0kg\"", contest);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task TheGuidebookOpenedAgainShowsEachSheetOnceAtTheCarp()
+    {
+        const string Open = "tap World/Ground/FishGuidebook\nclick UI Root/Target Action Widget/Child/Buttons/FishGuidebookSelect\nframes 30\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 100\n" + Open + "click UI Root/Fish Guidebook Widget/Child/Close\nframes 60\n" + Open + "show\nquit\n");
+
+        // The old sheets are gone at once: the book opens at the carp's sheet, not at the cover.
+        string reopened = game.Output.Substring(game.Output.LastIndexOf("> show"));
+        Assert.Matches("Pages\n +1\n +Back\n +Page \"1\"", reopened);
+        Assert.DoesNotContain("Page \"0\"", reopened);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

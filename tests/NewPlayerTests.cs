@@ -618,4 +618,35 @@ public class NewPlayerTests
         // A line typed in words, not its key (Download_Talk..).
         Assert.Matches("Message \"(?!Do)[A-Z][a-z]", Shown(game.Output, 1));
     }
+
+    [Fact]
+    public async Task TheNamingLessonAlertsOnANameWithASign()
+    {
+        const string Dialog = "UI Root/Dialog Widget/Child/";
+        const string Name = Dialog + "Anchor/InputName/Name";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\n" +
+            "type " + Name + " Mina!\nclick " + Dialog + "PageButtons/2_End\nshow\n" +
+            "type " + Name + " Mina Lee\nclick " + Dialog + "PageButtons/2_End\nshow\n" +
+            "quit\n", NewPlayerData().Replace("newplayer.json", "newplayer-naming.json"));
+        Assert.Contains("Label \"A name may not hold two spaces in a row.\"", Shown(game.Output, 1));
+        Assert.DoesNotContain("Question Widget", Shown(game.Output, 1));
+        Assert.Contains("Text \"Is your name Mina Lee?\"", Shown(game.Output, 2));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task TheFieldLessonInATownWithNoFieldGuidesThePlacingOfAField()
+    {
+        string data = LessonData(10304);
+        string path = data.Substring(8, data.Length - 9);
+        File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), "\"FarmList\": \\[[^\\]]*\\]", "\"FarmList\": []"));
+        PlayerSession game = await PlayerSession.Play(
+            "frames 400\nclick UI Root/Dialog Widget/Child/PageButtons/2_End\nframes 200\n" +
+            "click UI Root/Main HUD Widget/LB/H/FieldDeco\nframes 60\n" +
+            "drag UI Root/PropSelect Widget/Child/Scroll/Grid/Slot 0 World/Waypoints/fixed_2001/0\nframes 30\n" +
+            "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 120\nquit\n", data);
+        Assert.Contains("FarmAddReq", game.ServerLog);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

@@ -611,4 +611,17 @@ public class ShopsTests
         Assert.Matches("CrystalPayment Widget\n(.*\n)*? +Count \\[button\\]\n +Label \"40\"", shows[3]);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task MoreCoinPacksThanSlotsFillTheSlotsThatTheShopHas()
+    {
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick UI Root/Main HUD Widget/T/V/Coin\nframes 30\nshow\nquit\n",
+            PlayerSession.TownDataWith("{ \"AvatarBag\": { \"PaymentEventList\": [ { \"ID\": 1, \"Category\": \"Coin\", \"Payment\": 1 }, " +
+                "{ \"ID\": 11001, \"Category\": \"Coin\", \"Payment\": 11001 } ] } }", out _));
+
+        // Four packs, two slots: both slots are drawn and the packs past them are left out.
+        Assert.Equal(2, Regex.Matches(game.Output, "Name \"Coin [\\d,]+\"").Count);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }

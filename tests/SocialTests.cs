@@ -346,4 +346,73 @@ public class SocialTests
         Assert.Equal(1, Regex.Matches(game.ServerLog, "RoseTicketBuyReq").Count);
         Assert.DoesNotContain("[Exception]", game.Log);
     }
+
+    [Fact]
+    public async Task ARowReusedForAFriendWithFameShowsTheStars()
+    {
+        // Ann (the friends' Slot 0) without fame; the followers' tab puts Cid (FameRef 1) in that row.
+        string data = PlayerSession.TownDataWith("{}", out string folder);
+        string social = System.IO.Path.Combine(folder, "town.social.json");
+        System.IO.File.WriteAllText(social, System.IO.File.ReadAllText(social).Replace(
+            "\"State\": \"BoatHelp, RaftHelp\", \"LoginAt\": \"now\", \"FameRef\": 1",
+            "\"State\": \"BoatHelp, RaftHelp\", \"LoginAt\": \"now\", \"FameRef\": 0"));
+        PlayerSession game = await PlayerSession.Play(
+            OpenFriends + "show\nclick UI Root/Friend Widget/Child/Tabs/1/Off/Bt\nframes 60\nshow\nquit\n", data);
+
+        Assert.Matches("Slot 0\n +Frame \\[trigger\\]\n +FriendView\n +Icon\n +UserName \"Ann\"", After(game.Output, "frames 60"));
+        Assert.Matches("Slot 0\n +Frame \\[trigger\\]\n +Fame\n +0\n +FriendView\n +Icon\n +UserName \"Cid\"",
+            After(game.Output, "click UI Root/Friend Widget/Child/Tabs/1/Off/Bt"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AnEmoteDraggedOutIsBackInItsPanelWhenLetGo()
+    {
+        const string Panel = "  Emotion Widget\n    Child\n      Grid\n        1\n          Icon\n        2\n          Icon\n";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "RSafe/H/Emotion\nframes 30\n" +
+            "drag UI Root/Emotion Widget/Child/Grid/2 World/WildGroup/Farm_01#1\nframes 30\nshow\n" +
+            "drag UI Root/Emotion Widget/Child/Grid/1 Player\nframes 150\nshow\nquit\n");
+
+        // Let go off the avatar, and on it (the emote played), both slots stay in the panel.
+        string[] shows = game.Output.Split("> show");
+        Assert.Contains(Panel, shows[1]);
+        Assert.Contains("EmotionRoute(ActorId=1001 EmotionRef=1", game.ServerLog);
+        Assert.Contains(Panel, shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task MyProfileRefusesANameWithASign()
+    {
+        const string Info = "UI Root/SocialInfo Widget/Child/";
+        PlayerSession game = await PlayerSession.Play(
+            "frames 300\nclick " + Hud + "LT/H/Profile\nframes 60\nclick " + Info + "BaseInfo/Edit\n" +
+            "type " + Info + "EditNameTooltip/NameInput Hero!\nclick " + Info + "EditNameTooltip/Button\nframes 10\nshow\n" +
+            "type " + Info + "EditNameTooltip/NameInput Hero Two\nclick " + Info + "EditNameTooltip/Button\nframes 10\nshow\nquit\n");
+
+        string[] shows = game.Output.Split("> show");
+        Assert.Contains("Label \"A name may not hold two spaces in a row.\"", shows[1]);
+        Assert.DoesNotContain("Question Widget", shows[1]);
+        Assert.Contains("Question Widget", shows[2]);
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
+
+    [Fact]
+    public async Task AnItemPickedAgainAfterItsCountWentToZeroCanBeSelected()
+    {
+        const string Pick = "UI Root/Storage Widget/Child/PackageSelect/Item/";
+        const string Minus = "click " + Pick + "ItemBG/Button-Minus\n";
+        PlayerSession game = await PlayerSession.Play(
+            VisitAnn + "click " + Hud + "L/H/Grid/Package\nframes 30\nclick UI Root/Hudtip Package/Child/Frame/WriteButton\nframes 30\n" +
+            "click UI Root/Package Widget/Child/Write/Item\nframes 30\nclick UI Root/Storage Widget/Child/Panel/Grid/Slot 0\nframes 5\n" +
+            Minus + Minus + Minus + Minus + Minus +
+            "click UI Root/Storage Widget/Child/Panel/Grid/Slot 0\nframes 5\n" + Minus + "click " + Pick + "Button-Select\nframes 30\n" +
+            "type UI Root/Package Widget/Child/Write/Input Some wheat\nshow\nquit\n");
+
+        // Picked again, the count is back to its default and the select button takes it.
+        Assert.Matches("Item \\[button\\]\n +Icon\n +Count \"4\"\n +SendButton \\[button\\]",
+            After(game.Output, "type UI Root/Package Widget/Child/Write/Input Some wheat"));
+        Assert.DoesNotContain("[Exception]", game.Log);
+    }
 }
