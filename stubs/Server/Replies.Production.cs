@@ -1,4 +1,4 @@
-// Stand-in replies of the town's production (issue 12): livestock bought, the ranch's feeding,
+// Stand-in replies of the town's production: livestock bought, the ranch's feeding,
 // product collecting and finishing now; the trees' picking, fruiting now and cutting; the
 // storages' upgrades; the factory's products (one finished now) and slots, its and a ranch's
 // building finished (now); the shellfish gathered; a facility completed; a wild animal kicked; a
