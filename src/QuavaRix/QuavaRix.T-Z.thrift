@@ -453,7 +453,7 @@ struct Vector3f {
     3: float Z
 }
 
-/// Named only by a using alias in NetworkHelper.14.cs; no member is used.
+/// Named only by a using alias in NetworkHelper.SpecialtyTreesP2P.cs; no member is used.
 enum ValueType {
 }
 
