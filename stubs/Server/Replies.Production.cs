@@ -159,7 +159,7 @@ public static partial class Replies
                         }
                         ack.SiloChangeList.Add(Silo(row.FruitID, row.FruitQty));
                     }
-                    // The last harvest leaves the tree spent: no fruit time, none left (Jobs.3.cs).
+                    // The last harvest leaves the tree spent: no fruit time, none left (Jobs.MailAndFieldObjects.cs).
                     ack.TreeChangeList.Add(tree.RemainCount > 1
                         ? TreeState(tree, QuavaRix.TreeState.Growing, DateTime.Now.AddMinutes(row.CoolTime), tree.RemainCount - 1)
                         : TreeState(tree, QuavaRix.TreeState.HasFruit, tree.FruitAt, 0));
