@@ -18,10 +18,10 @@ public class FloatingPondMessage : MonoBehaviour
 	const string disableAuto = "Fishing_BtAuto2Off";
 
 	/// <summary>
-	/// Starts at enum value 0, so a first Play or Hide with that type returns early and changes
+	/// Starts at None, so a first Play or Hide with that type returns early and changes
 	/// nothing.
 	/// </summary>
-	PondAlertMessageType msgType = (PondAlertMessageType)0;
+	PondAlertMessageType msgType = PondAlertMessageType.None;
 
 	Transform translationT = null;
 	UILabel messageLabel = null;

@@ -139,9 +139,9 @@ public class FriendSlot : UIReuseScrollViewCell
 		this.friendView.SetActive(false);
 		this.npcTown.SetActive(true);
 		this.fameIcons.gameObject.SetActive(false);
-		Npc npc = BlueprintStorage.Instance.Tables.Npc[2007];
+		Npc npc = BlueprintStorage.Instance.Tables.Npc[GameConfig.NpcTownOwnerRefID];
 		this.npcTown.transform.Find("Icon").GetComponent<UITexture>().mainTexture = ResourceHelper.GetNpcIconTexture(npc.Name);
-		this.npcTown.transform.Find("Star/Label").GetComponent<UILabel>().text = 60.ToString();
+		this.npcTown.transform.Find("Star/Label").GetComponent<UILabel>().text = GameConfig.NpcTownOwnerLevel.ToString();
 		this.npcTown.transform.Find("UserName").GetComponent<UILabel>().text = npc.L10N().ExtName;
 		
 		UIEventTrigger eventTrigger = this.transform.Find("Frame").GetComponent<UIEventTrigger>();

@@ -606,7 +606,7 @@ public class ShortCutHelper
             widget.StopCoroutine("ShowArrowOnShopMenu");
             // The fixed ref ID passed here is the item the arrow targets when the player has no
             // field at all.
-            widget.StartCoroutine(ShowArrowOnShopMenu(1009));
+            widget.StartCoroutine(ShowArrowOnShopMenu(GameConfig.PropRefID_Farm));
 
             GameManager.Scene.CameraController.SetLookAtTarget(buildingCameraPos);
             return true;

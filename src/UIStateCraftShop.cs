@@ -48,7 +48,7 @@ public class UIStateCraftShop : UIStateBase
 
 	private void PlayEffect()
 	{
-		NPC nPC = ManagerBase<NPCManager>.Instance.GetNPC(1372);
+		NPC nPC = ManagerBase<NPCManager>.Instance.GetNPC(GameConfig.NpcRefID_CraftShop);
 		CraftShopInteriorController craftShopInteriorController = ManagerBase<InteriorManager>.Instance.FindController<CraftShopInteriorController>();
 		Transform point = craftShopInteriorController.GetGameObject().transform.Find("Making");
 		TraitPropFXActorPlay component = point.GetComponent<TraitPropFXActorPlay>();
