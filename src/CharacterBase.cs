@@ -458,7 +458,7 @@ public class CharacterBase : PhysicalObject
 		if (skeleton != null)
 			Destroy(skeleton.gameObject);
 		var prefab = ResourceHelper.LoadPrefab(E_BUNDLE_TYPE.CharacterEquipment, 0, string.Format("Bones/{0}_{1}.prefab", bodyKind, gender.ToString().ToLower()));
-		var bones = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(bodyKind);
+		var bones = prefab != null ? Instantiate(prefab) : new GameObject(bodyKind);
 		bones.name = "Bones";
 		skeleton = bones.transform;
 		skeleton.SetParent(transform, false);

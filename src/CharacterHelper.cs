@@ -167,7 +167,7 @@ public static class CharacterHelper
 		var prefab = ResourceHelper.LoadPrefab(E_BUNDLE_TYPE.CharacterEquipment, equipment.BundleNumber, "Equip/" + equipment.Name + ".prefab");
 		if (prefab == null)
 			return null;
-		var part = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		var part = UnityEngine.Object.Instantiate(prefab);
 		part.name = equipment.Name;
 		character.ShareBones(part);
 		character.SetEquipmentResource(equipment.Socket, new CharacterBase.EquipmentResource(equipment.Name) { gameObject = part });

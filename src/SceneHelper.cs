@@ -22,7 +22,7 @@ public static class SceneHelper
 	{
 		if (sceneTransition == null)
 		{
-			GameObject go = (GameObject)Object.Instantiate(Resources.Load<GameObject>("SceneTransition"));
+			GameObject go = Object.Instantiate(Resources.Load<GameObject>("SceneTransition"));
 			sceneTransition = go.GetComponent<UISceneTransition>();
 		}
 		return sceneTransition;

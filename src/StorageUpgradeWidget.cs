@@ -326,7 +326,7 @@ public class StorageUpgradeWidget : PopupBaseType1
         Hide();
 
         //Try extra chance
-        int chanceValue = (int)ManagerBase<DataManager>.Instance.GetLocal().GetData(isSeed ? PlayerLocalData.Key.Chance_SiloCount : PlayerLocalData.Key.Chance_BarnCount, 0);
+        int chanceValue = ManagerBase<DataManager>.Instance.GetLocal().GetData(isSeed ? PlayerLocalData.Key.Chance_SiloCount : PlayerLocalData.Key.Chance_BarnCount, 0);
         if (chanceValue != -1)
         {
             ++chanceValue;

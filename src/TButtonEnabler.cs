@@ -104,7 +104,7 @@ public class TButtonEnabler : MonoBehaviour
             textButton.isEnabled = enableFlag;
             if (textButton.target != null)
             {
-                preprocessed.Add((UIWidget)textButton.target);
+                preprocessed.Add(textButton.target);
             }
         }
 
@@ -117,7 +117,7 @@ public class TButtonEnabler : MonoBehaviour
                 btn.isEnabled = enableFlag;
                 if (btn.target != null)
                 {
-                    preprocessed.Add((UIWidget)btn.target);
+                    preprocessed.Add(btn.target);
                 }
             }
         }

@@ -158,7 +158,7 @@ namespace QuavaRix
             field.ID = 2;
             op.WriteFieldBegin (field);
             {
-              op.WriteListBegin (new TList ((TType)TType.Struct, SnsInvitationChangeList.Count));
+              op.WriteListBegin (new TList (TType.Struct, SnsInvitationChangeList.Count));
               foreach (SnsInvitationChangeBase _iter120 in SnsInvitationChangeList)
               {
                 _iter120.Write (op);
@@ -177,7 +177,7 @@ namespace QuavaRix
             field.ID = 3;
             op.WriteFieldBegin (field);
             {
-              op.WriteListBegin (new TList ((TType)TType.Struct, MoneyChangeList.Count));
+              op.WriteListBegin (new TList (TType.Struct, MoneyChangeList.Count));
               foreach (AvatarMoneyChangeBase _iter121 in MoneyChangeList)
               {
                 _iter121.Write (op);

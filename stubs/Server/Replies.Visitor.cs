@@ -43,7 +43,7 @@ public static partial class Replies
         lock (sync)
         {
             PositionSpawnRoute spawn = ReadRoute(payload) as PositionSpawnRoute;
-            if (spawn == null || !spawn.Broadcast || town.GroupId == 0 || Array.IndexOf(targets, (int)town.GroupId) < 0)
+            if (spawn == null || !spawn.Broadcast || town.GroupId == 0 || Array.IndexOf(targets, town.GroupId) < 0)
             {
                 return calls;
             }
