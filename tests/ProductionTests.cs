@@ -81,7 +81,7 @@ public class ProductionTests
             "drag World/WildGroup/Farm_01#1 World/WildGroup/BeautyShop_01\n" + buy +
             "click UI Root/MoveOutdoor Widget/Buttons/00_Place\nframes 30\nshow\n" +
             "click UI Root/CrystalPayment Widget/Child/Count\nclick UI Root/CrystalPayment Widget/Child/Count\nframes 90\n" +
-            "quit\n", PlayerSession.TownDataWith("{ \"AvatarBag\": { \"Money\": { \"Coin\": 100 } } }", out string data));
+            "quit\n", PlayerSession.TownDataWith("{ \"AvatarBag\": { \"Money\": { \"Coin\": 100 } } }", out _));
 
         string[] shows = game.Output.Split("\n> show\n");
         // The coop that takes it is marked while the chicken is placed; bought, it is the coop's fifth.
@@ -228,7 +228,7 @@ public class ProductionTests
     {
         return PlayerSession.Play("frames 300\ntap World/WildGroup/Farm_01#3\n" +
             "drag UI Root/Target Action Widget/Child/Buttons/FarmHarvest World/WildGroup/" + lastField + "\nframes 60\nshow\nquit\n",
-            PlayerSession.TownDataWith(townPart, out string data));
+            PlayerSession.TownDataWith(townPart, out _));
     }
 
     [Fact]

@@ -479,8 +479,7 @@ public static class Program
         {
             sb.Append(" [trigger]");
         }
-        Vector3 point;
-        if (go.activeInHierarchy && go.GetComponent<Collider>() != null && !IsUI(go) && TapPoint(go, out point) == null)
+        if (go.activeInHierarchy && go.GetComponent<Collider>() != null && !IsUI(go) && TapPoint(go, out _) == null)
         {
             sb.Append(" [tap]");
         }

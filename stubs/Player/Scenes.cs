@@ -230,7 +230,7 @@ public static class Scenes
         // A spawn point that DialogManager looks for by name (the train station is another).
         Place("TalkTree", world, 2, 10);
 
-        GameObject root = UIRootObject(out GameObject camera);
+        GameObject root = UIRootObject(out _);
         Obj("TownSceneMain", root, typeof(TownSceneMain));
         // The scene's objects wake in the town scene (Gacha and FameStatue stay enabled only there).
         GameManager.SetCurrentSceneType(SceneType.TownIdle);
