@@ -103,14 +103,9 @@ public class DwellerMissionWidget : PopupBaseType1
         bool reuseRows = missionGrid.childCount == rowCount;
         if (!reuseRows)
         {
-            // Rows of an earlier pass are removed first; unparented at once, since Destroy only
-            // takes effect at the end of the frame and Reposition below counts the children.
-            for (int c = missionGrid.childCount - 1; c >= 0; c--)
-            {
-                Transform child = missionGrid.GetChild(c);
-                child.parent = null;
-                Destroy(child.gameObject);
-            }
+            // Rows of an earlier pass are removed first (unparented at once, as Reposition below
+            // counts the children).
+            NGUITools.DestroyChildren(missionGrid);
         }
         int row = 0;
         for (int i = 0; i < dwellerMissions.Count; i++)

@@ -60,11 +60,7 @@ public class FameRewardInfoWidget : PopupBaseType1 {
 			FamePaymentBonus paymentBonus = null;
 
 			// Removes the slots of an earlier view update before adding new ones.
-			for(int c = uiGrid.transform.childCount - 1; c >= 0; c--) {
-				Transform child = uiGrid.transform.GetChild(c);
-				child.parent = null;
-				Destroy(child.gameObject);
-			}
+			NGUITools.DestroyChildren(uiGrid.transform);
 
 			for(short i=0; i< fameList.Count; i++) {
 				GameObject slot = NGUITools.AddChild(uiGrid.gameObject, rewardSlot);
