@@ -45,6 +45,7 @@ public class AdPaperWidget : PopupBaseType1
         // Runs again on each view update, so the wait panel and server request can repeat while
         // the cache is expired.
         requestLock = false;
+        started = false;
         viewTransform.Find("Cover").gameObject.SetActive(true);
 
         //시간 초과시 교환소 정보 다시 불러옴
@@ -70,13 +71,14 @@ public class AdPaperWidget : PopupBaseType1
     public void StartAdPaperWidget(RoadShopAdvertPaper adRoadShopData)
     {
         // Guards against building the pages twice, for example from both the cached path and the
-        // network reply; ReloadView clears it.
+        // network reply; OnUpdateView and ReloadView clear it.
         if (started)
             return;
 
         started = true;
         viewTransform.Find("WaitPanel").GetComponent<TWaitPanel>().Stop();
 
+        adProdctInfoList.Clear();
         if (adRoadShopData != null && adRoadShopData.ItemList != null)
         {
             foreach (var item in adRoadShopData.ItemList)
@@ -133,6 +135,7 @@ public class AdPaperWidget : PopupBaseType1
 
     IEnumerator UpdateView(bool autoTurn)
     {
+        int itemCount = Mathf.Min(adProdctInfoList.Count, BlueprintStorage.Instance.GetConstantInt(ConstantType.RoadShopAdvertPaperItemCount));
         int index = 0;
         // The video ad takes the two back slots the lowered grid covers, so indexing starts at -2
         // to skip them.
@@ -149,7 +152,7 @@ public class AdPaperWidget : PopupBaseType1
                 // The front of sheet 0 is the cover and holds no items.
                 if (i == 0 && j < slotsPerPage)
                     continue;
-                if (index >= adProdctInfoList.Count)
+                if (index >= itemCount)
                     break;
                 if (index >= 0)
                     page.adList[j] = adProdctInfoList[index];
