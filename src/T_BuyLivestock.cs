@@ -140,7 +140,7 @@ public class T_BuyLivestock : TutorialBase, ICutscene
    }
 
     /// <summary>
-    /// Finger hint loop for the tab-2 ranch slot. It ends once animIdx reaches 100 or when the slot
+    /// Finger hint loop for the tab-2 cow slot. It ends once animIdx reaches 100 or when the slot
     /// is not found.
     /// </summary>
     public IEnumerator PlayAnimation(RanchController ranchCtrl, MainHUDWidget mainHud)
@@ -153,7 +153,7 @@ public class T_BuyLivestock : TutorialBase, ICutscene
             yield return NTAgentHelper.WaitUntil(() => propWidget.GetComponent<WidgetBaseEx>().IsExpanded());
             yield return NTAgentHelper.WaitUntil(() => propWidget.transform.Find("Child/Tabs/2/On").gameObject.activeSelf);
 
-            var ranch = propWidget.FindSlot(RanchRefID);
+            var ranch = propWidget.FindSlot(LivestockRefID_Cow);
             if (ranch == null)
                 break;            
 
