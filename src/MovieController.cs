@@ -471,7 +471,7 @@ public class MovieController : MonoBehaviour
 							// arriving; the step itself does not wait.
 							npc.character.MoveToTransform(building.GetGameObject().GetBuildingSpawnPoint(), true, () => 
 								{
-									var interiorId = new InstanceID(IdentifierType.ShopInterior, int.Parse(movie.value));
+									var interiorId = new InstanceID(building.GetData().InteriorId.idType, int.Parse(movie.value));
 									NTAgentHelper.SpawnAtIndoor(npc, interiorId, new TargetPos(movie.position.x, movie.position.z), false);
 								});
 						}
