@@ -100,7 +100,8 @@ public class AdPaperWidget : PopupBaseType1
         var constantCount = BlueprintStorage.Instance.GetConstantInt(ConstantType.RoadShopAdvertPaperItemCount);
         
         //Count
-        int contentItemCount = Mathf.Min(adProdctInfoList.Count, constantCount) + (videoAdReady ? 2 : 0);
+        int itemCount = Mathf.Min(adProdctInfoList.Count, constantCount);
+        int contentItemCount = itemCount + (videoAdReady ? 2 : 0);
         totalContentPageCount = (contentItemCount + slotsPerPage - 1) / slotsPerPage;
         // The video ad takes the two back slots the lowered grid covers, so indexing starts at -2
         // to skip them.
@@ -130,12 +131,11 @@ public class AdPaperWidget : PopupBaseType1
 
         pageOrganizer.ResetPageDepth();
 
-        StartCoroutine(UpdateView(autoTurn));
+        StartCoroutine(UpdateView(autoTurn, itemCount));
     }
 
-    IEnumerator UpdateView(bool autoTurn)
+    IEnumerator UpdateView(bool autoTurn, int itemCount)
     {
-        int itemCount = Mathf.Min(adProdctInfoList.Count, BlueprintStorage.Instance.GetConstantInt(ConstantType.RoadShopAdvertPaperItemCount));
         int index = 0;
         // The video ad takes the two back slots the lowered grid covers, so indexing starts at -2
         // to skip them.
